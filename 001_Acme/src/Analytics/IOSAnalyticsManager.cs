@@ -1,0 +1,10 @@
+namespace Acme.Analytics
+{
+    public class IOSAnalyticsManager
+    {
+        public IOSAnalyticsManager()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Acme.Gui.Signals {
+    public class Pause : Signal<bool, Pause> {
+    }
+}

@@ -1,0 +1,18 @@
+using Acme.Gui.Controllers;
+using Acme.Gui.Interfaces;
+using Zenject;
+
+namespace Acme.Gui
+{
+    /// <summary>
+    /// Like CodePoint, but opens window T and passes a string to its open signal.
+    /// </summary>
+    public class StringCodePoint<T> where T : IWindowManager, IOpen<string>
+    {
+        [Inject]
+        private void Enter(WindowsController windowManager, string value = "Bycicle")
+        {
+            windowManager.Window<T, string>().Fire(value);
+        }
+    }
+}

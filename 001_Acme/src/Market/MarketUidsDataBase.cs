@@ -1,0 +1,17 @@
+using System;
+using Acme.Merchant;
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Acme.Market
+{
+	[CreateAssetMenu(menuName = "Acme/Market/Market Uids Data Base", fileName = "MarketUidsDataBase")]
+	public class MarketUidsDataBase : MerchantArray<MarketUid>
+	{
+		[CanBeNull]
+		public MarketUid ByProduct(string productUid)
+		{
+			return Array.Find(_list, x => x.PlatformUid.Equals(productUid));
+		}
+	}
+}

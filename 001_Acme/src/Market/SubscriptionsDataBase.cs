@@ -1,0 +1,11 @@
+using Acme.Merchant;
+using UnityEngine;
+
+namespace Acme.Market
+{
+	[CreateAssetMenu(menuName = "Acme/Market/Subscriptions Data Base", fileName = "SubscriptionsDataBase")]
+	public class SubscriptionsDataBase : MerchantArray<Subscription>
+	{
+		
+	}
+}

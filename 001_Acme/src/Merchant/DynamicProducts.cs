@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using JetBrains.Annotations;
+using System.Linq;
+
+namespace Acme.Merchant
+{
+	[PublicAPI]
+	public class DynamicProducts : IGet<Product>
+	{
+		private readonly Products _products;
+		private readonly List<Product> _dynamic = new List<Product>();
+			
+		public DynamicProducts(Products products)
+		{
+			_products = products;
+		}
+			
+		public Product Get(string uid)
+		{
+			return _products.Get(uid) ?? _dynamic.Find(x => x.Uid == uid);
+		}
+
+		public bool Contains(string uid)
+		{
+			return _dynamic.Any(x => x.Uid == uid);
+		}
+
+		public Product Add(string uid)
+		{
+			Product exist = _dynamic.Find(x => x.Uid == uid);
+
+			if(exist == null)
+			{
+				exist = new Product(uid);
+				_dynamic.Add(exist);
+			}
+
+			return exist;
+		}
+
+		public int Remove(string uid)
+		{
+			return _dynamic.RemoveAll(x => x.Uid == uid);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+using UnityEngine;
+
+namespace Acme.Merchant
+{
+	[Serializable]
+	public class Product : IUnique
+	{
+		[SerializeField] private string _uid;
+		public string Uid => _uid;
+
+		public Product()
+		{
+			
+		}
+
+		public Product(string uid)
+		{
+			_uid = uid;
+		}
+	}
+}

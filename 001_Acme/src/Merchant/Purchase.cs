@@ -1,0 +1,28 @@
+using System;
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Acme.Merchant
+{
+	[Serializable]
+	public class Purchase : IUnique
+	{	
+		[SerializeField] private string _uid;
+		public string Uid => _uid;
+		
+		public Valuable[] Products;
+		public Price Price;
+			
+		public Purchase()
+		{
+				
+		}
+			
+		public Purchase(string uid, Valuable[] products, Price price)
+		{
+			_uid = uid;
+			Price = price;
+			Products = products;
+		}
+	}
+}

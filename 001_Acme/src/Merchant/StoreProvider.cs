@@ -1,0 +1,11 @@
+using UnityEngine.Events;
+
+namespace Acme.Merchant
+{
+	public class StoreProvider
+	{
+		public StoreProvider()
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Acme.Merchant
+{
+	public class TradeSignal
+	{
+		public TradeSignal()
+		{
+		}
+	}
+}

@@ -1,0 +1,27 @@
+namespace Acme.Timer
+{
+    public class TimerEntry
+    {
+        public string Uid;
+        public long LastTime;
+        public long LastServerTime;
+
+        public TimerEntry(JsonTimerEntry timer)
+        {
+            Uid = timer.Uid;
+            LastTime = timer.LastTime;
+            LastServerTime = timer.LastServerTime;
+        }
+
+        /// <summary>
+        /// A fresh entry has LastTime 0, so its timer counts as started at the epoch and is already
+        /// finished.
+        /// </summary>
+        public TimerEntry(Timer timer)
+        {
+            Uid = timer.Uid;
+            LastTime = 0;
+            LastServerTime = 0;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+
+using Advertising.Interfaces;
+using Extentons.Bridge;
+
+namespace Advertising.AdSDK
+{
+    public class AdSDKNativeProvider : INativeProvider
+    {
+        private readonly INativeBridge _bridge;
+
+        public AdSDKNativeProvider(AndroidJavaObject proxy)
+        {
+            // Unlike the other providers, the native object is read from the proxy's nativeAd
+            // field rather than created by a call.
+            _bridge = new AndroidBridge(proxy.Get<AndroidJavaObject>("nativeAd"));
+        }
+
+
+        public void LoadMore()
+        {
+            _bridge.Invoke("loadMore");
+        }
+
+        public int Total()
+        {
+            return _bridge.Invoke<int>("getTotalCount");
+        }
+
+        public string GetCurrentJSON()
+        {
+            return _bridge.Invoke<string>("getCurrentJSON");
+        }
+
+        public int GetCurrentIndex()
+        {
+            return _bridge.Invoke<int>("getCurrentIndex");
+        }
+
+        /// <summary>
+        /// Click and impression reports take an ad index, passed to the native side unchanged.
+        /// </summary>
+        public void SendClick(int index)
+        {
+            _bridge.Invoke("sendClick", index);
+        }
+
+        public void SendImpression(int index)
+        {
+            _bridge.Invoke("sendImpression", index);
+        }
+
+        public void Clean()
+        {
+            _bridge.Invoke("clean");
+        }
+
+        public bool IsPackageExists(string package)
+        {
+            return _bridge.Invoke<bool>("isPackageExists");
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+using Extentons.Bridge;
+
+namespace Advertising.AdSDK
+{
+    public class AdSDKVideoProvider : AdSDKFullscreenAdveriseProvider
+    {
+        public AdSDKVideoProvider(AndroidJavaObject proxy, AdSDKListener sdk, bool autopreload) 
+            : base(new AndroidBridge(proxy.Call<AndroidJavaObject>("initVideo")), sdk, autopreload)
+        {
+            // Assigns rather than adds, so only the latest video provider receives video states.
+            sdk.OnVideoStateChange = ListenState;
+        }
+    }
+}

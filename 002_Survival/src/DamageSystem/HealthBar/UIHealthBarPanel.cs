@@ -1,0 +1,48 @@
+using DG.Tweening;
+using Survival.Views.Mining;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DamageSystem.HealthBar
+{
+    public class UIHealthBarPanel : MonoBehaviour
+    {
+        [SerializeField] private Slider _slider;
+
+        [HideInInspector] public bool AvailableToShow;
+
+        private bool _isShow = false;
+
+        public void SetNormalizedValue(float value)
+        {
+            _slider.value = value;
+        }
+
+        /// <summary>
+        /// Skips SetActive when the state already matches, since this runs every late step.
+        /// </summary>
+        public void Show(bool cond)
+        {
+            if (_isShow == cond)
+            {
+                return;
+            }
+
+            gameObject.SetActive(cond);
+            _isShow = cond;
+        }
+
+        public void SetPosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public void Destroy()
+        {
+            if (this != null && gameObject != null)
+            {
+                Destroy(gameObject);
+            }
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using Construct.Model;
+using DefaultNamespace.NativeExtensions;
+using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
+using UnityEngine;
+
+namespace DefaultNamespace.Survival.Ai.Enemy
+{
+    public partial class UniversalMove : MonoBehaviour, IEnemyMove
+    {
+        protected Action _endAnimation;
+        private Animator _animator;
+        private string _uid;
+        protected bool _isPause, _isStop;
+
+        /// <summary>
+        /// One-way, as in UniversalAttack; suppresses later animations and end callbacks.
+        /// </summary>
+        public void Stop()
+        {
+            _isStop = true;
+        }
+
+        /// <summary>
+        /// Idempotent; freezes the Animator by setting speed to 0.
+        /// </summary>
+        public void Pause()
+        {
+            if (_isPause)
+                return;
+
+            Animator animator = GetAnimator();
+            if (animator != null)
+            {
+                animator.speed = 0.0f;
+            }
+
+            _isPause = true;
+        }
+
+        public void Resume()
+        {
+            if (!_isPause)
+                return;
+
+            Animator animator = GetAnimator();
+            if (animator != null)
+            {
+                animator.speed = 1.0f;
+            }
+
+            _isPause = false;
+        }
+
+        public virtual void Idle(params string[] parameters)
+        {
+        }
+
+        public virtual void Move(Vector3 point, float time)
+        {
+        }
+
+        /// <summary>
+        /// Base version finds nothing, so callers must handle a null target.
+        /// </summary>
+        public virtual GameObject MoveToNearObject(float acceleration, Action endMove)
+        {
+            return null;
+        }
+
+        public void SetUid(string uid)
+        {
+            this._uid = uid;
+        }
+
+        public void StartAnimation(string uid, Action endAnimation = null)
+        {
+            if (_isStop)
+                return;
+            _endAnimation = endAnimation;
+            Animator animator = GetAnimator();
+            // Checks again for a destroyed object, since the movement may outlive its GameObject.
+            if (this != null && this.gameObject != null && animator != null)
+            {
+                animator.SetTrigger(uid);
+            }
+        }
+
+        protected void EndAnimation()
+        {
+            if (_endAnimation != null && !_isStop)
+                _endAnimation();
+        }
+
+        public void StartAnimation(int index, Action endAnimation = null)
+        {
+        }
+
+        protected Animator GetAnimator()
+        {
+            if (this._animator == null && this != null && this.gameObject != null)
+            {
+                this._animator = GetComponent<Animator>();
+            }
+
+            return _animator;
+        }
+    }
+}

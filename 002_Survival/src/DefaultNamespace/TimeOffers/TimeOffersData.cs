@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Survival.Models;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace DefaultNamespace.TimeOffers
+{
+	[CreateAssetMenu(menuName = "IAPs/TimeOffers",fileName = "TimeOffers")]
+	public class TimeOffersData : DownloadableScriptableObject
+	{
+		[FormerlySerializedAs("_data")] [SerializeField]
+		private List<TimeOffer> _data;
+		
+
+		/// <summary>
+		/// Returns the asset's own list, so edits to its offers, such as ActivateTime, change the
+		/// shared instances.
+		/// </summary>
+		public List<TimeOffer> Get()
+		{
+			return _data;
+		}
+	}
+}

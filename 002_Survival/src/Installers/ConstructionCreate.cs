@@ -1,0 +1,11 @@
+using Zenject;
+namespace Installers
+{
+    /// <summary>
+    /// Signal with a single string argument.
+    /// </summary>
+    public class ConstructionCreate : Signal<string, ConstructionCreate>
+    {
+        
+    }
+}

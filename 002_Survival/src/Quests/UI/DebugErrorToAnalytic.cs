@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Quests.UI
+{
+    /// <summary>
+    /// Component with no behaviour.
+    /// </summary>
+    public class DebugErrorToAnalytic : MonoBehaviour
+    {
+        
+    }
+}

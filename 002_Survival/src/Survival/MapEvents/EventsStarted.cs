@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+
+namespace Survival.MapEvents
+{
+	/// <summary>
+	/// Saves started events through the JSON-friendly _jsons list, because List itself is not
+	/// serialized.
+	/// </summary>
+	[System.Serializable]
+	public class EventsStarted : UnityEngine.ISerializationCallbackReceiver
+	{
+		 [System.NonSerialized]
+		public List<EventData> List = new List<EventData>();
+		
+	    [UnityEngine.SerializeField]
+	    private List<EventJson> _jsons = new List<EventJson>();
+
+	    /// <summary>
+	    /// Required is not copied into EventJson, so it is lost after a save and load.
+	    /// </summary>
+	    public void OnBeforeSerialize()
+	    {
+	        _jsons.Clear();
+	        foreach (var item in List)
+	        {
+	             _jsons.Add(new EventJson
+	            {
+                    U=item.Uid,
+                    T = item.EndTime,
+                    S = item.IsStart,
+                    R = item.Rewards,
+                    D = item.DublonPrice
+	            });
+	        }
+	    }
+
+	    /// <summary>
+	    /// Rebuilds the list from scratch; Rewards points to the deserialized array rather than a
+	    /// copy.
+	    /// </summary>
+	    public void OnAfterDeserialize()
+	    {
+	        List.Clear();
+	        foreach (var item in _jsons)
+	        {
+                List.Add(new EventData(item.U)
+                {
+                    EndTime = item.T,
+                    IsStart=item.S,
+                    Rewards = item.R,
+                    DublonPrice = item.D
+		        });
+		    }
+	    }
+	}
+}

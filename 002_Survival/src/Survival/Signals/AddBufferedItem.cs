@@ -1,0 +1,11 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    /// <summary>
+    /// Zenject signal with no arguments.
+    /// </summary>
+    public class AddBufferedItem : Signal<AddBufferedItem>
+    {
+    }
+}

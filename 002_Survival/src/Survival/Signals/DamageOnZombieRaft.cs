@@ -1,0 +1,11 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    /// <summary>
+    /// Zenject signal with string and int.
+    /// </summary>
+    public class DamageOnZombieRaft : Signal<string, int, DamageOnZombieRaft>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    /// <summary>
+    /// Zenject signal with no arguments.
+    /// </summary>
+    public class RenewSpawnFloatingItems : Signal<RenewSpawnFloatingItems>
+    {
+        
+    }
+}

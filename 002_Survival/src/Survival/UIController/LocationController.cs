@@ -1,0 +1,9 @@
+namespace Survival.UIController
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class LocationController
+    {
+    }
+}
