@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Extentons.Bridge;
 using UnityEngine;
 
 namespace Acme.Analytics

@@ -7,12 +7,13 @@ using Acme.Merchant;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using Product = UnityEngine.Purchasing.Product;
 
 // ReSharper disable PossibleMultipleEnumeration
 
 namespace Acme.Market
 {
-    public class UnityIapProvider : IStoreListener, IMarketProvider
+    public class UnityIapProvider : IStoreListener, IMarketProvider, IStoreProvider
     {
         [CanBeNull]
         private Action<MarketUid> _onCompleteGoods;
@@ -24,7 +25,10 @@ namespace Acme.Market
 
         private readonly GoodsDataBase           _goods;
         private readonly SubscriptionsDataBase   _subscribtions;
-        private readonly MerchantInventory       _inventory;
+        // Injected after construction: the inventory waits on MarketController, which waits on
+        // this store.
+        [Zenject.Inject]
+        private MerchantInventory                _inventory;
 
         private readonly List<MarketUid> _awaitGoods         = new List<MarketUid>();
         private readonly List<MarketUid> _awaitSubscribtions = new List<MarketUid>();
@@ -40,13 +44,11 @@ namespace Acme.Market
             MarketUidsDataBase uids, 
             GoodsDataBase      goods, 
             SubscriptionsDataBase subscribtions, 
-            AnalyticsManager   analytics,
-            MerchantInventory  inventory)
+            AnalyticsManager   analytics)
         {
             _uids         = uids;
             _goods        = goods;
             _subscribtions= subscribtions;
-            _inventory    = inventory;
             _analytics    = analytics;
         }
 
@@ -86,12 +88,81 @@ namespace Acme.Market
             UnityPurchasing.Initialize(this, builder);		
         }
 
+        #region IStoreProvider
+
+        private Action<bool> _onInitialize;
+        private Action<MarketUid> _onStoreFailed;
+
+        /// <summary>
+        /// Serves MarketController: bought goods and subscriptions come back with their store
+        /// product, a failed purchase with its uid.
+        /// </summary>
+        public void Initialize(Action<bool> onInitialize, Action<MarketUid, Product> onBought,
+            Action<MarketUid> onFailed, Action<MarketUid> onDeferred)
+        {
+            _onInitialize = onInitialize;
+            _onStoreFailed = onFailed;
+            Action<MarketUid> bought = uid => onBought(uid, _storeController.products.WithID(uid.PlatformUid));
+            Listen(bought, bought);
+            Initialize();
+        }
+
+        public void Buy(MarketUid uid)
+        {
+            if (_subscribtions.Get(uid.Uid) == null)
+            {
+                Buy(uid, null, () => _onStoreFailed?.Invoke(uid));
+                return;
+            }
+
+            _onFail = () => _onStoreFailed?.Invoke(uid);
+            Subscribe(uid);
+        }
+
+        public bool CanBuy(MarketUid uid)
+        {
+            var product = IsInitialized ? _storeController.products.WithID(uid.PlatformUid) : null;
+            return product != null && product.availableToPurchase;
+        }
+
+        public void CompleteProduct(Product product)
+        {
+            _storeController.ConfirmPendingPurchase(product);
+        }
+
+        /// <summary>
+        /// Owned non-consumables come back with the store's initialization (OnInitialized), so a
+        /// restore succeeds when the store is up.
+        /// </summary>
+        public void Restore(Action<bool> onComplete)
+        {
+            Restore();
+            onComplete(IsInitialized);
+        }
+
+        public ProductMetadata GetMetaData(MarketUid uid)
+        {
+            return _storeController.products.WithID(uid.PlatformUid).metadata;
+        }
+
+        public SubscriptionInfo GetSubscriptionData(MarketUid uid, out Product product)
+        {
+            product = IsInitialized ? _storeController.products.WithID(uid.PlatformUid) : null;
+            if (product == null || !product.hasReceipt)
+                return null;
+
+            return new SubscriptionManager(product, null).getSubscriptionInfo();
+        }
+
+        #endregion
+
         #region store
 
         public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
         {
             _storeController = controller;
             _storeExtensionProvider = extensions; 
+            _onInitialize?.Invoke(true);
             
             foreach (var product in controller.products.all)
             {
@@ -107,6 +178,7 @@ namespace Acme.Market
         public void OnInitializeFailed(InitializationFailureReason error)
         {
             D.Error("IAP Error: ", error);
+            _onInitialize?.Invoke(false);
         }
 
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)

@@ -28,7 +28,11 @@ namespace Acme.NativeAdvertising
 
         public static void Initialize()
         {
-            // Calling Initialize again replaces the shared SDK.
+            // Calling Initialize again replaces the shared SDK. The SDK lives on the device only.
+            _sdk = null;
+            if (Application.platform != RuntimePlatform.Android)
+                return;
+
             _sdk = new NativeSdk();
             _sdk.Initialize();
         }
@@ -56,11 +60,12 @@ namespace Acme.NativeAdvertising
         }
 
         /// <summary>
-        /// Reports failure only when no data is held. With data but no texture yet it ends without
-        /// calling either callback.
+        /// Takes the next ad from the SDK and reports failure when there is none. An ad whose image
+        /// is not loaded yet shows its texts, then its image once the file loader has it.
         /// </summary>
         public IEnumerator Load()
         {
+            _data = _sdk.Get();
             if (_data == null)
             {
                 _onFailed();
@@ -68,7 +73,12 @@ namespace Acme.NativeAdvertising
             }
 
             if (_data.Texture == null)
+            {
+                _onData(_data);
+                _fileLoader = new FilesCache.FileLoader(_data.Image) {Callback = OnLoad};
+                yield return _fileLoader.Load();
                 yield break;
+            }
 
             _onData(_data);
             _onTexture(_data.Texture);

@@ -24,6 +24,10 @@ namespace Acme.NativeAdvertising
 
         public void Initialize()
         {
+            var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            _proxy = currentActivity.GetStatic<AndroidJavaObject>("proxy");
+            _bridge = new AndroidBridge(_proxy.Get<AndroidJavaObject>("nativeAd"));
         }
 
         private int _available = -1;

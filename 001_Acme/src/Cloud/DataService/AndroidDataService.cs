@@ -1,5 +1,4 @@
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Utilities;
 using UnityEngine;
 
 #pragma warning disable 1998

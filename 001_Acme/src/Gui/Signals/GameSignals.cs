@@ -10,7 +10,7 @@ namespace Acme.Gui.Signals
     {
     }
 
-    public class OnBackFull : Signal<OnBack>
+    public class OnBackFull : Signal<OnBackFull>
     {
     }
 }

@@ -4,7 +4,7 @@ using Zenject;
 
 namespace Acme.Gui.Signals 
 {
-    public class OpenSignal<T> : ISignal where T : IWindowManager {
+    public class OpenSignal<T> : ISignal, ILateDisposable where T : IWindowManager {
         public delegate void Listener<TL>() where TL : IWindowManager;
         
         public int NumHandlers { get; private set; }

@@ -28,7 +28,7 @@ namespace Acme.Localization.Controllers
 
         public Enums.Language CurrentLanguage
         {
-            get => Enums.Language.ChineseSimplified;
+            get => _currentLanguage;
             // Every set fires OnLanguageChanged, even when the value is the same.
             set
             {

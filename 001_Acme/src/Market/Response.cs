@@ -1,0 +1,14 @@
+namespace Acme.Market
+{
+	/// <summary>
+	/// How a purchase ended.
+	/// </summary>
+	public enum Response
+	{
+		Ok,
+		Failed,
+		Deferred,
+		InternalError,
+		SelfValidaitionError
+	}
+}

@@ -1,0 +1,10 @@
+namespace Acme.Merchant
+{
+	/// <summary>
+	/// Finds an entry by its uid.
+	/// </summary>
+	public interface IGet<T>
+	{
+		T Get(string uid);
+	}
+}

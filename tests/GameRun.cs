@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using DG.Tweening;
+using Example;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Survival.Tests
+{
+    /// <summary>
+    /// Starts the game as the example does, in a save folder of its own; Start again is a restart
+    /// of the app that keeps the saves.
+    /// </summary>
+    public sealed class GameRun : IDisposable
+    {
+        public readonly string DataPath = Path.Combine(Path.GetTempPath(), "survival-tests", Guid.NewGuid().ToString("N"));
+
+        public GameRun(string scene = "Splash")
+        {
+            Start(scene);
+        }
+
+        public void Start(string scene = "Splash")
+        {
+            StandIn.Reset();
+            Application.persistentDataPath = DataPath;
+            Scenes.Register();
+            SceneManager.LoadScene(scene);
+        }
+
+        public T Resolve<T>()
+        {
+            return ProjectContext.Instance.Container.Resolve<T>();
+        }
+
+        /// <summary>
+        /// A new object of the scene, injected as the scene's objects are.
+        /// </summary>
+        public GameObject Spawn(params Type[] components)
+        {
+            var go = new GameObject("Spawned", components);
+            ProjectContext.Instance.Container.InjectGameObject(go);
+            return go;
+        }
+
+        public static void Frames(int count = 1)
+        {
+            StandIn.Run(count);
+        }
+
+        public void Dispose()
+        {
+            StandIn.Reset();
+            AndroidJavaObject.Device = null;
+            Application.platform = RuntimePlatform.LinuxPlayer;
+            StandInStore.Reset();
+            DOTween.KillAll();
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
+        }
+    }
+}
