@@ -43,8 +43,15 @@ namespace Survival.Tests
         /// </summary>
         public GameObject Spawn(params Type[] components)
         {
-            var go = new GameObject("Spawned", components);
+            var go = new GameObject("Spawned");
+            go.SetActive(false);
+            foreach (var component in components)
+            {
+                go.AddComponent(component);
+            }
+
             ProjectContext.Instance.Container.InjectGameObject(go);
+            go.SetActive(true);
             return go;
         }
 

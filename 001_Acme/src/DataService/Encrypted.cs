@@ -220,12 +220,10 @@ namespace Acme.DataService
                 D.Log("Base Load: Key: ", Key, "Value:", _service.GetString(Key));
                 var keyValue = FromBase(_service.GetString(Key));
                 var encValue = Evaluate(_decryptor, keyValue);
-                
-                Decr(encValue);
-                
-                encValue = Evaluate(_decryptor, keyValue);
-                
-                Decr(encValue);
+                var db = JsonUtility.FromJson<Dictionary>(Encoding.UTF8.GetString(encValue));
+
+                for (int i = 0, ni = db.Keys.Count; i < ni; i++)
+                    _db[db.Keys[i]] = FromBase(db.Values[i]);
             }
             catch (Exception exception)
             {

@@ -189,7 +189,7 @@ namespace Acme.Market
             {
                 if (marketUid.PlatformUid == purchaseProductId)
                 {
-                    _onCompleteGoods.Invoke(marketUid);
+                    _onCompleteGoods?.Invoke(marketUid);
                     _awaitGoods.Remove(marketUid);
                     
                     SendAnalytics(marketUid, args);
@@ -205,7 +205,7 @@ namespace Acme.Market
             {
                 if (marketUid.PlatformUid == purchaseProductId)
                 {
-                    _onCompleteSubscribtion.Invoke(marketUid);
+                    _onCompleteSubscribtion?.Invoke(marketUid);
                     _awaitSubscribtions.Remove(marketUid);
                     
                     SendAnalytics(marketUid, args);
@@ -220,7 +220,7 @@ namespace Acme.Market
 
             if (predicateUid != null)
             {
-                _onCompleteGoods.Invoke(predicateUid);
+                _onCompleteGoods?.Invoke(predicateUid);
                 SendAnalytics(predicateUid, args);
                 _onReturn?.Invoke();
                 return PurchaseProcessingResult.Complete;
@@ -234,10 +234,6 @@ namespace Acme.Market
         
         private void SendAnalytics(MarketUid uid, PurchaseEventArgs args)
         {
-            var goods = _goods.Get(uid.Uid);
-            
-            var jsontext = $"{{\"name\":\"{goods.Uid}\",\"item\":\"{uid.PlatformUid}\",\"quantity\":\"{goods.Reward[0].Amount}\",\"cost\":\"{args.purchasedProduct.metadata.localizedPrice.ToString(CultureInfo.InvariantCulture)}\"}}";
-
 
 			// AppsFlyerAnalytics
 			var dicattr = new Dictionary<string, object>

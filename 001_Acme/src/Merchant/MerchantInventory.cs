@@ -61,7 +61,7 @@ namespace Acme.Merchant
 			_dataService.SetInt(Uid(product), quantity + count);
 			_dataService.Save();
 
-			Announce(product, quantity);
+			Announce(product, quantity + count);
 		}
 		
 		public bool Take(Product product, int quantity)

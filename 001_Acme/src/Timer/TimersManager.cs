@@ -94,6 +94,7 @@ namespace Acme.Timer
         {
             var timer = _entries.SingleOrDefault(x => x.Uid == uid);
             timer.LastTime = (long)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
+            CurrentTime = ServerTime + (long)Time.realtimeSinceStartup - LocalTime;
 
             if (isServerTime)
                 timer.LastServerTime = timer.LastTime = CurrentTime - startDelay;
