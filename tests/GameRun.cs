@@ -65,6 +65,7 @@ namespace Survival.Tests
             StandIn.Reset();
             AndroidJavaObject.Device = null;
             Application.platform = RuntimePlatform.LinuxPlayer;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             StandInStore.Reset();
             DOTween.KillAll();
             if (Directory.Exists(DataPath))

@@ -25,5 +25,39 @@ namespace Survival.Tests.Acme
                 Assert.Equal("Уровень 5", game.Resolve<LocalizationManager>().GetText("hud.level", 5));
             }
         }
+
+        [Fact]
+        public void TextMeshLabelRefreshesWithoutAUiTextOnIt()
+        {
+            using (var game = new GameRun())
+            {
+                var label = game.Spawn(typeof(TextMesh), typeof(TextLocalization), typeof(TextMeshLocalization));
+                label.GetComponent<TextLocalization>().Set("menu", "settings");
+                GameRun.Frames(3);
+                Assert.Equal("Settings", label.GetComponent<TextMesh>().text);
+                Assert.Equal(0, StandIn.ErrorsLogged);
+            }
+        }
+
+        [Theory]
+        [InlineData(SystemLanguage.Russian, Language.Russian)]
+        [InlineData(SystemLanguage.Ukrainian, Language.Russian)]
+        [InlineData(SystemLanguage.English, Language.English)]
+        public void LanguageStartsFromTheDeviceAndStepsThroughTheAvailableOnes(SystemLanguage device, Language expected)
+        {
+            Application.systemLanguage = device;
+            using (var game = new GameRun())
+            {
+                var language = game.Resolve<ILocalizationLanguage>();
+                Assert.Equal(expected, language.CurrentLanguage);
+                language.NextLanguage();
+                language.NextLanguage();
+                Assert.Equal(expected, language.CurrentLanguage);
+                language.PreviousLanguage();
+                Assert.NotEqual(expected, language.CurrentLanguage);
+            }
+
+            Application.systemLanguage = SystemLanguage.English;
+        }
     }
 }

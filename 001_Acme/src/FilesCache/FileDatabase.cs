@@ -221,11 +221,11 @@ namespace Acme.FilesCache {
         }
 
         private static byte Q(byte a, char b, char c) {
-            return (byte) (((a ^ b) + c) % 255);
+            return (byte) ((a ^ b) + c);
         }
 
         private static byte P(byte a, char b, char c) {
-            return (byte) ((a - c) % 255 ^ b);
+            return (byte) ((a - c) ^ b);
         }
     }
 }

@@ -59,6 +59,9 @@ namespace Acme.FilesCache {
                 }
                 
                 if (string.IsNullOrEmpty(downloader.error)) {
+                    // A new version takes the place of the one cached before it.
+                    var old = FileDatabase.Cached(_item.Url);
+                    if (old != null && old != _item) FileDatabase.Delete(old);
                     FileDatabase.Save(_item, downloader.bytes);
                     Data = downloader.bytes;
                     _isDone = true;

@@ -16,10 +16,15 @@ namespace Acme.Localization.Components
     {
         /// <summary>
         /// Each frame, swaps three exact label texts for fixed replacements and leaves any other
-        /// text alone. Needs a Text on this object, or GetComponent returns null and this throws.
+        /// text alone. Labels without a Text are left alone.
         /// </summary>
         public void Update()
         {
+            if (base.gameObject.GetComponent<Text>() == null)
+            {
+                return;
+            }
+
             if (base.gameObject.GetComponent<Text>().text == "自由")
             {
                 
