@@ -58,6 +58,8 @@ namespace UnityEngine
         public Transform transform => _transform;
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
+        /// <summary>The engine's old name for activeSelf; setting it calls SetActive.</summary>
+        public bool active { get => _activeSelf; set => SetActive(value); }
         public bool activeInHierarchy => !_destroyed && _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
         public int layer { get; set; }
         public string tag { get => _tag; set => _tag = string.IsNullOrEmpty(value) ? "Untagged" : value; }

@@ -376,6 +376,25 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
+        // A copy of the array, as in the engine; the first access instances the materials as material does.
+        public Material[] materials
+        {
+            get
+            {
+                if (!_instanced)
+                {
+                    _instanced = true;
+                    m_Materials = m_Materials.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+                }
+                return (Material[])m_Materials.Clone();
+            }
+            set
+            {
+                _instanced = true;
+                m_Materials = value == null ? new Material[0] : (Material[])value.Clone();
+            }
+        }
+
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         protected Bounds WorldBounds(Bounds local)

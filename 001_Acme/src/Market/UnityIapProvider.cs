@@ -151,7 +151,7 @@ namespace Acme.Market
             if (product == null || !product.hasReceipt)
                 return null;
 
-            return new SubscriptionManager(product, null).getSubscriptionInfo();
+            return new UnityEngine.Purchasing.SubscriptionManager(product, null).getSubscriptionInfo();
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using BzKovSoft.ObjectSlicer;
 using DamageSystem.Interfaces;
 using Statistics.Signals;
 using Survival.Ai.Enemy;

@@ -1,4 +1,3 @@
-using BzKovSoft.ObjectSlicer;
 using DamageSystem.Interfaces;
 using DG.Tweening;
 using DropContainers;
@@ -8,7 +7,6 @@ using Markers.Signals;
 using System;
 using Survival.Ai.Enemy.Models;
 using Survival.Views;
-using Survival.Views.Mining;
 using UnityEngine;
 using Zenject;
 

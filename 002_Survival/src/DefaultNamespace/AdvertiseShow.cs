@@ -9,7 +9,6 @@ using Advertising;
 using Advertising.Enums;
 using Other;
 using Spreadsheets.Stepables;
-using Survival.Widgets.Global.SlidingLeftPanel.State;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -31,7 +30,7 @@ namespace DefaultNamespace
         private readonly AnalyticsManager _analyticsManager;
         private readonly AnalyticsRaft _analyticsRaft;
         private readonly Transitions _transitions;
-        private readonly Survival.Signals.TestAdvSwitch _advSwitch;
+        private readonly global::Survival.Signals.TestAdvSwitch _advSwitch;
         private readonly Acme.Cloud.DataService.Interfaces.IDataService _dataService;
         private readonly Pause _pause;
         private readonly AudioMixer _audioMixer;
@@ -56,7 +55,7 @@ namespace DefaultNamespace
 
         public AdvertiseShow(AdvertiseSplash splash, AdvertiseManager advertise,
             AnalyticsManager analyticsManager, AnalyticsRaft analyticsRaft, Transitions transition,
-     Survival.Signals.TestAdvSwitch advSwitch, IDataService dataService, Pause pause, AudioMixer audioMixer, Loading loading)
+     global::Survival.Signals.TestAdvSwitch advSwitch, IDataService dataService, Pause pause, AudioMixer audioMixer, Loading loading)
         {
             // The static field points at the most recently constructed instance.
             instance = this;

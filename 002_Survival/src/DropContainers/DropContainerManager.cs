@@ -132,7 +132,7 @@ namespace DropContainers
             // 2.25 is 1.5 squared. A crate more than 1.5 units away makes the player walk to
             // within 1.5 first, and ShowOpening runs as the callback.
             if (sqrDistToOpen > 2.25f) 
-                _autoMove.Fire(_forOpen.transform, distance: 1.5f, delay: 0.2f, ShowOpening);
+                _autoMove.Fire(_forOpen.transform, 1.5f, 0.2f, ShowOpening);
             else 
                 ShowOpening();
         }

@@ -8,10 +8,27 @@ namespace ModestTree
 {
     public static class LinqExtensions
     {
+        /// <summary>Returns the key's value and removes the entry; throws when the key is absent.</summary>
+        public static TValue GetValueAndRemove<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            TValue value = dictionary[key];
+            dictionary.Remove(key);
+            return value;
+        }
+
         /// <summary>True when the sequence has no element (a string counts its characters); null throws.</summary>
         public static bool IsEmpty<T>(this IEnumerable<T> enumerable)
         {
             return !enumerable.Any();
+        }
+
+        /// <summary>Runs the action on each element in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> enumerable, Action<T> action)
+        {
+            foreach (var item in enumerable)
+            {
+                action(item);
+            }
         }
     }
 

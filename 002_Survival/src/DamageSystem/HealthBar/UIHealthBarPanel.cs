@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Survival.Views.Mining;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ModernShop.Cells;
-using ModernShop.Other;
+using DefaultNamespace.ModernShop.Other;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using Other.UISupport;
 using Survival.Views.HintStatus;
-using Things.Factories;
+using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
 using System;
 using Acme.Gui;
-using Acme.Gui.Behaviours;
-using Acme.Gui.Models;
 using DefaultNamespace.TimeOffers;
 using Survival.Widgets.UI.Button;
 using TMPro;

@@ -115,7 +115,7 @@ namespace DefaultNamespace.TimeOffers
                     // The window closes before buying; a completed purchase ends the offer.
                     _modernShop.Buy(offer.ShopUid,()=>EndTimeOffer(offer));
                 });
-            window.Show();
+            window.Show(null);
         }
 
         private void SetIslandQuestComplete(string uid)
@@ -131,7 +131,7 @@ namespace DefaultNamespace.TimeOffers
         {
             SetIslandQuestComplete(window.Offer.ShopUid);
             window.Unlisten();
-            window.Hide();
+            window.Hide(null);
             UnityEngine.Object.Destroy(window.gameObject);
         }
 

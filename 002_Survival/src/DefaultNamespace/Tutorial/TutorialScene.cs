@@ -10,7 +10,6 @@ using InteractableInterface.Signals;
 using Survival.GlobalMap;
 using Survival.Islands;
 using Markers;
-using Stores.Sounds;
 using Things.Models;
 using UnityEngine;
 using Zenject;
@@ -195,7 +194,7 @@ namespace DefaultNamespace.Tutorial
         {
 	        var station = FindObjectsOfType<UIStationComponent>().FirstOrDefault(x => x.Station == "FishNet");
 	        if (station == null) return;
-	        _playerLookAt.Fire(station.transform.position);
+	        _playerLookAt.Fire(station.transform.position, 0.8f);
         }
 
         public void OnTutorial5_2()
@@ -203,7 +202,7 @@ namespace DefaultNamespace.Tutorial
 	        var station = FindObjectsOfType<UIStationComponent>().FirstOrDefault(x => x.Station == "RainCatcher");
 	        if (station == null) return;
 	        // Raised 0.8 units so the camera aims above the station's base.
-	        _playerLookAt.Fire(station.transform.position+Vector3.up*.8f);
+	        _playerLookAt.Fire(station.transform.position+Vector3.up*.8f, 0.8f);
 
         }
 

@@ -1,5 +1,4 @@
 using Acme.Analytics;
-using Acme.Cloud.DataService.DataStoreFactories;
 using Acme.Localization.Controllers;
 using Dialogs.Managers;
 using Dialogs.Signals;

@@ -3,14 +3,12 @@ using Acme.Gui.Interfaces;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 using Survival.Ai.Enemy.Interfaces;
-using Survival.Extensions;
 using Survival.Signals;
 using Survival.Views;
 using Adrvertise;
 using UnityEngine;
 using Zenject;
 using Survival;
-using Survival.Widgets.UI.Interfaces;
 using Survival.Windows;
 using InteractableInterface.Signals;
 

@@ -1,9 +1,7 @@
 using System;
-using Acme.Common.Debug;
 using Acme.Gui.Signals;
 using Acme.Helpers;
 using Acme.Localization.Controllers;
-using Global;
 using InteractableDescription.Abstracts;
 using InteractableDescription.Enums;
 using InteractableDescription.Test;

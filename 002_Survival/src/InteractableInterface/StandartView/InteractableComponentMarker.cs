@@ -1,6 +1,6 @@
 using System;
 using InteractableInterface.Interfaces;
-using InteractableInterface.Markers.Models;
+using Markers.Models;
 using InteractableInterface.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -8,8 +8,8 @@ using UnityEngine.EventSystems;
 namespace InteractableInterface.StandartView
 {
 	/// <summary>
-	/// Map marker element; its id comes from the attached marker, so ComponentUid throws until
-	/// SetComponentUid(Marker) is called.
+	/// Map marker element; its id comes from the attached marker, and is the uid set by
+	/// SetComponentUid(string) until SetComponentUid(Marker) is called.
 	/// </summary>
 	public class InteractableComponentMarker : MonoBehaviour, IInteractableComponent, IPointerClickHandler
 	{
@@ -21,7 +21,7 @@ namespace InteractableInterface.StandartView
 
 		private Marker _marker;
 
-        public string ComponentUid { get { return _marker.SupportUid; } }
+        public string ComponentUid { get { return _marker != null ? _marker.SupportUid : _uid; } }
 		public string Path { get; set; }
 		public bool IsCustomizedSelect {get { return true; } }
 		[HideInInspector] public InteractableViewType InteractableType;

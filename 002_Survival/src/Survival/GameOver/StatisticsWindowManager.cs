@@ -10,7 +10,6 @@ using Acme.Localization.Controllers;
 using Adrvertise;
 using LoadLevelManager;
 using Save.Models;
-using Stores;
 using Survival.Controllers;
 using Survival.Windows;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Acme.Localization.Components;
 using Acme.Localization.Controllers;
 using Acme.Localization.Interfaces;
 using Survival.Signals;
-using Survival.UI.View;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Button.Interfaces;
 using UnityEngine;

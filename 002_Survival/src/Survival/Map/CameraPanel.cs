@@ -9,12 +9,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Acme.Joys;
 using Acme.Gui.Abstractions;
-using Survival.Widgets.Tweens;
 using Acme.Localization.Controllers;
 using Survival.Widgets.UI.Controll;
-using SimpleTutor.Map;
 using Survival.Models;
-using SimpleTutor;
 
 
 namespace Survival.Map

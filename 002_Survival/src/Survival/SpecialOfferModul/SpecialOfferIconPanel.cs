@@ -1,6 +1,5 @@
 using System;
 using Acme.Gui.Abstractions;
-using DefaultNamespace.Quests.View;
 using JetBrains.Annotations;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

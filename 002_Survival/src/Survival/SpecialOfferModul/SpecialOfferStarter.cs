@@ -1,18 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Gui.Blackboards;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Adverste.Ads;
-using Adverste.Constants;
-using Adverste.Enum;
-using Adverste.Interfaces;
-using Adverste.Unity2D;
-using Adverste.Unity3D;
-using Adverste.Unity3DstateManager;
-using Adverste.Unity3Dstates;
 using Adrvertise;
 using Construct.Replace.Signals;
 using DefaultNamespace;
@@ -21,22 +12,14 @@ using Quests;
 using Quests.Signals;
 using Statistics;
 using Survival.Controllers;
-using Survival.Houses.Models;
-using Survival.Houses.Models.SellPoints;
-using Survival.Houses.Signals;
 using Survival.Islands.View;
-using Survival.Ui;
 using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels;
-using UI;
-using UI.Map;
 using UnityEngine;
 using Acme.Utils;
-using Acme.Utils.Settings;
 using Installers;
 using Save;
 using Survival.Islands.View.Windows.View;
-using Utils;
 
 namespace Survival.SpecialOfferModul
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Acme.Gui.Interfaces;
-using Survival.Dictionaries.Items;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using ToJ;

@@ -1,6 +1,7 @@
 using System;
 using Survival.Islands.Data;
 using UnityEngine;
+using Index = Survival.Islands.Data.Index;
 
 namespace Survival.GlobalMap.Data
 {

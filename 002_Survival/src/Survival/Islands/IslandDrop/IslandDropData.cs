@@ -3,6 +3,7 @@ using Survival.Islands.ResOnIsland;
 using Survival.Models;
 using UnityEngine;
 using UnityEngine.Serialization;
+using Model = Survival.Islands.ResOnIsland.Model;
 
 namespace Survival.Islands.IslandDrop
 {

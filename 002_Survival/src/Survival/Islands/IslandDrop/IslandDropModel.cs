@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Survival.Islands.ResOnIsland;
 using UnityEngine;
+using Model = Survival.Islands.ResOnIsland.Model;
 
 namespace Survival.Islands.IslandDrop
 {

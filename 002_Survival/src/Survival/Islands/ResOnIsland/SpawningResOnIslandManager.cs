@@ -3,7 +3,7 @@ using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Containers.Controllers;
 using Containers.Models;
-using DropContainers.Resource.DropContainers;
+using static DropContainers.Resource.DropContainers;
 using Markers.Models;
 using Markers.Signals;
 using Survival.Activities;
@@ -808,7 +808,7 @@ namespace Survival.Islands.ResOnIsland
 
             // Both callbacks credit the portion, so a buffered pickup counts just like an
             // immediate one.
-            var eventData = new InventoryObserver.Data
+            var eventData = new Controllers.InventoryObserver.Data
             {
                 Cells = new[] {cell}, 
                 BufferedAction = () => OnSpaceEnough(index), 

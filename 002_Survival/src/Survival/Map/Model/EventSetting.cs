@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Survival.Things.Models;
+using Things.Models;
 
 namespace Survival.Map.Model {
     [Serializable]

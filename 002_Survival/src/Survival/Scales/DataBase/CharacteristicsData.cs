@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Survival.Helpers;
 using Survival.Models;
 using UnityEngine;
+using Range = Survival.Helpers.Range;
 
 namespace Survival.Scales.DataBase
 {

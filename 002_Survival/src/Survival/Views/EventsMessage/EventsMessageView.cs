@@ -12,7 +12,7 @@ namespace Survival.Views.EventsMessage {
 	using DG.Tweening;
 	using LoadLevelManager.Signals;
 	using Acme.Localization.Signals;
-	using Other.UISupport;
+	using global::Other.UISupport;
 	using Save;
 	using Things.Models;
 

@@ -1,4 +1,3 @@
-using Survival.Views.UIView.Mb;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using UnityEngine;

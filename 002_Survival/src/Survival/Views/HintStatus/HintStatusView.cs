@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Acme.Services;
 using Survival.Views.HintStatus;
 using Survival.Views.UIView;
 using UnityEngine;

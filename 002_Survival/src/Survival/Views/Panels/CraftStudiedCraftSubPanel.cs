@@ -1,5 +1,4 @@
 using Acme.Helpers;
-using Acme.Widgets.UI.Items;
 using Containers.Controllers;
 using Save;
 using Survival.Widgets;

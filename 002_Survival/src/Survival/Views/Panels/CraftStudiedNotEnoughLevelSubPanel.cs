@@ -1,7 +1,5 @@
-using Acme.Widgets.UI.Items;
 using Containers.Controllers;
 using Save;
-using Survival.Views.Messenger;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using System;

@@ -1,9 +1,5 @@
-using Acme.Extensions;
-using Acme.Gui.Widgets.Buttons;
 using Acme.Helpers;
 using Acme.Utils;
-using Acme.Widgets.UI.Items;
-using Acme.Widgets.UI.TextComponent;
 using Containers.Controllers;
 using System;
 using Survival.Widgets;

@@ -1,7 +1,5 @@
 using Acme.Helpers;
 using Acme.Utils;
-using Acme.Widgets.UI.Items;
-using Acme.Widgets.UI.TextComponent;
 using Containers.Controllers;
 using Save;
 using Survival.Widgets.UI.Button;

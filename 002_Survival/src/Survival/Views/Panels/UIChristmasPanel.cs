@@ -1,20 +1,14 @@
 using System;
 using Acme.Helpers;
 using Containers.Models;
-using Stores.Services;
 using Other.UISupport;
-using Survival.Services;
 using Things.Models;
 using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
 using Things.Enums;
 using Survival.Models;
-using Cysharp.Threading.Tasks;
 using Survival.Widgets;
-using Cysharp.Threading.Tasks.Linq;
-using Survival.Models.Providers;
-using Appodeal;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 

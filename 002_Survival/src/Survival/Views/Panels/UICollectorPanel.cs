@@ -4,8 +4,6 @@ using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
 using Survival.Models;
-using Survival.Models.Providers;
-using Survival.Services;
 using Survival.Widgets.UI.Button;
 
 namespace Survival.Views.Panels

@@ -2,16 +2,11 @@ using System;
 using Acme.Helpers;
 using UnityEngine;
 using UnityEngine.UI;
+using Survival.Widgets.UI.Button;
 using Things;
 using Things.Enums;
 using Things.Models;
-using Things.Models.Tags;
 using Zenject;
-using Things.Services;
-using Things.Services.Craft.Strategies;
-using Things.Services.Tags.Stations;
-using Things.Services.Tags.Things;
-using Containers.Managers;
 using Containers.Controllers;
 
 namespace Survival.Views.Panels

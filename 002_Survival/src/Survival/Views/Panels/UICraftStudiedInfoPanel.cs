@@ -4,14 +4,9 @@ using Acme.Helpers;
 using Things;
 using Things.Enums;
 using Things.Models;
-using Things.Models.Tags;
 using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
-using Things.Services;
-using Things.Services.Tags.Stations;
-using Things.Services.Tags.Things;
-using Containers.Managers;
 using Containers.Controllers;
 using DefaultNamespace.ModernShop.ShopInCraft;
 

@@ -1,13 +1,10 @@
 using System;
 using Acme.Gui.Abstractions;
 using Containers;
-using InteractableInterface.Parents;
-using Other.Helper;
 using Survival.Views.HintStatus;
 using Survival.Widgets;
 using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UI.Controll;
-using Survival.Widgets.UI.Information;
 using UnityEngine;
 using UnityEngine.UI;
 using Survival.Widgets.UI.Button;

@@ -1,13 +1,12 @@
 using System;
-using Acme.Gui.Abstractions.Layouts;
 using Containers;
-using InteractableInterface.Parents;
 using InteractableInterface.Signals;
 using Survival.Models;
 using Survival.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Zenject;
 
 namespace Survival.Views.Panels

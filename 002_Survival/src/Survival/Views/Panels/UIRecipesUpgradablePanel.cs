@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Localization.Controllers;
-using Acme.Services;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
 using Survival.Models;

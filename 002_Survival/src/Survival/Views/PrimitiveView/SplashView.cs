@@ -2,8 +2,8 @@ namespace Survival.Views.PrimitiveView
 {
 	using Acme.Helpers;
 	using DG.Tweening;
-	using Other;
-	using Other.UISupport;
+	using global::Other;
+	using global::Other.UISupport;
 	using UnityEngine;
 	using UnityEngine.UI;
 	using Models;

@@ -1,6 +1,6 @@
 namespace Survival.Views.PrimitiveView
 {
-	using Other.UISupport;
+	using global::Other.UISupport;
 	using UnityEngine;
 	using UnityEngine.UI;
 

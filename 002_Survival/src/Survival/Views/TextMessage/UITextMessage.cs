@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Acme.Extensions;
-using Acme.Gui.DeferredQueue;
 using Acme.Localization.Controllers;
 using Acme.Localization.Signals;
 using DG.Tweening;
 using Other.UISupport;
-using Survival.Controllers.Messages;
 using Survival.Signals;
-using Survival.Windows.Panels.Lives;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -1,6 +1,5 @@
 using System;
 using Acme.Gui.Abstractions;
-using Reward.Models;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

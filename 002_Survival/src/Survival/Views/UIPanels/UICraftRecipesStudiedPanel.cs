@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Acme.Localization.Controllers;
-using Acme.Localization.Models;
+using Acme.Gui.Abstractions;
 using Acme.Utils;
 using Construct.Controllers;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
 using Other;
-using Sound;
 using Survival.UIController;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;

@@ -6,8 +6,6 @@ using DefaultNamespace;
 using DropContainers.Panels;
 using Save;
 using Save.Models;
-using Save.Views;
-using Sound;
 using Survival.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;

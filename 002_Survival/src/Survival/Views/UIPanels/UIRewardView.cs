@@ -1,7 +1,6 @@
 using System;
 using Acme.Gui.Abstractions;
 using DG.Tweening;
-using Reward.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using UnityEngine;

@@ -1,16 +1,10 @@
-using Acme.Extensions;
 using Acme.Helpers;
-using Acme.Services.Log;
 using Acme.Utils;
-using Acme.Widgets.UI.Items;
 using Containers.Controllers;
 using Other.UISupport;
 using Save;
-using Save.Transient.Data;
-using Survival.Items.Domains;
 using Survival.Models;
 using Survival.Scales.DataBase;
-using Survival.Settings.Models.Stations;
 using Survival.Views.HintStatus;
 using Survival.Views.Panels;
 using Survival.Widgets;

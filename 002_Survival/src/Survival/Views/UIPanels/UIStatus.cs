@@ -1,7 +1,3 @@
-using Acme.Extensions;
-using Acme.Gui.Widgets;
-using Acme.Gui.Widgets.Buttons;
-using Acme.Services.Log;
 using Other.UISupport;
 using Survival.Models;
 using UnityEngine;

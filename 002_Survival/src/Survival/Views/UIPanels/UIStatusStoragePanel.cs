@@ -1,12 +1,10 @@
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
-using Acme.Widgets.UI.Views;
 using Containers.Controllers;
 using Other.UISupport;
 using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels.NewStations;
 using Things.Models;
-using Things.Serializable;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using Survival.Widgets;
-using Things.Configs.Items;
 using Things.Models;
 
 using Zenject;

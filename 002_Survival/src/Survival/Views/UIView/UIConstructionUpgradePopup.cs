@@ -44,8 +44,8 @@ namespace Survival.Views.UIView
         public void Show(string currentIcon, string nextIcon, 
             List<Item> items, List<int> counts, List<int> currents, string text)
         {
-            Other.UISupport.UISupport.SetSprite(_currentLevel, currentIcon);
-            Other.UISupport.UISupport.SetSprite(_nextLevel, nextIcon);
+            global::Other.UISupport.UISupport.SetSprite(_currentLevel, currentIcon);
+            global::Other.UISupport.UISupport.SetSprite(_nextLevel, nextIcon);
             _header.text = text.ToUpper();
 
             // Every slot is hidden first so slots left from a longer earlier list do not stay

@@ -5,7 +5,6 @@ using Containers.Models;
 using InteractableDescription.Views;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
-using Things.Configs.Items;
 using UnityEngine;
 using Zenject;
 using Other.UISupport;

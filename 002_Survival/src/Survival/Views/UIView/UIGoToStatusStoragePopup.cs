@@ -1,8 +1,6 @@
 using System;
 using DG.Tweening;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
-using Survival.Widgets.UI.Text;
 using UnityEngine;
 using UnityEngine.UI;
 

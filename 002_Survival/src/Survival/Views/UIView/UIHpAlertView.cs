@@ -2,7 +2,6 @@ using System;
 using Acme.Gui.Abstractions;
 using DG.Tweening;
 using Survival.Signals;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Acme.Helpers;
 using DG.Tweening;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

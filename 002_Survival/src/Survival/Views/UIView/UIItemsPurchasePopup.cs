@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

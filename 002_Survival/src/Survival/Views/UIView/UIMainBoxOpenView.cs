@@ -1,9 +1,7 @@
 using Acme.Helpers;
 using System;
-using Survival.Windows.Windows.Upgrades.Views;
 using System.Collections.Generic;
 using Acme.Gui.Abstractions;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using System;
-using Survival.Utils.Inspector;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using Acme.Helpers;
 using DG.Tweening;
-using Sound;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;

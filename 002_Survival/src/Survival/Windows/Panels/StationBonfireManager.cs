@@ -4,6 +4,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
+using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using DefaultNamespace;
@@ -204,7 +205,7 @@ namespace Survival.Windows.Panels
         /// </summary>
         private void OnEnoughOnBuy(Result result)
         {
-            if (result != Result.OK) return;
+            if (result != Result.Success) return;
 
             _cellConditions[_index].Value = 1;
 

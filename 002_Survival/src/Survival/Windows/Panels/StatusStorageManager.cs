@@ -121,7 +121,7 @@ namespace Survival.Windows.Panels
         /// </summary>
         private void OnVideoHealthCompleted(Result result)
         {
-            if (result != Result.Completed) return;
+            if (result != Result.Success) return;
             IStatus healthStatus = _playerStatus.Health;
             // int.MaxValue as the amount asks for an unbounded raise, with the regenerate value
             // passed alongside it.

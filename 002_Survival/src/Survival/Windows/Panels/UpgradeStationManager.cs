@@ -12,12 +12,10 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using Survival.Widgets;
-using Survival.Interfaces;
 using Acme.Helpers;
-using Acme.Sounds;
 using Survival.Signals;
 using Adrvertise;
-using Adrvertise.Canopy;
+using Things.Models;
 
 namespace Survival.Windows.Panels
 {

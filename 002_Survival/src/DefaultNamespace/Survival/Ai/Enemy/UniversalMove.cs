@@ -1,6 +1,5 @@
 using System;
 using Construct.Model;
-using DefaultNamespace.NativeExtensions;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
 using UnityEngine;
 

@@ -13,6 +13,7 @@ using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;
+using Index = Survival.Islands.Data.Index;
 
 namespace Survival.GlobalMap.MapView.MapComplex
 {

@@ -7,6 +7,7 @@ using Survival.GlobalMap.MapView.MapGenerator;
 using Survival.Islands.Data;
 using Other;
 using UnityEngine;
+using Index = Survival.Islands.Data.Index;
 
 namespace Survival.GlobalMap.MapView.MapWindowView {
     /// <summary>

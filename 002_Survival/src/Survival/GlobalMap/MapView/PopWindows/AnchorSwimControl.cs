@@ -76,7 +76,7 @@ namespace Survival.GlobalMap.MapView.PopWindows {
         private void OnSuccessVideo( Result result ) {
             // The boost is granted only for a fully finished video. Skipped or failed videos give
             // nothing.
-            if(result != Result.Finished) {
+            if(result != Result.Success) {
                 return;
             }
 

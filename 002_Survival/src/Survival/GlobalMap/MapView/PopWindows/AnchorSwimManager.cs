@@ -84,7 +84,7 @@ namespace Survival.GlobalMap.MapView.PopWindows {
             // A single ChangesData is reused. Its value is switched from the food cost to the
             // water cost between the two calls, so the hunger change must be applied before Value
             // is overwritten.
-            ChangesData changesData = new ChangesData(DataBase.EffectType.increment, 0, -requirement.Food, string.Empty);
+            ChangesData changesData = new ChangesData(Survival.Scales.DataBase.EffectType.increment, 0, -requirement.Food, string.Empty);
             _characteristicsManager.Change(_playerStatus.Hunger.Uid, changesData);
             changesData.Value = -requirement.Water;
             _characteristicsManager.Change(_playerStatus.Thirst.Uid, changesData);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DropContainers.Resource.DropContainers;
+using static DropContainers.Resource.DropContainers;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
-using DefaultNamespace.Survival.Ai.Vehicles;
+using Survival.Ai.Vehicles;
 using DG.Tweening;
 using Survival.Ai.Enemy;
 using Survival.Signals;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier;
 using Survival.Ai.Enemy.Interfaces;
-using Survival.Ai.Vehicles.VehiclesSpawingManager;
+using static Survival.Ai.Vehicles.VehiclesSpawingManager;
 using UnityEngine;
 using Zenject;
 

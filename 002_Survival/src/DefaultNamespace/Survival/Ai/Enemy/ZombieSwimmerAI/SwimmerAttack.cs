@@ -252,6 +252,13 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         {
             _uid = uid;
         }
+
+        /// <summary>
+        /// The swimmer's animations are played by its SwimmerMove, as with CommandoAttack.
+        /// </summary>
+        public void StartAnimation(string uid, System.Action endAnimation = null)
+        {
+        }
         
         private bool CheckPlayerNear()
         {

@@ -5,7 +5,6 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
-using Survival.Data.Crafting;
 using Survival.Islands.Data;
 using Survival.Islands.View.Windows.View;
 using Things.Models;

@@ -1,6 +1,6 @@
 using System;
 using Acme.Analytics;
-using Acme.Events;
+using Acme.Gui;
 using Acme.Localization.Controllers;
 using Acme.Utils;
 using Adrvertise;
@@ -14,12 +14,10 @@ using Survival.Controllers;
 using Survival.Islands.Data;
 using Survival.Scales;
 using Survival.Scales.DataBase;
-using Survival.Utils;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using EventType = Acme.Events.EventType;
 
 namespace Survival.Islands.View.Windows.View
 {
@@ -183,7 +181,7 @@ namespace Survival.Islands.View.Windows.View
 
         private void OnComleteVideo(Result result)
         {
-            if (result != Result.Ok)
+            if (result != Result.Success)
             {
                 return;
             }

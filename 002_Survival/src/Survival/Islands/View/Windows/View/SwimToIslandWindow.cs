@@ -1,5 +1,4 @@
 using System;
-using Acme.Events;
 using Acme.Localization.Controllers;
 using Acme.Utils;
 using Survival.Islands.Data;

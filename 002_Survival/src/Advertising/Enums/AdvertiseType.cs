@@ -1,0 +1,8 @@
+namespace Advertising.Enums
+{
+    public enum AdvertiseType
+    {
+        Interstitital,
+        Video
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using Advertising.Enums;
+
+namespace Advertising.Interfaces
+{
+    /// <summary>
+    /// A fullscreen ad (interstitial or video).
+    /// </summary>
+    public interface IAdvertiseProvider
+    {
+        void Show(Action<Result> onShowResult);
+        void Preload(Action<Result> onPreloadResult);
+        bool IsReady();
+        AdState GetState();
+    }
+}

@@ -1,0 +1,11 @@
+namespace InteractableInterface.Models
+{
+    /// <summary>
+    /// Shape of the highlight frame.
+    /// </summary>
+    public enum InteractableViewType
+    {
+        Square,
+        Circle
+    }
+}

@@ -1,0 +1,12 @@
+namespace Other
+{
+    /// <summary>
+    /// Items taken out of the belt when an old save is moved to the five-slot belt, by slot, so
+    /// they can be given back to the player; an empty slot holds null and 0.
+    /// </summary>
+    public static class AddItemAfterSetNewInterface
+    {
+        public static readonly string[] Item = new string[5];
+        public static readonly int[] Quantity = new int[5];
+    }
+}

@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Acme.Analytics;
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
+using Containers;
+using Containers.Controllers;
+using Containers.Models;
+using Statistics.Signals;
+using Survival.Components;
+using Survival.Models;
+using Survival.Signals;
+using Survival.Windows;
+using Things.Models;
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Controllers
+{
+    /// <summary>
+    /// Builds a StationInstance for every placed station (uid "&lt;station&gt;.&lt;section&gt;") from the
+    /// Stations asset, with storages "&lt;container&gt;.&lt;section&gt;" and entries kept by the
+    /// ContainersFactory, runs their production once a second and opens the station the player
+    /// chose: an upgradable station in its crafting window, any other in the backpack window with
+    /// the panel named after its kind.
+    /// </summary>
+    public class StationManager : IInitializable, ITickable, IDisposable
+    {
+        private const string Upgradable = "StationUpgradable";
+
+        private readonly Stations _stations;
+        private readonly ContainersFactory _containers;
+        private readonly AnalyticsManager _analytics;
+        private readonly CollectItems _collectItems;
+        private readonly StatisticsAdd _statisticsAdd;
+        private readonly ProcessesManager _processesManager;
+        private readonly AddItem _addItem;
+        private readonly OpenStation _openStation;
+        private readonly Transitions _transitions;
+
+        private readonly Dictionary<string, StationInstance> _instances = new Dictionary<string, StationInstance>();
+        private readonly Dictionary<string, UIStationComponent> _components = new Dictionary<string, UIStationComponent>();
+        private long _lastRefresh;
+
+        public StationManager(Stations stations, Items items, ContainersFactory containers, AnalyticsManager analytics,
+            CollectItems collectItems, StatisticsAdd statisticsAdd, ProcessesManager processesManager, AddItem addItem,
+            OpenStation openStation, Transitions transitions)
+        {
+            _stations = stations;
+            _containers = containers;
+            _analytics = analytics;
+            _collectItems = collectItems;
+            _statisticsAdd = statisticsAdd;
+            _processesManager = processesManager;
+            _addItem = addItem;
+            _openStation = openStation;
+            _transitions = transitions;
+            // Recipes and upgrades hold uids until they are joined to the items.
+            _stations.Inject(items);
+        }
+
+        /// <summary>The station the player opened last.</summary>
+        public StationInstance Current { get; private set; }
+
+        public void Initialize()
+        {
+            _openStation.Listen(OnOpenStation);
+        }
+
+        public void Dispose()
+        {
+            _openStation.Unlisten(OnOpenStation);
+        }
+
+        public void InitializeStation(UIStationComponent component)
+        {
+            _components[component.Uid] = component;
+            if (_instances.ContainsKey(component.Uid))
+            {
+                return;
+            }
+
+            var station = _stations.Find(component.Station);
+            if (station == null)
+            {
+                Debug.LogErrorFormat("[StationManager] no station \"{0}\" in Stations", component.Station);
+                return;
+            }
+
+            var section = Section(component.Uid);
+            var storages = (station.Containers ?? new Storage.Settings[0])
+                .Select(s => _containers.Container(new Storage.Settings {Uid = s.Uid + "." + section, Size = s.Size, Resizable = s.Resizable}))
+                .ToArray();
+            var entries = (station.Entries ?? new LongEntry[0])
+                .Select(e => _containers.Entry(component.Uid + "." + e.Key, e))
+                .ToArray();
+
+            var instance = new StationInstance(component.Uid, station, storages, entries, _analytics, _collectItems,
+                _statisticsAdd, _processesManager, _addItem);
+            _instances[component.Uid] = instance;
+            if (CanRefresh(instance))
+            {
+                instance.Refresh(Now());
+            }
+        }
+
+        public StationInstance FindInstance(string uid)
+        {
+            return _instances.TryGetValue(uid, out var instance) ? instance : null;
+        }
+
+        /// <summary>
+        /// The instances of one station kind, e.g. every "ChestNormal".
+        /// </summary>
+        public IEnumerable<StationInstance> FindStations(string station)
+        {
+            return _instances.Values.Where(x => x.Name == station);
+        }
+
+        /// <summary>
+        /// A moved station keeps its instance; only its scene object is taken anew.
+        /// </summary>
+        public void Replace(UIStationComponent component)
+        {
+            if (_instances.ContainsKey(component.Uid))
+            {
+                _components[component.Uid] = component;
+            }
+            else
+            {
+                InitializeStation(component);
+            }
+        }
+
+        public void Tick()
+        {
+            var now = Now();
+            if (now == _lastRefresh)
+            {
+                return;
+            }
+
+            _lastRefresh = now;
+            foreach (var instance in _instances.Values)
+            {
+                if (CanRefresh(instance))
+                {
+                    instance.Refresh(now);
+                }
+            }
+        }
+
+        private void OnOpenStation(UIStationComponent component)
+        {
+            if (!_instances.ContainsKey(component.Uid))
+            {
+                InitializeStation(component);
+            }
+
+            Current = FindInstance(component.Uid);
+            if (Current == null)
+            {
+                return;
+            }
+
+            if (Current.Kind == Upgradable)
+            {
+                _transitions.Craft.Fire(new CraftUpgradableManager.Data {StationUid = Current.Kind});
+            }
+            else
+            {
+                _transitions.Backpack.Fire(Current.Kind);
+            }
+        }
+
+        /// <summary>
+        /// Only producing stations with a shared "Timestamp" entry run on the clock; the bonfire
+        /// keeps a timestamp per cell and runs from its panel.
+        /// </summary>
+        private static bool CanRefresh(StationInstance instance)
+        {
+            return instance.Manufacture != null && instance.Data.Any(x => x.Key == "Timestamp");
+        }
+
+        private static string Section(string uid)
+        {
+            var dot = uid.IndexOf('.');
+            return dot < 0 ? uid : uid.Substring(dot + 1);
+        }
+
+        private static long Now()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+
+        public class Transitions
+        {
+            public readonly OpenSignal<BackpackManager, string> Backpack;
+            public readonly OpenSignal<CraftUpgradableManager, CraftUpgradableManager.Data> Craft;
+
+            public Transitions(WindowsController window)
+            {
+                Backpack = window.Window<BackpackManager, string>();
+                Craft = window.Window<CraftUpgradableManager, CraftUpgradableManager.Data>();
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Survival.Views;
+using Survival.Windows.Panels;
+
+namespace Survival.Windows
+{
+    /// <summary>
+    /// The backpack window: the inventory panel ("Inventory") in the main slot and the IBackpack
+    /// panel named by the value opened with (a station, a container) in the secondary slot.
+    /// </summary>
+    public class BackpackManager : AbstractWindowManager, IOpen<string>
+    {
+        private const string InventoryUid = "Inventory";
+
+        private readonly UIBackpackView _view;
+        private readonly List<IBackpack> _panels;
+        private readonly HealthManager _health;
+        private readonly OnBack _onBack;
+        private readonly List<IBackpack> _attached = new List<IBackpack>();
+        private string _secondary;
+
+        public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack) : base(view)
+        {
+            _view = view;
+            _panels = panels;
+            _health = health;
+            _onBack = onBack;
+        }
+
+        public void Open(string uid)
+        {
+            _secondary = uid;
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(_onBack.Fire);
+            _view.AttachTop(_health);
+
+            var main = _panels.FirstOrDefault(p => p.Uid == InventoryUid);
+            if (main != null)
+            {
+                _view.AttachMain(main);
+                _attached.Add(main);
+            }
+
+            var secondary = _panels.FirstOrDefault(p => p.Uid == _secondary && p.Uid != InventoryUid);
+            if (secondary != null)
+            {
+                _view.AttachSecondary(secondary);
+                _attached.Add(secondary);
+            }
+
+            _attached.ForEach(p => p.Listen());
+        }
+
+        public override void Unlisten()
+        {
+            foreach (var panel in _attached)
+            {
+                panel.Unlisten();
+                panel.Detach();
+            }
+
+            _attached.Clear();
+            _view.DettachTop(_health);
+            _health.Detach();
+            base.Unlisten();
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Survival.Views;
+using Survival.Windows.Panels;
+
+namespace Survival.Windows
+{
+    /// <summary>
+    /// The crafting window of an upgradable station: the ICrafting panel named after the station
+    /// goes to the recipes slot, the station upgrade panel ("UprgadeStation") to the info slot.
+    /// </summary>
+    public class CraftUpgradableManager : AbstractWindowManager, IOpen<CraftUpgradableManager.Data>
+    {
+        public class Data
+        {
+            public string StationUid;
+        }
+
+        private const string UpgradeUid = "UprgadeStation";
+
+        private readonly UICraftUpgradableView _view;
+        private readonly List<ICrafting> _panels;
+        private readonly HealthManager _health;
+        private readonly OnBack _onBack;
+        private readonly List<ICrafting> _attached = new List<ICrafting>();
+        private string _station;
+
+        public CraftUpgradableManager(UICraftUpgradableView view, List<ICrafting> panels, HealthManager health, OnBack onBack) : base(view)
+        {
+            _view = view;
+            _panels = panels;
+            _health = health;
+            _onBack = onBack;
+        }
+
+        public void Open(Data value)
+        {
+            _station = value.StationUid;
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(_onBack.Fire);
+            _view.AttachTop(_health);
+
+            var recipes = _panels.FirstOrDefault(p => p.Uid == _station);
+            if (recipes != null)
+            {
+                _view.AttachRecipes(recipes);
+                _attached.Add(recipes);
+            }
+
+            var upgrade = _panels.FirstOrDefault(p => p.Uid == UpgradeUid);
+            if (upgrade != null)
+            {
+                _view.AttachInfo(upgrade);
+                _attached.Add(upgrade);
+            }
+
+            _attached.ForEach(p => p.Listen());
+        }
+
+        public override void Unlisten()
+        {
+            foreach (var panel in _attached)
+            {
+                panel.Unlisten();
+                panel.Detach();
+            }
+
+            _attached.Clear();
+            _health.Detach();
+            base.Unlisten();
+        }
+    }
+}
