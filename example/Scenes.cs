@@ -1,3 +1,4 @@
+using Acme.Gui;
 using Acme.Joys;
 using Acme.Localization;
 using Acme.Market;
@@ -10,6 +11,7 @@ using Acme.Timer;
 using Installers;
 using StandIns.TimeServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Zenject;
 
 namespace Example
@@ -39,10 +41,10 @@ namespace Example
 
             StandIn.Hosts[TimeHost] = _timeServer.Address;
             StandIn.RegisterResource("ProjectContext", ProjectContextPrefab());
-            foreach (var name in Names)
-            {
-                StandIn.RegisterScene(name, BuildScene);
-            }
+            StandIn.RegisterScene("Splash", SplashScene.Build);
+            StandIn.RegisterScene("Map", MapScene.Build);
+            StandIn.RegisterScene("Game", GameScene.Build);
+            StandIn.RegisterScene("GameOver", GameOverScene.Build);
         }
 
         private static GameObject ProjectContextPrefab()
@@ -80,12 +82,20 @@ namespace Example
         }
 
         /// <summary>
-        /// A scene holds its SceneContext; the scenes' own installers join it as the game's parts
-        /// come into the build.
+        /// What every scene holds: its SceneContext with the scene's installer, and the HUD the
+        /// window factories build under (UIHudController with its canvas scaler and the parent of
+        /// the controllers, UIHudInterface).
         /// </summary>
-        private static void BuildScene()
+        public static T NewScene<T>() where T : MonoInstaller
         {
-            new GameObject("SceneContext").AddComponent<SceneContext>();
+            var hud = new GameObject("UIHudController", typeof(RectTransform), typeof(CanvasScaler), typeof(UIHudController));
+            new GameObject("Controllers", typeof(RectTransform)).transform.SetParent(hud.transform, false);
+            new GameObject("UIHudInterface", typeof(RectTransform), typeof(UIHudInterface));
+
+            var context = new GameObject("SceneContext").AddComponent<SceneContext>();
+            var installer = context.gameObject.AddComponent<T>();
+            context.Installers = new MonoInstaller[] {installer};
+            return installer;
         }
     }
 }

@@ -1,0 +1,17 @@
+namespace Installers
+{
+    public partial class GameInstaller
+    {
+        private void CoreManagers()
+        {
+        }
+
+        private void CoreWindows()
+        {
+        }
+
+        private void CoreOthers()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Installers
+{
+    public partial class GameInstaller
+    {
+        private void RestManagers()
+        {
+        }
+
+        private void RestWindows()
+        {
+        }
+
+        private void RestOthers()
+        {
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using Zenject;
+
+namespace Installers
+{
+    /// <summary>
+    /// The game's signals that live with a scene: every scene installer declares them in its own
+    /// context. The project context declares the framework's and the statistics signals; the
+    /// tree's own part installers (dialogs, descriptions, free coins) declare theirs.
+    /// </summary>
+    public static class SceneSignals
+    {
+        public static void Declare(DiContainer container)
+        {
+            container.DeclareSignal<global::Construct.Model.FindConstructionPlace>();
+            container.DeclareSignal<global::DropContainers.OnPickupDropContainer>();
+            container.DeclareSignal<global::Dublons.Signals.DublonSubtract>();
+            container.DeclareSignal<global::Installers.ConstructionCreate>();
+            container.DeclareSignal<global::Installers.ConstructionDestroy>();
+            container.DeclareSignal<global::Installers.DestroyDropContainer>();
+            container.DeclareSignal<global::Installers.EndGameTimer>();
+            container.DeclareSignal<global::InteractableInterface.Signals.RegisterInteractable>();
+            container.DeclareSignal<global::InteractableInterface.Signals.UnregisterInteractable>();
+            container.DeclareSignal<global::InteractableInterface.Signals.UpdateInterfaceTree>();
+            container.DeclareSignal<global::ItemsPurchase.Signals.TryRemoveItems>();
+            container.DeclareSignal<global::ItemsPurchase.Signals.TryRemoveStatus>();
+            container.DeclareSignal<global::Markers.Signals.ListenMarker>();
+            container.DeclareSignal<global::Markers.Signals.UnlistenMarker>();
+            container.DeclareSignal<global::Quests.Signals.QuestAwake>();
+            container.DeclareSignal<global::Quests.Signals.QuestChange>();
+            container.DeclareSignal<global::Quests.Signals.QuestDone>();
+            container.DeclareSignal<global::Quests.Signals.QuestFinish>();
+            container.DeclareSignal<global::Quests.Signals.QuestStart>();
+            container.DeclareSignal<global::Quests.Signals.QuestStepStart>();
+            container.DeclareSignal<global::Stories.Signals.StoriesSignals.Story>();
+            container.DeclareSignal<global::Survival.GlobalMap.StartSwim>();
+            container.DeclareSignal<global::Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>();
+            container.DeclareSignal<global::Survival.Map.MapSignals.LookAt>();
+            container.DeclareSignal<global::Survival.Map.MapSignals.Misclick>();
+            container.DeclareSignal<global::Survival.Map.MapSignals.ZoomIn>();
+            container.DeclareSignal<global::Survival.Signals.AddBufferedItem>();
+            container.DeclareSignal<global::Survival.Signals.AddExpirience>();
+            container.DeclareSignal<global::Survival.Signals.AddItem>();
+            container.DeclareSignal<global::Survival.Signals.AddItemAndEvent>();
+            container.DeclareSignal<global::Survival.Signals.AddItemGroup>();
+            container.DeclareSignal<global::Survival.Signals.AddItemInsensibly>();
+            container.DeclareSignal<global::Survival.Signals.AddItemMessage>();
+            container.DeclareSignal<global::Survival.Signals.AddMessage>();
+            container.DeclareSignal<global::Survival.Signals.AddPurchasedItems>();
+            container.DeclareSignal<global::Survival.Signals.AddSpecialItem>();
+            container.DeclareSignal<global::Survival.Signals.AutoMove>();
+            container.DeclareSignal<global::Survival.Signals.BackpackClose>();
+            container.DeclareSignal<global::Survival.Signals.BuildingsChange>();
+            container.DeclareSignal<global::Survival.Signals.CharacteristicChanged>();
+            container.DeclareSignal<global::Survival.Signals.CollectItems>();
+            container.DeclareSignal<global::Survival.Signals.Consume>();
+            container.DeclareSignal<global::Survival.Signals.CraftBuilding>();
+            container.DeclareSignal<global::Survival.Signals.Damage>();
+            container.DeclareSignal<global::Survival.Signals.DamageOnZombieRaft>();
+            container.DeclareSignal<global::Survival.Signals.DamageWithPosition>();
+            container.DeclareSignal<global::Survival.Signals.Die>();
+            container.DeclareSignal<global::Survival.Signals.DoPickup>();
+            container.DeclareSignal<global::Survival.Signals.EffectDamage>();
+            container.DeclareSignal<global::Survival.Signals.EnemyActionDone>();
+            container.DeclareSignal<global::Survival.Signals.EnemyCreate>();
+            container.DeclareSignal<global::Survival.Signals.EnemyDestroy>();
+            container.DeclareSignal<global::Survival.Signals.EventMessage>();
+            container.DeclareSignal<global::Survival.Signals.GetPickable>();
+            container.DeclareSignal<global::Survival.Signals.HideBeltBar>();
+            container.DeclareSignal<global::Survival.Signals.HideMessage>();
+            container.DeclareSignal<global::Survival.Signals.HideStatus>();
+            container.DeclareSignal<global::Survival.Signals.InventoryNext>();
+            container.DeclareSignal<global::Survival.Signals.ItemCrafted>();
+            container.DeclareSignal<global::Survival.Signals.LockInput>();
+            container.DeclareSignal<global::Survival.Signals.LongrangeHit>();
+            container.DeclareSignal<global::Survival.Signals.LowStatusSignal>();
+            container.DeclareSignal<global::Survival.Signals.OnInterfaceInitialized>();
+            container.DeclareSignal<global::Survival.Signals.OpenDropContainer>();
+            container.DeclareSignal<global::Survival.Signals.OpenStation>();
+            container.DeclareSignal<global::Survival.Signals.PlayerLookAt>();
+            container.DeclareSignal<global::Survival.Signals.PlayerOnIsland>();
+            container.DeclareSignal<global::Survival.Signals.PressButton>();
+            container.DeclareSignal<global::Survival.Signals.PutInBelt>();
+            container.DeclareSignal<global::Survival.Signals.PutInPlayer>();
+            container.DeclareSignal<global::Survival.Signals.RecipeSelect>();
+            container.DeclareSignal<global::Survival.Signals.RecipeStudyInProgress>();
+            container.DeclareSignal<global::Survival.Signals.RemoveItem>();
+            container.DeclareSignal<global::Survival.Signals.RemoveSpecialItem>();
+            container.DeclareSignal<global::Survival.Signals.RenewSpawnFloatingItems>();
+            container.DeclareSignal<global::Survival.Signals.ResetBuilding>();
+            container.DeclareSignal<global::Survival.Signals.ResourceCollected>();
+            container.DeclareSignal<global::Survival.Signals.ScreenMessage>();
+            container.DeclareSignal<global::Survival.Signals.ScreenStateChange>();
+            container.DeclareSignal<global::Survival.Signals.ShowMessage>();
+            container.DeclareSignal<global::Survival.Signals.ShowStatus>();
+            container.DeclareSignal<global::Survival.Signals.StationRecipeReset>();
+            container.DeclareSignal<global::Survival.Signals.StationRecipeSelect>();
+            container.DeclareSignal<global::Survival.Signals.Swimming>();
+            container.DeclareSignal<global::Survival.Signals.TestAdvSwitch>();
+            container.DeclareSignal<global::Survival.Signals.TestSpawnPickable>();
+            container.DeclareSignal<global::Survival.Signals.TimeHideMessage>();
+            container.DeclareSignal<global::Survival.Signals.TutorialDone>();
+            container.DeclareSignal<global::Survival.Signals.TutorialQuestStart>();
+            container.DeclareSignal<global::Survival.Signals.TutorialStepDone>();
+            container.DeclareSignal<global::Survival.Signals.VehicleArrivedToPoint>();
+            container.DeclareSignal<global::Survival.Signals.VehicleDestroy>();
+            container.DeclareSignal<global::Survival.Signals.VehicleManagement>();
+            container.DeclareSignal<global::Survival.Signals.VehiclePause>();
+        }
+    }
+}
