@@ -8,8 +8,13 @@ using Acme.NativeAdvertising.Installer;
 using Acme.Rewards.Enums;
 using Acme.Rewards.Models;
 using Acme.Timer;
+using DefaultNamespace;
 using Installers;
 using StandIns.TimeServer;
+using Survival.Drag;
+using Survival.MapEvents;
+using Survival.Models;
+using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -77,8 +82,37 @@ namespace Example
 
             var native = prefab.AddComponent<NativeInstaller>();
 
-            prefab.GetComponent<ProjectContext>().Installers = new MonoInstaller[] {project, localization, timers, native};
+            var context = prefab.GetComponent<ProjectContext>();
+            context.Installers = new MonoInstaller[] {project, localization, timers, native};
+            GameProject(prefab, project, context);
             return prefab;
+        }
+
+        /// <summary>
+        /// The game's part of the ProjectContext: the Loading cover and the ad splash (inactive
+        /// children of the context, kept across scenes), the save keys (SettingsPrefs, installed
+        /// before any scene is built) and the game data (items, backpack and map event settings).
+        /// </summary>
+        private static void GameProject(GameObject prefab, ProjectInstaller project, ProjectContext context)
+        {
+            var loading = Assets.Prefab<Loading>();
+            var cover = StandIn.CreatePrefab("Cover");
+            cover.transform.SetParent(loading.transform, false);
+            cover.SetActive(false);
+            Assets.Set(loading, "_cover", cover);
+            loading.transform.SetParent(prefab.transform, false);
+            Assets.Set(project, "_loading", loading);
+
+            var splash = Assets.Prefab<AdvertiseSplash>();
+            splash.gameObject.SetActive(false);
+            splash.transform.SetParent(prefab.transform, false);
+            Assets.Set(project, "_advertiseSplash", splash);
+
+            var data = ScriptableObject.CreateInstance<GameDataInstaller>();
+            Assets.Set(data, "_items", Assets.Survival<Items>("Items"));
+            Assets.Set(data, "_settings", Assets.Survival<ExtendableBackpackSettings>("ExtendableBackpackSettings"));
+            Assets.Set(data, "_eventsSetting", Assets.Survival<LocationEventsSetting>("LocationEventsSetting"));
+            context.ScriptableObjectInstallers = new ScriptableObjectInstaller[] {Assets.Survival<SettingsPrefs>("SettingsPrefs"), data};
         }
 
         /// <summary>

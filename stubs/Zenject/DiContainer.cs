@@ -269,7 +269,22 @@ namespace Zenject
             }
         }
 
-        private readonly List<Action> _deferred = new List<Action>();
+        [ThreadStatic]
+        private static List<Action> _deferredInjections;
+
+        private static List<Action> _deferred
+        {
+            get { return _deferredInjections ?? (_deferredInjections = new List<Action>()); }
+        }
+
+        /// <summary>
+        /// Stand-in only: the contracts bound in this container with no id and no condition, so
+        /// that a test can resolve every one of them.
+        /// </summary>
+        public IEnumerable<Type> AllContracts
+        {
+            get { return _bindings.Where(b => b.Id == null && b.Condition == null).SelectMany(b => b.Contracts).Distinct(); }
+        }
 
         /// <summary>Injects [Inject] fields, properties and methods of an existing object.</summary>
         public void Inject(object injectable)

@@ -293,10 +293,9 @@ namespace DropContainers
 
         private void CreateMarker(DropContainerComponent cont)
         {
-            // Tapping the marker opens the crate. Its key uses the component's instance ID while
-            // the stored key uses the GameObject's. Destroy and Replace look it up by GameObject
-            // ID.
-            Marker marker = new Marker("drops" + cont.GetInstanceID(), "icon_box", cont.transform.position + Vector3.up * 0.75f, 4f,
+            // Tapping the marker opens the crate. Its id and key use the GameObject's instance ID,
+            // as Destroy and Replace look it up by it.
+            Marker marker = new Marker("drops" + cont.gameObject.GetInstanceID(), "icon_box", cont.transform.position + Vector3.up * 0.75f, 4f,
                                                 Color.white, Color.white, false, true, false, () => Open(cont), false);
             _markers.Add("drops" + cont.gameObject.GetInstanceID(), marker);
             _listenMarker.Fire(marker);

@@ -1,17 +1,195 @@
+using Acme.Gui;
+using Dublons;
+using Dublons.Signals;
+using ItemsPurchase;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.Drawers;
+using Survival.Helpers;
+using Survival.Models;
+using Survival.PhotoMode.Camera;
+using Survival.Player3d;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Statuses;
+using Survival.Scales.UI;
+using Survival.Signals;
+using Survival.SpecialOfferModul;
+using Survival.UIController;
+using Survival.Views;
+using Survival.Views.HintStatus;
+using Survival.Views.Panels;
+using Survival.Views.UIPanels;
+using Survival.Views.UIView;
+using Survival.Weapon.Models;
+using Survival.Widgets;
+using Survival.Windows;
+using Survival.Windows.Panels;
+using System.Linq;
+using UnityEngine;
+
 namespace Installers
 {
+    /// <summary>
+    /// The core of the raft scene: stations and their panels, the player's characteristics and
+    /// effects, the HUD and its status bar, the backpack and crafting windows, the popups, dublons,
+    /// purchases of missing items, and the offers and ads around them.
+    /// </summary>
     public partial class GameInstaller
     {
+        [Header("Core")]
+        [SerializeField] private Stations _stations;
+        [SerializeField] private ArmsData _armsData;
+        [SerializeField] private StatusesSettings _statusesSettings;
+        [SerializeField] private HealthRegenerationSettings _healthRegeneration;
+        [SerializeField] private CharacteristicsData _characteristicsData;
+        [SerializeField] private EffectsData _effectsData;
+        [SerializeField] private ItemGenerator _itemGenerator;
+        [SerializeField] private ItemPrefabs _itemPrefabs;
+        [SerializeField] private Survival.Models.Pickables _pickables;
+        [SerializeField] private StartIngridients _startIngridients;
+        [SerializeField] private WeaponModels _weaponModels;
+        [Header("Core windows")]
+        [SerializeField] private UIStationBonfirePanel _bonfirePanel;
+        [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
+        [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
+        [SerializeField] private UIHudStatusBar _statusBar;
+        [SerializeField] private UIHudControlsPanel _controlsPanel;
+        [SerializeField] private UiEffectPanel _effectPanel;
+        [SerializeField] private SpecialOfferIconPanel _specialOfferIcon;
+        [SerializeField] private HintStatusView _hintStatus;
+        [SerializeField] private UIBackpackView _backpackView;
+        [SerializeField] private UICraftingView _craftingView;
+        [SerializeField] private UICraftUpgradableView _craftUpgradableView;
+        [SerializeField] private UIAlertPopup _alertPopup;
+        [SerializeField] private UIAlertAttentionPopup _alertAttentionPopup;
+        [SerializeField] private YesNoPopup _yesNoPopup;
+        [SerializeField] private UIItemsPurchasePopup _itemsPurchasePopup;
+        [SerializeField] private VideoOrDublonsPopup _videoOrDublonsPopup;
+        [SerializeField] private UIInfoWindowNoAdv _noAdvWindow;
+        [SerializeField] private UIUpdatesAnnounceView _updatesAnnounceView;
+        [SerializeField] private PauseWindowView _pauseWindow;
+        [SerializeField] private UIMainBoxOpenView _mainBoxOpenView;
+        [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
+        [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
+        [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+
         private void CoreManagers()
         {
+            Container.BindInterfacesAndSelfTo<StationManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ProcessesManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SelectionManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ActivityController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationBonfireManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationBonfireManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StatusStorageManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StatusStorageManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UpgradeStationManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UpgradeStationManager.Transitions>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<CharacteristicsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CharacteristicFabric>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CharacteristicSaveLoad>().AsSingle();
+            Container.Bind<PlayerStatus>().FromMethod(x => new PlayerStatus(_statusesSettings.Settings.Select(s => new Status(s)).ToList())).AsSingle();
+            Container.BindInterfacesAndSelfTo<EffectsManager>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<EffectFabric>().AsSingle();
+            Container.BindInterfacesAndSelfTo<EffectViewManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<EffectPanelManager>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<HudManager>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<NotEnoughSpacePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemsPurchasePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<VideoForDublonsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<VideoUnavailablePopup>().AsSingle();
+            Container.BindInterfacesAndSelfTo<NoAdvManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PauseManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SpecialOfferManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MainBoxOpenManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ArmyBoxOpenManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DublonChestOpenManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemsPurchaseManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SpecialOfferStarter>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<SpecialOfferStarter.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SpecialOfferIconManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InterstitialController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Leaderboard>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Nicknames>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RedMarkManager>().AsSingle();
         }
 
         private void CoreWindows()
         {
+            BindInterfaceWindow(_bonfirePanel);
+            BindInterfaceWindow(_statusStoragePanel);
+            BindInterfaceWindow(_upgradeStationPanel);
+            BindInterfaceWindow(_statusBar);
+            BindInterfaceWindow(_controlsPanel);
+            BindInterfaceWindow(_effectPanel);
+            BindInterfaceWindow(_specialOfferIcon);
+            BindInterfaceWindow(_hintStatus);
+            BindInterfaceWindow(_backpackView);
+            BindInterfaceWindow(_craftingView);
+            BindInterfaceWindow(_craftUpgradableView);
+            BindInterfaceWindow(_alertPopup);
+            BindInterfaceWindow(_alertAttentionPopup);
+            BindInterfaceWindow(_yesNoPopup);
+            BindInterfaceWindow(_itemsPurchasePopup);
+            BindInterfaceWindow(_videoOrDublonsPopup);
+            BindInterfaceWindow(_noAdvWindow);
+            BindInterfaceWindow(_updatesAnnounceView);
+            BindInterfaceWindow(_pauseWindow);
+            BindInterfaceWindow(_mainBoxOpenView);
+            BindInterfaceWindow(_armyBoxOpenView);
+            BindInterfaceWindow(_dublonChestOpenView);
+            BindInterfaceWindow(_mainBoxPrizeOpen);
         }
 
         private void CoreOthers()
         {
+            Container.BindInterfacesAndSelfTo<StatusSignals>().AsSingle();
+            Container.BindInterfacesAndSelfTo<TextMessageSignals>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DublonSignals>().AsSingle();
+            Container.BindInstance(_stations);
+            Container.BindInstance(_armsData);
+            Container.BindInstance(_statusesSettings);
+            Container.BindInstance(_healthRegeneration);
+            Container.BindInstance(_characteristicsData);
+            Container.BindInstance(_effectsData);
+            _itemGenerator.Initialize();
+            Container.BindInstance(_itemGenerator);
+            Container.BindInterfacesAndSelfTo<ItemPrefabs>().FromInstance(_itemPrefabs);
+            Container.BindInstance(_pickables);
+            Container.BindInstance(_startIngridients);
+            Container.BindInstance(_weaponModels);
+            Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<Player3dView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<UIDragItem>().FromComponentInHierarchy().AsSingle();
         }
     }
 }

@@ -1,24 +1,49 @@
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Other;
 using Spreadsheets.Stepables;
+using Survival.Map;
+using Survival.Views;
+using Survival.Windows;
+using UnityEngine;
 
 namespace Installers
 {
     /// <summary>
-    /// The Map scene.
+    /// The Map scene: the lobby map of locations (Raft, BoatIsland, Temple) with their markers,
+    /// the camera that flies in on a location, the side panel of social links and the updates
+    /// announcement.
     /// </summary>
     public class MapInstaller : BaseMonoInstaller
     {
+        [SerializeField] private LocationsDb _locations;
+        [SerializeField] private SocialButtonSettings _socialButtons;
+        [SerializeField] private MapView _mapView;
+        [SerializeField] private UIUpdatesAnnounceView _announceView;
+
         protected override void InstallManagers()
         {
             Container.BindInterfacesAndSelfTo<WindowsController>().AsSingle();
             Container.BindInterfacesAndSelfTo<NavigationStack>().AsSingle();
             Container.BindInterfacesAndSelfTo<PrefabsFactory>().AsSingle();
             Container.BindInterfacesAndSelfTo<StepRunner>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RaftLocationController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BoatLocationController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<TempleLocationController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<LocationFactory>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MarkerManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapCameraManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SidePanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
         }
 
         protected override void InstallWindows()
         {
+            BindInterfaceWindow(_mapView);
+            BindInterfaceWindow(_announceView);
         }
 
         protected override void InstallSignals()
@@ -30,6 +55,14 @@ namespace Installers
         {
             Container.Bind<UIHudController>().FromComponentInHierarchy().AsSingle();
             Container.Bind<UIHudInterface>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<LocationView>().WithId("Raft").To<RaftLocationView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<LocationView>().WithId("BoatIsland").To<BoatLocationView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<LocationView>().WithId("Temple").To<TempleLocationView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<LocationsView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<SidePanel>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<MyVideoPlayer>().FromComponentInHierarchy().AsSingle();
+            Container.BindInstance(_locations);
+            Container.BindInstance(_socialButtons);
         }
     }
 }

@@ -12,9 +12,16 @@ using Acme.NativeAdvertising;
 using Acme.Rewards.Controllers;
 using Acme.Rewards.Models;
 using Acme.Timestamps;
+using Adrvertise;
+using Advertising;
 using Analytics;
+using DefaultNamespace;
+using LoadLevelManager;
 using LoadLevelManager.Signals;
 using Setting.Models;
+using Statistics;
+using Statistics.Signals;
+using Survival.Controllers;
 using UnityEngine;
 using Zenject;
 
@@ -22,8 +29,9 @@ namespace Installers
 {
     /// <summary>
     /// What every scene shares: the save data, analytics, the A/B test, the GUI signals, the
-    /// market and merchant, server time, the daily reward and the cloud snapshot. It sits first on
-    /// the ProjectContext, before the Localization, Timers and Native installers that use it.
+    /// market and merchant, server time, the daily reward and the cloud snapshot; and the game's
+    /// player, statistics, scene loading with its Loading cover, and ads. It sits first on the
+    /// ProjectContext, before the Localization, Timers and Native installers that use it.
     /// </summary>
     public class ProjectInstaller : BaseMonoInstaller, IInitializable
     {
@@ -67,6 +75,13 @@ namespace Installers
         [SerializeField]
         private UINativeBanner _nativeBanner;
 
+        [Header("Game")]
+        [SerializeField]
+        private Loading _loading;
+
+        [SerializeField]
+        private AdvertiseSplash _advertiseSplash;
+
         protected override void InstallManagers()
         {
             Container.BindInterfacesTo<ProjectInstaller>().FromInstance(this);
@@ -98,6 +113,12 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SaveGameTypeChecker>().AsSingle();
             Container.BindInterfacesAndSelfTo<SaveGameService>().AsSingle();
             Container.BindInterfacesAndSelfTo<DataManager>().AsSingle();
+
+            Container.BindInterfacesAndSelfTo<PlayerManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StatisticsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
+            Container.BindInterfacesAndSelfTo<LevelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
         }
 
         /// <summary>
@@ -111,6 +132,8 @@ namespace Installers
         protected override void InstallWindows()
         {
             Container.BindInstance(_nativeBanner);
+            Container.BindInstance(_loading);
+            Container.BindInstance(_advertiseSplash);
         }
 
         protected override void InstallSignals()
@@ -122,6 +145,10 @@ namespace Installers
             Container.DeclareSignal<PauseSettings>();
             Container.DeclareSignal<SharkAttacked>();
             Container.DeclareSignal<Acme.Timestamps.Signals.OnTimeFetched>();
+            Container.DeclareSignal<StatisticsAdd>();
+            Container.DeclareSignal<StatisticsInc>();
+            Container.DeclareSignal<StatisticsHappened>();
+            Container.DeclareSignal<StatisticEvent>();
         }
 
         protected override void InstallOthers()

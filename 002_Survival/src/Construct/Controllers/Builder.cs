@@ -158,7 +158,7 @@ namespace Construct.Controllers
             return instanse;
         }
 
-        private ConstructionInstance Instantiate(Section section, Construct.Model.Construction construction)
+        private ConstructionInstance Instantiate(Section section, Construct.Model.Construction construction, bool built = true)
         {
             var instance = CreateView(section, construction);
 
@@ -204,7 +204,7 @@ namespace Construct.Controllers
             _raftSizeByCoordX = MostDistantCoord("x");
             _raftSizeByCoordZ = MostDistantCoord("z");
 
-            _statisticsAdd.Fire("build.item." + instance.Element, 1);
+            if (built) _statisticsAdd.Fire("build.item." + instance.Element, 1);
 
             return instance;
         }
@@ -287,7 +287,7 @@ namespace Construct.Controllers
 
                     if (stationInstance == null || stationInstance.StorageInput == null ||
                         stationInstance.StorageInput.Cells == null) {
-                        return false;
+                        continue;
                     }
                     for (int i = 0; i < stationInstance.StorageInput.Cells.Length; i++)
                     {
@@ -404,11 +404,9 @@ namespace Construct.Controllers
                 "NetForCatching",
             };
 
-            foreach (var ign in listIgnor) {
-                // Dictionary keys are instance uids, so an entry is removed only when its uid
-                // equals one of these names.
-                if (!_instances.ContainsKey(ign)) continue;
-                RemoveObject(ign);
+            // Instances are picked by element and removed by their uid.
+            foreach (var instance in _instances.Values.Where(x => listIgnor.Contains(x.Element)).ToList()) {
+                RemoveObject(instance.Uid);
             }
         }
 
@@ -429,6 +427,9 @@ namespace Construct.Controllers
 
                 var construction = _constructions.Find(instance.Section.Element);
 
+                // The last ground section can never be removed.
+                if ((construction.SectionType == SectionType.Ground) && (CountGround() <= 1)) return false;
+
                 if (instance.Element != "ColliderBarrier") {
                     if (instance.GetComponent<BoxCollider>() != null) {
                         _woodChop.Show(instance.transform.position + instance.GetComponent<BoxCollider>().center);
@@ -437,9 +438,6 @@ namespace Construct.Controllers
                         _woodChop.Show(instance.transform.position);
                     }
                 }
-
-                // The last ground section can never be removed.
-                if ((construction.SectionType == SectionType.Ground) && (CountGround() <= 1)) return false;
 
                 // Destroy callbacks run while the section is still on the grid.
                 foreach (var destoy in instance.GetComponentsInChildren<IDestroyable>())
@@ -461,9 +459,8 @@ namespace Construct.Controllers
         }
 
         /// <summary>
-        /// Upgrade: the same section is rebuilt one level higher and keeps its uid key. CreateView
-        /// is used instead of Instantiate, so station and container registration and build
-        /// statistics are not repeated.
+        /// Upgrade: the same section is rebuilt one level higher and keeps its uid key. The new view
+        /// is registered with stations and crates again, without a build statistic, and saved.
         /// </summary>
         public void ChangeView(string uid)
         {
@@ -472,9 +469,10 @@ namespace Construct.Controllers
             var instance = _instances[uid];
             var construction = _constructions.Find(instance.Element);
             instance.Section.Level += 1;
-            var newInstance = CreateView(instance.Section, construction);
-            _instances[uid] = newInstance;
+            _instances.Remove(uid);
             instance.Destory();
+            Instantiate(instance.Section, construction, false);
+            Save();
         }
 
         private int CountGround()

@@ -59,14 +59,14 @@ namespace Construct.Model
 		}
 
 		/// <summary>
-		/// An angle of 0 places the wall's two ground neighbours along X, and any other angle along
-		/// Y. SupportWall also treats 180 as along X.
+		/// An angle of 0 or 180 places the wall's two ground neighbours along X, and any other angle
+		/// along Y, as in SupportWall.
 		/// </summary>
 		public SectionChild[] Wall()
 		{
 			int high = Z + 2;
 
-			SectionChild[] array = (Angle == 0)
+			SectionChild[] array = (Angle == 0 || Angle == 180)
 				? new[]
 				{
 					GroundChild(X + 1, Y, high),
@@ -82,14 +82,12 @@ namespace Construct.Model
 		}
 
 		/// <summary>
-		/// This walks a 5x5 grid one storey up, starting at -4 half steps. For each row after its
-		/// first element, left advances 2 per column, ending at +4. It then steps back by 8.
+		/// This walks a 5x5 grid one storey up, from -4 to +4 half steps in steps of 2.
 		/// </summary>
 		public SectionChild[] Center()
 		{
 			SectionChild[] array = new SectionChild[5 * 5];
 
-			int left = X - 4;
 			int depth = Y - 4;
 			int high = Z + 2;
 
@@ -98,15 +96,10 @@ namespace Construct.Model
 			{
 				for (int l = 0; l < 5; l++)
 				{
-					// The first two columns share the same left value, because left only advances
-					// when l > 0. The row therefore covers -4, -4, -2, 0, 2.
-					array[n++] = GroundChild(left, depth, high);
-					if (l > 0)
-						left = left + 2;
+					array[n++] = GroundChild(X - 4 + 2 * l, depth, high);
 				}
 
 				depth = depth + 2;
-				left = left - 8;
 			}
 
 			return array;
@@ -122,7 +115,6 @@ namespace Construct.Model
 			SectionChild[] array = new SectionChild[nums];
 
 			int high = this.Z - 2;
-			int left = X - (table - 1);
 			int depth = Y - (table - 1);
 
 			int n = 0;
@@ -130,13 +122,10 @@ namespace Construct.Model
 			{
 				for (int l = 0; l < table; l++)
 				{
-					array[n++] = CenterChild(left, depth, high);
-					if (l > 0)
-						left = left + 2;
+					array[n++] = CenterChild(X - (table - 1) + 2 * l, depth, high);
 				}
 
 				depth = depth + 2;
-				left = left - 8;
 			}
 
 			array[nums - 4] = WallChild(X + 1, Y, high);

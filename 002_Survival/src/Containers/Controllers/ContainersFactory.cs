@@ -152,10 +152,10 @@ namespace Containers.Controllers {
                     storage.U = RenameOldContainer(storage);
                     var container = Container(storage.U, storage.C.Length);
 
-                    // Iterates the in-memory cell count; a cached storage longer than the saved
-                    // cell list would read past storage.C.
-                    for (var j = 0; j < container.Cells.Length; ++j) {
+                    // A cached storage may differ in length from the saved cell list.
+                    for (var j = 0; j < container.Cells.Length && j < storage.C.Length; ++j) {
                         var json = storage.C[j];
+                        if (json == null) continue;
                         var uid = json.U;
 
                         //invalid uid can be "" instead of "none"

@@ -24,6 +24,7 @@ namespace DefaultNamespace.TimeOffers
 		
 		public void Listen(Action onClose,Action onBuy)
 		{
+			_onClose = onClose;
 			_closeButton.Listen(onClose);
 			_buyButton.Listen(onBuy);
 		}
@@ -59,7 +60,7 @@ namespace DefaultNamespace.TimeOffers
 
 		public void SetCostOnButton(string cost)
 		{
-			_buyButtonText.text = "看视频 0/1";
+			_buyButtonText.text = cost;
 		}
 
 		void SetTime(long time)

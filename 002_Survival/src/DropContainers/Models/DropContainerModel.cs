@@ -74,7 +74,7 @@ namespace DropContainers.Models
 
                 if (items.Count > 0 && maxValue > 0)
                 {
-                    while (attempts > 0)
+                    while (attempts > 0 && items.Sum(x => x.Chance) > 0)
                     {
                         // The float Range here is weighted by Chance. With chances 3 and 1, values
                         // from 0 up to 3 pick the first item and from 3 up to 4 the second.
@@ -108,6 +108,8 @@ namespace DropContainers.Models
                             checkValue += items[i].Chance;
                         }
                     }
+
+                    System.Array.Resize(ref entries, iteration);
                 }
                 
 

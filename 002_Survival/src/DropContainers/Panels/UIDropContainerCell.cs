@@ -24,7 +24,7 @@ namespace DropContainers.Panels
         [SerializeField]
         protected Text _name;
         
-        public void Set(Cell cell, string name, Color countColor)
+        public virtual void Set(Cell cell, string name, Color countColor)
         {
             _icon.enabled = true;
             _icon.SetSprite(cell.Thing.Icon);

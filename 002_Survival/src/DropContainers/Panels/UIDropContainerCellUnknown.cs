@@ -6,12 +6,11 @@ namespace DropContainers.Panels
     using Other.UISupport;
 
     /// <summary>
-    /// Shows a fixed unknown icon in place of the item icon. `new` hides Set rather than overriding
-    /// it, so a call through a UIDropContainerCell reference runs the base version.
+    /// Shows a fixed unknown icon in place of the item icon.
     /// </summary>
     public class UIDropContainerCellUnknown: UIDropContainerCell
     {
-        public new void Set(Cell cell, string name, Color countColor)
+        public override void Set(Cell cell, string name, Color countColor)
         {
             _icon.enabled = true;
             _icon.SetSprite("unknown_cell_02");

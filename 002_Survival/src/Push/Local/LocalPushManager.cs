@@ -35,7 +35,7 @@ namespace Push.Local
             // The window check uses the current hour, not the target hour.
             if (CheckPrimeTimeInHour()) {
                 var localPushIndex = new System.Random().Next(_settings.PushCount);
-                _controller.SendPushInHour(id, string.Empty, string.Empty, hour);
+                _controller.SendPushInHour(id, Application.productName, _localizationManager.Get("LocalPush", localPushIndex.ToString()), hour);
             }
         }
 

@@ -26,6 +26,7 @@ namespace Survival.GameOver
         {
             // The callback fires 0.5 s after Show and the dublon view 0.6 s after, so listeners
             // are attached before the currency display appears.
+            gameObject.SetActive(true);
             DG.Tweening.DOVirtual.DelayedCall(0.5f, listen.Invoke);
             DG.Tweening.DOVirtual.DelayedCall(0.6f, _dublonView.Show);
         }

@@ -2,6 +2,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
 using Survival.Islands.Data;
+using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.Managers;
 using Survival.Islands.View.Windows.View;
@@ -12,7 +13,7 @@ namespace Survival.Islands
 {
     /// <summary>
     /// A trip to an island: checks the island's requirements, offers the pre-trip popup, then runs
-    /// the fade, the travel timer and the landing.
+    /// the fade, the travel timer and the landing with the island's resources.
     /// </summary>
     public class IslandManager
     {
@@ -25,13 +26,14 @@ namespace Survival.Islands
         private readonly AvailablePlacesManager _places;
         private readonly PlayerPositionManager _position;
         private readonly PlayerOnIsland _playerOnIsland;
+        private readonly SpawningResOnIslandManager _resources;
 
         private IslandModel _model;
 
         public IslandManager(IslandCheckConditions conditions, IslandsGenerator islandsGenerator,
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
-            PlayerOnIsland playerOnIsland)
+            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources)
         {
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
@@ -42,6 +44,7 @@ namespace Survival.Islands
             _places = places;
             _position = position;
             _playerOnIsland = playerOnIsland;
+            _resources = resources;
         }
 
         /// <summary>The island of the trip being offered or made.</summary>
@@ -97,6 +100,7 @@ namespace Survival.Islands
             _model.InMoving = false;
             _places.VisitIsland(index);
             _position.SetIsland(index);
+            _resources.Create(_model, _islandsGenerator.GetEnvironment(index));
             _playerOnIsland.Fire(true, index);
         }
     }

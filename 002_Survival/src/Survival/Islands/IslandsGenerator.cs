@@ -101,6 +101,15 @@ namespace Survival.Islands
         }
 
         /// <summary>
+        /// The places of a generated island's view; null when it stands nowhere around the raft.
+        /// </summary>
+        public EnvironmentModel GetEnvironment(Index index)
+        {
+            var island = _islands.Find(i => i.Index == index);
+            return island == null || island.Island == null ? null : island.Island.GetComponent<EnvironmentModel>();
+        }
+
+        /// <summary>
         /// Removes the islands and their markers.
         /// </summary>
         public void Clear()

@@ -167,9 +167,9 @@ namespace Survival.MapEvents
             if (eventData == null)
                 return;
 
-            // Setting EndTime to now makes the event due at once; unlike StartEvent this does not
-            // save.
+            // Setting EndTime to now makes the event due at once.
             eventData.EndTime = (long)(System.DateTime.Now - new System.DateTime()).TotalSeconds;
+            Save();
         }
 
         public int GetRandomAmount()
@@ -177,12 +177,10 @@ namespace Survival.MapEvents
             return _eventsSetting.GetRandomItemAmount();
         }
 
-        /// <summary>
-        /// Removes the event from memory only; it persists on the next Save.
-        /// </summary>
         public void FinishEvent(string uid)
         {
             _events.List.RemoveAll(f => f.Uid == uid);
+            Save();
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Survival.ShowFreeCoins
                 _panel.Set(_coinGoods.Reward[0].Amount);
             }
             
-            _panel.Show(cond: false);
+            _panel.Show(cond: true);
         }
 
         private void OnHide()

@@ -95,8 +95,7 @@ namespace Survival.Views
 
 		private void CheckUpdateGame()
 		{
-			// Detected only if a saved version exists; the current version is never written when
-			// the key is absent.
+			// Detected only if a saved version exists; a first launch stores the current one.
 			if (_dataService.Has(SAVE_VERSION) && _dataService.GetString(SAVE_VERSION) != Application.version)
 			{
 				_playerManager.IsGameUpdate = Application.version;
@@ -106,6 +105,7 @@ namespace Survival.Views
 			else
 			{
 				_playerManager.IsGameUpdate = "No";
+				_dataService.SetString(SAVE_VERSION, Application.version);
 			}
 		}
 

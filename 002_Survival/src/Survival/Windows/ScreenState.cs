@@ -1,12 +1,12 @@
 namespace Survival.Windows
 {
     /// <summary>
-    /// What the screen shows, as announced by ScreenStateChange.
+    /// What the screen shows, as announced by ScreenStateChange; play (Game) until one is announced.
     /// </summary>
     public enum ScreenState
     {
-        None,
         Game,
+        None,
         Gameplay,
         Viewport,
         Map,

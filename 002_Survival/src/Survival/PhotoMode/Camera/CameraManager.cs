@@ -162,12 +162,12 @@ namespace Survival.PhotoMode.Camera
 		
 		private void Save()
 		{
-			_cameraData = _dataService.GetObject<CameraData>(_saveKey);
+			_dataService.SetObject(_saveKey, _cameraData);
 		}
 
 		private void Load()
 		{
-			_cameraData = new CameraData();
+			_cameraData = _dataService.GetObject(_saveKey, new CameraData());
 		}
 		
 		private void AttachToPlayer()

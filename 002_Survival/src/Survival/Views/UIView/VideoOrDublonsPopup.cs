@@ -59,12 +59,14 @@ namespace Survival.Views.UIView
         /// </summary>
         public void Listen(Action onVideo, Action onDublons, Action onClose)
         {
+            _video.Listen(onVideo);
             _dublons.Listen(onDublons);
             _close.Listen(onClose);
         }
 
         public override void Unlisten()
         {
+            _video.Unlisten();
             _dublons.Unlisten();
             _close.Unlisten();
         }

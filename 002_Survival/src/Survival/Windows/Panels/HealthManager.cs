@@ -1,3 +1,4 @@
+using Acme.Gui.Interfaces;
 using Survival.Views.Panels;
 using UnityEngine;
 
@@ -7,7 +8,7 @@ namespace Survival.Windows.Panels
     /// Lends the HUD's status bar (health, hunger, thirst) to the top slot of a window and gives
     /// it back to its HUD place on Detach.
     /// </summary>
-    public class HealthManager
+    public class HealthManager : IPanel
     {
         private readonly UIHudStatusBar _view;
         private Transform _home;
@@ -16,6 +17,9 @@ namespace Survival.Windows.Panels
         {
             _view = view;
         }
+
+        /// <summary>The id the world map window finds its top slot's panel by.</summary>
+        public string Uid => "Health";
 
         public void Attach(Transform parent)
         {
@@ -34,6 +38,17 @@ namespace Survival.Windows.Panels
                 _view.transform.SetParent(_home, false);
                 _home = null;
             }
+        }
+
+        /// <summary>
+        /// The bar keeps the HUD's listeners while it is lent, so a window adds none of its own.
+        /// </summary>
+        void IPanel.Listen()
+        {
+        }
+
+        void IPanel.Unlisten()
+        {
         }
     }
 }

@@ -117,7 +117,7 @@ namespace Survival.Windows.Panels
 
         /// <summary>
         /// The price of the next slot depends on how many slots are still locked. For example, two
-        /// locked slots means the price is _costs[2].
+        /// locked slots means the price is the station's Costs[2].
         /// </summary>
         private int GetCost()
         {
@@ -125,7 +125,7 @@ namespace Survival.Windows.Panels
             foreach (var t in _cellConditions)
                 if (t.Value == 0)
                     count++;
-            return _costs[count];
+            return _instance.Costs[count];
         }
 
         public void Detach()
@@ -146,7 +146,7 @@ namespace Survival.Windows.Panels
             _view.Listen(title, OnCollect, _dragItem, OnBack, OnCook, OnBuy, OnSpeedUp, OnFirstBuy, OnDropZone);
             _view.ContainerListen(OnClick, OnDrag, _instance.StorageInput);
             _view.ContainerListen(null, null, _instance.StorageOutput);
-            _container.Listen(_view.Refresh);
+            _container.Listen(Refresh);
             _selection.Refresh();
 
             // SetData binds the slot arrays. Refresh, RefreshSlots and GetCost all index them, so
@@ -178,7 +178,7 @@ namespace Survival.Windows.Panels
 
             _view.ContainerUnlisten(_instance.StorageInput);
             _view.ContainerUnlisten(_instance.StorageOutput);
-            _container.Unlisten(_view.Refresh);
+            _container.Unlisten(Refresh);
             _view.Unlisten();
         }
 

@@ -299,6 +299,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
         /// </summary>
         protected override void OnDie()
         {
+            xx = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();

@@ -171,6 +171,7 @@ namespace Survival.GlobalMap.MapView.MapComplex
             // Touch and button listeners are dropped first so no further input reaches a panel
             // that is leaving.
             _view.UnlistenOnClose();
+            _mapWindowManager.OnClose();
 
             if (_playerOnIslandListen)
             {

@@ -108,6 +108,11 @@ namespace Survival.GlobalMap.MapView.MapGenerator
                 _pulseAnchor = quest.QuestTypes[step].Parameter;
             }
 
+            if (questType == Quest.Type.Island)
+            {
+                _pulseIsland = quest.QuestTypes[step].Parameter;
+            }
+
             // Publishes the island target for the window, which resets it on hide; the public
             // SetPulse reads it back.
             MapComplexManager.PulseUid = _pulseIsland; 

@@ -119,13 +119,11 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 
         protected override void OnDie()
         {
+            xx = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
             _attack.Unlisten();
-            // Done is fired before the marker changes, so the pending step finishes before Die
-            // starts.
-            _actionDone.Fire(GetUid, TypeEndAction.Done);
             _addExpirience.Fire(GetModel.Exp);
             _markerForSequence = AllZombieMoveData.Die;
             ActionStart();

@@ -108,7 +108,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldierWalking
         /// </summary>
         private void EndTimer(int timerId)
         {
-            if (_timerId != timerId || _obj == null || this == null || SceneManager.GetActiveScene().name != "Game")
+            if (_timerId != timerId)
+                return;
+            if (_obj == null || this == null || SceneManager.GetActiveScene().name != "Game")
             {
                 Unlisten();
                 return;

@@ -82,7 +82,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             // A failed search returns negativeInfinity; adding an offset to it gives
             // negativeInfinity again, so the check below still works.
             _target = GetNearObject()+Vector3.down*0.2f;
-            if (_target == Vector3.negativeInfinity)
+            if (float.IsNegativeInfinity(_target.x))
             {
                _enemyActionDone.Fire(_uid,TypeEndAction.AddAction);
             }
@@ -261,7 +261,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
                 if ((transform.position - _target).magnitude < .1f)
                 {
                     Vector3 nextPoint = GetNearObject()+Vector3.down*0.2f;
-                    if (nextPoint != Vector3.negativeInfinity)
+                    if (!float.IsNegativeInfinity(nextPoint.x))
                     {
                         _tempSwim = false;
                         _target = nextPoint;

@@ -77,12 +77,14 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
         }
         protected override void OnDie()
         {
+            xx = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
             _attack.Unlisten();
-            _actionDone.Fire(GetUid, TypeEndAction.Fail);
             _addExpirience.Fire(GetModel.Exp);
+            _markerForSequence = 4;
+            ActionStart();
         }
 
         /// <summary>

@@ -129,12 +129,11 @@ namespace Survival.Islands.View.Windows.Managers
                 enemy.Value.Destroy();
             }
 
-            // One ChangesData built from cost.Food is applied to both Hunger and Thirst, so
-            // cost.Water has no effect here.
+            // The trip costs cost.Food of Hunger and cost.Water of Thirst.
             var changesData = new ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, cost.Food, string.Empty);
 
             _characteristicsManager.Change("Hunger", changesData);
-            _characteristicsManager.Change("Thirst", changesData);
+            _characteristicsManager.Change("Thirst", new ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, cost.Water, string.Empty));
          
             // The model is flagged as moving before the trip starts.
             model.InMoving = true;

@@ -1,0 +1,71 @@
+using Acme.Gui;
+using Construct.Model;
+using DamageSystem.HealthBar;
+using DropContainers;
+using Installers;
+using Markers;
+using Setting.ScriptableObject;
+using Survival.Components;
+using Survival.Ux;
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class GameScene
+    {
+        /// <summary>
+        /// The construction part: the wood chips effect and the markers layer of the scene, the
+        /// constructions with a blank prefab each, crates, resources and the health bar prefab.
+        /// </summary>
+        static partial void Construct(GameInstaller installer)
+        {
+            var chop = new GameObject("WoodChop").AddComponent<WoodChop>();
+            Assets.Set(chop, "_chops", ConstructChild<ParticleSystem>(chop.transform, "Chops"));
+            Assets.Set(chop, "_chops2", ConstructChild<ParticleSystem>(chop.transform, "Chops2"));
+            ConstructChild<UIHudMarkerView>(Object.FindObjectOfType<UIHudInterface>().transform, "UIHudMarkerView");
+
+            var constructions = Assets.Survival<Constructions>("Constructions");
+            foreach (var construction in constructions.List)
+            {
+                Assets.Set(construction, "_prefabs", new[] {ConstructionPrefab(construction.Uid)});
+            }
+
+            Assets.Set(installer, "_constructions", constructions);
+            Assets.Set(installer, "_graphics", Assets.Survival<GraphicsSetting>("GraphicsSetting"));
+            Assets.Set(installer, "_dropContainers", Assets.Survival<DropContainers.Resource.DropContainers>("DropContainers"));
+            Assets.Set(installer, "_resources", Assets.Survival<ResourcesDataBase>("Resources"));
+            var healthBars = Assets.Prefab<UIHealthBarView>();
+            Assets.Set(healthBars, "_healthBarPrefab", Assets.Prefab<UIHealthBarPanel>());
+            Assets.Set(installer, "_healthBarView", healthBars);
+        }
+
+        /// <summary>
+        /// A blank piece with its collider; the crate carries a closed crate's component, the
+        /// bonfire its station's.
+        /// </summary>
+        private static GameObject ConstructionPrefab(string uid)
+        {
+            var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
+            if (uid == "Bonfire")
+            {
+                prefab.AddComponent<UIStationComponent>().Station = uid;
+            }
+
+            if (uid == "Crate")
+            {
+                var crate = prefab.AddComponent<DropContainerComponent>();
+                crate.Uid = uid;
+                crate.TypeDropContainers = TypeDropContainers.Close;
+            }
+
+            return prefab;
+        }
+
+        private static T ConstructChild<T>(Transform parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Reflection;
+using Installers;
+using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.MapComplex;
+using Survival.GlobalMap.MapView.MapGenerator;
+using Survival.GlobalMap.MapView.MapWindowInterface;
+using Survival.GlobalMap.MapView.MapWindowView;
+using Survival.GlobalMap.MapView.Other;
+using Survival.GlobalMap.MapView.PopWindows;
+using Survival.Islands;
+using Survival.Islands.Data;
+using Survival.Islands.IslandDrop;
+using Survival.Islands.ResOnIsland.Model;
+using Survival.Islands.View;
+using Survival.Islands.View.Windows.View;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Example
+{
+    public static partial class GameScene
+    {
+        /// <summary>Islands of the world map, one button and marker each (IslandsSystem order).</summary>
+        private static readonly Survival.Islands.Data.Index[] MapIslands = {new(1, 1), new(1, 2), new(1, 3), new(1, 4)};
+
+        /// <summary>Anchors on the map's path, one place each: place n-1 ends at anchor n.</summary>
+        private const int MapAnchors = 3;
+
+        /// <summary>
+        /// The world map part: the islands around the raft, the map scene object (island buttons,
+        /// the path of anchors, markers, the map camera), the travel timer and fade, the map's
+        /// windows and the islands' data.
+        /// </summary>
+        static partial void WorldMap(GameInstaller installer)
+        {
+            var islands = new GameObject("IslandsGenerator").AddComponent<IslandsGenerator>();
+            Assets.Set(islands, "_places", new[] {MapChild<Transform>(islands.transform, "Place1"), MapChild<Transform>(islands.transform, "Place2")});
+
+            var view = Object.Instantiate(Assets.Prefab<MapWindowView>());
+            view.name = "MapWindowView";
+            view.GetCamera().orthographic = true;
+            view.GetCamera().orthographicSize = 200;
+            var mover = new GameObject("UIMapMover").AddComponent<UIMapMover>();
+            Assets.Set(mover, "_koefBorder", new[] {new Vector2(0.5f, 0.5f), new Vector2(1f, 1f)});
+            MapGenerator();
+
+            Object.Instantiate(WorldView<SwimIslandWindow>()).name = "SwimIslandWindow";
+            var shading = new GameObject("Shading", typeof(Animator), typeof(Image)).AddComponent<Shading>();
+            Assets.Set(shading, "_timeToCreateBoat", 0.5f);
+            Assets.Set(shading, "_timeToEnd", 1f);
+            shading.gameObject.SetActive(false);
+
+            foreach (var type in Enum.GetNames(typeof(IslandTypes)))
+            {
+                StandIn.RegisterResource("Islands/" + type + "Island", IslandPrefab(type + "Island"));
+            }
+
+            foreach (var res in Enum.GetNames(typeof(ResType)))
+            {
+                StandIn.RegisterResource("ResOnIsland/" + res, StandIn.CreatePrefab(res, typeof(BoxCollider)));
+            }
+
+            var prefabs = Assets.Survival<IslandPrefabs>("IslandPrefabs");
+            Assets.Set(prefabs, "_items", Assets.Survival<Items>("Items"));
+            Assets.Set(installer, "_islandsSystem", Assets.Survival<IslandsSystem>("IslandsSystem"));
+            Assets.Set(installer, "_anchorsTrip", Assets.Survival<AnchorsTrip>("AnchorsTrip"));
+            Assets.Set(installer, "_anchorRequired", Assets.Survival<AnchorRequired>("AnchorRequired"));
+            Assets.Set(installer, "_islandPrefabs", prefabs);
+            Assets.Set(installer, "_islandRequired", Assets.Survival<IslandRequired>("IslandRequired"));
+            Assets.Set(installer, "_islandMarkerData", Assets.Survival<IslandMarkerData>("IslandMarkerData"));
+            Assets.Set(installer, "_islandsEnvironment", Assets.Survival<IslandsEnvironmentObjects>("IslandsEnvironmentObjects"));
+            Assets.Set(installer, "_resOnIsland", Assets.Survival<ResOnIslandData>("ResOnIslandData"));
+            Assets.Set(installer, "_resOnIslandPrefabs", Assets.Survival<ResOnIslandPrefabs>("ResOnIslandPrefabs"));
+            Assets.Set(installer, "_islandDrop", Assets.Survival<IslandDropData>("IslandDropData"));
+            Assets.Set(installer, "_worldTime", Assets.Survival<Other.ScriptableObject.WorldTime>("WorldTime"));
+            Assets.Set(installer, "_mapComplexView", WorldView<MapComplexView>());
+            Assets.Set(installer, "_mapPanelView", WorldView<MapPanelView>());
+            Assets.Set(installer, "_anchorSwimWindow", WorldView<AnchorSwimWindow>());
+            Assets.Set(installer, "_swimToIslandWindow", WorldView<SwimToIslandWindow>());
+            Assets.Set(installer, "_islandConditionsView", WorldView<IslandConditionsView>());
+            Assets.Set(installer, "_noBoatWindow", WorldView<NoBoatWindow>());
+            Assets.Set(installer, "_needWaterFoodWindow", WorldView<NeedWaterFoodWindow>());
+        }
+
+        /// <summary>
+        /// The map drawn on layer "Map": an island button per island, a path place per anchor
+        /// (two points, the last one the anchor's button), the island markers, the highlights and
+        /// the locked-island notice, with a pulse animator per island and anchor.
+        /// </summary>
+        private static void MapGenerator()
+        {
+            var generator = new GameObject("MapIslandGenerator").AddComponent<MapIslandGenerator>();
+            var root = generator.transform;
+            var positions = MapChild<Transform>(root, "IslandPositions");
+            var markers = MapChild<Transform>(root, "IslandMarkers");
+            var islandAnimators = Animators(generator, "_islandAnimators", MapIslands.Length);
+            for (var i = 0; i < MapIslands.Length; i++)
+            {
+                var button = MapChild<UIMapButton>(positions, "Island" + MapIslands[i]);
+                button.gameObject.AddComponent<SpriteRenderer>();
+                button.transform.position = new Vector3(100 * i, 50 * (i % 2), 0);
+                SetAnimator(islandAnimators, i, MapIslands[i].GetUid(), button.gameObject.AddComponent<Animator>());
+                var marker = MapChild<MarkerButton>(markers, "Marker" + MapIslands[i]);
+                marker.gameObject.AddComponent<UIMapButton>();
+                marker.gameObject.AddComponent<SpriteRenderer>();
+                marker.transform.position = button.transform.position + Vector3.up * 10;
+                Assets.Set(marker, "_index", MapIslands[i]);
+            }
+
+            var path = MapChild<PathOnMap>(root, "Path");
+            Assets.Set(path, "_player", MapChild<Transform>(path.transform, "Player").gameObject);
+            var places = new GameObject[MapAnchors];
+            var anchorAnimators = Animators(generator, "_anchorAnimators", MapAnchors);
+            for (var i = 0; i < MapAnchors; i++)
+            {
+                places[i] = MapChild<Transform>(path.transform, "Place" + (i + 1)).gameObject;
+                MapChild<PathMarker>(places[i].transform, "Point").transform.position = new Vector3(100 * i + 50, -50, 0);
+                var anchor = MapChild<PathMarker>(places[i].transform, "Anchor" + (i + 1));
+                anchor.transform.position = new Vector3(100 * i + 100, -50, 0);
+                anchor.gameObject.AddComponent<AnchorViewUid>().Anchor = i + 1;
+                anchor.gameObject.AddComponent<SpriteRenderer>();
+                anchor.gameObject.AddComponent<UIMapButton>();
+                SetAnimator(anchorAnimators, i, (i + 1).ToString(), anchor.gameObject.AddComponent<Animator>());
+            }
+
+            Assets.Set(path, "_placesOnPath", places);
+            var noIsland = MapChild<Animator>(root, "NoIslandText").gameObject.AddComponent<NoIslandText>();
+            MapChild<MeshRenderer>(noIsland.transform, "Text");
+            Assets.Set(generator, "FirstLocationCameraPostion", MapChild<Transform>(root, "FirstLocation"));
+            Assets.Set(generator, "_islandPositions", positions.gameObject);
+            Assets.Set(generator, "_islandMarkers", markers.gameObject);
+            Assets.Set(generator, "_path", path);
+            Assets.Set(generator, "_noIslandText", noIsland);
+            Assets.Set(generator, "_migForIsland", MapChild<MigAnimator>(root, "MigForIsland"));
+            Assets.Set(generator, "_migForAnchor", MapChild<MigAnimator>(root, "MigForAnchor"));
+        }
+
+        /// <summary>
+        /// A blank UI prefab of the view T: each serialized field of a component type gets a child
+        /// with that component (filled the same way, two levels down), a GameObject field a blank
+        /// child and an array of components three children.
+        /// </summary>
+        private static T WorldView<T>() where T : Component
+        {
+            var view = StandIn.CreatePrefab(typeof(T).Name, typeof(RectTransform), typeof(T)).GetComponent<T>();
+            WorldFill(view, 2);
+            return view;
+        }
+
+        private static void WorldFill(Component target, int depth)
+        {
+            for (var type = target.GetType(); depth > 0 && type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    var kind = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
+                    if (!field.IsDefined(typeof(SerializeField), false) && !field.IsPublic || field.GetValue(target) != null
+                        || !typeof(Component).IsAssignableFrom(kind) && kind != typeof(GameObject))
+                    {
+                        continue;
+                    }
+
+                    var children = Array.CreateInstance(kind, field.FieldType.IsArray ? 3 : 1);
+                    for (var i = 0; i < children.Length; i++)
+                    {
+                        var child = StandIn.CreatePrefab(field.Name + i, typeof(RectTransform));
+                        child.transform.SetParent(target.transform, false);
+                        var component = kind == typeof(GameObject) ? null : child.GetComponent(kind) ?? child.AddComponent(kind == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : kind);
+                        children.SetValue(component == null ? child : component, i);
+                        if (component is MonoBehaviour && kind.Namespace?.StartsWith("UnityEngine") != true)
+                        {
+                            WorldFill(component, depth - 1);
+                        }
+                    }
+
+                    field.SetValue(target, field.FieldType.IsArray ? children : children.GetValue(0));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A blank island (Resources "Islands/&lt;Type&gt;Island") with three places for resources.
+        /// </summary>
+        private static GameObject IslandPrefab(string name)
+        {
+            var island = StandIn.CreatePrefab(name).AddComponent<EnvironmentModel>();
+            var places = new Transform[3];
+            for (var i = 0; i < places.Length; i++)
+            {
+                places[i] = StandIn.CreatePrefab("ResPlace" + i).transform;
+                places[i].SetParent(island.transform, false);
+                places[i].localPosition = new Vector3(5 * i, 0, 5);
+            }
+
+            Assets.Set(island, "_resOnIslandPlaces", places);
+            foreach (var field in new[] {"_placesForDropContainers", "_placesForEnemy", "_placesForTrash", "_placesForResources"})
+            {
+                Assets.Set(island, field, new Transform[0]);
+            }
+
+            Assets.Set(island, "_myDropContainers", new DropContainers.DropContainerComponent[0]);
+            return island.gameObject;
+        }
+
+        /// <summary>
+        /// The generator's private animator list (Uid, Animator entries) set as the scene would.
+        /// </summary>
+        private static Array Animators(MapIslandGenerator generator, string field, int count)
+        {
+            var type = typeof(MapIslandGenerator).GetNestedType("IslandAnimator", BindingFlags.NonPublic);
+            var array = Array.CreateInstance(type, count);
+            Assets.Set(generator, field, array);
+            return array;
+        }
+
+        private static void SetAnimator(Array animators, int i, string uid, Animator animator)
+        {
+            var entry = Activator.CreateInstance(animators.GetType().GetElementType());
+            Assets.Set(entry, "Uid", uid);
+            Assets.Set(entry, "Animator", animator);
+            animators.SetValue(entry, i);
+        }
+
+        private static T MapChild<T>(Transform parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+    }
+}
