@@ -5,9 +5,12 @@ using DropContainers;
 using Installers;
 using Markers;
 using Setting.ScriptableObject;
+using Survival;
 using Survival.Components;
+using Survival.Views.PrimitiveView;
 using Survival.Ux;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -15,7 +18,8 @@ namespace Example
     {
         /// <summary>
         /// The construction part: the wood chips effect and the markers layer of the scene, the
-        /// constructions with a blank prefab each, crates, resources and the health bar prefab.
+        /// constructions with a blank prefab each, crates, resources, the health bar prefab and the
+        /// item log.
         /// </summary>
         static partial void Construct(GameInstaller installer)
         {
@@ -37,6 +41,42 @@ namespace Example
             var healthBars = Assets.Prefab<UIHealthBarView>();
             Assets.Set(healthBars, "_healthBarPrefab", Assets.Prefab<UIHealthBarPanel>());
             Assets.Set(installer, "_healthBarView", healthBars);
+            Assets.Set(installer, "_console", ConsolePrefab());
+        }
+
+        /// <summary>
+        /// The item log: three points, three lines (each a hidden message with icon, label and
+        /// background) and the point they start from.
+        /// </summary>
+        private static UIConsoleView ConsolePrefab()
+        {
+            var console = StandIn.CreatePrefab("UIConsoleView", typeof(RectTransform), typeof(UIConsoleView)).GetComponent<UIConsoleView>();
+            var points = new Transform[3];
+            var elements = new System.Collections.Generic.List<UIConsoleElementComponent>();
+            for (var i = 0; i < points.Length; i++)
+            {
+                points[i] = ConsoleChild<RectTransform>(console.transform, "Point" + i);
+                var element = ConsoleChild<UIConsoleElementComponent>(console.transform, "Element" + i);
+                var message = element.gameObject.AddComponent<SubMessage>();
+                Assets.Set(message, "_icon", ConsoleChild<Image>(element.transform, "Icon"));
+                Assets.Set(message, "_lable", ConsoleChild<Text>(element.transform, "Lable"));
+                Assets.Set(message, "_background", ConsoleChild<Image>(element.transform, "Background"));
+                Assets.Set(element, "_message", message);
+                element.gameObject.SetActive(false);
+                elements.Add(element);
+            }
+
+            Assets.Set(console, "_points", points);
+            Assets.Set(console, "_elements", elements);
+            Assets.Set(console, "_startPoint", ConsoleChild<RectTransform>(console.transform, "StartPoint"));
+            return console;
+        }
+
+        private static T ConsoleChild<T>(Transform parent, string name) where T : Component
+        {
+            var child = StandIn.CreatePrefab(name, typeof(RectTransform), typeof(T));
+            child.transform.SetParent(parent, false);
+            return child.GetComponent<T>();
         }
 
         /// <summary>

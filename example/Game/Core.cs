@@ -46,7 +46,9 @@ namespace Example
         /// </summary>
         static partial void Core(GameInstaller installer)
         {
-            var player = new GameObject("Player", typeof(CharacterController)).AddComponent<Movement>();
+            var player = new GameObject("Player", typeof(CharacterController), typeof(AudioSource)).AddComponent<Movement>();
+            Assets.Set(player, "_audio", player.GetComponent<AudioSource>());
+            Assets.Set(player, "_getDamageAudioClip", AudioClip.Create("GetDamage", 1f));
             var pivot = new GameObject("CameraPivot");
             pivot.transform.SetParent(player.transform, false);
             var camera = pivot.AddComponent<Camera>();
@@ -111,7 +113,10 @@ namespace Example
             Assets.Set(installer, "_statusStoragePanel", CoreView<UIStatusStoragePanel>());
             Assets.Set(installer, "_upgradeStationPanel", CoreView<UIUpgradeStationPanel>());
             Assets.Set(installer, "_statusBar", CoreView<UIHudStatusBar>());
-            Assets.Set(installer, "_controlsPanel", CoreView<UIHudControlsPanel>());
+            var controls = CoreView<UIHudControlsPanel>();
+            CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
+            CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();
+            Assets.Set(installer, "_controlsPanel", controls);
             var effects = CoreView<UiEffectPanel>();
             CoreField<UiEffect>(effects, "_effectPrefab").gameObject.AddComponent<HintStatusComponent>();
             Assets.Set(installer, "_effectPanel", effects);

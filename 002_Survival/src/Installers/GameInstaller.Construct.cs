@@ -13,6 +13,8 @@ using Markers;
 using Observer;
 using Save;
 using Setting.ScriptableObject;
+using Survival;
+using Survival.Controllers.InventoryObserver;
 using Survival.Ux;
 using Things.Models;
 using UnityEngine;
@@ -28,6 +30,7 @@ namespace Installers
         [SerializeField] private DropContainers.Resource.DropContainers _dropContainers;
         [SerializeField] private ResourcesDataBase _resources;
         [SerializeField] private UIHealthBarView _healthBarView;
+        [SerializeField] private UIConsoleView _console;
         /// <summary>The player's inventory: the backpack and the belt, one stack container over both.</summary>
         [SerializeField] private Storage.Settings _backpack = new Storage.Settings {Uid = "Backpack", Size = 10, Resizable = true};
         [SerializeField] private Storage.Settings _belt = new Storage.Settings {Uid = "Belt", Size = 5};
@@ -51,6 +54,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<StackContainer>().AsSingle();
             Container.BindInterfacesAndSelfTo<CellContainer>().AsSingle();
             Container.BindInterfacesAndSelfTo<PlayerSaver>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryObserver>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ConsoleManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<Opening>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerManager.Transitions>().AsSingle();
@@ -69,6 +74,7 @@ namespace Installers
         private void ConstructWindows()
         {
             BindInterfaceWindow(_healthBarView);
+            BindInterfaceWindow(_console);
         }
 
         private void ConstructOthers()

@@ -49,6 +49,7 @@ namespace Installers
         [SerializeField] private Survival.Models.Pickables _pickables;
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
+        [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -94,6 +95,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CharacteristicsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CharacteristicFabric>().AsSingle();
             Container.BindInterfacesAndSelfTo<CharacteristicSaveLoad>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PlayerLifeController>().AsSingle();
             Container.Bind<PlayerStatus>().FromMethod(x => new PlayerStatus(_statusesSettings.Settings.Select(s => new Status(s)).ToList())).AsSingle();
             Container.BindInterfacesAndSelfTo<EffectsManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<EffectFabric>().AsSingle();
@@ -105,6 +107,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.Bind<CodePoint<HudControlsManager>>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
 
@@ -185,6 +188,7 @@ namespace Installers
             Container.BindInstance(_pickables);
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
+            Container.BindInstance(_movement);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();

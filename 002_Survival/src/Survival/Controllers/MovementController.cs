@@ -1,28 +1,117 @@
 using System;
+using Acme.Joys;
+using DG.Tweening;
 using Survival.Signals;
+using Survival.Views;
+using UnityEngine;
 using Zenject;
 using Index = Survival.Islands.Data.Index;
 
 namespace Survival.Controllers
 {
     /// <summary>
-    /// Knows whether the player stands on an island or on the raft, from PlayerOnIsland.
+    /// Drives the player's body: each frame the input the HUD's sticks leave in JoysPlayer walks
+    /// and turns Movement, unless LockInput holds it; an AutoMove walks the player to a target
+    /// until within its distance, then runs its callback after its delay. Also knows whether the
+    /// player stands on an island or on the raft, from PlayerOnIsland.
     /// </summary>
-    public class MovementController : IInitializable, IDisposable
+    public class MovementController : IInitializable, ITickable, IDisposable
     {
-        private readonly PlayerOnIsland _playerOnIsland;
-        private bool _onIsland;
-
-        public MovementController(PlayerOnIsland playerOnIsland)
+        [Serializable]
+        public class Settings
         {
-            _playerOnIsland = playerOnIsland;
+            /// <summary>Walking speed in units per second at a full stick.</summary>
+            public float Speed = 3f;
+            /// <summary>How far the view turns up or down, in degrees.</summary>
+            public float PitchClamp = 80f;
         }
 
-        public void Initialize() => _playerOnIsland.Listen(OnPlayerOnIsland);
+        private readonly PlayerOnIsland _playerOnIsland;
+        private readonly Movement _movement;
+        private readonly JoysPlayer _joys;
+        private readonly AutoMove _autoMove;
+        private readonly LockInput _lockInput;
+        private readonly Settings _settings;
+        private bool _onIsland;
+        private float _lockedUntil;
+        private Transform _target;
+        private float _distance;
+        private float _delay;
+        private Action _onArrive;
 
-        public void Dispose() => _playerOnIsland.Unlisten(OnPlayerOnIsland);
+        public MovementController(PlayerOnIsland playerOnIsland, Movement movement, JoysPlayerSettings joys, AutoMove autoMove,
+            LockInput lockInput, Settings settings)
+        {
+            _playerOnIsland = playerOnIsland;
+            _movement = movement;
+            _joys = joys.Joys;
+            _autoMove = autoMove;
+            _lockInput = lockInput;
+            _settings = settings;
+        }
+
+        public void Initialize()
+        {
+            _playerOnIsland.Listen(OnPlayerOnIsland);
+            _autoMove.Listen(OnAutoMove);
+            _lockInput.Listen(OnLockInput);
+        }
+
+        public void Dispose()
+        {
+            _playerOnIsland.Unlisten(OnPlayerOnIsland);
+            _autoMove.Unlisten(OnAutoMove);
+            _lockInput.Unlisten(OnLockInput);
+        }
 
         public bool IsOnIsland() => _onIsland;
+
+        public void Tick()
+        {
+            if (_target != null || _onArrive != null)
+            {
+                WalkToTarget();
+                return;
+            }
+
+            if (Time.time < _lockedUntil)
+            {
+                return;
+            }
+
+            var velocity = new Vector3(_joys.Sideways.Value, 0, _joys.Straight.Value) * _settings.Speed;
+            _movement.Move(ref velocity);
+            _movement.Yaw(_joys.Yaw.Value * _joys.Sensitivity, 360);
+            _movement.Pitch(_joys.Pitch.Value * _joys.Sensitivity, _settings.PitchClamp);
+        }
+
+        private void WalkToTarget()
+        {
+            // A target gone while walking ends the walk where it is; the callback decides.
+            var offset = _target ? _target.position - _movement.Position : Vector3.zero;
+            offset.y = 0;
+            if (offset.magnitude > _distance)
+            {
+                var velocity = _movement.transform.InverseTransformDirection(offset.normalized) * _settings.Speed;
+                _movement.Move(ref velocity);
+                return;
+            }
+
+            var onArrive = _onArrive;
+            _target = null;
+            _onArrive = null;
+            DOVirtual.DelayedCall(_delay, () => onArrive?.Invoke());
+        }
+
+        private void OnAutoMove(Transform target, float distance, float delay, Action onArrive)
+        {
+            _target = target;
+            _distance = distance;
+            _delay = delay;
+            _onArrive = onArrive;
+        }
+
+        private void OnLockInput(float time) => _lockedUntil = Time.time + time;
 
         private void OnPlayerOnIsland(bool onIsland, Index index) => _onIsland = onIsland;
     }

@@ -4,6 +4,7 @@ using Inventory;
 using Survival.GlobalMap.Data;
 using Survival.Islands;
 using Survival.Signals;
+using Survival.Views.UIView;
 using Zenject;
 using Index = Survival.Islands.Data.Index;
 
@@ -25,10 +26,12 @@ namespace Survival.GlobalMap
         private readonly IslandsGenerator _islandsGenerator;
         private readonly GlobalMapSignals _signals;
         private readonly PlayerOnIsland _playerOnIsland;
+        private readonly UIHudControlsPanel _controls;
 
         public GlobalMapManager(AvailablePlacesManager places, AnchorsTrip anchorsTrip, IslandsSystem islandsSystem,
             PlayerPositionManager position, JourneyManager journey, IslandManager islandManager,
-            IslandsGenerator islandsGenerator, GlobalMapSignals signals, PlayerOnIsland playerOnIsland)
+            IslandsGenerator islandsGenerator, GlobalMapSignals signals, PlayerOnIsland playerOnIsland,
+            UIHudControlsPanel controls)
         {
             _places = places;
             _anchorsTrip = anchorsTrip;
@@ -39,6 +42,7 @@ namespace Survival.GlobalMap
             _islandsGenerator = islandsGenerator;
             _signals = signals;
             _playerOnIsland = playerOnIsland;
+            _controls = controls;
         }
 
         public void Initialize()
@@ -133,8 +137,8 @@ namespace Survival.GlobalMap
         }
 
         /// <summary>
-        /// Sets off to an open anchor along the route of the anchors table; the player leaves the
-        /// island first if on one.
+        /// Sets off to an open anchor along the route of the anchors table and shows the HUD's
+        /// speed-up panel; the player leaves the island first if on one.
         /// </summary>
         public void MoveToAnchor(int anchor)
         {
@@ -161,6 +165,7 @@ namespace Survival.GlobalMap
             _journey.Start(trace, _anchorsTrip.GetTime(trace));
             _position.SetToAnchor();
             _signals.StartSwim.Fire(from, anchor);
+            _controls.ShowSwimAnchor(true);
         }
 
         /// <summary>

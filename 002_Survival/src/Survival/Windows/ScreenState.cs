@@ -1,15 +1,16 @@
 namespace Survival.Windows
 {
     /// <summary>
-    /// What the screen shows, as announced by ScreenStateChange; play (Game) until one is announced.
+    /// What the screen shows, as announced by ScreenStateChange; play (Viewport, also named Game
+    /// and Gameplay by its readers) until one is announced.
     /// </summary>
     public enum ScreenState
     {
-        Game,
-        None,
-        Gameplay,
         Viewport,
+        None,
         Map,
-        Backpack
+        Backpack,
+        Game = Viewport,
+        Gameplay = Viewport
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Acme.Gui.Signals;
+using DamageSystem.HelthBar;
 using DefaultNamespace.Survival.Ai.Enemy;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieAI;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieCommando;
@@ -29,14 +30,16 @@ namespace Survival.Ai.Enemy
         private readonly Managers _managers;
         private readonly Settings _settings;
         private readonly Pause _pause;
+        private readonly HealthBarManager _healthBars;
         private readonly Dictionary<GameObject, IEnemyManager> _enemies = new Dictionary<GameObject, IEnemyManager>();
 
-        public EnemyFabric(DiContainer container, Managers managers, Settings settings, Pause pause)
+        public EnemyFabric(DiContainer container, Managers managers, Settings settings, Pause pause, HealthBarManager healthBars)
         {
             _container = container;
             _managers = managers;
             _settings = settings;
             _pause = pause;
+            _healthBars = healthBars;
             _pause.Listen(OnPause);
         }
 
@@ -91,6 +94,7 @@ namespace Survival.Ai.Enemy
             if (obj == null)
                 return;
             _enemies.Remove(obj);
+            _healthBars.Remove(obj);
             if (!keepBody)
                 Object.Destroy(obj);
         }

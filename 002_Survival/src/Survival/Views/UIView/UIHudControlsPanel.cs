@@ -120,6 +120,29 @@ namespace Survival.Views.UIView
             _anchorSwim.Show(show);
         }
 
+        /// <summary>
+        /// The move stick drives the player's sideways and straight axes, the look touchpad its
+        /// yaw and pitch; the buttons open the windows; Escape on the HUD alone runs exitGame.
+        /// </summary>
+        public void Listen(JoysPlayer joys, Action onSettings, Action onBackpack, Action onCrafting, Action onMap, Action exitGame, bool tutorial)
+        {
+            MoveTouchpad = _joystickMove.GetComponent<UIStick>();
+            LookTouchpad = _joystickLook.GetComponent<UITouchpad>();
+            MoveTouchpad.Listen(joys.Sideways.Set, joys.Straight.Set);
+            LookTouchpad.Listen(joys.Yaw.Set, joys.Pitch.Set);
+
+            _onBackpack = onBackpack;
+            _exitGame = exitGame;
+            _settingsButton.Listen(onSettings);
+            _backpackButton.Listen(_onBackpack);
+            _craftingButton.Listen(onCrafting);
+            _mapButton.Listen(onMap);
+            if (tutorial)
+            {
+                ListenTutorial();
+            }
+        }
+
         public override void Unlisten()
         {
             // Movement is stopped before the listeners are removed so no stick input outlasts the

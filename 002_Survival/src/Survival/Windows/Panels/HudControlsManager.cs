@@ -1,14 +1,26 @@
+using System;
+using Acme.Gui;
 using Acme.Gui.Controllers;
+using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using Acme.Joys;
+using Survival.Controllers;
+using Survival.GlobalMap.MapView.MapComplex;
+using Survival.Signals;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
+using UnityEngine;
 using static Survival.Windows.CraftingStudiedManager;
 
 namespace Survival.Windows.Panels
 {
     /// <summary>
-    /// The HUD's controls: opens crafting on a recipe and drives the controls panel's buttons.
+    /// The raft's main screen, the root of the scene's window stack (opened at start by its
+    /// CodePoint): shows the status bar and the controls panel on the HUD, feeds its sticks to the player's input
+    /// and opens the backpack, crafting, map and settings from its buttons; another window hides
+    /// it and closing that window brings it back.
     /// </summary>
-    public class HudControlsManager
+    public class HudControlsManager : IWindowManager, IRootWindow
     {
         /// <summary>The HUD buttons a PressButton signal names.</summary>
         public enum TypeButtons
@@ -26,12 +38,54 @@ namespace Survival.Windows.Panels
         private const string HandCrafting = "Raft";
 
         private readonly UIHudControlsPanel _view;
+        private readonly UIHudStatusBar _statusBar;
+        private readonly HudPanelView _hud;
+        private readonly JoysPlayer _joys;
+        private readonly ScreenStateChange _screenState;
         private readonly Transitions _transitions;
+        private bool _tutorial;
 
-        public HudControlsManager(UIHudControlsPanel view, Transitions transitions)
+        public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
+            PlayerManager player, Transitions transitions)
         {
             _view = view;
+            _statusBar = statusBar;
+            _hud = hud;
+            _joys = joys.Joys;
+            _screenState = screenState;
             _transitions = transitions;
+            // The HUD's move and look hints are shown on the first launch only.
+            _tutorial = player.IsNewPlayer;
+        }
+
+        public void Show()
+        {
+            // The status bar comes back here from any window that lent it for its top slot.
+            _statusBar.Attach(_hud.transform);
+            _view.Attach(_hud.transform);
+            Listen();
+            _screenState.Fire(ScreenState.Viewport);
+        }
+
+        public void Listen()
+        {
+            _view.Listen(_joys, _transitions.Settings.Fire, () => _transitions.Backpack.Fire(string.Empty), () => OnCrafting(string.Empty),
+                _transitions.Map.Fire, () => Application.Quit(), _tutorial);
+            _tutorial = false;
+            _screenState.Listen(_view.OnScreenStateChange);
+        }
+
+        public void Hide(Action onComplete)
+        {
+            Unlisten();
+            _view.Detach();
+            onComplete?.Invoke();
+        }
+
+        public void Unlisten()
+        {
+            _screenState.Unlisten(_view.OnScreenStateChange);
+            _view.Unlisten();
         }
 
         /// <summary>Opens crafting with the recipe chosen (none for an empty uid).</summary>
@@ -54,10 +108,16 @@ namespace Survival.Windows.Panels
         public class Transitions
         {
             public readonly OpenSignal<CraftingStudiedManager, CraftOpenValue> Crafting;
+            public readonly OpenSignal<BackpackManager, string> Backpack;
+            public readonly OpenSignal<MapComplexManager> Map;
+            public readonly OpenSignal<PauseManager> Settings;
 
             public Transitions(WindowsController window)
             {
                 Crafting = window.Window<CraftingStudiedManager, CraftOpenValue>();
+                Backpack = window.Window<BackpackManager, string>();
+                Map = window.Window<MapComplexManager>();
+                Settings = window.Window<PauseManager>();
             }
         }
     }
