@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Dialogs.Installers;
 using Dialogs.Views;
 using EnemyNotificationSystem.Static;
@@ -32,114 +31,38 @@ namespace Example
         static partial void Rest(GameInstaller installer)
         {
             var view = new GameObject("InteractableView", typeof(RectTransform)).AddComponent<InteractableView>();
-            Assets.Set(view, "_selecterPref", Filled<InteractableSelecter>());
+            Assets.Set(view, "_selecterPref", Assets.Prefab<InteractableSelecter>());
             var frame = new GameObject("InteractableSelecterInventory", typeof(RectTransform)).AddComponent<InteractableSelecterInventory>();
             frame.Finger = new GameObject("Finger", typeof(RectTransform)).AddComponent<Image>();
             frame.Finger.transform.SetParent(frame.transform, false);
             frame.gameObject.SetActive(false);
 
-            Assets.Set(installer, "_ensPanel", Filled<UIStaticENSPanel>());
+            Assets.Set(installer, "_ensPanel", Assets.Prefab<UIStaticENSPanel>());
             Assets.Set(installer, "_descriptionBase", Assets.Survival<DescriptionBase>("DescriptionBase"));
             Assets.Set(installer, "_quests", Assets.Survival<QuestsDatabase>("QuestsDatabase"));
-            Assets.Set(installer, "_questsPanel", Filled<UINewQuestsPanel>());
-            Assets.Set(installer, "_hudQuestPanel", Filled<UINewHudQuestPanel>());
+            Assets.Set(installer, "_questsPanel", Assets.Prefab<UINewQuestsPanel>());
+            Assets.Set(installer, "_hudQuestPanel", Assets.Prefab<UINewHudQuestPanel>());
             Assets.Set(installer, "_tutorialStartQuest", "Tutorial01");
             Assets.Set(installer, "_pushSettings", new LocalPushManager.Settings {MinHour = 10, MaxHour = 21, PushCount = 3, JourneyPushIndex = 0});
 
             var context = installer.GetComponent<SceneContext>();
             var dialogs = installer.gameObject.AddComponent<DialogInstaller>();
             Assets.Set(dialogs, "_dialogs", Assets.Survival<Dialogs.Dialogs>("Dialogs"));
-            Assets.Set(dialogs, "_dialogView", Filled<DialogWindowView>());
+            Assets.Set(dialogs, "_dialogView", Assets.Prefab<DialogWindowView>());
             var descriptions = installer.gameObject.AddComponent<DescriptionInstaller>();
             context.Installers = context.Installers.Concat(new MonoInstaller[] {dialogs, descriptions});
 
             var prefabs = ScriptableObject.CreateInstance<DescriptionPrefabInstaller>();
-            var quest = Filled<QuestDescription>();
+            var quest = Assets.Prefab<QuestDescription>();
             for (var i = 0; i < 3; i++)
             {
-                quest.Steps.Add(Child<QuestDescriptionStep>(quest.transform, "Step" + i, 2));
+                var step = Assets.Part("Step" + i, quest.transform, typeof(RectTransform), typeof(QuestDescriptionStep)).GetComponent<QuestDescriptionStep>();
+                quest.Steps.Add(Assets.Fill(step, step.transform, 1));
             }
-            Assets.Set(prefabs, "_linkDescription", Filled<LinkObjectDescription>());
-            Assets.Set(prefabs, "_descriptions", new List<BaseDescription> {Filled<SimpleDescription>(), quest, Filled<LinkDescription>()});
-            Assets.Set(prefabs, "_stationPush", Filled<StationPushListener>());
+            Assets.Set(prefabs, "_linkDescription", Assets.Prefab<LinkObjectDescription>());
+            Assets.Set(prefabs, "_descriptions", new List<BaseDescription> {Assets.Prefab<SimpleDescription>(), quest, Assets.Prefab<LinkDescription>()});
+            Assets.Set(prefabs, "_stationPush", Assets.Prefab<StationPushListener>());
             context.ScriptableObjectInstallers = context.ScriptableObjectInstallers.Append(prefabs);
-        }
-
-        /// <summary>
-        /// A blank UI prefab (with a RectTransform) whose serialized component and GameObject
-        /// fields, down its children too, get blank children (three for an array).
-        /// </summary>
-        private static T Filled<T>() where T : Component
-        {
-            var root = StandIn.CreatePrefab(typeof(T).Name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-            Fill(root, 4);
-            return root;
-        }
-
-        private static T Child<T>(Transform parent, string name, int depth) where T : Component
-        {
-            var go = StandIn.CreatePrefab(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            var component = go.GetComponent<T>() ?? go.AddComponent<T>();
-            Fill(component, depth - 1);
-            return component;
-        }
-
-        private static void Fill(Component component, int depth)
-        {
-            if (depth <= 0 || !(component is MonoBehaviour))
-            {
-                return;
-            }
-
-            for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                {
-                    var value = field.GetValue(component);
-                    var kind = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
-                    if (kind != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(kind) || kind.IsAbstract))
-                    {
-                        continue;
-                    }
-
-                    if (field.FieldType.IsArray)
-                    {
-                        if (value == null || ((Array) value).Length == 0)
-                        {
-                            var array = Array.CreateInstance(kind, 3);
-                            for (var i = 0; i < 3; i++)
-                            {
-                                array.SetValue(Make(kind, component.transform, field.Name + i, depth), i);
-                            }
-                            field.SetValue(component, array);
-                        }
-                    }
-                    else if (value as Object == null)
-                    {
-                        field.SetValue(component, Make(kind, component.transform, field.Name, depth));
-                    }
-                    else if (value is Component child && child.transform.parent == component.transform)
-                    {
-                        Fill(child, depth - 1);
-                    }
-                }
-            }
-        }
-
-        private static object Make(Type kind, Transform parent, string name, int depth)
-        {
-            var go = StandIn.CreatePrefab(name, typeof(RectTransform));
-            go.transform.SetParent(parent, false);
-            if (kind == typeof(GameObject))
-            {
-                return go;
-            }
-
-            var component = go.GetComponent(kind) ?? go.AddComponent(kind);
-            Fill(component, depth - 1);
-            return component;
         }
     }
 }

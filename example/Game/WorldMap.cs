@@ -47,7 +47,7 @@ namespace Example
             Assets.Set(mover, "_koefBorder", new[] {new Vector2(0.5f, 0.5f), new Vector2(1f, 1f)});
             MapGenerator();
 
-            Object.Instantiate(WorldView<SwimIslandWindow>()).name = "SwimIslandWindow";
+            Object.Instantiate(Assets.Prefab<SwimIslandWindow>()).name = "SwimIslandWindow";
             var shading = new GameObject("Shading", typeof(Animator), typeof(Image)).AddComponent<Shading>();
             Assets.Set(shading, "_timeToCreateBoat", 0.5f);
             Assets.Set(shading, "_timeToEnd", 1f);
@@ -76,13 +76,13 @@ namespace Example
             Assets.Set(installer, "_resOnIslandPrefabs", Assets.Survival<ResOnIslandPrefabs>("ResOnIslandPrefabs"));
             Assets.Set(installer, "_islandDrop", Assets.Survival<IslandDropData>("IslandDropData"));
             Assets.Set(installer, "_worldTime", Assets.Survival<Other.ScriptableObject.WorldTime>("WorldTime"));
-            Assets.Set(installer, "_mapComplexView", WorldView<MapComplexView>());
-            Assets.Set(installer, "_mapPanelView", WorldView<MapPanelView>());
-            Assets.Set(installer, "_anchorSwimWindow", WorldView<AnchorSwimWindow>());
-            Assets.Set(installer, "_swimToIslandWindow", WorldView<SwimToIslandWindow>());
-            Assets.Set(installer, "_islandConditionsView", WorldView<IslandConditionsView>());
-            Assets.Set(installer, "_noBoatWindow", WorldView<NoBoatWindow>());
-            Assets.Set(installer, "_needWaterFoodWindow", WorldView<NeedWaterFoodWindow>());
+            Assets.Set(installer, "_mapComplexView", Assets.Prefab<MapComplexView>());
+            Assets.Set(installer, "_mapPanelView", Assets.Prefab<MapPanelView>());
+            Assets.Set(installer, "_anchorSwimWindow", Assets.Prefab<AnchorSwimWindow>());
+            Assets.Set(installer, "_swimToIslandWindow", Assets.Prefab<SwimToIslandWindow>());
+            Assets.Set(installer, "_islandConditionsView", Assets.Prefab<IslandConditionsView>());
+            Assets.Set(installer, "_noBoatWindow", Assets.Prefab<NoBoatWindow>());
+            Assets.Set(installer, "_needWaterFoodWindow", Assets.Prefab<NeedWaterFoodWindow>());
         }
 
         /// <summary>
@@ -136,49 +136,6 @@ namespace Example
             Assets.Set(generator, "_noIslandText", noIsland);
             Assets.Set(generator, "_migForIsland", MapChild<MigAnimator>(root, "MigForIsland"));
             Assets.Set(generator, "_migForAnchor", MapChild<MigAnimator>(root, "MigForAnchor"));
-        }
-
-        /// <summary>
-        /// A blank UI prefab of the view T: each serialized field of a component type gets a child
-        /// with that component (filled the same way, two levels down), a GameObject field a blank
-        /// child and an array of components three children.
-        /// </summary>
-        private static T WorldView<T>() where T : Component
-        {
-            var view = StandIn.CreatePrefab(typeof(T).Name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-            WorldFill(view, 2);
-            return view;
-        }
-
-        private static void WorldFill(Component target, int depth)
-        {
-            for (var type = target.GetType(); depth > 0 && type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                {
-                    var kind = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
-                    if (!field.IsDefined(typeof(SerializeField), false) && !field.IsPublic || field.GetValue(target) != null
-                        || !typeof(Component).IsAssignableFrom(kind) && kind != typeof(GameObject))
-                    {
-                        continue;
-                    }
-
-                    var children = Array.CreateInstance(kind, field.FieldType.IsArray ? 3 : 1);
-                    for (var i = 0; i < children.Length; i++)
-                    {
-                        var child = StandIn.CreatePrefab(field.Name + i, typeof(RectTransform));
-                        child.transform.SetParent(target.transform, false);
-                        var component = kind == typeof(GameObject) ? null : child.GetComponent(kind) ?? child.AddComponent(kind == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : kind);
-                        children.SetValue(component == null ? child : component, i);
-                        if (component is MonoBehaviour && kind.Namespace?.StartsWith("UnityEngine") != true)
-                        {
-                            WorldFill(component, depth - 1);
-                        }
-                    }
-
-                    field.SetValue(target, field.FieldType.IsArray ? children : children.GetValue(0));
-                }
-            }
         }
 
         /// <summary>
