@@ -232,14 +232,6 @@ namespace Acme.DataService
             }
         }
 
-        private void Decr(byte[] bytes)
-        {
-            var value = Encoding.UTF8.GetString(bytes);
-            
-            D.Log("Value", value);
-            D.Log("Bits", BitConverter.ToString(bytes));
-        }
-
         public void Clear()
         {
             _db.Clear();
