@@ -1,5 +1,3 @@
-using Acme.Gui.Abstractions;
-using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Survival.Views.UIView;
@@ -7,32 +5,22 @@ using Survival.Views.UIView;
 namespace Survival.Windows
 {
     /// <summary>
-    /// Tells the player no video is available now (localization section "VideoUnavailable").
+    /// Tells the player no video is available now: the alert popup on the localization section
+    /// "VideoUnavailable".
     /// </summary>
-    public class VideoUnavailablePopup : AbstractWindowManager, IPopUp
+    public class VideoUnavailablePopup : AlertPopupManager
     {
         private const string Uid = "VideoUnavailable";
 
-        private readonly UIAlertPopup _view;
-        private readonly OnBack _onBack;
-        private readonly LocalizationManager _localization;
-
-        public VideoUnavailablePopup(UIAlertPopup view, OnBack onBack, LocalizationManager localization) : base(view)
+        public VideoUnavailablePopup(UIAlertPopup view, OnBack onBack, LocalizationManager localization)
+            : base(view, onBack, localization)
         {
-            _view = view;
-            _onBack = onBack;
-            _localization = localization;
         }
 
         public override void Show()
         {
-            _view.Refresh(_localization.Get(Uid, "Header"), _localization.Get(Uid, "Description"));
+            Open(Uid);
             base.Show();
-        }
-
-        public override void Listen()
-        {
-            _view.Listen(_onBack.Fire);
         }
     }
 }
