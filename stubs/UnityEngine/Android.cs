@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy): there is no device, so every call goes to AndroidJavaObject.Device, a test double; with none set, reaching Java throws, as calling Java off-device does. Written for this project.
+// Stand-in for the Unity engine's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy): every call goes to AndroidJavaObject.Device, the device stand-in (StandInDevice) when it is on; with none set, reaching Java throws, as calling Java off-device does. Written for this project.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -35,7 +35,8 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         // Stand-in only: the Java side; null, as on this desktop stand-in, means there is no device.
-        public static AndroidJavaDevice Device { get; set; }
+        // STANDIN_PLATFORM=Android starts with the device stand-in (StandInDevice).
+        public static AndroidJavaDevice Device { get; set; } = StandInDevice.SettingOn ? new StandInDevice() : null;
 
         public AndroidJavaObject(string className, params object[] args) : this(className, (object)null)
         {

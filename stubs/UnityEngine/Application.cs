@@ -64,8 +64,8 @@ namespace UnityEngine
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string temporaryCachePath => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), companyName, productName)).FullName;
-        // Settable, for tests that play the game on the Android device stand-in.
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        // Android with STANDIN_PLATFORM=Android (the device stand-in); settable, for tests that play on it.
+        public static RuntimePlatform platform { get; set; } = StandInDevice.SettingOn ? RuntimePlatform.Android : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static bool isPlaying => true;

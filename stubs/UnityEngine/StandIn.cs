@@ -23,7 +23,7 @@ namespace UnityEngine
 
         public static bool InStep { get; private set; }
 
-        // One frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines,
+        // One frame: Start, the device's messages, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame coroutines,
         // deferred Destroy, then the scene loads asked for during the frame.
         public static void Step(float deltaTime = 1f / 60f)
         {
@@ -37,6 +37,7 @@ namespace UnityEngine
                 Time.Advance(deltaTime);
                 Input.BeginFrame();
                 RunStarts();
+                StandInDevice.Deliver();
                 if (deltaTime > 0f)
                 {
                     Send(Message.FixedUpdate, true);

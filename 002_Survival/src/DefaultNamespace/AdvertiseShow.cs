@@ -93,6 +93,15 @@ namespace DefaultNamespace
             }
             SetPauseForIOS(true);
             IsAdvertiseShowNow = true;
+            _advertise.Show(AdvertiseType.Interstitital, result =>
+            {
+                IsAdvertiseShowNow = false;
+                SetPauseForIOS(false);
+                if (result == Result.Success && onSuccess != null)
+                {
+                    onSuccess();
+                }
+            });
         }
 
 
@@ -129,6 +138,7 @@ namespace DefaultNamespace
         private void ShowReadyVideo()
         {
             IsAdvertiseShowNow = true;
+            _advertise.Show(AdvertiseType.Video, OnComplete);
         }
 
         
@@ -221,21 +231,23 @@ namespace DefaultNamespace
                 HideBanner();
                 return;
             }
+
+            _advertise.ShowBanner(BannerPosition.Bottom);
         }
 
         public void HideBanner()
         {
-            
+            _advertise.HideBanner();
         }
 
         public bool IsVideoReady()
         {
-            return false;
+            return _advertise.IsReady(AdvertiseType.Video);
         }
 
         public bool IsInterstitialReady()
         {
-            return false;
+            return _advertise.IsReady(AdvertiseType.Interstitital);
         }
 
         public void Preload(AdvertiseType advType, Action<Result> onPreload = null)
@@ -252,7 +264,12 @@ namespace DefaultNamespace
                 Debug.LogError($"тип {advType} нельзя прелоадить");
                 return;
             }
-            
+
+            _advertise.Preload(advType, result =>
+            {
+                OnPreload(result);
+                onPreload?.Invoke(result);
+            });
         }
 
         

@@ -14,6 +14,7 @@ using Acme.Rewards.Models;
 using Acme.Timestamps;
 using Adrvertise;
 using Advertising;
+using Advertising.Enums;
 using Analytics;
 using DefaultNamespace;
 using LoadLevelManager;
@@ -119,6 +120,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
             Container.BindInterfacesAndSelfTo<LevelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
+            // The ad SDK loads the next video and interstitial by itself: nothing preloads them.
+            Container.BindInstance(AutoPreload.Interstitial | AutoPreload.Video).WhenInjectedInto<AdvertiseManager>();
         }
 
         /// <summary>

@@ -96,8 +96,26 @@ namespace Advertising.AdSDK
 
         #region Public methods
 
+        /// <summary>
+        /// Shows the loaded ad; its REWARD or SHOWED state reports Success. With no ad ready the
+        /// result is Fail, a frame later as a shown ad's would be. With autopreload on, the next ad
+        /// is loaded after the show.
+        /// </summary>
         public void Show(Action<Result> onShowResult)
         {
+            _onShowResult = onShowResult;
+
+            if (!IsReady())
+            {
+                _sdk.StartCoroutine(FailTimer(0.01f));
+                return;
+            }
+
+            _currentState = AdState.NotReady;
+            Bridge.Invoke("show");
+
+            if (_autopreload)
+                _sdk.StartCoroutine(PreloadAfterShow());
         }
 
         public void Preload(Action<Result> onPreloadResult)
@@ -155,6 +173,7 @@ namespace Advertising.AdSDK
             {
                 // Marks a load as in progress, so repeated calls take the branch above.
                 _currentState = AdState.Loading;
+                Bridge.Invoke("load");
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 using Advertising.Enums;
@@ -50,6 +51,53 @@ namespace Advertising.Controllers
                 D.Plain("fuck AutoPreload Interstitial").Red.Log();
             }
 
+        }
+
+        /// <summary>
+        /// Starts the device's ad SDK with the app key through the activity's proxy, as the other
+        /// device bridges reach it, and makes a provider for each kind of ad.
+        /// </summary>
+        public void Initialize(string key)
+        {
+            var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            var currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+            _proxy = currentActivity.GetStatic<AndroidJavaObject>("proxy");
+            _proxy.Call("init", key);
+
+            _videoAd = new AdSDKVideoProvider(_proxy, _sdkListener, _autoPreloadVideo);
+            _interstitalAd = new AdSDKInterstitialProvider(_proxy, _sdkListener, _autoPreloadInterstitial);
+            _bannerAd = new AdSDKBannerProvider(_proxy);
+            _nativeAd = new AdSDKNativeProvider(_proxy);
+        }
+
+        public bool IsReady(AdvertiseType type)
+        {
+            return Provider(type).IsReady();
+        }
+
+        public void Preload(AdvertiseType type, Action<Result> onPreload)
+        {
+            Provider(type).Preload(onPreload);
+        }
+
+        public void Show(AdvertiseType type, Action<Result> onShow)
+        {
+            Provider(type).Show(onShow);
+        }
+
+        public void ShowBanner(BannerPosition position)
+        {
+            _bannerAd.Show(position);
+        }
+
+        public void HideBanner()
+        {
+            _bannerAd.Hide();
+        }
+
+        private Interfaces.IAdvertiseProvider Provider(AdvertiseType type)
+        {
+            return type == AdvertiseType.Video ? _videoAd : _interstitalAd;
         }
 
     }
