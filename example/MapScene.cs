@@ -29,7 +29,7 @@ namespace Example
             new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 
             var raft = Location<RaftLocationView, UIWorldButton>("Raft", new Vector3(0, 0, 0));
-            MapChild<Text>(Field<UIWorldButton>(raft, "_button").transform, "Label").gameObject.AddComponent<TextLocalization>();
+            MapChild<Text>(Field<UIWorldButton>(raft, "_button").transform, "Label").gameObject.AddComponent<TextLocalization>().gameObject.AddComponent<UiTextLocalization>();
             Location<BoatLocationView, UISimpleButton>("BoatIsland", new Vector3(40, 0, 20));
             Location<TempleLocationView, UISimpleButton>("Temple", new Vector3(-40, 0, 30));
 
