@@ -1,22 +1,25 @@
 using System.Linq;
+using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Zenject;
 
 /// <summary>
 /// Premium is an active store subscription (any of the Subscriptions asset), read once the store
-/// is ready.
+/// is ready, and saved for the next start's splash, which comes before the store's answer.
 /// </summary>
 public class SubscriptionManager : IInitializable
 {
     private readonly IMarketController _market;
     private readonly SubscriptionsDataBase _subscriptions;
+    private readonly IDataService _dataService;
 
     public static bool IsPremium { get; private set; }
 
-    public SubscriptionManager(IMarketController market, SubscriptionsDataBase subscriptions)
+    public SubscriptionManager(IMarketController market, SubscriptionsDataBase subscriptions, IDataService dataService)
     {
         _market = market;
         _subscriptions = subscriptions;
+        _dataService = dataService;
     }
 
     public void Initialize()
@@ -27,5 +30,10 @@ public class SubscriptionManager : IInitializable
     private void OnMarketInitialize(bool initialized)
     {
         IsPremium = initialized && _subscriptions.All.Any(s => _market.IsSubscriptionEnabled(s, null));
+        if (!initialized)
+            return;
+
+        _dataService.SetBool("Subscription.premium", IsPremium);
+        _dataService.Save();
     }
 }

@@ -1,10 +1,13 @@
 using System.Linq;
 using System.Threading;
+using Acme.Market;
 using Survival.Controllers;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -69,6 +72,29 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 Assert.Equal("No connection", Header<UIAlertAttentionPopup>().text);
                 Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSplashShowsAnInterstitialUnlessPremium()
+        {
+            var device = StandInDevice.Plug();
+            using (var game = new GameRun())
+            {
+                StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1200);
+                GameRun.Frames(5);
+                Assert.Contains("interstitial.show()", device.Calls);
+                Assert.Empty(StandIn.Errors);
+
+                StandInStore.MarkPaid("com.acme.raft.vip");
+                game.Resolve<IMarketController>().Subscribe("vip", (subscription, response) => { });
+                game.Start();
+                StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1200);
+                device.Calls.Clear();
+                game.Start();
+                StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1200);
+                GameRun.Frames(5);
+                Assert.DoesNotContain("interstitial.show()", device.Calls);
             }
         }
 

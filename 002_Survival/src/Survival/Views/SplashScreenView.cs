@@ -109,8 +109,22 @@ namespace Survival.Views
 			}
 		}
 
+		/// <summary>
+		/// Bought no-ads and a premium subscription, as saved, skip the interstitial.
+		/// </summary>
 		private void ShowInterstitial()
 		{
+			if (_dataService.Has(ADV_SAVE_KEY) && _dataService.GetBool(ADV_SAVE_KEY))
+			{
+				return;
+			}
+
+			if (_dataService.Has(SUBSCRIPTION_KEY) && _dataService.GetBool(SUBSCRIPTION_KEY))
+			{
+				return;
+			}
+
+			_advertise.Show(AdvertiseType.Interstitital, OnFS);
 		}
 
 		private void OnFS(Result result)

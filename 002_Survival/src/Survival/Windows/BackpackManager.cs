@@ -3,6 +3,7 @@ using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using Survival.Helpers;
 using Survival.Views;
 using Survival.Windows.Panels;
 
@@ -10,7 +11,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// The backpack window: the inventory panel ("Inventory") in the main slot and the IBackpack
-    /// panel named by the value opened with (a station, a container) in the secondary slot.
+    /// panel named by the value opened with (a station, a container) in the secondary slot. An
+    /// interstitial is readied when it opens and may show when it closes.
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
@@ -20,11 +22,14 @@ namespace Survival.Windows
         private readonly List<IBackpack> _panels;
         private readonly HealthManager _health;
         private readonly OnBack _onBack;
+        private readonly InterstitialController _interstitial;
         private readonly List<IBackpack> _attached = new List<IBackpack>();
         private string _secondary;
 
-        public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack) : base(view)
+        public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack,
+            InterstitialController interstitial) : base(view)
         {
+            _interstitial = interstitial;
             _view = view;
             _panels = panels;
             _health = health;
@@ -56,6 +61,7 @@ namespace Survival.Windows
             }
 
             _attached.ForEach(p => p.Listen());
+            _interstitial.PreloadInBackpack();
         }
 
         public override void Unlisten()
@@ -70,6 +76,7 @@ namespace Survival.Windows
             _view.DettachTop(_health);
             _health.Detach();
             base.Unlisten();
+            _interstitial.ShowInBackpack();
         }
     }
 }
