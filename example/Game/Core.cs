@@ -27,6 +27,7 @@ using Survival.Views.UIView;
 using Survival.Weapon.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UI.Controll;
 using Survival.Windows;
 using TMPro;
@@ -116,7 +117,16 @@ namespace Example
             var controls = Assets.Prefab<UIHudControlsPanel>();
             CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
             CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();
+            foreach (var button in CoreField<UIControlButton[]>(controls, "_actionButtons"))
+            {
+                button.gameObject.AddComponent<InteractableInterface.StandartView.InteractableComponent>();
+            }
+
             Assets.Set(installer, "_controlsPanel", controls);
+            var belt = Assets.Prefab<UIHudBeltPanel>();
+            var cells = CoreField<UIContainerDisplay>(belt, "_belt");
+            cells._cells = Enumerable.Range(0, 5).Select(i => Assets.Fill(Assets.Part("Cell" + i, cells.transform, typeof(RectTransform), typeof(UIDragItemCell)).GetComponent<UIDragItemCell>(), cells.transform, 2)).ToArray();
+            Assets.Set(installer, "_beltPanel", belt);
             var effects = Assets.Prefab<UiEffectPanel>();
             CoreField<UiEffect>(effects, "_effectPrefab").gameObject.AddComponent<HintStatusComponent>();
             Assets.Set(installer, "_effectPanel", effects);

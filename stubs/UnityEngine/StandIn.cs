@@ -41,6 +41,7 @@ namespace UnityEngine
                 {
                     Send(Message.FixedUpdate, true);
                 }
+                Triggers.Step();
                 Send(Message.Update, true);
                 RunInvokes();
                 Coroutines.RunPhase(false);
@@ -161,6 +162,7 @@ namespace UnityEngine
         {
             Engine.Reset();
             Coroutines.Reset();
+            Triggers.Reset();
             SceneLoader.Reset();
             AsyncOperation.ResetAll();
             Time.Reset();

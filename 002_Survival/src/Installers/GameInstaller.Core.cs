@@ -56,6 +56,7 @@ namespace Installers
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
+        [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
         [SerializeField] private SpecialOfferIconPanel _specialOfferIcon;
         [SerializeField] private HintStatusView _hintStatus;
@@ -107,6 +108,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.Bind<CodePoint<HudControlsManager>>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
@@ -151,6 +153,7 @@ namespace Installers
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
             BindInterfaceWindow(_controlsPanel);
+            BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
             BindInterfaceWindow(_specialOfferIcon);
             BindInterfaceWindow(_hintStatus);

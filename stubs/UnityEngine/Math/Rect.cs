@@ -86,6 +86,7 @@ namespace UnityEngine
             m_Center = min + m_Extents;
         }
 
+        public void Expand(float amount) => m_Extents += Vector3.one * (amount * 0.5f);
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
         public bool Contains(Vector3 point) => ClosestPoint(point) == point;

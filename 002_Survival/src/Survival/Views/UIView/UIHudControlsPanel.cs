@@ -122,9 +122,11 @@ namespace Survival.Views.UIView
 
         /// <summary>
         /// The move stick drives the player's sideways and straight axes, the look touchpad its
-        /// yaw and pitch; the buttons open the windows; Escape on the HUD alone runs exitGame.
+        /// yaw and pitch; the buttons open the windows; a tap on action button i runs onAction(i);
+        /// Escape on the HUD alone runs exitGame.
         /// </summary>
-        public void Listen(JoysPlayer joys, Action onSettings, Action onBackpack, Action onCrafting, Action onMap, Action exitGame, bool tutorial)
+        public void Listen(JoysPlayer joys, Action onSettings, Action onBackpack, Action onCrafting, Action onMap, Action exitGame,
+            Action<int> onAction, Action onReplace, Action onDublon, bool tutorial)
         {
             MoveTouchpad = _joystickMove.GetComponent<UIStick>();
             LookTouchpad = _joystickLook.GetComponent<UITouchpad>();
@@ -137,6 +139,14 @@ namespace Survival.Views.UIView
             _backpackButton.Listen(_onBackpack);
             _craftingButton.Listen(onCrafting);
             _mapButton.Listen(onMap);
+            for (var i = 0; i < _actionButtons.Length; i++)
+            {
+                var index = i;
+                _actionButtons[i].Listen(() => onAction(index));
+            }
+
+            _replaceButton.Listen(onReplace);
+            _buttonDubli.Listen(onDublon);
             if (tutorial)
             {
                 ListenTutorial();
@@ -255,6 +265,12 @@ namespace Survival.Views.UIView
         {
             _actionButtons[index].SetSprite(UISupport.GetSprite(icon), use);
             _actionButtons[index].SetDurability(durability);
+        }
+
+        /// <summary>Whether action button index is held down now.</summary>
+        public bool IsActionPressed(int index)
+        {
+            return _actionButtons[index].Pressed;
         }
 
         public int GetAmountActionButtons()

@@ -4,6 +4,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Joys;
+using Construct.Replace.Signals;
 using Survival.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
 using Survival.Signals;
@@ -43,11 +44,15 @@ namespace Survival.Windows.Panels
         private readonly JoysPlayer _joys;
         private readonly ScreenStateChange _screenState;
         private readonly Transitions _transitions;
+        private readonly PressButton _pressButton;
+        private readonly ReplaceSignals _replace;
         private bool _tutorial;
 
         public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
-            PlayerManager player, Transitions transitions)
+            PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace)
         {
+            _pressButton = pressButton;
+            _replace = replace;
             _view = view;
             _statusBar = statusBar;
             _hud = hud;
@@ -70,7 +75,8 @@ namespace Survival.Windows.Panels
         public void Listen()
         {
             _view.Listen(_joys, _transitions.Settings.Fire, () => _transitions.Backpack.Fire(string.Empty), () => OnCrafting(string.Empty),
-                _transitions.Map.Fire, () => Application.Quit(), _tutorial);
+                _transitions.Map.Fire, () => Application.Quit(), index => _pressButton.Fire(TypeButtons.Action), OnReplace,
+                _view.ShowDublonDescription, _tutorial);
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
         }
@@ -86,6 +92,13 @@ namespace Survival.Windows.Panels
         {
             _screenState.Unlisten(_view.OnScreenStateChange);
             _view.Unlisten();
+        }
+
+        /// <summary>The replace button starts moving a placed piece.</summary>
+        private void OnReplace()
+        {
+            _replace.InitReplace.Fire();
+            _pressButton.Fire(TypeButtons.Replace);
         }
 
         /// <summary>Opens crafting with the recipe chosen (none for an empty uid).</summary>
