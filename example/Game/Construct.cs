@@ -8,6 +8,7 @@ using Setting.ScriptableObject;
 using Survival;
 using Survival.Components;
 using Survival.Views.PrimitiveView;
+using Survival.Widgets;
 using Survival.Ux;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,8 +18,8 @@ namespace Example
     public static partial class GameScene
     {
         /// <summary>
-        /// The construction part: the wood chips effect and the markers layer of the scene, the
-        /// constructions with a blank prefab each, crates, resources, the health bar prefab and the
+        /// The construction part: the wood chips effect, the markers layer of the scene and the
+        /// build ghost with its right and wrong materials, the constructions with a blank prefab each, crates, resources, the health bar prefab and the
         /// item log.
         /// </summary>
         static partial void Construct(GameInstaller installer)
@@ -27,6 +28,9 @@ namespace Example
             Assets.Set(chop, "_chops", ConstructChild<ParticleSystem>(chop.transform, "Chops"));
             Assets.Set(chop, "_chops2", ConstructChild<ParticleSystem>(chop.transform, "Chops2"));
             ConstructChild<UIHudMarkerView>(Object.FindObjectOfType<UIHudInterface>().transform, "UIHudMarkerView");
+            var preview = new GameObject("BuilderPreview").AddComponent<BuilderPreview>();
+            Assets.Set(preview, "_right", new Material((Shader) null) {name = "Right"});
+            Assets.Set(preview, "_wrong", new Material((Shader) null) {name = "Wrong"});
 
             var constructions = Assets.Survival<Constructions>("Constructions");
             foreach (var construction in constructions.List)

@@ -16,6 +16,7 @@ using Setting.ScriptableObject;
 using Survival;
 using Survival.Controllers.InventoryObserver;
 using Survival.Ux;
+using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
 
@@ -47,6 +48,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HorizontalPlane>().AsSingle();
             Container.BindInterfacesAndSelfTo<PlayerStuckChecker>().AsSingle();
             Container.BindInterfacesAndSelfTo<PreviewFactory>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BuildController>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<ContainersFactory>().AsSingle();
             Container.Bind<IStorage>().FromMethod(ctx => ctx.Container.Resolve<ContainersFactory>().SuperStack(_backpack, _belt).Storage).AsSingle();
@@ -81,6 +83,7 @@ namespace Installers
         {
             Container.Bind<WoodChop>().FromComponentInHierarchy().AsSingle();
             Container.Bind<UIHudMarkerView>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<BuilderPreview>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Camera>().FromMethod(ctx => Camera.main).AsSingle();
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Constructions>().FromMethod(ctx =>

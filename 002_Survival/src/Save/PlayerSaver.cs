@@ -1,32 +1,41 @@
 using System;
 using Construct.Controllers;
+using Construct.Model;
 using Containers.Controllers;
 using Survival.Controllers;
+using UnityEngine;
 using Zenject;
 
 namespace Save
 {
     /// <summary>
-    /// Loads the player's inventories and then the raft when the level starts, and writes the
-    /// inventories back into the player's save when it ends (the raft saves itself on each change).
+    /// Loads the player's inventories and then the raft when the level starts (a game with no raft
+    /// saved starts on one foundation under the player, the ground piece that is never removed),
+    /// and writes the inventories back into the player's save when it ends (the raft saves itself
+    /// on each change).
     /// </summary>
     public class PlayerSaver : IInitializable, IDisposable
     {
         private readonly ContainersFactory _containers;
         private readonly PlayerManager _player;
         private readonly Builder _builder;
+        private readonly Constructions _constructions;
 
-        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder)
+        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions)
         {
             _containers = containers;
             _player = player;
             _builder = builder;
+            _constructions = constructions;
         }
 
         public void Initialize()
         {
             _containers.Load(_player.GetPlayerJson());
-            _builder.Load();
+            if (!_builder.Load())
+            {
+                _builder.Create(_constructions.Find("WoodenFoundation"), Air.Ground, Vector3.zero, Quaternion.identity);
+            }
         }
 
         public void Dispose()

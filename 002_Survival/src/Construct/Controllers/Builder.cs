@@ -450,6 +450,7 @@ namespace Construct.Controllers
                 _instances.Remove(uid);
                 instance.Destory();
                 RemoveChilds(instance);
+                Save();
                 return true;
             }
             catch (KeyNotFoundException e) {
