@@ -137,6 +137,9 @@ namespace Example
             Assets.Set(installer, "_armyBoxOpenView", Assets.Prefab<UIArmyBoxOpenView>());
             Assets.Set(installer, "_dublonChestOpenView", Assets.Prefab<UIDublonChestOpenView>());
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
+            Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
+            Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
+            Assets.Set(installer, "_dragInventoryPanel", Assets.Prefab<UIInventoryPanelExtendable>());
         }
 
         /// <summary>

@@ -74,6 +74,9 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIInventoryPanel _inventoryPanel;
+        [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
+        [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
 
         private void CoreManagers()
         {
@@ -112,6 +115,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -169,6 +174,9 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_inventoryPanel);
+            BindInterfaceWindow(_inventoryInfoPanel);
+            BindInterfaceWindow(_dragInventoryPanel);
         }
 
         private void CoreOthers()

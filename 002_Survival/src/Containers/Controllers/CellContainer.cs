@@ -146,12 +146,13 @@ namespace Containers.Controllers {
                 }
             } else if(other.Thing != null) {
                 //different items, swap if stack is less than stackSite
-                if (other.Quantity <= other.Thing.StackSize) {
+                var stackSize = Mathf.Min(sourceCell.StackSize, other.Thing.StackSize);
+                if (other.Quantity <= stackSize) {
                     Storage.Cells[a].Swap(other);
                 } //если в одном есть вещи
                 else {
-                    sourceCell.Put(other.Thing, other.Thing.StackSize);
-                    other.Remove(other.Thing.StackSize);
+                    sourceCell.Put(other.Thing, stackSize);
+                    other.Remove(stackSize);
                 }
             }
             else

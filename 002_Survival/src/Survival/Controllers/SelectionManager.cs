@@ -10,8 +10,9 @@ namespace Survival.Controllers
 {
     /// <summary>
     /// Moves items between the registered storages: a click selects a cell, a click or a drop on
-    /// another cell puts the selected items there. Click filters may refuse a cell, put filters
-    /// may refuse a target (cell being put, target index, target container).
+    /// another cell puts the selected items there. Click filters may refuse a cell, and a put
+    /// (cell being put, target index, target container); put filters may refuse a target (the
+    /// target's cell, its index, its container).
     /// </summary>
     public class SelectionManager
     {
@@ -128,7 +129,8 @@ namespace Survival.Controllers
             var sourceContainer = _selectedContainer;
             Deselect();
 
-            if (source.Thing == null || _putFilters.Any(f => !f(source, index, target)))
+            if (source.Thing == null || _filters.Any(f => !f(source, index, target))
+                || _putFilters.Any(f => !f(target.Storage.Cells[index], index, target)))
             {
                 return false;
             }
@@ -145,7 +147,10 @@ namespace Survival.Controllers
             container.Select(index);
         }
 
-        private void Deselect()
+        /// <summary>
+        /// Forgets the selection, e.g. after the selected items were used up.
+        /// </summary>
+        public void Deselect()
         {
             if (_selectedContainer != null)
             {

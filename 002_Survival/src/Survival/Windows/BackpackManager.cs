@@ -9,12 +9,16 @@ using Survival.Windows.Panels;
 namespace Survival.Windows
 {
     /// <summary>
-    /// The backpack window: the inventory panel ("Inventory") in the main slot and the IBackpack
-    /// panel named by the value opened with (a station, a container) in the secondary slot.
+    /// The backpack window. Opened from the HUD (no value): the inventory panel ("Inventory") in
+    /// the main slot and the character ("InventoryInfo") in the secondary one; opened with a
+    /// value: the inventory to drag from ("DragInventory") in the main slot and the IBackpack panel
+    /// named by the value (a station, a container) in the secondary slot.
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
         private const string InventoryUid = "Inventory";
+        private const string InventoryInfoUid = "InventoryInfo";
+        private const string DragInventoryUid = "DragInventory";
 
         private readonly UIBackpackView _view;
         private readonly List<IBackpack> _panels;
@@ -41,14 +45,17 @@ namespace Survival.Windows
             _view.Listen(_onBack.Fire);
             _view.AttachTop(_health);
 
-            var main = _panels.FirstOrDefault(p => p.Uid == InventoryUid);
+            var own = string.IsNullOrEmpty(_secondary);
+            var mainUid = own ? InventoryUid : DragInventoryUid;
+            var secondaryUid = own ? InventoryInfoUid : _secondary;
+            var main = _panels.FirstOrDefault(p => p.Uid == mainUid);
             if (main != null)
             {
                 _view.AttachMain(main);
                 _attached.Add(main);
             }
 
-            var secondary = _panels.FirstOrDefault(p => p.Uid == _secondary && p.Uid != InventoryUid);
+            var secondary = _panels.FirstOrDefault(p => p.Uid == secondaryUid && p.Uid != mainUid);
             if (secondary != null)
             {
                 _view.AttachSecondary(secondary);
