@@ -16,6 +16,7 @@ namespace Example
             Enemies(installer);
             Rest(installer);
             WorldMap(installer);
+            Crafting(installer);
         }
 
         static partial void Construct(GameInstaller installer);
@@ -23,5 +24,6 @@ namespace Example
         static partial void Enemies(GameInstaller installer);
         static partial void Rest(GameInstaller installer);
         static partial void WorldMap(GameInstaller installer);
+        static partial void Crafting(GameInstaller installer);
     }
 }

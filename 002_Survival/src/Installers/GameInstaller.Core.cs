@@ -50,6 +50,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private Things.Models.Recipes _recipes;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -74,6 +75,8 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
+        [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
         private void CoreManagers()
         {
@@ -115,6 +118,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -169,6 +175,8 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_craftRecipesStudiedPanel);
+            BindInterfaceWindow(_craftStudiedInfoPanel);
         }
 
         private void CoreOthers()
@@ -189,6 +197,12 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            // The ingredients take their items from the catalogue the first time the asset is asked for.
+            Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
+            {
+                _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
+                return _recipes;
+            }).AsSingle();
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();

@@ -3,14 +3,17 @@ using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using Survival.Signals;
 using Survival.Views;
 using Survival.Windows.Panels;
+using Things.Models;
 
 namespace Survival.Windows
 {
     /// <summary>
     /// The crafting window of the recipes the player studied, opened on a station's recipes
-    /// (the ICrafting panel named after CraftOpenValue.Station) with one recipe chosen.
+    /// (the ICrafting panel named after CraftOpenValue.Station) beside the recipe's info panel,
+    /// with the recipe CraftOpenValue.Recipe names chosen (RecipeSelect).
     /// </summary>
     public class CraftingStudiedManager : AbstractWindowManager, IOpen<CraftingStudiedManager.CraftOpenValue>
     {
@@ -26,19 +29,26 @@ namespace Survival.Windows
             }
         }
 
+        private const string InfoUid = "CraftStudiedInfo";
+
         private readonly UICraftingView _view;
         private readonly List<ICrafting> _panels;
         private readonly HealthManager _health;
         private readonly OnBack _onBack;
-        private ICrafting _attached;
+        private readonly Recipes _recipes;
+        private readonly RecipeSelect _recipeSelect;
+        private readonly List<ICrafting> _attached = new List<ICrafting>();
         private CraftOpenValue _value;
 
-        public CraftingStudiedManager(UICraftingView view, List<ICrafting> panels, HealthManager health, OnBack onBack) : base(view)
+        public CraftingStudiedManager(UICraftingView view, List<ICrafting> panels, HealthManager health, OnBack onBack,
+            Recipes recipes, RecipeSelect recipeSelect) : base(view)
         {
             _view = view;
             _panels = panels;
             _health = health;
             _onBack = onBack;
+            _recipes = recipes;
+            _recipeSelect = recipeSelect;
         }
 
         public void Open(CraftOpenValue value)
@@ -51,23 +61,38 @@ namespace Survival.Windows
             _view.Listen(_onBack.Fire);
             _view.AttachTop(_health);
 
-            _attached = _value == null ? null : _panels.FirstOrDefault(p => p.Uid == _value.Station);
-            if (_attached != null)
+            var recipes = _value == null ? null : _panels.FirstOrDefault(p => p.Uid == _value.Station);
+            if (recipes == null)
             {
-                _view.AttachRecipes(_attached);
-                _attached.Listen();
+                return;
+            }
+
+            _view.AttachRecipes(recipes);
+            _attached.Add(recipes);
+            var info = _panels.FirstOrDefault(p => p.Uid == InfoUid);
+            if (info != null)
+            {
+                _view.AttachInfo(info);
+                _attached.Add(info);
+            }
+
+            _attached.ForEach(p => p.Listen());
+            var recipe = string.IsNullOrEmpty(_value.Recipe) ? null : _recipes.Get(_value.Recipe);
+            if (recipe != null)
+            {
+                _recipeSelect.Fire(recipe);
             }
         }
 
         public override void Unlisten()
         {
-            if (_attached != null)
+            foreach (var panel in _attached)
             {
-                _attached.Unlisten();
-                _attached.Detach();
-                _attached = null;
+                panel.Unlisten();
+                panel.Detach();
             }
 
+            _attached.Clear();
             _health.Detach();
             base.Unlisten();
         }

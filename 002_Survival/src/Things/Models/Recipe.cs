@@ -15,6 +15,8 @@ namespace Things.Models
         public string Requirement = string.Empty;
         /// <summary>Crafting time; 0 means available at once.</summary>
         public int Time;
+        /// <summary>Dublons that unlock it before the player reaches its level.</summary>
+        public int Dublons;
         public Ingredient[] Ingredients = new Ingredient[0];
         public Ingredient Result;
     }
