@@ -50,6 +50,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private Things.Models.Recipes _recipes;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -78,6 +79,8 @@ namespace Installers
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
+        [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
+        [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
         private void CoreManagers()
         {
@@ -122,6 +125,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -180,6 +186,8 @@ namespace Installers
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
+            BindInterfaceWindow(_craftRecipesStudiedPanel);
+            BindInterfaceWindow(_craftStudiedInfoPanel);
         }
 
         private void CoreOthers()
@@ -200,6 +208,12 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            // The ingredients take their items from the catalogue the first time the asset is asked for.
+            Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
+            {
+                _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
+                return _recipes;
+            }).AsSingle();
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
