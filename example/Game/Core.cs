@@ -112,16 +112,35 @@ namespace Example
             Assets.Set(installer, "_bonfirePanel", bonfire);
             Assets.Set(installer, "_statusStoragePanel", Assets.Prefab<UIStatusStoragePanel>());
             Assets.Set(installer, "_upgradeStationPanel", Assets.Prefab<UIUpgradeStationPanel>());
-            Assets.Set(installer, "_statusBar", Assets.Prefab<UIHudStatusBar>());
+            var statusBar = Assets.Prefab<UIHudStatusBar>();
+            var statuses = CoreField<UIStatus[]>(statusBar, "_uiStatus");
+            var statusUids = new[] {"Health", "Thirst", "Hunger", "Temperature"};
+            for (var i = 0; i < statuses.Length; i++)
+            {
+                Assets.Set(statuses[i], "_uid", statusUids[i]);
+                var hint = statuses[i].gameObject.AddComponent<HintStatusComponent>();
+                hint.Set(statusUids[i], statuses[i].transform, Vector3.zero, HintStatusManager.HintDirection.Under);
+            }
+            foreach (var restore in new[] {"_restoreHunger", "_restoreThirst", "_restoreHealth"})
+            {
+                Assets.Part("Value", CoreField<UISimpleButton>(statusBar, restore).transform, typeof(Text));
+            }
+            Assets.Set(installer, "_statusBar", statusBar);
             var controls = Assets.Prefab<UIHudControlsPanel>();
             CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
             CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();
             Assets.Set(installer, "_controlsPanel", controls);
             var effects = Assets.Prefab<UiEffectPanel>();
-            CoreField<UiEffect>(effects, "_effectPrefab").gameObject.AddComponent<HintStatusComponent>();
+            var effect = CoreField<UiEffect>(effects, "_effectPrefab");
+            Assets.Set(effect.gameObject.AddComponent<HintStatusComponent>(), "_point", effect.transform);
             Assets.Set(installer, "_effectPanel", effects);
             Assets.Set(installer, "_specialOfferIcon", Assets.Prefab<SpecialOfferIconPanel>());
-            Assets.Set(installer, "_hintStatus", Assets.Prefab<HintStatusView>());
+            var hints = Assets.Prefab<HintStatusView>();
+            foreach (var direction in CoreField<HintStatusObject[]>(hints, "_hints"))
+            {
+                direction.gameObject.AddComponent<Animator>();
+            }
+            Assets.Set(installer, "_hintStatus", hints);
             Assets.Set(installer, "_backpackView", CoreTop(Assets.Prefab<UIBackpackView>()));
             Assets.Set(installer, "_craftingView", CoreTop(Assets.Prefab<UICraftingView>()));
             Assets.Set(installer, "_craftUpgradableView", CoreTop(Assets.Prefab<UICraftUpgradableView>()));

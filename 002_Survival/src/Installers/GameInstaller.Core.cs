@@ -50,6 +50,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -189,6 +190,7 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            Container.BindInstance(_hud);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();

@@ -13,6 +13,8 @@ namespace Save.Models
     {
         public string Name;
         public int Level;
+        /// <summary>Experience gathered towards the next level.</summary>
+        public int Expirience;
         public int Dublon;
         public RespawnType RespawnType;
         public bool ToCharacteristic;

@@ -22,6 +22,16 @@ namespace Survival.Controllers
             _eventMessage = eventMessage;
         }
 
+        /// <summary>How many processes run now.</summary>
+        public int Count
+        {
+            get
+            {
+                RemoveFinished();
+                return _ends.Count;
+            }
+        }
+
         public bool IsLimit()
         {
             RemoveFinished();

@@ -134,7 +134,7 @@ namespace Survival.Views.Panels
 
             _valueRestoreHunger.text = "+" + status.Hunger.Regenerate;
 
-            if (_valueRestoreHealth == null) _valueRestoreHealth = _restoreHealth.GetComponentInChildren<Text>();
+            if (_valueRestoreHealth == null) _valueRestoreHealth = _restoreHealth.GetComponentInChildren<Text>(true);
             _valueRestoreHealth.text = "+" + status.Health.Regenerate;
         }
 
