@@ -5,8 +5,10 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Statuses;
 using Survival.Signals;
+using Survival.Views.HintStatus;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -74,6 +76,30 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(3);
                 Assert.Equal(0, status.CurrentAlertStep);
                 Assert.False(Field<bool>(health, "_isVisible"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TapOnAStatusBarShowsItsHintAndATapOnTheSameClosesIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var bar = Object.FindObjectOfType<UIHudStatusBar>();
+                var view = Object.FindObjectOfType<HintStatusView>(true);
+                foreach (var uid in new[] {"Thirst", "Hunger"})
+                {
+                    var status = Field<UIStatus[]>(bar, "_uiStatus").Single(s => s.Uid == uid);
+                    status.GetComponent<UISimpleButton>().OnPointerClick(null);
+                    GameRun.Frames(2);
+                    Assert.True(view.gameObject.activeSelf);
+                    var shown = Field<HintStatusObject[]>(view, "_hints").Single(h => h.gameObject.activeSelf);
+                    Assert.Equal(uid, Field<Text>(shown, "_header").text);
+                }
+
+                Field<UIStatus[]>(bar, "_uiStatus").Single(s => s.Uid == "Hunger").GetComponent<UISimpleButton>().OnPointerClick(null);
+                Assert.False(view.gameObject.activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }
