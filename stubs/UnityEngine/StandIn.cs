@@ -42,6 +42,7 @@ namespace UnityEngine
                 {
                     Send(Message.FixedUpdate, true);
                 }
+                Triggers.Step();
                 Send(Message.Update, true);
                 RunInvokes();
                 Coroutines.RunPhase(false);
@@ -162,6 +163,7 @@ namespace UnityEngine
         {
             Engine.Reset();
             Coroutines.Reset();
+            Triggers.Reset();
             SceneLoader.Reset();
             AsyncOperation.ResetAll();
             Time.Reset();
