@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using Acme.Market;
@@ -11,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Survival.Tests.Survival
 {
@@ -95,6 +97,47 @@ namespace Survival.Tests.Survival
                 StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1200);
                 GameRun.Frames(5);
                 Assert.DoesNotContain("interstitial.show()", device.Calls);
+            }
+        }
+
+        [Fact]
+        public void GoingToTheBackgroundSchedulesTheDailyPushOnTheDevice()
+        {
+            var device = StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                StandIn.Pause(true);
+                GameRun.Frames();
+
+                Assert.Contains("push.StopPush(501)", device.Calls);
+                var hour = DateTime.Now.Hour;
+                Assert.Equal(hour >= 10 && hour <= 21, device.Pushes.ContainsKey(500));
+                if (device.Pushes.ContainsKey(500))
+                {
+                    Assert.Equal(24 * 60 * 60, device.Pushes[500].Delay);
+                    Assert.Contains(device.Pushes[500].Message, new[] {"Your raft is waiting for you.", "The sea brought new wood.", "The shark is hungry. Come back!"});
+                }
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ATappedPushIsHeardInSplashAndMap()
+        {
+            var device = StandInDevice.Plug();
+            using (new GameRun())
+            {
+                GameRun.Frames();
+                device.TapPush(500);
+                GameRun.Frames();
+                Assert.Contains("analytics.Send(push.local.open,{\"param\":\"500\"})", device.Calls);
+
+                StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1200);
+                device.TapFirebasePush("island");
+                GameRun.Frames();
+                Assert.Contains("analytics.Send(push.firebase.open,{\"param\":\"island\"})", device.Calls);
+                Assert.Empty(StandIn.Errors);
             }
         }
 

@@ -1,12 +1,16 @@
+using System;
 using System.Collections.Generic;
 using Acme.Analytics;
+using Push.Local;
+using Zenject;
 
 namespace Adrvertise
 {
     /// <summary>
-    /// The game's named analytics events, sent through AnalyticsManager.
+    /// The game's named analytics events, sent through AnalyticsManager; a tapped push that opened
+    /// the game is one of them.
     /// </summary>
-    public class AnalyticsRaft
+    public class AnalyticsRaft : IInitializable, IDisposable
     {
         private readonly AnalyticsManager _analytics;
 
@@ -49,5 +53,21 @@ namespace Adrvertise
         public void SplashScreenStart() => _analytics.Event("splash.start");
 
         public void PlayerInGameRetention() => _analytics.Event("player.retention");
+
+        public void Initialize()
+        {
+            PushManager.OnLocalOpened += OnLocalPushOpened;
+            PushManager.OnFirebaseOpened += OnFirebasePushOpened;
+        }
+
+        public void Dispose()
+        {
+            PushManager.OnLocalOpened -= OnLocalPushOpened;
+            PushManager.OnFirebaseOpened -= OnFirebasePushOpened;
+        }
+
+        private void OnLocalPushOpened(int id) => _analytics.Event("push.local.open", id.ToString());
+
+        private void OnFirebasePushOpened(string extra) => _analytics.Event("push.firebase.open", extra);
     }
 }

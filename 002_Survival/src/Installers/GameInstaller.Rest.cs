@@ -44,8 +44,6 @@ namespace Installers
             Container.BindInstance(new TutorialManager.Settings(_tutorialStartQuest));
             Container.BindInterfacesAndSelfTo<RegionQuestLineManager>().AsSingle().NonLazy();
 
-            Container.BindInterfacesAndSelfTo<PushManager>().AsSingle();
-            Container.Bind<LocalPushController>().FromMethod(x => (LocalPushController) x.Container.Resolve<PushManager>().Controller).AsSingle();
             Container.BindInterfacesAndSelfTo<LocalPushManager>().AsSingle();
             Container.BindInstance(_pushSettings);
         }

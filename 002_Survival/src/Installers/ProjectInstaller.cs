@@ -15,6 +15,7 @@ using Acme.Timestamps;
 using Adrvertise;
 using Advertising;
 using Advertising.Enums;
+using Push.Local;
 using Analytics;
 using DefaultNamespace;
 using LoadLevelManager;
@@ -31,7 +32,7 @@ namespace Installers
     /// <summary>
     /// What every scene shares: the save data, analytics, the A/B test, the GUI signals, the
     /// market and merchant, server time, the daily reward and the cloud snapshot; and the game's
-    /// player, statistics, scene loading with its Loading cover, and ads. It sits first on the
+    /// player, statistics, scene loading with its Loading cover, ads and pushes. It sits first on the
     /// ProjectContext, before the Localization, Timers and Native installers that use it.
     /// </summary>
     public class ProjectInstaller : BaseMonoInstaller, IInitializable
@@ -122,6 +123,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
             // The ad SDK loads the next video and interstitial by itself: nothing preloads them.
             Container.BindInstance(AutoPreload.Interstitial | AutoPreload.Video).WhenInjectedInto<AdvertiseManager>();
+            // From the start, so the device finds the "PushListener" of a tapped push in every scene.
+            Container.BindInterfacesAndSelfTo<PushManager>().AsSingle().NonLazy();
+            Container.Bind<LocalPushController>().FromMethod(x => (LocalPushController) x.Container.Resolve<PushManager>().Controller).AsSingle();
         }
 
         /// <summary>
