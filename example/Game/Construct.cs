@@ -86,7 +86,7 @@ namespace Example
         private static GameObject ConstructionPrefab(string uid)
         {
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
-            if (uid == "Bonfire")
+            if (uid == "Bonfire" || uid == "Radar")
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;
             }

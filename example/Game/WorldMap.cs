@@ -83,6 +83,7 @@ namespace Example
             Assets.Set(installer, "_islandConditionsView", Assets.Prefab<IslandConditionsView>());
             Assets.Set(installer, "_noBoatWindow", Assets.Prefab<NoBoatWindow>());
             Assets.Set(installer, "_needWaterFoodWindow", Assets.Prefab<NeedWaterFoodWindow>());
+            Assets.Set(installer, "_radarPanel", Assets.Prefab<Survival.Views.UIPanels.UIRadarPanel>());
         }
 
         /// <summary>

@@ -16,6 +16,8 @@ using Survival.Islands.View;
 using Survival.Islands.View.Windows.Managers;
 using Survival.Islands.View.Windows.View;
 using Survival.MapEvents;
+using Survival.Views.UIPanels;
+using Survival.Windows.Panels;
 using UnityEngine;
 
 namespace Installers
@@ -44,6 +46,7 @@ namespace Installers
         [SerializeField] private IslandConditionsView _islandConditionsView;
         [SerializeField] private NoBoatWindow _noBoatWindow;
         [SerializeField] private NeedWaterFoodWindow _needWaterFoodWindow;
+        [SerializeField] private UIRadarPanel _radarPanel;
 
         private void WorldMapManagers()
         {
@@ -66,6 +69,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<NoBoatWindowManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<NoBoatWindowManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<NeedWaterFoodWindowManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RadarManager>().AsSingle();
         }
 
         private void WorldMapWindows()
@@ -77,6 +81,7 @@ namespace Installers
             BindInterfaceWindow(_islandConditionsView);
             BindInterfaceWindow(_noBoatWindow);
             BindInterfaceWindow(_needWaterFoodWindow);
+            BindInterfaceWindow(_radarPanel);
         }
 
         private void WorldMapOthers()

@@ -89,6 +89,20 @@ namespace Survival.GlobalMap {
             Places.AddRegion(region);
         }
 
+        /// <summary>
+        /// Opens a discovered region: its anchors become reachable and the next region is known,
+        /// closed, as region 2 is at the start.
+        /// </summary>
+        public void OpenRegion(int region) {
+            Places.SetRegionOpen(region);
+            foreach (var anchor in _islandsSystem.GetAnchorsFromRegion(region)) {
+                Places.AddAnchor(new PlaceInt(anchor, true, 0));
+            }
+
+            Places.AddRegion(new PlaceInt(region + 1, false, 0));
+            Save();
+        }
+
         public bool IslandIsOpen(Index island) {
             return Places.IslandIsOpen(island);
         }
