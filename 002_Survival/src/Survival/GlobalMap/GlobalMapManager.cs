@@ -64,9 +64,9 @@ namespace Survival.GlobalMap
             }
 
             var anchor = _journey.Destination;
-            _journey.Finish();
             _places.VisitAnchor(anchor);
             _position.SetAnchor(anchor);
+            _journey.Finish();
             GenerateIslands();
         }
 

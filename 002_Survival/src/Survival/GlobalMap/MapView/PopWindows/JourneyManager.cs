@@ -25,10 +25,12 @@ namespace Inventory
 
         private readonly IDataService _dataService;
         private readonly Journey _journey;
+        private readonly double _utcAtStartup;
 
         public JourneyManager(IDataService dataService)
         {
             _dataService = dataService;
+            _utcAtStartup = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - UnityEngine.Time.realtimeSinceStartup;
             _journey = _dataService.Has(SAVE_KEY) ? _dataService.GetObject<Journey>(SAVE_KEY) : new Journey();
         }
 
@@ -39,7 +41,11 @@ namespace Inventory
 
         public int Destination => _journey.Trace.Count > 0 ? _journey.Trace[_journey.Trace.Count - 1] : 0;
 
-        private static double Now => (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+        /// <summary>
+        /// UTC seconds read once, advanced by the real time since, as TimersManager keeps its
+        /// clock.
+        /// </summary>
+        private double Now => _utcAtStartup + UnityEngine.Time.realtimeSinceStartup;
 
         private double Elapsed => Now - _journey.StartTime;
 
