@@ -84,6 +84,7 @@ namespace Example
             Assets.Set(installer, "_noBoatWindow", Assets.Prefab<NoBoatWindow>());
             Assets.Set(installer, "_needWaterFoodWindow", Assets.Prefab<NeedWaterFoodWindow>());
             Assets.Set(installer, "_radarPanel", Assets.Prefab<Survival.Views.UIPanels.UIRadarPanel>());
+            Assets.Set(installer, "_rewardView", Assets.Prefab<Survival.Views.UIPanels.UIRewardView>());
         }
 
         /// <summary>

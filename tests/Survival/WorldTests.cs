@@ -2,7 +2,10 @@ using System.Linq;
 using System.Reflection;
 using Survival.Components;
 using Survival.GlobalMap;
+using Containers.Controllers;
 using Survival.Controllers;
+using Survival.Islands.View.Windows.View;
+using Index = Survival.Islands.Data.Index;
 using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.Other;
 using Survival.GlobalMap.MapView.PopWindows;
@@ -99,6 +102,34 @@ namespace Survival.Tests.Survival
             }
         }
 
+        [Fact]
+        public void LandingOnTheFirstIslandOffersItsPrizeAndTakeAddsItToTheInventory()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var coconuts = Scene<StackContainer>().Count("Coconut");
+                LandOnIsland(1);
+
+                Field<UISimpleButton>(Object.FindObjectOfType<UIRewardView>(), "_take").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(coconuts + 1, Scene<StackContainer>().Count("Coconut"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>Through the map's island button, the pre-trip popup's OK and the trip's timer.</summary>
+        private static void LandOnIsland(int island)
+        {
+            OpenMap();
+            var index = new Index(1, island);
+            Tap(Object.FindObjectsOfType<UIMapButton>().First(b => b.name == "Island" + index));
+            Field<UISimpleButton>(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok").OnPointerClick(null);
+            StandIn.RunUntil(() => Scene<PlayerPositionManager>().State == Position.Island, 2000, 0.1f);
+            Assert.Equal(index, Scene<PlayerPositionManager>().Island);
+            GameRun.Frames(5);
+        }
+
         /// <summary>The Radar's research of region 2, as the first test does.</summary>
         private static void Research(GameRun run)
         {
@@ -121,7 +152,13 @@ namespace Survival.Tests.Survival
 
         private static T Field<T>(object target, string name)
         {
-            return (T) target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return (T) type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         private static void OpenMap()

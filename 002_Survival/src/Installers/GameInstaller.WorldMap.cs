@@ -47,6 +47,7 @@ namespace Installers
         [SerializeField] private NoBoatWindow _noBoatWindow;
         [SerializeField] private NeedWaterFoodWindow _needWaterFoodWindow;
         [SerializeField] private UIRadarPanel _radarPanel;
+        [SerializeField] private UIRewardView _rewardView;
 
         private void WorldMapManagers()
         {
@@ -70,6 +71,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<NoBoatWindowManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<NeedWaterFoodWindowManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RadarManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<IslandRewardManager>().AsSingle();
         }
 
         private void WorldMapWindows()
@@ -82,6 +84,7 @@ namespace Installers
             BindInterfaceWindow(_noBoatWindow);
             BindInterfaceWindow(_needWaterFoodWindow);
             BindInterfaceWindow(_radarPanel);
+            BindInterfaceWindow(_rewardView);
         }
 
         private void WorldMapOthers()

@@ -27,13 +27,14 @@ namespace Survival.Islands
         private readonly PlayerPositionManager _position;
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly SpawningResOnIslandManager _resources;
+        private readonly IslandRewardManager _reward;
 
         private IslandModel _model;
 
         public IslandManager(IslandCheckConditions conditions, IslandsGenerator islandsGenerator,
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
-            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources)
+            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward)
         {
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
@@ -45,6 +46,7 @@ namespace Survival.Islands
             _position = position;
             _playerOnIsland = playerOnIsland;
             _resources = resources;
+            _reward = reward;
         }
 
         /// <summary>The island of the trip being offered or made.</summary>
@@ -102,6 +104,7 @@ namespace Survival.Islands
             _position.SetIsland(index);
             _resources.Create(_model, _islandsGenerator.GetEnvironment(index));
             _playerOnIsland.Fire(true, index);
+            _reward.Offer(index);
         }
     }
 }
