@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Assets.Scripts.Quests;
+using Observer;
+using Observer.Models;
 using Quests.Enums;
 using Quests.Signals;
+using Statistics;
 using Statistics.Signals;
 using Survival.Signals;
 using Things.Models;
@@ -13,9 +16,11 @@ using Zenject;
 namespace Quests
 {
     /// <summary>
-    /// Runs the quests: a QuestAwake starts one from the QuestsDatabase, each happening of a
-    /// condition's statistics key counts one, a quest whose conditions are all met is Completed, and
-    /// taking it in the quest list gives its rewards and makes it Done. Progress is saved under "Quests".
+    /// Runs the quests: a QuestAwake starts one from the QuestsDatabase (and names it in the
+    /// "QuestStartUid" observer), each happening of a condition's statistics key counts what it
+    /// added to the key's total, a quest whose conditions are all met is Completed, and taking it in
+    /// the quest list gives its rewards and makes it Done; done quests stay in the list, so they do
+    /// not start again. Progress is saved under "Quests".
     /// </summary>
     public class QuestManager : IInitializable, IDisposable
     {
@@ -36,11 +41,18 @@ namespace Quests
         private readonly IDataService _service;
         private readonly AddItem _addItem;
         private readonly Items _items;
+        private readonly StatisticsManager _statistics;
+        private readonly Observable<string> _questUid;
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
+        /// <summary>Last known total of each statistics key a condition counts.</summary>
+        private readonly Dictionary<string, int> _totals = new Dictionary<string, int>();
 
         public QuestManager(QuestsDatabase db, QuestSignals signals, StatisticsHappened happened,
-            QuestStarter starter, IDataService service, AddItem addItem, Items items)
+            QuestStarter starter, IDataService service, AddItem addItem, Items items,
+            StatisticsManager statistics, ObserverManager observerManager)
         {
+            _statistics = statistics;
+            _questUid = (Observable<string>) observerManager.GetObserver<string>("QuestStartUid");
             _db = db;
             _signals = signals;
             _happened = happened;
@@ -58,8 +70,13 @@ namespace Quests
             if (saved != null && saved.Quests != null)
                 _entries.AddRange(saved.Quests.Select(x => new QuestEntry(x)).Where(x => _db.Get(x.Uid) != null));
 
+            if (Main != null)
+                _questUid.Value = Main.Uid;
             foreach (var entry in _entries)
+            {
+                Remember(entry);
                 _starter.RefreshQuest(entry, Main);
+            }
 
             _signals.Awake.Listen(StartQuest);
             _happened.Listen(OnHappened);
@@ -98,7 +115,7 @@ namespace Quests
         /// <summary>
         /// The oldest quest in progress backs the HUD button.
         /// </summary>
-        private QuestEntry Main => _entries.FirstOrDefault();
+        private QuestEntry Main => _entries.FirstOrDefault(x => x.State != QuestState.Done);
 
         private void StartQuest(string uid)
         {
@@ -108,7 +125,9 @@ namespace Quests
 
             var entry = new QuestEntry(quest, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             _entries.Add(entry);
+            Remember(entry);
             Save();
+            _questUid.Value = uid;
             _starter.AddQuestToWindow(entry, Main);
             _signals.Start.Fire(uid);
             _signals.QuestStepStart.Fire(uid, 0);
@@ -116,6 +135,11 @@ namespace Quests
 
         private void OnHappened(string key, int total)
         {
+            var amount = _totals.TryGetValue(key, out var last) ? total - last : 0;
+            _totals[key] = total;
+            if (amount <= 0)
+                return;
+
             foreach (var entry in _entries.ToArray())
             {
                 if (entry.State != QuestState.Active)
@@ -129,7 +153,7 @@ namespace Quests
                     var condition = entry.Conditions[i];
                     if (condition.Key != key || condition.Value >= quest.Conditions[i].Value)
                         continue;
-                    condition.Value++;
+                    condition.Value += amount;
                     condition.IsAnalized = condition.Value >= quest.Conditions[i].Value;
                     changed = true;
                 }
@@ -167,7 +191,6 @@ namespace Quests
                 _addItem.Fire(reward.Thing, reward.Amount);
 
             entry.State = QuestState.Done;
-            _entries.Remove(entry);
             Save();
             _starter.DoneQuest(entry);
             _signals.Done.Fire(entry.Uid);
@@ -183,6 +206,18 @@ namespace Quests
                    && entry.Conditions[i].Value >= quest.Conditions[i].Value)
                 i++;
             return i < entry.Conditions.Count ? i : quest.Conditions.Count;
+        }
+
+        /// <summary>
+        /// Counting of the entry's keys starts from their present totals.
+        /// </summary>
+        private void Remember(QuestEntry entry)
+        {
+            foreach (var condition in entry.Conditions)
+            {
+                if (!_totals.ContainsKey(condition.Key))
+                    _totals[condition.Key] = (int) _statistics.GetLocalEntry(condition.Key).Total;
+            }
         }
 
         private void Save()

@@ -28,6 +28,9 @@ namespace Quests
     public class TutorialManager 
     {
         public static string AWAIT_INDEX;
+        private const string SAVE_KEY = "save.tutorial";
+        /// <summary>Seconds between a quest's turn and its start, as the swim quest chain waits.</summary>
+        private const float START_DELAY = 4f;
         private readonly QuestManager _questManager;
         private readonly QuestSignals _questSignals;
         private readonly StatisticsManager _statisticsManager;
@@ -43,7 +46,7 @@ namespace Quests
         private List<string> _tutorialQuests2;
 
         public string EndTutorialQuestName => TUTORIAL_QUEST;
-        private const string TUTORIAL_QUEST = "Quest13";
+        private const string TUTORIAL_QUEST = "Tutorial13";
 
         private readonly List<string> _tutorialQuests;
         private readonly int _endTutorialQuestIndex;
@@ -54,6 +57,7 @@ namespace Quests
         private readonly AvailablePlacesManager _availablePlacesManager;
         private readonly IslandsSystem _islandsSystem;
         private string _lastQuestStarted = " ";
+        private readonly string _startQuest;
 
         public TutorialManager(QuestManager questManager, QuestSignals questSignals, StatisticsManager statisticsManager,
                                     IDataService service,
@@ -110,6 +114,7 @@ namespace Quests
             _playerManager = playerManager;
             _availablePlacesManager = availablePlacesManager;
             _islandsSystem = islandsSystem;
+            _startQuest = settings.StartQuest;
             // Static key read from settings at construction, shared by all instances.
             AWAIT_INDEX = SettingsPrefs.GetKey("AwaitIndex");
             _questSignals.Done.Listen(OnDone);
@@ -122,12 +127,20 @@ namespace Quests
             _tutorialQuests = abTestManager.IsActive && abTestManager.Group != AbTestGroups.Control
                                     ? _tutorialQuests2
                                     : _tutorialQuests1;
-            // Index just after the end quest; 0 when "Quest13" is not in the list.
+            // Index just after the end quest; 0 when "Tutorial13" is not in the list.
             _endTutorialQuestIndex = _tutorialQuests.FindIndex(t => t == EndTutorialQuestName) + 1;
             Initialize();
         }
 
+        /// <summary>
+        /// A new save starts at the settings' start quest; a saved quest still awaiting its start
+        /// is started again.
+        /// </summary>
         private void Initialize() {
+            var isNew = !_service.Has(SAVE_KEY);
+            Load();
+            if (isNew || _service.GetInt(AWAIT_INDEX, -1) >= 0)
+                Start(_currentQuest);
         }
 
         public TutorialJson GetJson()
@@ -138,32 +151,85 @@ namespace Quests
         private void SetDone(bool done)
         {
             Debug.Log("!!! Set Tutor Done");
+            EventQuestStarter.TutorialDone = done;
+            _tutorialDoneObs.Value = done;
+            _tutorialJson.Done = done;
+            Save();
+            if (done) _analyticsRaft.OnTutorialEvent("done");
         }
 
         private void OnStepDone(string obj)
         {
-            
+            _analyticsRaft.OnTutorialEvent(CurrentTutorialName() + "." + obj);
         }
 
+        /// <summary>
+        /// Makes the quest of this index the current one; it is saved as awaited and woken after
+        /// a short wait.
+        /// </summary>
         private void Start(int index)
         {
-            
-        }
-        
+            _currentQuest = index;
+            CheckTutorialEnd();
+            _tutorialIndex.Value = _currentQuest;
+            if (_currentQuest < 0) {
+                _service.SetInt(AWAIT_INDEX, -1);
+                Save();
+                return;
+            }
 
+            var quest = _tutorialQuests[_currentQuest];
+            _service.SetInt(AWAIT_INDEX, _currentQuest);
+            Save();
+            _delayCall?.Kill();
+            _delayCall = DOVirtual.DelayedCall(START_DELAY, () => {
+                _delayCall = null;
+                if (quest == _lastQuestStarted) return;
+                _lastQuestStarted = quest;
+                _service.SetInt(AWAIT_INDEX, -1);
+                Save();
+                _questSignals.Awake.Fire(quest);
+                _tutorialQuestStart.Fire(quest);
+                _updateInterfaceTree.Fire();
+                _analyticsRaft.OnTutorialEvent(quest);
+            });
+        }
+
+        /// <summary>
+        /// Past the list's end no quest is current (-1); reaching the end index or the list's end
+        /// finishes the tutorial.
+        /// </summary>
         private void CheckTutorialEnd()
         {
+            if (_currentQuest >= _tutorialQuests.Count) _currentQuest = -1;
+            if (_tutorialDoneObs.Value) return;
+            if (_currentQuest < 0 || (_endTutorialQuestIndex > 0 && _currentQuest >= _endTutorialQuestIndex))
+                SetDone(true);
         }
-
 
         private void OnDone(string quest)
         {
-            
+            var index = GetTutorialNumber(quest);
+            if (index < 0 || index != _currentQuest) return;
+            Start(index + 1);
         }
 
         public void Load()
         {
-            
+            _tutorialJson = _service.Has(SAVE_KEY)
+                ? _service.GetObject<TutorialJson>(SAVE_KEY)
+                : new TutorialJson {Index = Math.Max(0, GetTutorialNumber(_startQuest))};
+            _currentQuest = _tutorialJson.Index;
+            _tutorialIndex.Value = _currentQuest;
+            _tutorialDoneObs.Value = _tutorialJson.Done;
+            EventQuestStarter.TutorialDone = _tutorialJson.Done;
+        }
+
+        private void Save()
+        {
+            _tutorialJson.Index = _currentQuest;
+            _service.SetObject(SAVE_KEY, _tutorialJson);
+            _service.Save();
         }
 
         public int CurrentTutorial()

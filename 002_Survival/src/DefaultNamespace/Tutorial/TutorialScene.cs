@@ -127,17 +127,17 @@ namespace DefaultNamespace.Tutorial
         {
 	        switch (quest)
 	        {
-		        case "Quest1":
+		        case "Tutorial01":
 			        OnTutorial01();
 			        break;
-		        case "Quest8":
+		        case "Tutorial08":
 			        // Waits one second before focusing the camera on the tutorial island.
 			        DOVirtual.DelayedCall(1f, OnTutorial08);
                     break;
-		        case "Quest12":
+		        case "Tutorial12":
 			        OnQuest12();
 			        break;
-		        case "Quest13":
+		        case "Tutorial13":
                     OnQuest13();
 			        break;
 	        }
@@ -154,7 +154,7 @@ namespace DefaultNamespace.Tutorial
         {
 	        switch (obj)
 	        {
-		        case "Quest1" :
+		        case "Tutorial01" :
 			        ClearScene();
 			        break;
 	        }

@@ -1,22 +1,27 @@
 using Acme.Gui.Interfaces;
 using Statistics.Signals;
+using Survival.Windows.Panels;
 using UnityEngine;
 
 namespace Quests.UI
 {
     /// <summary>
     /// The HUD quest button: icon and "count/max" of the current step of the quest it stands for,
-    /// a "new quest" animation, and a tap counted as "interface.quest".
+    /// a "new quest" animation, and a tap counted as "interface.quest" that opens the quest list
+    /// beside the inventory.
     /// </summary>
     public class NewHudQuestManager : IHud, IPanel
     {
         private readonly UINewHudQuestPanel _panel;
         private readonly QuestsDatabase _db;
         private readonly StatisticsInc _statisticsInc;
+        private readonly HudControlsManager.Transitions _transitions;
         private bool _isNew = true;
 
-        public NewHudQuestManager(UINewHudQuestPanel panel, QuestsDatabase db, StatisticsInc statisticsInc)
+        public NewHudQuestManager(UINewHudQuestPanel panel, QuestsDatabase db, StatisticsInc statisticsInc,
+            HudControlsManager.Transitions transitions)
         {
+            _transitions = transitions;
             _panel = panel;
             _db = db;
             _statisticsInc = statisticsInc;
@@ -28,7 +33,11 @@ namespace Quests.UI
 
         public void Detach() => _panel.Detach();
 
-        public void Listen() => _panel.Listen(() => _statisticsInc.Fire("interface.quest"));
+        public void Listen() => _panel.Listen(() =>
+        {
+            _statisticsInc.Fire("interface.quest");
+            _transitions.Backpack.Fire(QuestsNewManager.QuestsUid);
+        });
 
         public void Unlisten() => _panel.Unlisten();
 

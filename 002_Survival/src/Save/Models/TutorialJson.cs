@@ -8,5 +8,8 @@ namespace Save.Models
     [Serializable]
     public class TutorialJson
     {
+        /// <summary>Index of the current tutorial quest in the group's list; -1 past its end.</summary>
+        public int Index;
+        public bool Done;
     }
 }

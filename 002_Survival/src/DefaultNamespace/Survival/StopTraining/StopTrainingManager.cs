@@ -18,7 +18,7 @@ namespace DefaultNamespace.Survival.StopTraining
         private readonly QuestSignals _questSignals;
 
         private bool _isStop;
-        private readonly string[] START_QUESTS = {"Quest18", "Quest30", "Quest39"};
+        private readonly string[] START_QUESTS = {"Tutorial18", "Tutorial30", "Tutorial39"};
         private string _isStartQuest;
 
         public StopTrainingManager(

@@ -12,10 +12,14 @@ namespace Survival.Windows.Panels
 {
     /// <summary>
     /// The quest list panel: the quests in progress with their conditions; taking a completed one
-    /// reports it to the ListenDone listener. A quest that gets completed is moved to the top and framed.
+    /// reports it to the ListenDone listener; "show" opens the map, where the quest's island
+    /// pulses. A quest that gets completed is moved to the top and framed. It opens in the
+    /// backpack window's secondary slot.
     /// </summary>
-    public class QuestsNewManager : IPanel
+    public class QuestsNewManager : IBackpack, IPanel
     {
+        public const string QuestsUid = "QuestsNew";
+
         /// <summary>
         /// One condition row: Count of Max done.
         /// </summary>
@@ -42,20 +46,24 @@ namespace Survival.Windows.Panels
         private readonly UINewQuestsPanel _panel;
         private readonly QuestsDatabase _db;
         private readonly StatisticsInc _statisticsInc;
+        private readonly HudControlsManager.Transitions _transitions;
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
         private Action<Quest> _onDone;
         private bool _isListen;
 
-        public QuestsNewManager(UINewQuestsPanel panel, QuestsDatabase db, StatisticsInc statisticsInc)
+        public QuestsNewManager(UINewQuestsPanel panel, QuestsDatabase db, StatisticsInc statisticsInc,
+            HudControlsManager.Transitions transitions)
         {
+            _transitions = transitions;
             _panel = panel;
             _db = db;
             _statisticsInc = statisticsInc;
         }
 
-        public string Uid => "QuestsNew";
+        public string Uid => QuestsUid;
 
-        public int Count => _entries.Count;
+        /// <summary>Quests not done yet.</summary>
+        public int Count => _entries.Count(x => x.State != QuestState.Done);
 
         public void Attach(Transform parent)
         {
@@ -100,10 +108,12 @@ namespace Survival.Windows.Panels
                 _panel.ShowQuest(_entries.FindIndex(x => x.Uid == entry.Uid));
         }
 
+        /// <summary>
+        /// A done quest stays in the list with its Done mark.
+        /// </summary>
         public void DoneQuest(QuestEntry entry)
         {
-            _entries.RemoveAll(x => x.Uid == entry.Uid);
-            Draw();
+            RefreshQuest(entry);
         }
 
         private void OnTake(int index)
@@ -121,8 +131,10 @@ namespace Survival.Windows.Panels
         /// </summary>
         private void OnShow(int index)
         {
-            if (index >= 0 && index < _entries.Count)
-                _statisticsInc.Fire("interface.quest.show." + _entries[index].Uid);
+            if (index < 0 || index >= _entries.Count)
+                return;
+            _statisticsInc.Fire("interface.quest.show." + _entries[index].Uid);
+            _transitions.Map.Fire();
         }
 
         private void Draw()

@@ -93,7 +93,7 @@ namespace Survival.GlobalMap.MapView.MapGenerator
             }
             
             // Only this quest name turns on the cloud pulse flag; every other quest clears it.
-            _pulseOnClouds = questName == "Quest23";
+            _pulseOnClouds = questName == "Tutorial23";
             _pulseIsland   = string.Empty;
             
             var quest = _quests.Get(questName);
