@@ -5,6 +5,7 @@ using Acme.Cloud.DataService.Interfaces;
 using Observer;
 using Quests;
 using Quests.UI;
+using Save.Models;
 using Statistics.Signals;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
@@ -19,11 +20,13 @@ namespace Survival.Tests.Survival
         /// <summary>
         /// A new player of the A/B test's Test group (the tutorial's quest list) on the raft.
         /// </summary>
-        private static GameRun NewPlayer()
+        private static GameRun NewPlayer(int tutorial = -1)
         {
             var run = new GameRun("Map");
             var data = run.Resolve<IDataService>();
             data.SetInt("acme.AbTest.Group", (int) AbTestGroups.Test);
+            if (tutorial >= 0)
+                data.SetObject("save.tutorial", new TutorialJson {Index = tutorial});
             data.Save();
             run.Start("Game");
             GameRun.Frames(5);
@@ -85,6 +88,21 @@ namespace Survival.Tests.Survival
                 Assert.True(WaitStarted("Tutorial40"));
                 Assert.Equal(2, Scene<TutorialManager>().CurrentTutorial());
                 Assert.Equal(2, Scene<TutorialManager>().GetJson().Index);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void TheSwimChainStartsAtTutorialStep14AndEachDoneQuestStartsTheNextAlsoAfterARestart()
+        {
+            using (var run = NewPlayer(14))
+            {
+                Assert.True(WaitStarted("Quest_Swim_3"));
+                Scene<StatisticsAdd>().Fire("island.arrived", 1);
+                Take("Quest_Swim_3");
+
+                run.Start("Game");
+                Assert.True(WaitStarted("Quest_Swim_4"));
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -9,7 +9,8 @@ using System.Collections.Generic;
 namespace Quests
 {
     /// <summary>
-    /// Starts the swim quest chain in order after a delay, keeping a pending index in saved data.
+    /// Starts the swim quest chain in order after a delay, keeping a pending index in saved data:
+    /// the first once the tutorial reaches step 14, each next one when the one before is done.
     /// </summary>
     public class RegionQuestLineManager {
         private readonly string AWAIT_INDEX = "RegionQuest.Await.Index";
@@ -41,6 +42,7 @@ namespace Quests
             _questSignals.Done.Listen(OnDone);
             
             _unLoadLevel.Listen(Dispose);
+            Load();
         }
 
         private void Start(int index) {
@@ -67,9 +69,23 @@ namespace Quests
 
         private void OnDone(string quest) {
             Debug.Log("*** [RegionQuestLineManager] OnDone, quest - " + quest + " ***");
+            var index = GetTutorialNumber(quest);
+            if (index >= 0) {
+                _currentQuest = index + 1;
+                Start(_currentQuest);
+            }
+            // No saved index yet: the chain has not begun, the tutorial may have reached it now.
+            else if (!_service.Has(AWAIT_INDEX)) {
+                Start(_currentQuest);
+            }
         }
 
+        /// <summary>
+        /// Starts the awaited quest again, or the chain's first while it has not begun.
+        /// </summary>
         public void Load() {
+            _currentQuest = _service.GetInt(AWAIT_INDEX, 0);
+            if (_currentQuest >= 0) Start(_currentQuest);
         }
 
         private int GetTutorialNumber(string uid) {
