@@ -13,8 +13,8 @@ namespace Survival.Windows
     /// The backpack window. Opened from the HUD (no value): the inventory panel ("Inventory") in
     /// the main slot and the character ("InventoryInfo") in the secondary one; opened with a
     /// value: the inventory to drag from ("DragInventory") in the main slot and the IBackpack panel
-    /// named by the value (a station, a container) in the secondary slot. An interstitial is
-    /// readied when it opens and may show when it closes.
+    /// named by the value (a station, a container) in the secondary slot.
+    /// An interstitial is readied when it opens and may show when it closes.
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
@@ -33,11 +33,11 @@ namespace Survival.Windows
         public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack,
             InterstitialController interstitial) : base(view)
         {
+            _interstitial = interstitial;
             _view = view;
             _panels = panels;
             _health = health;
             _onBack = onBack;
-            _interstitial = interstitial;
         }
 
         public void Open(string uid)
