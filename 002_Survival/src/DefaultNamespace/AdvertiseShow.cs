@@ -4,6 +4,7 @@ using Acme.Analytics;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui;
 using Acme.Gui.Signals;
+using Acme.Merchant;
 using Adrvertise;
 using Advertising;
 using Advertising.Enums;
@@ -20,9 +21,10 @@ namespace DefaultNamespace
 {
     /// <summary>
     /// Ad front end: disabled flag, premium check, video wait with a timeout, impression analytics
-    /// and a daily cap on the video-unavailable popup.
+    /// and a daily cap on the video-unavailable popup. Bought no-ads ("NoAds" in the merchant
+    /// inventory) turns the ads off for good.
     /// </summary>
-    public class AdvertiseShow : IInitializable, IStepable
+    public class AdvertiseShow : IInitializable, IStepable, IDisposable
     {
         public static AdvertiseShow instance;
         private readonly AdvertiseSplash _splash;
@@ -35,6 +37,8 @@ namespace DefaultNamespace
         private readonly Pause _pause;
         private readonly AudioMixer _audioMixer;
         private readonly Loading _loading;
+        private readonly MerchantInventory _inventory;
+        private Product _noAds;
         private Action<Result> _videoShowResult;
         private Action _videoShow;
         private string _placeShowVideo;
@@ -55,7 +59,8 @@ namespace DefaultNamespace
 
         public AdvertiseShow(AdvertiseSplash splash, AdvertiseManager advertise,
             AnalyticsManager analyticsManager, AnalyticsRaft analyticsRaft, Transitions transition,
-     global::Survival.Signals.TestAdvSwitch advSwitch, IDataService dataService, Pause pause, AudioMixer audioMixer, Loading loading)
+     global::Survival.Signals.TestAdvSwitch advSwitch, IDataService dataService, Pause pause, AudioMixer audioMixer, Loading loading,
+            MerchantInventory inventory)
         {
             // The static field points at the most recently constructed instance.
             instance = this;
@@ -69,6 +74,7 @@ namespace DefaultNamespace
             _pause = pause;
             _audioMixer = audioMixer;
             _loading = loading;
+            _inventory = inventory;
                  
             _advSwitch.Listen(AdvSwitch);
             _pause.Listen(OnPause);
@@ -285,6 +291,33 @@ namespace DefaultNamespace
         public void Initialize()
         {
             LoadDisabledAdvetise();
+
+            _noAds = _inventory.Find("NoAds");
+            _inventory.AddTrigger(_noAds, OnNoAds);
+            if (!_advDisabled && _inventory.Has(_noAds))
+            {
+                DisableAdvertise();
+            }
+        }
+
+        public void Dispose()
+        {
+            _inventory.RemoveTrigger(_noAds, OnNoAds);
+        }
+
+        /// <summary>
+        /// No-ads just bought: the ads go off, the banner goes away and the player is told.
+        /// </summary>
+        private void OnNoAds(Product product, int amount)
+        {
+            if (amount <= 0 || _advDisabled)
+            {
+                return;
+            }
+
+            DisableAdvertise();
+            HideBanner();
+            _transitions.DisableAdv.Fire();
         }
         
         private void OnPreload(Result result)
