@@ -1,7 +1,9 @@
 using System.Linq;
 using Containers;
 using Containers.Controllers;
+using Survival.Activities;
 using Survival.Drawers;
+using Survival.Views.EventsMessage;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
@@ -66,6 +68,32 @@ namespace Survival.Tests.Survival
                 Assert.Null(belt.Selected);
                 Assert.Null(Object.FindObjectOfType<ArmsDrawer>().Current);
                 Assert.Null(ActionIcon());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheActionButtonSwingsTheSelectedToolWhichWearsAndLeavesTheBeltWhenBroken()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Hammer", "Axe");
+                var panel = Object.FindObjectOfType<UIHudBeltPanel>();
+                panel.PressCellButton(1);
+                GameRun.Frames(2);
+
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.Equal(99, belt.Cells[1].Durability);
+
+                belt.Cells[1].SetDurability(1);
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.True(belt.Cells[1].IsEmpty());
+                Assert.Null(Object.FindObjectOfType<ArmsDrawer>().Current);
+                Assert.Equal(100, belt.Cells[0].Durability);
+                Assert.Contains("broke", Object.FindObjectOfType<EventsMessageView>().GetComponentInChildren<Text>().text);
                 Assert.Empty(StandIn.Errors);
             }
         }
