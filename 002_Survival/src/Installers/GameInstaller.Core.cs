@@ -50,6 +50,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private Things.Models.Recipes _recipes;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -75,6 +76,11 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIInventoryPanel _inventoryPanel;
+        [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
+        [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
+        [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
+        [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
         private void CoreManagers()
         {
@@ -114,9 +120,14 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -172,6 +183,11 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_inventoryPanel);
+            BindInterfaceWindow(_inventoryInfoPanel);
+            BindInterfaceWindow(_dragInventoryPanel);
+            BindInterfaceWindow(_craftRecipesStudiedPanel);
+            BindInterfaceWindow(_craftStudiedInfoPanel);
         }
 
         private void CoreOthers()
@@ -192,6 +208,12 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            // The ingredients take their items from the catalogue the first time the asset is asked for.
+            Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
+            {
+                _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
+                return _recipes;
+            }).AsSingle();
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
