@@ -96,6 +96,17 @@ namespace Example
             foreach (var tool in arms.List)
             {
                 tool.MeshObject = StandIn.CreatePrefab(tool.Name);
+                if (tool.Name == "Bow")
+                {
+                    tool.MeshObject.AddComponent<Survival.Activities.LongrangeShooter>();
+                }
+            }
+
+            // The arms play a half-second clip to draw and to use each tool.
+            var animation = CoreField<Animation>(pivot.GetComponentInChildren<ArmsDrawer>(), "_animator");
+            foreach (var clip in arms.List.SelectMany(tool => new[] {tool.Draw, tool.Use}).Append("Attack_Tools").Append("Idle"))
+            {
+                animation.AddClip(new AnimationClip(clip, 0.5f), clip);
             }
 
             Assets.Set(installer, "_armsData", arms);

@@ -106,6 +106,8 @@ namespace Example
             });
             var enemy = StandIn.CreatePrefab(uid, move, attack, body, typeof(DropContainerComponent), typeof(Animator),
                 typeof(AudioSource), typeof(CapsuleCollider));
+            enemy.tag = "Enemy";
+            enemy.layer = LayerMask.NameToLayer("Enemy");
             var view = Child<Transform>(enemy.transform, "View");
             Assets.Set(enemy.GetComponent<BaseDamageableView>(), "_marker", new DamageView.MarkerSettings {view = view});
             var loot = enemy.GetComponent<DropContainerComponent>();

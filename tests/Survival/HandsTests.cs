@@ -2,10 +2,12 @@ using System.Linq;
 using Containers;
 using Containers.Controllers;
 using Survival.Activities;
+using Survival.Ai.Enemy;
 using Survival.Drawers;
 using Survival.Views.EventsMessage;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
@@ -94,6 +96,37 @@ namespace Survival.Tests.Survival
                 Assert.Null(Object.FindObjectOfType<ArmsDrawer>().Current);
                 Assert.Equal(100, belt.Cells[0].Durability);
                 Assert.Contains("broke", Object.FindObjectOfType<EventsMessageView>().GetComponentInChildren<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSelectedWeaponHitsTheEnemyAheadAndTheBowSpendsAnArrowAndReloads()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Belt("Spear", "Bow");
+                Scene<StackContainer>().Put(new ThingType("Arrow"), 2);
+                var eye = Camera.main.transform;
+                var enemy = Scene<EnemyFabric>().Create("Zombie", eye.position + eye.forward * 2f, Quaternion.identity);
+                var panel = Object.FindObjectOfType<UIHudBeltPanel>();
+                var damage = Object.FindObjectOfType<UIHudControlsPanel>().transform.Find("_damageText").GetComponent<Text>();
+
+                panel.PressCellButton("Spear");
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.Equal("25", damage.text);
+
+                panel.PressCellButton("Bow");
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(10);
+                var reload = Object.FindObjectOfType<UIRoundProgressBar>().transform.Find("_fill").GetComponent<Image>();
+                Assert.True(reload.gameObject.activeSelf && reload.fillAmount > 0f && reload.fillAmount < 1f);
+                GameRun.Frames(50);
+                Assert.Equal("20", damage.text);
+                Assert.Equal(1, Scene<StackContainer>().Count("Arrow"));
+                Assert.Equal("1", Object.FindObjectOfType<UIControlButton>().transform.Find("_ammo").GetComponent<Text>().text);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -3,10 +3,14 @@ using Acme.Gui;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
+using DamageSystem;
 using Survival.Drawers;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Weapon.Models;
 using Things.Enums;
+using Things.Models;
+using UnityEngine;
 using Zenject;
 
 namespace Survival.Windows.Panels
@@ -25,11 +29,19 @@ namespace Survival.Windows.Panels
         private readonly ArmsDrawer _arms;
         private readonly IStorage _belt;
         private readonly CellContainer _cells;
+        private readonly StackContainer _inventory;
+        private readonly WeaponModels _weapons;
+        private readonly DamageManager _damage;
+        private readonly Camera _camera;
         private bool _pressed;
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
-            ContainersFactory containers)
+            ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera)
         {
+            _inventory = stack;
+            _weapons = weapons;
+            _damage = damage;
+            _camera = camera;
             _view = view;
             _controls = controls;
             _hud = hud;
@@ -93,6 +105,7 @@ namespace Survival.Windows.Panels
             }
 
             _controls.SetAction(MainAction, cell == null ? string.Empty : cell.Thing.Icon, false, cell == null ? 0 : cell.DurabilityPercent);
+            ShowAmmo(cell == null ? null : _weapons.Get(cell.Thing.Uid.Uid));
             _view.Refresh();
         }
 
@@ -114,7 +127,9 @@ namespace Survival.Windows.Panels
             _pressed = pressed;
         }
 
-        /// <summary>The held tool is swung; at the blow it wears by one.</summary>
+        /// <summary>
+        /// A weapon strikes; any other tool is swung and wears at the blow.
+        /// </summary>
         private void Use()
         {
             var cell = Held();
@@ -123,7 +138,52 @@ namespace Survival.Windows.Panels
                 return;
             }
 
+            if (cell.Thing.Kind == ThingClass.Weapon || cell.Thing.Kind == ThingClass.LongrangedWeapon)
+            {
+                Attack(cell, _weapons.Get(cell.Thing.Uid.Uid));
+                return;
+            }
+
             _arms.Use(cell.Thing.Use, () => Wear(cell));
+        }
+
+        /// <summary>
+        /// The weapon strikes (a ranged one when there is ammo to spend, then reloads): the first
+        /// enemy straight ahead within its reach takes its damage.
+        /// </summary>
+        private void Attack(Cell cell, WeaponModel weapon)
+        {
+            var ranged = !string.IsNullOrEmpty(weapon.Ammo);
+            if (ranged && (_arms.GetShooter() == null || _inventory.Count(weapon.Ammo) < 1))
+            {
+                return;
+            }
+
+            _arms.UseWeapon(weapon.Uid, () => Hit(cell, weapon), () =>
+            {
+                if (ranged)
+                {
+                    _inventory.Remove(new ThingType(weapon.Ammo));
+                    ShowAmmo(weapon);
+                }
+            });
+        }
+
+        private void Hit(Cell cell, WeaponModel weapon)
+        {
+            var eye = _camera.transform;
+            if (Physics.Raycast(eye.position, eye.forward, out var hit, weapon.Distance, LayerMask.GetMask("Enemy"))
+                && _damage.DoDamage(hit.collider.gameObject, weapon.Damage))
+            {
+                _controls.ShowEnemyDamage(Mathf.RoundToInt(weapon.Damage));
+            }
+
+            Wear(cell);
+        }
+
+        private void ShowAmmo(WeaponModel weapon)
+        {
+            _controls.SetAmmo(MainAction, weapon == null || string.IsNullOrEmpty(weapon.Ammo) ? -1 : _inventory.Count(weapon.Ammo));
         }
 
         private void Wear(Cell cell)
