@@ -4,6 +4,9 @@ using Containers.Controllers;
 using Survival.Activities;
 using Survival.Ai.Enemy;
 using Survival.Drawers;
+using Survival.Signals;
+using Survival.Views.PrimitiveView;
+using Survival.Views.PrimitiveView.Models;
 using Survival.Views.EventsMessage;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
@@ -127,6 +130,22 @@ namespace Survival.Tests.Survival
                 Assert.Equal("20", damage.text);
                 Assert.Equal(1, Scene<StackContainer>().Count("Arrow"));
                 Assert.Equal("1", Object.FindObjectOfType<UIControlButton>().transform.Find("_ammo").GetComponent<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void AnItemReceivedMessageShowsItsSplashOnTheHud()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<ScreenMessage>().Fire(new ItemAdd(null, "Plank"));
+                Scene<ScreenMessage>().Fire(new ItemAdd(null, "Rope"));
+                GameRun.Frames(40);
+
+                var splash = Object.FindObjectOfType<SplashView>();
+                Assert.Equal("Rope", splash.transform.Find("_itemTitle").GetComponent<Text>().text);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -46,11 +46,14 @@ namespace Survival.Windows.Panels
         private readonly Transitions _transitions;
         private readonly PressButton _pressButton;
         private readonly ReplaceSignals _replace;
+        private readonly ScreenMessage _screenMessage;
         private bool _tutorial;
 
         public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
-            PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace)
+            PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace,
+            ScreenMessage screenMessage)
         {
+            _screenMessage = screenMessage;
             _pressButton = pressButton;
             _replace = replace;
             _view = view;
@@ -79,6 +82,7 @@ namespace Survival.Windows.Panels
                 _view.ShowDublonDescription, _tutorial);
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
+            _screenMessage.Listen(_view.ShowItemGet);
         }
 
         public void Hide(Action onComplete)
@@ -91,6 +95,7 @@ namespace Survival.Windows.Panels
         public void Unlisten()
         {
             _screenState.Unlisten(_view.OnScreenStateChange);
+            _screenMessage.Unlisten(_view.ShowItemGet);
             _view.Unlisten();
         }
 
