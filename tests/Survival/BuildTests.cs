@@ -1,8 +1,14 @@
 using System.Linq;
+using Acme.Cloud.DataService.Interfaces;
 using Construct.Controllers;
+using Construct.Model;
+using Construct.Replace.Signals;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
+using Survival.Components;
+using Survival.Controllers;
+using Survival.Models;
 using Survival.Signals;
 using Survival.Widgets;
 using Things.Models;
@@ -63,6 +69,64 @@ namespace Survival.Tests.Survival
                 Assert.True(builder.HasSupport(wall.Section));
                 Assert.Equal(0, Scene<StackContainer>().Count("WoodenWall"));
                 Assert.False(preview.gameObject.activeSelf);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheReplaceButtonTurnsThePieceBeingPlaced()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<CraftBuilding>().Fire(Give("WoodenFoundation", 1), null, null, null);
+                GameRun.Frames(60);
+                var preview = Object.FindObjectOfType<BuilderPreview>(true);
+                Assert.Equal(0, Mathf.RoundToInt(preview.transform.eulerAngles.y));
+
+                Scene<ReplaceSignals>().InitReplace.Fire();
+                GameRun.Frames(1);
+                Assert.Equal(90, Mathf.RoundToInt(preview.transform.eulerAngles.y));
+                Press();
+                Assert.Equal(90, Scene<Builder>().GetConstructions().Last().Section.Angle);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheReplaceButtonMovesAChestWithItsStorageAndResetPutsAChosenPieceBack()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var builder = Scene<Builder>();
+                var constructions = Scene<Constructions>();
+                builder.Create(constructions.Find("WoodenFoundation"), Air.Ground, Vector3.right, Quaternion.identity);
+                var chest = builder.Create(constructions.Find("ChestNormal"), Air.Center, Vector3.right, Quaternion.identity);
+                var station = Scene<StationManager>().FindInstance(chest.GetComponent<UIStationComponent>().Uid);
+                var signals = Scene<ReplaceSignals>();
+
+                signals.InitReplace.Fire();
+                Scene<PlayerLookAt>().Fire(Vector3.right, 0.2f);
+                GameRun.Frames(60);
+                Press();
+                Assert.False(chest.gameObject.activeSelf);
+                Scene<PlayerLookAt>().Fire(new Vector3(0, 0, 0.2f), 0.2f);
+                GameRun.Frames(60);
+                Press();
+
+                Assert.True(chest.gameObject.activeSelf);
+                Assert.Equal(Vector3.zero, chest.transform.position);
+                Assert.Same(station, Scene<StationManager>().FindInstance(chest.GetComponent<UIStationComponent>().Uid));
+                var saved = Scene<IDataService>().GetObject<BuilderJson>(SettingsPrefs.GetKey("Builder"));
+                Assert.Equal(15, saved.Sections.Single(section => section.Element == "ChestNormal").X);
+
+                signals.InitReplace.Fire();
+                Press();
+                Assert.False(chest.gameObject.activeSelf);
+                signals.ResetReplace.Fire();
+                Assert.True(chest.gameObject.activeSelf);
+                Assert.False(Scene<Building>().IsEmpty(Vector3.zero, Air.Center));
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -47,6 +47,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BuilderHelper>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HorizontalPlane>().AsSingle();
             Container.BindInterfacesAndSelfTo<PlayerStuckChecker>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ReplaceController>().AsSingle();
             Container.BindInterfacesAndSelfTo<PreviewFactory>().AsSingle();
             Container.BindInterfacesAndSelfTo<BuildController>().AsSingle();
 

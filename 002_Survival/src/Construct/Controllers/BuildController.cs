@@ -15,9 +15,9 @@ namespace Construct.Controllers
     /// <summary>
     /// Build mode: a construction crafted or chosen (CraftBuilding, with the cell that holds it and
     /// the caller's callbacks for built, cancelled and refused) turns the player toward a free spot
-    /// and follows the aim as a ghost, green on a free supported cell, red elsewhere;
-    /// RotateBuilding turns it. The action button sets it down and pays one item of the cell, or
-    /// is refused; the mode ends when the cell is empty or on ResetReplace.
+    /// and follows the aim as a ghost, right on a free supported cell, wrong elsewhere; the HUD's
+    /// replace button turns it (RotateBuilding). The action button sets it down and pays one item
+    /// of the cell, or is refused; the mode ends when the cell is empty or on ResetReplace.
     /// </summary>
     public class BuildController : IInitializable, ILateDisposable, IStepable
     {
@@ -67,6 +67,7 @@ namespace Construct.Controllers
             _craftBuilding.Listen(OnCraftBuilding);
             _pressButton.Listen(OnPress);
             _replaceSignals.ResetReplace.Listen(OnReset);
+            _replaceSignals.InitReplace.Listen(OnRotate);
         }
 
         public void LateDispose()
@@ -74,6 +75,7 @@ namespace Construct.Controllers
             _craftBuilding.Unlisten(OnCraftBuilding);
             _pressButton.Unlisten(OnPress);
             _replaceSignals.ResetReplace.Unlisten(OnReset);
+            _replaceSignals.InitReplace.Unlisten(OnRotate);
         }
 
         public void Step()
@@ -165,6 +167,17 @@ namespace Construct.Controllers
             }
 
             onBuilt?.Invoke();
+        }
+
+        /// <summary>
+        /// The HUD's replace button turns the piece being placed.
+        /// </summary>
+        private void OnRotate()
+        {
+            if (_construction != null)
+            {
+                _replaceSignals.RotateBuilding.Fire();
+            }
         }
 
         private void OnReset()

@@ -13,11 +13,11 @@ namespace Construct.Replace.Signals
         public class InitReplaceSignal : Signal<InitReplaceSignal> { }
         /// <summary>A placed piece is picked to be moved.</summary>
         public class ChooseReplaceSignal : Signal<ConstructionInstance, ChooseReplaceSignal> { }
-        /// <summary>Replace mode ends without a move.</summary>
+        /// <summary>Build or replace mode ends.</summary>
         public class ResetReplaceSignal : Signal<ResetReplaceSignal> { }
         /// <summary>The piece being placed turns to its next orientation.</summary>
         public class RotateBuildingSignal : Signal<RotateBuildingSignal> { }
-        /// <summary>The moved piece is set down.</summary>
+        /// <summary>Build mode starts: a crafted or chosen construction is being placed.</summary>
         public class CraftBuildingSignal : Signal<CraftBuildingSignal> { }
 
         public readonly InitReplaceSignal InitReplace = new InitReplaceSignal();
