@@ -27,6 +27,7 @@ using Survival.Views.UIView;
 using Survival.Weapon.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UI.Controll;
 using Survival.Windows;
 using TMPro;
@@ -118,7 +119,16 @@ namespace Example
             var controls = Assets.Prefab<UIHudControlsPanel>();
             CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
             CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();
+            foreach (var button in CoreField<UIControlButton[]>(controls, "_actionButtons"))
+            {
+                button.gameObject.AddComponent<InteractableInterface.StandartView.InteractableComponent>();
+            }
+
             Assets.Set(installer, "_controlsPanel", controls);
+            var belt = Assets.Prefab<UIHudBeltPanel>();
+            var cells = CoreField<UIContainerDisplay>(belt, "_belt");
+            cells._cells = Enumerable.Range(0, 5).Select(i => Assets.Fill(Assets.Part("Cell" + i, cells.transform, typeof(RectTransform), typeof(UIDragItemCell)).GetComponent<UIDragItemCell>(), cells.transform, 2)).ToArray();
+            Assets.Set(installer, "_beltPanel", belt);
             var effects = Assets.Prefab<UiEffectPanel>();
             CoreField<UiEffect>(effects, "_effectPrefab").gameObject.AddComponent<HintStatusComponent>();
             Assets.Set(installer, "_effectPanel", effects);
@@ -139,6 +149,9 @@ namespace Example
             Assets.Set(installer, "_armyBoxOpenView", Assets.Prefab<UIArmyBoxOpenView>());
             Assets.Set(installer, "_dublonChestOpenView", Assets.Prefab<UIDublonChestOpenView>());
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
+            Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
+            Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
+            Assets.Set(installer, "_dragInventoryPanel", Assets.Prefab<UIInventoryPanelExtendable>());
         }
 
         /// <summary>

@@ -50,12 +50,14 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private Things.Models.Recipes _recipes;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
+        [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
         [SerializeField] private SpecialOfferIconPanel _specialOfferIcon;
         [SerializeField] private HintStatusView _hintStatus;
@@ -74,6 +76,11 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIInventoryPanel _inventoryPanel;
+        [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
+        [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
+        [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
+        [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
         private void CoreManagers()
         {
@@ -107,14 +114,20 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.Bind<CodePoint<HudControlsManager>>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -151,6 +164,7 @@ namespace Installers
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
             BindInterfaceWindow(_controlsPanel);
+            BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
             BindInterfaceWindow(_specialOfferIcon);
             BindInterfaceWindow(_hintStatus);
@@ -169,6 +183,11 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_inventoryPanel);
+            BindInterfaceWindow(_inventoryInfoPanel);
+            BindInterfaceWindow(_dragInventoryPanel);
+            BindInterfaceWindow(_craftRecipesStudiedPanel);
+            BindInterfaceWindow(_craftStudiedInfoPanel);
         }
 
         private void CoreOthers()
@@ -189,6 +208,12 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            // The ingredients take their items from the catalogue the first time the asset is asked for.
+            Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
+            {
+                _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
+                return _recipes;
+            }).AsSingle();
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
