@@ -10,12 +10,13 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
 using Xunit;
 using Zenject;
-using static Survival.Windows.Panels.HudControlsManager;
 
 namespace Survival.Tests.Survival
 {
@@ -33,9 +34,15 @@ namespace Survival.Tests.Survival
             return Scene<IStorage>().Cells.First(cell => cell.Contains(uid));
         }
 
+        /// <summary>A tap on the HUD's button named by its field, e.g. "_actionButtons0", "_replaceButton".</summary>
+        private static void Tap(string button)
+        {
+            Object.FindObjectOfType<UIHudControlsPanel>().transform.Find(button).GetComponent<UISimpleButton>().OnPointerClick(null);
+        }
+
         private static void Press()
         {
-            Scene<PressButton>().Fire(TypeButtons.Action);
+            Tap("_actionButtons0");
         }
 
         [Fact]
@@ -84,7 +91,7 @@ namespace Survival.Tests.Survival
                 var preview = Object.FindObjectOfType<BuilderPreview>(true);
                 Assert.Equal(0, Mathf.RoundToInt(preview.transform.eulerAngles.y));
 
-                Scene<ReplaceSignals>().InitReplace.Fire();
+                Tap("_replaceButton");
                 GameRun.Frames(1);
                 Assert.Equal(90, Mathf.RoundToInt(preview.transform.eulerAngles.y));
                 Press();
@@ -94,7 +101,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void TheReplaceButtonMovesAChestWithItsStorageAndResetPutsAChosenPieceBack()
+        public void TheReplaceButtonMovesAChestWithItsStationLettingThePlayerThroughAndResetPutsAChosenPieceBack()
         {
             using (new GameRun("Game"))
             {
@@ -106,7 +113,7 @@ namespace Survival.Tests.Survival
                 var station = Scene<StationManager>().FindInstance(chest.GetComponent<UIStationComponent>().Uid);
                 var signals = Scene<ReplaceSignals>();
 
-                signals.InitReplace.Fire();
+                Tap("_replaceButton");
                 Scene<PlayerLookAt>().Fire(Vector3.right, 0.2f);
                 GameRun.Frames(60);
                 Press();
@@ -117,11 +124,14 @@ namespace Survival.Tests.Survival
 
                 Assert.True(chest.gameObject.activeSelf);
                 Assert.Equal(Vector3.zero, chest.transform.position);
+                Assert.False(chest.GetComponent<Collider>().enabled);
+                GameRun.Frames(1);
+                Assert.True(chest.GetComponent<Collider>().enabled);
                 Assert.Same(station, Scene<StationManager>().FindInstance(chest.GetComponent<UIStationComponent>().Uid));
                 var saved = Scene<IDataService>().GetObject<BuilderJson>(SettingsPrefs.GetKey("Builder"));
                 Assert.Equal(15, saved.Sections.Single(section => section.Element == "ChestNormal").X);
 
-                signals.InitReplace.Fire();
+                Tap("_replaceButton");
                 Press();
                 Assert.False(chest.gameObject.activeSelf);
                 signals.ResetReplace.Fire();
