@@ -51,6 +51,7 @@ namespace Installers
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
         [SerializeField] private Things.Models.Recipes _recipes;
+        [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -214,6 +215,7 @@ namespace Installers
                 _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
                 return _recipes;
             }).AsSingle();
+            Container.BindInstance(_hud);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
