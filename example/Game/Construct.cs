@@ -81,12 +81,12 @@ namespace Example
 
         /// <summary>
         /// A blank piece with its collider; the crate carries a closed crate's component, the
-        /// bonfire its station's.
+        /// bonfire and the chest their station's.
         /// </summary>
         private static GameObject ConstructionPrefab(string uid)
         {
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
-            if (uid == "Bonfire")
+            if (uid == "Bonfire" || uid == "ChestNormal")
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;
             }

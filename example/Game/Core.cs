@@ -140,6 +140,7 @@ namespace Example
             Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
             Assets.Set(installer, "_dragInventoryPanel", Assets.Prefab<UIInventoryPanelExtendable>());
+            Assets.Set(installer, "_chestPanel", Assets.Prefab<UIChestPanelExtendable>());
         }
 
         /// <summary>

@@ -1,10 +1,15 @@
 using System.Linq;
 using System.Reflection;
 using Containers;
+using Construct.Controllers;
+using Construct.Model;
 using Containers.Controllers;
+using Survival.Components;
+using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
 using Survival.Views.UIView;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
@@ -67,6 +72,63 @@ namespace Survival.Tests.Survival
                 Assert.True(Storage(scene, "Equipment").Cells[0].Contains("Vest"));
                 Assert.Empty(StandIn.Errors);
             }
+        }
+
+        [Fact]
+        public void TheInventoryBesideAStationExtendsTheBackpackForItsDublons()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Scene();
+                OpenChest(scene);
+                var panel = Object.FindObjectsOfType<UIInventoryPanelExtendable>().Single(p => p.GetType() == typeof(UIInventoryPanelExtendable));
+                var backpack = scene.Resolve<ContainersFactory>().Storages["Backpack"];
+
+                Field<UISimpleButton>(panel, "_buy").OnPointerClick(null);
+                Assert.Equal(10, backpack.Length);
+                scene.Resolve<PlayerManager>().GetPlayerJson().Dublon = 25;
+                Field<UISimpleButton>(panel, "_buy").OnPointerClick(null);
+                Assert.Equal(15, Storage(scene, "Backpack").Length);
+                Assert.Equal(5, scene.Resolve<PlayerManager>().GetPlayerJson().Dublon);
+                Assert.Equal(20, Field<UIDragContainerDisplay>(panel, "_inventory").Cells.Count);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ABuiltChestTakesAllFromTheBackpackAndGivesItBack()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Scene();
+                scene.Resolve<AddItem>().Fire("Rope", 4);
+                scene.Resolve<AddItem>().Fire("Axe", 1);
+                var chest = OpenChest(scene);
+                var panel = Object.FindObjectOfType<UIChestPanelExtendable>();
+
+                Field<UISwitchButton>(panel, "_putAllInChest").OnPointerClick(null);
+                Assert.Equal(4, chest.Cells.Where(c => c.Contains("Rope")).Sum(c => c.Quantity));
+                Assert.Contains(chest.Cells, c => c.Contains("Axe"));
+                Assert.All(Storage(scene, "Backpack").Cells, c => Assert.Null(c.Thing));
+
+                Field<UISwitchButton>(panel, "_getAllFromChest").OnPointerClick(null);
+                Assert.Equal(4, Storage(scene, "Backpack").Cells.Where(c => c.Contains("Rope")).Sum(c => c.Quantity));
+                Assert.All(chest.Cells, c => Assert.Null(c.Thing));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>
+        /// Builds a chest on the raft and taps it; its storage.
+        /// </summary>
+        private static IStorage OpenChest(DiContainer scene)
+        {
+            var chest = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().Find("ChestNormal"), Air.Center, new Vector3(0f, 0f, 1f), Quaternion.identity);
+            scene.Resolve<OpenStation>().Fire(chest.GetComponent<UIStationComponent>());
+            GameRun.Frames(2);
+            return scene.Resolve<StationManager>().Current.StorageInput;
         }
 
         private static DiContainer Scene()

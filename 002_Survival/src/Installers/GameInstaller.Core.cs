@@ -77,6 +77,7 @@ namespace Installers
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
+        [SerializeField] private UIChestPanelExtendable _chestPanel;
 
         private void CoreManagers()
         {
@@ -117,6 +118,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -177,6 +179,7 @@ namespace Installers
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
+            BindInterfaceWindow(_chestPanel);
         }
 
         private void CoreOthers()

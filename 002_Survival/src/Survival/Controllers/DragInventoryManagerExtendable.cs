@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
 using Acme.Gui.Interfaces;
+using Advertising.Enums;
 using Containers.Controllers;
 using Containers.Models;
+using DefaultNamespace;
+using Dublons.Signals;
+using Survival.Drag;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
@@ -12,7 +16,8 @@ namespace Survival.Controllers
     /// <summary>
     /// The inventory beside a station or a container in the backpack window (Uid "DragInventory"):
     /// the player's items, moved through the SelectionManager. While a station names the items it
-    /// accepts, only those can be picked up from it.
+    /// accepts, only those can be picked up from it. The backpack is extended to its next size
+    /// for that size's dublons or for a video.
     /// </summary>
     public class DragInventoryManagerExtendable : IBackpack
     {
@@ -20,15 +25,28 @@ namespace Survival.Controllers
         private readonly StackContainer _inventory;
         private readonly SelectionManager _selection;
         private readonly UIDragItem _dragItem;
+        private readonly ContainersFactory _containers;
+        private readonly ExtendableBackpackSettings _settings;
+        private readonly DublonSignals _dublons;
+        private readonly AdvertiseShow _advertise;
         private Item[] _available;
 
-        public DragInventoryManagerExtendable(UIInventoryPanelExtendable view, StackContainer inventory, SelectionManager selection, UIDragItem dragItem)
+        public DragInventoryManagerExtendable(UIInventoryPanelExtendable view, StackContainer inventory, SelectionManager selection, UIDragItem dragItem,
+            ContainersFactory containers, ExtendableBackpackSettings settings, DublonSignals dublons, AdvertiseShow advertise)
         {
             _view = view;
             _inventory = inventory;
             _selection = selection;
             _dragItem = dragItem;
+            _containers = containers;
+            _settings = settings;
+            _dublons = dublons;
+            _advertise = advertise;
         }
+
+        private int BackpackSize => _containers.Storages[Backpack].Length;
+
+        private const string Backpack = "Backpack";
 
         public string Uid => "DragInventory";
 
@@ -57,7 +75,7 @@ namespace Survival.Controllers
             _selection.Register(_inventory.Storage);
             _selection.Filter(CanPick);
             _selection.Listen(_view.Refresh);
-            _view.Listen(_selection.OnClick, OnDrag, null, null, _dragItem);
+            _view.Listen(_selection.OnClick, OnDrag, OnBuy, OnBuyVideo, _dragItem);
             Refresh();
         }
 
@@ -76,6 +94,45 @@ namespace Survival.Controllers
         {
             _inventory.Storage.Fire();
             _selection.Refresh();
+        }
+
+        private void OnBuy()
+        {
+            if (_settings.NextSize(Backpack, BackpackSize) == 0)
+            {
+                return;
+            }
+
+            _settings.Next(Backpack, BackpackSize, out var size, out var cost);
+            _dublons.DublonSubtract.Fire(cost, () => Extend(size), null, "backpack.extend." + size);
+        }
+
+        private void OnBuyVideo()
+        {
+            var size = _settings.NextSize(Backpack, BackpackSize);
+            if (size == 0)
+            {
+                return;
+            }
+
+            _advertise.ShowVideo("backpack.extend", result =>
+            {
+                if (result == Result.Success)
+                {
+                    Extend(size);
+                }
+            }, size.ToString());
+        }
+
+        /// <summary>
+        /// The grid is shown again over the larger storage, its new cells listened to.
+        /// </summary>
+        private void Extend(int size)
+        {
+            _containers.ResizeBackpack(size);
+            _view.SetInventory(_inventory.Storage);
+            _view.Listen(_selection.OnClick, OnDrag, OnBuy, OnBuyVideo, _dragItem);
+            Refresh();
         }
 
         private void OnDrag(int index, Containers.IStorage storage)
