@@ -50,12 +50,14 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private Things.Models.Recipes _recipes;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
+        [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
         [SerializeField] private SpecialOfferIconPanel _specialOfferIcon;
         [SerializeField] private HintStatusView _hintStatus;
@@ -78,6 +80,8 @@ namespace Installers
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
         [SerializeField] private UIChestPanelExtendable _chestPanel;
+        [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
+        [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
         private void CoreManagers()
         {
@@ -111,6 +115,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.Bind<CodePoint<HudControlsManager>>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
@@ -122,6 +127,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -158,6 +166,7 @@ namespace Installers
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
             BindInterfaceWindow(_controlsPanel);
+            BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
             BindInterfaceWindow(_specialOfferIcon);
             BindInterfaceWindow(_hintStatus);
@@ -180,6 +189,8 @@ namespace Installers
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
             BindInterfaceWindow(_chestPanel);
+            BindInterfaceWindow(_craftRecipesStudiedPanel);
+            BindInterfaceWindow(_craftStudiedInfoPanel);
         }
 
         private void CoreOthers()
@@ -200,6 +211,12 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            // The ingredients take their items from the catalogue the first time the asset is asked for.
+            Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
+            {
+                _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
+                return _recipes;
+            }).AsSingle();
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
