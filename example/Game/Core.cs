@@ -153,6 +153,10 @@ namespace Example
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
             Assets.Set(installer, "_dragInventoryPanel", Assets.Prefab<UIInventoryPanelExtendable>());
             Assets.Set(installer, "_chestPanel", Assets.Prefab<UIChestPanelExtendable>());
+            var drops = Assets.Prefab<UIDropContainerPanel>();
+            CoreField<UIDragContainerDisplay>(drops, "_inventory").gameObject.AddComponent<GridLayoutGroup>();
+            Assets.Set(installer, "_dropContainerPanel", drops);
+            Assets.Set(installer, "_dropContainerClosedPanel", Assets.Prefab<UIDropContainerClosedPanel>());
         }
 
         /// <summary>

@@ -4,10 +4,12 @@ using Containers;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
+using DropContainers;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Views.UIView;
@@ -116,6 +118,46 @@ namespace Survival.Tests.Survival
                 Field<UISwitchButton>(panel, "_getAllFromChest").OnPointerClick(null);
                 Assert.Equal(4, Storage(scene, "Backpack").Cells.Where(c => c.Contains("Rope")).Sum(c => c.Quantity));
                 Assert.All(chest.Cells, c => Assert.Null(c.Thing));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void AClosedCrateBreaksWithAnAxeThenIsDoubledAndTakenIntoTheInventory()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Scene();
+                var player = Object.FindObjectOfType<Movement>().transform.position;
+                var crate = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().Find("Crate"), Air.Center, player, Quaternion.identity);
+                scene.Resolve<OnPickupDropContainer>().Fire(crate.GetComponent<DropContainerComponent>());
+                GameRun.Frames(2);
+                var closed = Object.FindObjectOfType<UIDropContainerClosedPanel>();
+                Assert.True(closed.gameObject.activeInHierarchy);
+
+                Field<UISimpleButton>(closed, "_onBreakAxe").OnPointerClick(null);
+                GameRun.Frames(2);
+                Field<UISimpleButton>(Object.FindObjectOfType<UIAlertPopup>(), "_okButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.True(closed.gameObject.activeInHierarchy);
+                scene.Resolve<AddItem>().Fire("Axe", 1);
+                Field<UISimpleButton>(closed, "_onBreakAxe").OnPointerClick(null);
+                GameRun.Frames(2);
+                var open = Object.FindObjectOfType<UIDropContainerPanel>();
+                Assert.True(open.gameObject.activeInHierarchy);
+                Assert.False(closed.gameObject.activeInHierarchy);
+                var items = scene.Resolve<DropContainerManager>().Current.ItemsToDrop;
+                var count = items.Cells.Sum(c => c.Quantity);
+
+                scene.Resolve<PlayerManager>().GetPlayerJson().Dublon = 5;
+                Field<UISimpleButton>(open, "_onDouble").OnPointerClick(null);
+                Assert.Equal(2 * count, items.Cells.Sum(c => c.Quantity));
+                Field<UISimpleButton>(open, "_onTakeAll").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(2 * count, Storage(scene, "Backpack").Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid != "Axe").Sum(c => c.Quantity));
+                Assert.False(open.gameObject.activeInHierarchy);
+                Assert.True(crate == null);
                 Assert.Empty(StandIn.Errors);
             }
         }

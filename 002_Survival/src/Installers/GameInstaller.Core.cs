@@ -80,6 +80,8 @@ namespace Installers
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
         [SerializeField] private UIChestPanelExtendable _chestPanel;
+        [SerializeField] private UIDropContainerPanel _dropContainerPanel;
+        [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
@@ -124,6 +126,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerClosedManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -189,6 +194,8 @@ namespace Installers
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
             BindInterfaceWindow(_chestPanel);
+            BindInterfaceWindow(_dropContainerPanel);
+            BindInterfaceWindow(_dropContainerClosedPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
         }
