@@ -57,6 +57,7 @@ namespace Installers
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
+        [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
         [SerializeField] private SpecialOfferIconPanel _specialOfferIcon;
         [SerializeField] private HintStatusView _hintStatus;
@@ -75,6 +76,9 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIInventoryPanel _inventoryPanel;
+        [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
+        [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
@@ -110,11 +114,14 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
             Container.Bind<CodePoint<HudControlsManager>>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<HintStatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<Player3dManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -157,6 +164,7 @@ namespace Installers
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
             BindInterfaceWindow(_controlsPanel);
+            BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
             BindInterfaceWindow(_specialOfferIcon);
             BindInterfaceWindow(_hintStatus);
@@ -175,6 +183,9 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_inventoryPanel);
+            BindInterfaceWindow(_inventoryInfoPanel);
+            BindInterfaceWindow(_dragInventoryPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
         }
