@@ -85,12 +85,12 @@ namespace Example
 
         /// <summary>
         /// A blank piece with its collider; the crate carries a closed crate's component, the
-        /// bonfire and the chest their station's.
+        /// stations (the bonfire, the chest, the storages, ...) their station's.
         /// </summary>
         private static GameObject ConstructionPrefab(string uid)
         {
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
-            if (uid == "Bonfire" || uid == "ChestNormal")
+            if (Assets.Survival<Survival.Models.Stations>("Stations").Find(uid) != null)
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;
             }
