@@ -27,6 +27,25 @@ namespace Survival.Tests.Survival
     public class CraftingTests
     {
         [Fact]
+        public void TheActionButtonOpensTheStationThePlayerLooksAt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var camera = Camera.main.transform;
+                var construction = Scene<Constructions>().List.First(c => c.Uid == "Bonfire");
+                var bonfire = Scene<Builder>().Create(construction, Air.Center, camera.position + camera.forward * 2, Quaternion.identity);
+                GameRun.Frames(2);
+
+                Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0].OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Same(Scene<StationManager>().FindInstance(bonfire.GetComponent<UIStationComponent>().Uid), Scene<StationManager>().Current);
+                Assert.True(Object.FindObjectOfType<UIStationBonfirePanel>().gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void TheHudCraftButtonCraftsAStudiedRecipeRefusesOneWithoutIngredientsAndStudiesOneOnItsTimer()
         {
             using (new GameRun("Game"))

@@ -87,6 +87,7 @@ namespace Installers
         {
             Container.BindInterfacesAndSelfTo<StationManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Caster>().AsSingle();
             Container.BindInterfacesAndSelfTo<ProcessesManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SelectionManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();

@@ -9,9 +9,11 @@ using Containers.Controllers;
 using Containers.Models;
 using Statistics.Signals;
 using Survival.Components;
+using Survival.Helpers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Windows;
+using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
 using Zenject;
@@ -22,12 +24,16 @@ namespace Survival.Controllers
     /// Builds a StationInstance for every placed station (uid "&lt;station&gt;.&lt;section&gt;") from the
     /// Stations asset, with storages "&lt;container&gt;.&lt;section&gt;" and entries kept by the
     /// ContainersFactory, runs their production once a second and opens the station the player
-    /// chose: an upgradable station in its crafting window, any other in the backpack window with
-    /// the panel named after its kind.
+    /// chose (OpenStation; the action button fires it for the station the player looks at): an
+    /// upgradable station in its crafting window, any other in the backpack window with the panel
+    /// named after its kind.
     /// </summary>
     public class StationManager : IInitializable, ITickable, IDisposable
     {
         private const string Upgradable = "StationUpgradable";
+        /// <summary>How far the player reaches a station, and its layer (set by the Builder).</summary>
+        private const float Reach = 4f;
+        private const int StationLayer = 19;
 
         private readonly Stations _stations;
         private readonly ContainersFactory _containers;
@@ -38,6 +44,8 @@ namespace Survival.Controllers
         private readonly AddItem _addItem;
         private readonly OpenStation _openStation;
         private readonly Transitions _transitions;
+        private readonly PressButton _pressButton;
+        private readonly Caster _caster;
 
         private readonly Dictionary<string, StationInstance> _instances = new Dictionary<string, StationInstance>();
         private readonly Dictionary<string, UIStationComponent> _components = new Dictionary<string, UIStationComponent>();
@@ -45,8 +53,10 @@ namespace Survival.Controllers
 
         public StationManager(Stations stations, Items items, ContainersFactory containers, AnalyticsManager analytics,
             CollectItems collectItems, StatisticsAdd statisticsAdd, ProcessesManager processesManager, AddItem addItem,
-            OpenStation openStation, Transitions transitions)
+            OpenStation openStation, Transitions transitions, PressButton pressButton, Caster caster)
         {
+            _pressButton = pressButton;
+            _caster = caster;
             _stations = stations;
             _containers = containers;
             _analytics = analytics;
@@ -66,11 +76,27 @@ namespace Survival.Controllers
         public void Initialize()
         {
             _openStation.Listen(OnOpenStation);
+            _pressButton.Listen(OnPress);
         }
 
         public void Dispose()
         {
             _openStation.Unlisten(OnOpenStation);
+            _pressButton.Unlisten(OnPress);
+        }
+
+        private void OnPress(HudControlsManager.TypeButtons button)
+        {
+            if (button != HudControlsManager.TypeButtons.Action)
+            {
+                return;
+            }
+
+            var station = _caster.Cast<UIStationComponent>(Reach, 1 << StationLayer);
+            if (station != null)
+            {
+                _openStation.Fire(station);
+            }
         }
 
         public void InitializeStation(UIStationComponent component)
