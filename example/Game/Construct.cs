@@ -85,12 +85,12 @@ namespace Example
 
         /// <summary>
         /// A blank piece with its collider; the crate carries a closed crate's component, the
-        /// bonfire and the chest their station's.
+        /// bonfire, the chest and the radar their station's.
         /// </summary>
         private static GameObject ConstructionPrefab(string uid)
         {
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
-            if (uid == "Bonfire" || uid == "ChestNormal")
+            if (uid == "Bonfire" || uid == "ChestNormal" || uid == "Radar")
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;
             }

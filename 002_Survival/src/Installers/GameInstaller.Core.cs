@@ -50,8 +50,8 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
-        [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [SerializeField] private Things.Models.Recipes _recipes;
+        [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -209,13 +209,13 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
-            Container.BindInstance(_hud);
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
             {
                 _recipes.Initialize(ctx.Container.Resolve<Things.Models.Items>());
                 return _recipes;
             }).AsSingle();
+            Container.BindInstance(_hud);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
