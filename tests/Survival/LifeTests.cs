@@ -135,5 +135,27 @@ namespace Survival.Tests.Survival
                 }
             }
         }
+
+        [Fact]
+        public void AVestWornTakesItsArmourOffEachHitAndTakingItOffGivesTheArmourBack()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(2);
+                var characteristics = Scene.Resolve<CharacteristicsManager>();
+                var health = Scene.Resolve<PlayerStatus>().Health;
+                Scene.Resolve<CharacteristicChanged>().Fire("Vest.on");
+                GameRun.Frames(2);
+                Assert.Equal(20, characteristics.GetCharacteristic("Armor").Value);
+                Scene.Resolve<Damage>().Fire("Shark", 10);
+                Assert.Equal(92, health.Value);
+
+                Scene.Resolve<CharacteristicChanged>().Fire("Vest.off");
+                Assert.Equal(0, characteristics.GetCharacteristic("Armor").Value);
+                Scene.Resolve<Damage>().Fire("Shark", 10);
+                Assert.Equal(82, health.Value);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }

@@ -69,11 +69,14 @@ namespace Survival.Controllers
         }
 
         /// <summary>
-        /// A hit from an enemy takes its damage off the player's health, as a status effect does.
+        /// A hit from an enemy takes its damage off the player's health, as a status effect does;
+        /// the armour worn (the Armor characteristic, in percent) takes its share of the hit first.
         /// </summary>
         private void OnDamage(string source, int damage)
         {
-            _characteristics.Change(PlayerStatus.HEALTH, new ChangesData(EffectType.down, 0, damage, source));
+            var armor = UnityEngine.Mathf.Clamp(_characteristics.GetCharacteristic("Armor").Value, 0, 100);
+            var taken = UnityEngine.Mathf.CeilToInt(damage * (100 - armor) / 100f);
+            _characteristics.Change(PlayerStatus.HEALTH, new ChangesData(EffectType.down, 0, taken, source));
         }
 
         private void OnEffectDamage(string source, int amount)
