@@ -85,6 +85,7 @@ namespace Example
             Assets.Set(installer, "_needWaterFoodWindow", Assets.Prefab<NeedWaterFoodWindow>());
             Assets.Set(installer, "_radarPanel", Assets.Prefab<Survival.Views.UIPanels.UIRadarPanel>());
             Assets.Set(installer, "_rewardView", Assets.Prefab<Survival.Views.UIPanels.UIRewardView>());
+            Assets.Set(installer, "_backToRaftPopup", Assets.Prefab<Survival.Views.UIView.UIBackToRaftPopup>());
         }
 
         /// <summary>

@@ -17,6 +17,8 @@ using Survival.Islands.View.Windows.Managers;
 using Survival.Islands.View.Windows.View;
 using Survival.MapEvents;
 using Survival.Views.UIPanels;
+using Survival.Views.UIView;
+using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 
@@ -48,6 +50,7 @@ namespace Installers
         [SerializeField] private NeedWaterFoodWindow _needWaterFoodWindow;
         [SerializeField] private UIRadarPanel _radarPanel;
         [SerializeField] private UIRewardView _rewardView;
+        [SerializeField] private UIBackToRaftPopup _backToRaftPopup;
 
         private void WorldMapManagers()
         {
@@ -72,6 +75,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<NeedWaterFoodWindowManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RadarManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<IslandRewardManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BackToRaftManager>().AsSingle();
         }
 
         private void WorldMapWindows()
@@ -85,6 +89,7 @@ namespace Installers
             BindInterfaceWindow(_needWaterFoodWindow);
             BindInterfaceWindow(_radarPanel);
             BindInterfaceWindow(_rewardView);
+            BindInterfaceWindow(_backToRaftPopup);
         }
 
         private void WorldMapOthers()

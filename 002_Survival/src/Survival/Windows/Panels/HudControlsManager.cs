@@ -6,6 +6,8 @@ using Acme.Gui.Signals;
 using Acme.Joys;
 using Construct.Replace.Signals;
 using Survival.Controllers;
+using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.MapComplex;
 using Survival.Signals;
 using Survival.Views.Panels;
@@ -46,11 +48,14 @@ namespace Survival.Windows.Panels
         private readonly Transitions _transitions;
         private readonly PressButton _pressButton;
         private readonly ReplaceSignals _replace;
+        private readonly PlayerPositionManager _position;
         private bool _tutorial;
 
         public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
-            PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace)
+            PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace,
+            PlayerPositionManager position)
         {
+            _position = position;
             _pressButton = pressButton;
             _replace = replace;
             _view = view;
@@ -75,10 +80,13 @@ namespace Survival.Windows.Panels
         public void Listen()
         {
             _view.Listen(_joys, _transitions.Settings.Fire, () => _transitions.Backpack.Fire(string.Empty), () => OnCrafting(string.Empty),
-                _transitions.Map.Fire, () => Application.Quit(), index => _pressButton.Fire(TypeButtons.Action), OnReplace,
+                OnMap, () => Application.Quit(), index => _pressButton.Fire(TypeButtons.Action), OnReplace,
                 _view.ShowDublonDescription, _tutorial);
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
+            // On an island the map button shows home and nothing of the raft can be moved.
+            var onIsland = _position.State == Position.Island;
+            _view.ShowButtons(true, onIsland, !onIsland);
         }
 
         public void Hide(Action onComplete)
@@ -92,6 +100,18 @@ namespace Survival.Windows.Panels
         {
             _screenState.Unlisten(_view.OnScreenStateChange);
             _view.Unlisten();
+        }
+
+        /// <summary>The map button opens the map; on an island it is the way home.</summary>
+        private void OnMap()
+        {
+            if (_position.State == Position.Island)
+            {
+                _transitions.BackToRaft.Fire();
+                return;
+            }
+
+            _transitions.Map.Fire();
         }
 
         /// <summary>The replace button starts moving a placed piece.</summary>
@@ -124,6 +144,7 @@ namespace Survival.Windows.Panels
             public readonly OpenSignal<BackpackManager, string> Backpack;
             public readonly OpenSignal<MapComplexManager> Map;
             public readonly OpenSignal<PauseManager> Settings;
+            public readonly OpenSignal<BackToRaftManager> BackToRaft;
 
             public Transitions(WindowsController window)
             {
@@ -131,6 +152,7 @@ namespace Survival.Windows.Panels
                 Backpack = window.Window<BackpackManager, string>();
                 Map = window.Window<MapComplexManager>();
                 Settings = window.Window<PauseManager>();
+                BackToRaft = window.Window<BackToRaftManager>();
             }
         }
     }

@@ -1,0 +1,48 @@
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Survival.GlobalMap;
+using Survival.Islands.ResOnIsland;
+using Survival.Signals;
+using Survival.Views.UIView;
+
+namespace Survival.Windows
+{
+    /// <summary>
+    /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
+    /// island for its anchor and clears the island's resources.
+    /// </summary>
+    public class BackToRaftManager : AbstractWindowManager, IPopUp
+    {
+        private readonly UIBackToRaftPopup _view;
+        private readonly OnBack _onBack;
+        private readonly PlayerOnIsland _playerOnIsland;
+        private readonly PlayerPositionManager _position;
+        private readonly SpawningResOnIslandManager _resources;
+
+        public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources)
+            : base(view)
+        {
+            _view = view;
+            _onBack = onBack;
+            _playerOnIsland = playerOnIsland;
+            _position = position;
+            _resources = resources;
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(_onBack.Fire, _onBack.Fire, OnOk);
+        }
+
+        private void OnOk()
+        {
+            var island = _position.Island;
+            _position.SetAnchor(_position.Anchor);
+            _resources.Destroy();
+            _playerOnIsland.Fire(false, island);
+            _onBack.Fire();
+        }
+    }
+}
