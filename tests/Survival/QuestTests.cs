@@ -1,8 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Acme.AbTest;
 using Acme.Cloud.DataService.Interfaces;
-using Observer;
 using Quests;
 using Quests.UI;
 using Save.Models;
@@ -18,7 +18,8 @@ namespace Survival.Tests.Survival
     public class QuestTests
     {
         /// <summary>
-        /// A new player of the A/B test's Test group (the tutorial's quest list) on the raft.
+        /// A new player of the A/B test's Test group (the tutorial's quest list) on the raft; or one
+        /// whose save awaits the start of this tutorial quest.
         /// </summary>
         private static GameRun NewPlayer(int tutorial = -1)
         {
@@ -26,7 +27,10 @@ namespace Survival.Tests.Survival
             var data = run.Resolve<IDataService>();
             data.SetInt("acme.AbTest.Group", (int) AbTestGroups.Test);
             if (tutorial >= 0)
+            {
                 data.SetObject("save.tutorial", new TutorialJson {Index = tutorial});
+                data.SetInt("save.tutorial.await.index", tutorial);
+            }
             data.Save();
             run.Start("Game");
             GameRun.Frames(5);
@@ -38,14 +42,9 @@ namespace Survival.Tests.Survival
             return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
         }
 
-        private static string Started()
-        {
-            return Scene<ObserverManager>().GetObserver<string>("QuestStartUid").Value;
-        }
-
         private static bool WaitStarted(string uid)
         {
-            return StandIn.RunUntil(() => Started() == uid, 600);
+            return StandIn.RunUntil(() => Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Any(x => x.Uid == uid), 600);
         }
 
         private static T Field<T>(object target, string name)
@@ -103,6 +102,28 @@ namespace Survival.Tests.Survival
 
                 run.Start("Game");
                 Assert.True(WaitStarted("Quest_Swim_4"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void TheSceneStepsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Assert.NotNull(GameObject.Find("TutorialBox(Clone)"));
+            }
+
+            using (NewPlayer(16))
+            {
+                Assert.True(WaitStarted("Tutorial13"));
+                Assert.NotNull(GameObject.Find("TutorialThatchGroup(Clone)"));
+                Assert.False(EventQuestStarter.TutorialDone);
+                Scene<StatisticsInc>().Fire("player.kill.Shark");
+                Take("Tutorial13");
+                Assert.True(EventQuestStarter.TutorialDone);
+                Assert.Equal(17, Scene<TutorialManager>().CurrentTutorial());
                 Assert.Empty(StandIn.Errors);
             }
         }
