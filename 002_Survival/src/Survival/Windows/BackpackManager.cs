@@ -3,28 +3,37 @@ using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
+using Survival.Helpers;
 using Survival.Views;
 using Survival.Windows.Panels;
 
 namespace Survival.Windows
 {
     /// <summary>
-    /// The backpack window: the inventory panel ("Inventory") in the main slot and the IBackpack
-    /// panel named by the value opened with (a station, a container) in the secondary slot.
+    /// The backpack window. Opened from the HUD (no value): the inventory panel ("Inventory") in
+    /// the main slot and the character ("InventoryInfo") in the secondary one; opened with a
+    /// value: the inventory to drag from ("DragInventory") in the main slot and the IBackpack panel
+    /// named by the value (a station, a container) in the secondary slot.
+    /// An interstitial is readied when it opens and may show when it closes.
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
         private const string InventoryUid = "Inventory";
+        private const string InventoryInfoUid = "InventoryInfo";
+        private const string DragInventoryUid = "DragInventory";
 
         private readonly UIBackpackView _view;
         private readonly List<IBackpack> _panels;
         private readonly HealthManager _health;
         private readonly OnBack _onBack;
+        private readonly InterstitialController _interstitial;
         private readonly List<IBackpack> _attached = new List<IBackpack>();
         private string _secondary;
 
-        public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack) : base(view)
+        public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack,
+            InterstitialController interstitial) : base(view)
         {
+            _interstitial = interstitial;
             _view = view;
             _panels = panels;
             _health = health;
@@ -41,14 +50,17 @@ namespace Survival.Windows
             _view.Listen(_onBack.Fire);
             _view.AttachTop(_health);
 
-            var main = _panels.FirstOrDefault(p => p.Uid == InventoryUid);
+            var own = string.IsNullOrEmpty(_secondary);
+            var mainUid = own ? InventoryUid : DragInventoryUid;
+            var secondaryUid = own ? InventoryInfoUid : _secondary;
+            var main = _panels.FirstOrDefault(p => p.Uid == mainUid);
             if (main != null)
             {
                 _view.AttachMain(main);
                 _attached.Add(main);
             }
 
-            var secondary = _panels.FirstOrDefault(p => p.Uid == _secondary && p.Uid != InventoryUid);
+            var secondary = _panels.FirstOrDefault(p => p.Uid == secondaryUid && p.Uid != mainUid);
             if (secondary != null)
             {
                 _view.AttachSecondary(secondary);
@@ -56,6 +68,7 @@ namespace Survival.Windows
             }
 
             _attached.ForEach(p => p.Listen());
+            _interstitial.PreloadInBackpack();
         }
 
         public override void Unlisten()
@@ -70,6 +83,7 @@ namespace Survival.Windows
             _view.DettachTop(_health);
             _health.Detach();
             base.Unlisten();
+            _interstitial.ShowInBackpack();
         }
     }
 }
