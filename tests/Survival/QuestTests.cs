@@ -6,6 +6,8 @@ using Acme.Cloud.DataService.Interfaces;
 using Quests;
 using Quests.UI;
 using Save.Models;
+using Containers.Controllers;
+using Survival.GlobalMap.MapView.MapComplex;
 using Statistics.Signals;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
@@ -53,17 +55,25 @@ namespace Survival.Tests.Survival
         }
 
         /// <summary>
-        /// The HUD quest button opens the quest list; the quest's take button is tapped.
+        /// The quest's take button in the quest list, which is closed again.
         /// </summary>
         private static void Take(string uid)
         {
-            Object.FindObjectOfType<UINewHudQuestPanel>().GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
-            GameRun.Frames(5);
-            var panel = Object.FindObjectsOfType<UIQuestSubPanel>().First(x => Field<UnityEngine.UI.Text>(x, "_description").text == Scene<global::Acme.Localization.Controllers.LocalizationManager>().Get("Quest.Description", uid));
-            Field<UISimpleButton>(panel, "_take").OnPointerClick(null);
+            Field<UISimpleButton>(OpenList(uid), "_take").OnPointerClick(null);
             GameRun.Frames(5);
             Scene<global::Acme.Gui.Signals.OnBack>().Fire();
             GameRun.Frames(5);
+        }
+
+        /// <summary>
+        /// The HUD quest button opens the quest list; the quest's row in it.
+        /// </summary>
+        private static UIQuestSubPanel OpenList(string uid)
+        {
+            Object.FindObjectOfType<UINewHudQuestPanel>().GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
+            GameRun.Frames(5);
+            var text = Scene<global::Acme.Localization.Controllers.LocalizationManager>().Get("Quest.Description", uid);
+            return Object.FindObjectsOfType<UIQuestSubPanel>().First(x => Field<UnityEngine.UI.Text>(x, "_description").text == text);
         }
 
         [Fact]
@@ -124,6 +134,32 @@ namespace Survival.Tests.Survival
                 Take("Tutorial13");
                 Assert.True(EventQuestStarter.TutorialDone);
                 Assert.Equal(17, Scene<TutorialManager>().CurrentTutorial());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void TheHudQuestButtonOpensTheListWhereTakeGivesADoneQuestsRewardAndShowOpensTheMap()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Assert.True(Object.FindObjectOfType<UINewHudQuestPanel>(true).gameObject.activeSelf);
+                var wood = Scene<StackContainer>().Count("Wood");
+                var row = OpenList("Tutorial01");
+                Field<UISimpleButton>(row, "_take").OnPointerClick(null);
+                Assert.Equal(wood, Scene<StackContainer>().Count("Wood"));
+                Scene<global::Acme.Gui.Signals.OnBack>().Fire();
+                GameRun.Frames(5);
+
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                Take("Tutorial01");
+                Assert.Equal(wood + 5, Scene<StackContainer>().Count("Wood"));
+                Assert.True(WaitStarted("Tutorial39"));
+                Field<UISimpleButton>(OpenList("Tutorial39"), "_show").OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.True(Object.FindObjectOfType<MapComplexView>(true).gameObject.activeInHierarchy);
                 Assert.Empty(StandIn.Errors);
             }
         }
