@@ -4,6 +4,7 @@ using System.Reflection;
 using Acme.AbTest;
 using Acme.Cloud.DataService.Interfaces;
 using Quests;
+using Quests.Enums;
 using Quests.UI;
 using Save.Models;
 using Containers.Controllers;
@@ -160,6 +161,28 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(OpenList("Tutorial39"), "_show").OnPointerClick(null);
                 GameRun.Frames(5);
                 Assert.True(Object.FindObjectOfType<MapComplexView>(true).gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void AConditionCountsTheAmountAndADoneQuestStaysDoneWithItsMarkOnItsNextEvent()
+        {
+            using (var run = NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                Assert.Equal(2, Scene<QuestManager>().GetQuestProgress("Tutorial01").Steps[0].Now);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                Take("Tutorial01");
+
+                run.Start("Game");
+                Assert.True(WaitStarted("Tutorial39"));
+                Scene<StatisticsInc>().Fire("shark.event");
+                GameRun.Frames(5);
+                var entry = Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Single(x => x.Uid == "Tutorial01");
+                Assert.Equal(QuestState.Done, entry.State);
+                Assert.True(Field<GameObject>(OpenList("Tutorial01"), "_done").activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }
