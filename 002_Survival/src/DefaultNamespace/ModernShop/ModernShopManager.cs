@@ -31,7 +31,8 @@ namespace DefaultNamespace.ModernShop
                 return things;
             foreach (var valuable in goods.Reward)
             {
-                var item = _items.Get(valuable.Product.Uid);
+                // The merchant's coins are the game's dublons.
+                var item = _items.Get(valuable.Product.Uid == "Coins" ? "Dublon" : valuable.Product.Uid);
                 if (item != null)
                     things.Add(new ModernShopView.Thing { Item = item, Quantity = valuable.Amount });
             }

@@ -132,6 +132,8 @@ namespace Survival.SpecialOfferModul
 
         private void OpenSpecialOffer()
         {
+            _replaceSignals.ResetReplace.Fire();
+            _transitions.SpecialOffer.Fire();
         }
         
         private bool IsNewYear()

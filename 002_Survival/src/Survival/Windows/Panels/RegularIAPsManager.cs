@@ -1,9 +1,9 @@
 using System.Linq;
 using Acme.Analytics;
 using Acme.Market;
+using Acme.Merchant;
 using Advertising.Enums;
 using DefaultNamespace;
-using Survival.Controllers;
 
 namespace Survival.Windows.Panels
 {
@@ -20,20 +20,20 @@ namespace Survival.Windows.Panels
 
         private readonly AdvertiseShow _advertise;
         private readonly GoodsDataBase _goods;
-        private readonly PlayerManager _player;
+        private readonly MerchantInventory _inventory;
         private readonly AnalyticsManager _analytics;
 
-        public RegularIAPsManager(AdvertiseShow advertise, GoodsDataBase goods, PlayerManager player, AnalyticsManager analytics)
+        public RegularIAPsManager(AdvertiseShow advertise, GoodsDataBase goods, MerchantInventory inventory, AnalyticsManager analytics)
         {
             _advertise = advertise;
             _goods = goods;
-            _player = player;
+            _inventory = inventory;
             _analytics = analytics;
         }
 
         /// <summary>
-        /// Shows a rewarded video; once watched to the end, the dublons of the "coins_video"
-        /// goods entry are added to the player's save.
+        /// Shows a rewarded video; once watched to the end, the merchant gives the coins of the
+        /// "coins_video" goods entry, which DublonsManager moves into the player's dublons.
         /// </summary>
         public void OnVideo()
         {
@@ -51,9 +51,7 @@ namespace Survival.Windows.Panels
                     return;
                 }
 
-                var player = _player.GetPlayerJson();
-                player.Dublon += goods.Reward.Sum(r => r.Amount);
-                _player.Save();
+                _inventory.Give(goods.Reward);
                 _analytics.Event("coins.video", goods.Uid);
             });
         }
