@@ -4,6 +4,7 @@ using System.Reflection;
 using Acme.Gui;
 using Installers;
 using Other;
+using Survival.Components;
 using Survival.Components.Tags;
 using Survival.Drawers;
 using Survival.Models;
@@ -56,11 +57,26 @@ namespace Example
             pivot.transform.SetParent(player.transform, false);
             var camera = pivot.AddComponent<Camera>();
             camera.tag = "MainCamera";
-            new GameObject("Water").AddComponent<WaterMove>();
+            // The sea: its surface at the water's height, tagged and layered as water.
+            var water = new GameObject("Water", typeof(BoxCollider)).AddComponent<WaterMove>();
+            water.tag = "Water";
+            water.gameObject.layer = LayerMask.NameToLayer("Water");
+            var sea = water.GetComponent<BoxCollider>();
+            sea.center = new Vector3(0, -5, 0);
+            sea.size = new Vector3(2000, 10, 2000);
             foreach (var drawer in new System.Type[] {typeof(ArmsDrawer), typeof(HookDrawer), typeof(FishingDrawer), typeof(HandTag), typeof(FishingRodTag)})
             {
                 Assets.Fill(Assets.Part(drawer.Name, pivot.transform, drawer).GetComponent(drawer), pivot.transform, 1);
             }
+
+            var hook = pivot.GetComponentInChildren<HookDrawer>(true);
+            Assets.Set(hook, "_speed", 20f);
+            Assets.Set(hook, "_gravity", 9.8f);
+            Assets.Set(hook, "_mask", (LayerMask) LayerMask.GetMask("Item"));
+            Assets.Set(hook, "_maskHit", (LayerMask) LayerMask.GetMask("Water", "Item", "Foundation"));
+            var rod = pivot.GetComponentInChildren<FishingDrawer>(true);
+            Assets.Set(rod, "_speed", 20f);
+            Assets.Set(rod, "_gravity", 9.8f);
 
             var photoCamera = new GameObject("PhotoCamera", typeof(Camera)).AddComponent<CameraView>();
             Assets.Set(photoCamera, "_center", new GameObject("PhotoCenter").transform);
@@ -95,7 +111,7 @@ namespace Example
             var arms = Assets.Survival<ArmsData>("ArmsData");
             foreach (var tool in arms.List)
             {
-                tool.MeshObject = StandIn.CreatePrefab(tool.Name);
+                tool.MeshObject = StandIn.CreatePrefab(tool.Name, typeof(MeshFilter), typeof(MeshRenderer));
                 if (tool.Name == "Bow")
                 {
                     tool.MeshObject.AddComponent<Survival.Activities.LongrangeShooter>();
@@ -115,7 +131,18 @@ namespace Example
             Assets.Set(installer, "_characteristicsData", Assets.Survival<CharacteristicsData>("CharacteristicsData"));
             Assets.Set(installer, "_effectsData", Assets.Survival<EffectsData>("EffectsData"));
             Assets.Set(installer, "_itemGenerator", Assets.Survival<ItemGenerator>("ItemGenerator"));
-            Assets.Set(installer, "_itemPrefabs", Assets.Survival<ItemPrefabs>("ItemPrefabs"));
+            var items = Assets.Survival<ItemPrefabs>("ItemPrefabs");
+            // Floating items: a pickable on the water, tagged and layered Item.
+            foreach (var prefab in CoreField<ItemPrefabs.Prefab[]>(items, "_icons"))
+            {
+                var item = StandIn.CreatePrefab(prefab.Uid, typeof(BoxCollider), typeof(PickableComponent), typeof(FloatingItemComponent));
+                item.tag = "Item";
+                item.layer = LayerMask.NameToLayer("Item");
+                Assets.Set(item.GetComponent<PickableComponent>(), "_uid", prefab.Uid);
+                prefab.Object = item;
+            }
+
+            Assets.Set(installer, "_itemPrefabs", items);
             Assets.Set(installer, "_pickables", Assets.Survival<Pickables>("Pickables"));
             Assets.Set(installer, "_startIngridients", Assets.Survival<StartIngridients>("StartIngridients"));
             Assets.Set(installer, "_weaponModels", Assets.Survival<WeaponModels>("WeaponModels"));

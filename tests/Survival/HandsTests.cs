@@ -3,6 +3,7 @@ using Containers;
 using Containers.Controllers;
 using Survival.Activities;
 using Survival.Ai.Enemy;
+using Survival.Components;
 using Survival.Drawers;
 using Survival.Signals;
 using Survival.Views.PrimitiveView;
@@ -41,9 +42,15 @@ namespace Survival.Tests.Survival
             return belt;
         }
 
+        /// <summary>The main action button of the HUD.</summary>
+        private static UIControlButton Action()
+        {
+            return GameObject.Find("_actionButtons0").GetComponent<UIControlButton>();
+        }
+
         private static string ActionIcon()
         {
-            var icon = Object.FindObjectOfType<UIControlButton>().transform.Find("_icon").GetComponent<Image>().sprite;
+            var icon = Action().transform.Find("_icon").GetComponent<Image>().sprite;
             return icon == null ? null : icon.name;
         }
 
@@ -146,6 +153,37 @@ namespace Survival.Tests.Survival
 
                 var splash = Object.FindObjectOfType<SplashView>();
                 Assert.Equal("Rope", splash.transform.Find("_itemTitle").GetComponent<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheHookThrownOnTheWaterGrabsTheItemsDriftingByAndReelsThemIntoTheInventory()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Hook");
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
+                Scene<TestSpawnPickable>().Fire("Plank");
+                Scene<TestSpawnPickable>().Fire("Plastic");
+                var items = Object.FindObjectsOfType<FloatingItemComponent>();
+                var inventory = Scene<StackContainer>();
+
+                Action().OnPointerDown(null);
+                GameRun.Frames(10);
+                Assert.Equal(1f, Object.FindObjectOfType<UIProgressBarHideable>().transform.Find("_fill").GetComponent<Image>().fillAmount);
+                Action().OnPointerUp(null);
+                var hook = Scene<HookDrawer>();
+                Assert.True(StandIn.RunUntil(() => items.All(item => item.transform.parent == hook.transform), 1200));
+
+                Action().OnPointerDown(null);
+                Assert.True(StandIn.RunUntil(() => inventory.Count("Plank") > 0, 1200));
+                Action().OnPointerUp(null);
+                GameRun.Frames(1);
+                Assert.True(inventory.Count("Plastic") > 0);
+                Assert.Equal(99, belt.Cells[0].Durability);
+                Assert.All(items, item => Assert.True(item == null));
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -50,6 +50,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private FloatingItemsSpawner.Settings _floatingItems = new FloatingItemsSpawner.Settings();
         [SerializeField] private Things.Models.Recipes _recipes;
         [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [Header("Core windows")]
@@ -91,6 +92,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SelectionManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FloatingItemsSpawner>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
             Container.BindInterfacesAndSelfTo<ActivityController>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationBonfireManager>().AsSingle();
@@ -209,6 +211,7 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            Container.BindInstance(_floatingItems);
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
             {
@@ -219,6 +222,8 @@ namespace Installers
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<HookDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<FishingDrawer>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Player3dView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<UIDragItem>().FromComponentInHierarchy().AsSingle();
         }

@@ -4,7 +4,9 @@ using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using DamageSystem;
+using Survival.Controllers;
 using Survival.Drawers;
+using Survival.Signals;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Weapon.Models;
@@ -33,11 +35,30 @@ namespace Survival.Windows.Panels
         private readonly WeaponModels _weapons;
         private readonly DamageManager _damage;
         private readonly Camera _camera;
+        private readonly HookDrawer _hook;
+        private readonly PickablesManager _pickables;
+        private readonly AddItem _addItem;
         private bool _pressed;
+        private Hooking _hooking;
+
+        private enum Hooking
+        {
+            None,
+            Charging,
+            Flying,
+            Landed
+        }
+
+        /// <summary>The share of the reeling distance left when the hook counts as back.</summary>
+        private const float ReeledIn = 0.05f;
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
-            ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera)
+            ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
+            HookDrawer hook, PickablesManager pickables, AddItem addItem)
         {
+            _hook = hook;
+            _pickables = pickables;
+            _addItem = addItem;
             _inventory = stack;
             _weapons = weapons;
             _damage = damage;
@@ -60,12 +81,14 @@ namespace Survival.Windows.Panels
             _view.Listen(Select);
             _belt.Listen(Refresh);
             ArmsDrawer.Reload = _controls.StartReload;
+            _hook.Listen(OnHookLanded, OnHookMissed);
             Refresh();
         }
 
         public void Dispose()
         {
             _belt.Unlisten(Refresh);
+            _hook.Unlisten();
             ArmsDrawer.Reload = null;
         }
 
@@ -123,6 +146,21 @@ namespace Survival.Windows.Panels
             {
                 Use();
             }
+            else if (!pressed && _pressed)
+            {
+                Release();
+            }
+
+            if (_hooking == Hooking.Charging || _hooking == Hooking.Landed)
+            {
+                var power = _hook.Press();
+                _controls.SetPower(power);
+                // Reeled in: the hook is back by the player with what it caught.
+                if (_hooking == Hooking.Landed && power < ReeledIn)
+                {
+                    TakeHook();
+                }
+            }
 
             _pressed = pressed;
         }
@@ -144,7 +182,94 @@ namespace Survival.Windows.Panels
                 return;
             }
 
-            _arms.Use(cell.Thing.Use, () => Wear(cell));
+            switch (cell.Thing.Use)
+            {
+                case ThingUse.Hook:
+                case ThingUse.MetalHook:
+                    // In hand it charges the throw; landed, it reels in while held.
+                    if (_hooking == Hooking.None || _hooking == Hooking.Landed)
+                    {
+                        _hook.PressStart();
+                        _hooking = _hooking == Hooking.None ? Hooking.Charging : Hooking.Landed;
+                    }
+
+                    break;
+                default:
+                    _arms.Use(cell.Thing.Use, () => Wear(cell));
+                    break;
+            }
+        }
+
+        /// <summary>A charged hook is thrown; a reeling one stops.</summary>
+        private void Release()
+        {
+            if (_hooking == Hooking.Charging)
+            {
+                _hooking = Hooking.Flying;
+                _controls.SetPower(0);
+                _arms.Use(Held().Thing.Use, _hook.Drop);
+            }
+            else if (_hooking == Hooking.Landed)
+            {
+                _hook.StopPress();
+            }
+        }
+
+        /// <summary>On the water or an item the hook waits to be reeled in from where it lies.</summary>
+        private void OnHookLanded(double distance)
+        {
+            _hook.PressStart();
+            _hooking = Hooking.Landed;
+        }
+
+        private void OnHookMissed()
+        {
+            _hook.Take();
+            _hooking = Hooking.None;
+            _controls.SetPower(0);
+            Redraw();
+        }
+
+        /// <summary>The held item back in hand (the thrown hook left it empty).</summary>
+        private void Redraw()
+        {
+            _arms.Disable();
+            var cell = Held();
+            if (cell != null)
+            {
+                _arms.Draw(cell.Thing.Use, cell.Thing.Uid.Uid);
+            }
+        }
+
+        /// <summary>What the hook caught goes into the inventory, and the hook wears by one.</summary>
+        private void TakeHook()
+        {
+            _hook.StopPress();
+            _hooking = Hooking.None;
+            _controls.SetPower(0);
+            foreach (var uid in _hook.Take())
+            {
+                Give(uid);
+            }
+
+            Redraw();
+            var cell = Held();
+            if (cell != null)
+            {
+                Wear(cell);
+            }
+        }
+
+        /// <summary>The loot of a pickable uid, through AddItem; special and "Nothing" entries give nothing.</summary>
+        private void Give(string uid)
+        {
+            foreach (var entry in _pickables.Get(uid).GetEntries())
+            {
+                if (!entry.Special && entry.Uid != "Nothing")
+                {
+                    _addItem.Fire(entry.Uid, entry.Count);
+                }
+            }
         }
 
         /// <summary>
