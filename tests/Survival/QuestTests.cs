@@ -1,11 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Acme.AbTest;
 using Acme.Cloud.DataService.Interfaces;
-using Observer;
 using Quests;
+using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using Containers.Controllers;
+using Survival.GlobalMap.MapView.MapComplex;
 using Statistics.Signals;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
@@ -18,7 +21,8 @@ namespace Survival.Tests.Survival
     public class QuestTests
     {
         /// <summary>
-        /// A new player of the A/B test's Test group (the tutorial's quest list) on the raft.
+        /// A new player of the A/B test's Test group (the tutorial's quest list) on the raft; or one
+        /// whose save awaits the start of this tutorial quest.
         /// </summary>
         private static GameRun NewPlayer(int tutorial = -1)
         {
@@ -26,7 +30,10 @@ namespace Survival.Tests.Survival
             var data = run.Resolve<IDataService>();
             data.SetInt("acme.AbTest.Group", (int) AbTestGroups.Test);
             if (tutorial >= 0)
+            {
                 data.SetObject("save.tutorial", new TutorialJson {Index = tutorial});
+                data.SetInt("save.tutorial.await.index", tutorial);
+            }
             data.Save();
             run.Start("Game");
             GameRun.Frames(5);
@@ -38,14 +45,9 @@ namespace Survival.Tests.Survival
             return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
         }
 
-        private static string Started()
-        {
-            return Scene<ObserverManager>().GetObserver<string>("QuestStartUid").Value;
-        }
-
         private static bool WaitStarted(string uid)
         {
-            return StandIn.RunUntil(() => Started() == uid, 600);
+            return StandIn.RunUntil(() => Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Any(x => x.Uid == uid), 600);
         }
 
         private static T Field<T>(object target, string name)
@@ -54,17 +56,25 @@ namespace Survival.Tests.Survival
         }
 
         /// <summary>
-        /// The HUD quest button opens the quest list; the quest's take button is tapped.
+        /// The quest's take button in the quest list, which is closed again.
         /// </summary>
         private static void Take(string uid)
         {
-            Object.FindObjectOfType<UINewHudQuestPanel>().GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
-            GameRun.Frames(5);
-            var panel = Object.FindObjectsOfType<UIQuestSubPanel>().First(x => Field<UnityEngine.UI.Text>(x, "_description").text == Scene<global::Acme.Localization.Controllers.LocalizationManager>().Get("Quest.Description", uid));
-            Field<UISimpleButton>(panel, "_take").OnPointerClick(null);
+            Field<UISimpleButton>(OpenList(uid), "_take").OnPointerClick(null);
             GameRun.Frames(5);
             Scene<global::Acme.Gui.Signals.OnBack>().Fire();
             GameRun.Frames(5);
+        }
+
+        /// <summary>
+        /// The HUD quest button opens the quest list; the quest's row in it.
+        /// </summary>
+        private static UIQuestSubPanel OpenList(string uid)
+        {
+            Object.FindObjectOfType<UINewHudQuestPanel>().GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
+            GameRun.Frames(5);
+            var text = Scene<global::Acme.Localization.Controllers.LocalizationManager>().Get("Quest.Description", uid);
+            return Object.FindObjectsOfType<UIQuestSubPanel>().First(x => Field<UnityEngine.UI.Text>(x, "_description").text == text);
         }
 
         [Fact]
@@ -103,6 +113,76 @@ namespace Survival.Tests.Survival
 
                 run.Start("Game");
                 Assert.True(WaitStarted("Quest_Swim_4"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void TheSceneStepsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Assert.NotNull(GameObject.Find("TutorialBox(Clone)"));
+            }
+
+            using (NewPlayer(16))
+            {
+                Assert.True(WaitStarted("Tutorial13"));
+                Assert.NotNull(GameObject.Find("TutorialThatchGroup(Clone)"));
+                Assert.False(EventQuestStarter.TutorialDone);
+                Scene<StatisticsInc>().Fire("player.kill.Shark");
+                Take("Tutorial13");
+                Assert.True(EventQuestStarter.TutorialDone);
+                Assert.Equal(17, Scene<TutorialManager>().CurrentTutorial());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void TheHudQuestButtonOpensTheListWhereTakeGivesADoneQuestsRewardAndShowOpensTheMap()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Assert.True(Object.FindObjectOfType<UINewHudQuestPanel>(true).gameObject.activeSelf);
+                var wood = Scene<StackContainer>().Count("Wood");
+                var row = OpenList("Tutorial01");
+                Field<UISimpleButton>(row, "_take").OnPointerClick(null);
+                Assert.Equal(wood, Scene<StackContainer>().Count("Wood"));
+                Scene<global::Acme.Gui.Signals.OnBack>().Fire();
+                GameRun.Frames(5);
+
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                Take("Tutorial01");
+                Assert.Equal(wood + 5, Scene<StackContainer>().Count("Wood"));
+                Assert.True(WaitStarted("Tutorial39"));
+                Field<UISimpleButton>(OpenList("Tutorial39"), "_show").OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.True(Object.FindObjectOfType<MapComplexView>(true).gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void AConditionCountsTheAmountAndADoneQuestStaysDoneWithItsMarkOnItsNextEvent()
+        {
+            using (var run = NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                Assert.Equal(2, Scene<QuestManager>().GetQuestProgress("Tutorial01").Steps[0].Now);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                Take("Tutorial01");
+
+                run.Start("Game");
+                Assert.True(WaitStarted("Tutorial39"));
+                Scene<StatisticsInc>().Fire("shark.event");
+                GameRun.Frames(5);
+                var entry = Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Single(x => x.Uid == "Tutorial01");
+                Assert.Equal(QuestState.Done, entry.State);
+                Assert.True(Field<GameObject>(OpenList("Tutorial01"), "_done").activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }
