@@ -8,6 +8,7 @@ using Setting.ScriptableObject;
 using Survival;
 using Survival.Components;
 using Survival.Views.PrimitiveView;
+using Survival.Views.UIView;
 using Survival.Widgets;
 using Survival.Ux;
 using UnityEngine;
@@ -19,8 +20,9 @@ namespace Example
     {
         /// <summary>
         /// The construction part: the wood chips effect, the markers layer of the scene and the
-        /// build ghost with its right and wrong materials, the constructions with a blank prefab each, crates, resources, the health bar prefab and the
-        /// item log.
+        /// build ghost with its right and wrong materials, the constructions with a blank prefab
+        /// each, crates, resources, the health bar prefab, the item log and the construction
+        /// upgrade popup.
         /// </summary>
         static partial void Construct(GameInstaller installer)
         {
@@ -46,6 +48,7 @@ namespace Example
             Assets.Set(healthBars, "_healthBarPrefab", Assets.Prefab<UIHealthBarPanel>());
             Assets.Set(installer, "_healthBarView", healthBars);
             Assets.Set(installer, "_console", ConsolePrefab());
+            Assets.Set(installer, "_constructionUpgradePopup", Assets.Prefab<UIConstructionUpgradePopup>());
         }
 
         /// <summary>

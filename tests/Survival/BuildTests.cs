@@ -10,11 +10,13 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -137,6 +139,44 @@ namespace Survival.Tests.Survival
                 signals.ResetReplace.Fire();
                 Assert.True(chest.gameObject.activeSelf);
                 Assert.False(Scene<Building>().IsEmpty(Vector3.zero, Air.Center));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void AHammerOnAPieceOpensItsUpgradeWhichRefusesWithoutTheIngredientsAndTakesThemToRebuildOneLevelUp()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var factory = Scene<ContainersFactory>();
+                factory.Cell(factory.Storages["Belt"]).Put(0, new ThingType("Hammer"));
+                var inventory = Scene<StackContainer>();
+                var rope = new ThingType("Rope");
+                inventory.Remove(rope, inventory.Count(rope));
+                inventory.Put(new ThingType("Plank"), 2);
+                var planks = inventory.Count("Plank");
+                var foundation = Scene<Builder>().GetConstructions().Single();
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hammer");
+                Scene<PlayerLookAt>().Fire(new Vector3(0, 0, 0.2f), 0.2f);
+                GameRun.Frames(60);
+
+                Press();
+                GameRun.Frames(5);
+                var popup = Object.FindObjectOfType<UIConstructionUpgradePopup>();
+                Assert.Equal("WOODEN FOUNDATION", popup.transform.Find("_header").GetComponent<Text>().text);
+                popup.transform.Find("_upgrade").GetComponent<UISimpleButton>().OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.Equal(0, Scene<Builder>().Find(foundation.Uid).Section.Level);
+                Assert.Equal(planks, inventory.Count("Plank"));
+
+                inventory.Put(rope, 1);
+                popup.transform.Find("_upgrade").GetComponent<UISimpleButton>().OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.Equal(1, Scene<Builder>().Find(foundation.Uid).Section.Level);
+                Assert.Equal(planks - 2, inventory.Count("Plank"));
+                Assert.Equal(0, inventory.Count(rope));
+                Assert.False(popup != null && popup.gameObject.activeInHierarchy);
                 Assert.Empty(StandIn.Errors);
             }
         }

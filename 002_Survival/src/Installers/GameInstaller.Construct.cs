@@ -16,6 +16,7 @@ using Setting.ScriptableObject;
 using Survival;
 using Survival.Controllers.InventoryObserver;
 using Survival.Ux;
+using Survival.Views.UIView;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
@@ -32,6 +33,7 @@ namespace Installers
         [SerializeField] private ResourcesDataBase _resources;
         [SerializeField] private UIHealthBarView _healthBarView;
         [SerializeField] private UIConsoleView _console;
+        [SerializeField] private UIConstructionUpgradePopup _constructionUpgradePopup;
         /// <summary>The player's inventory: the backpack and the belt, one stack container over both.</summary>
         [SerializeField] private Storage.Settings _backpack = new Storage.Settings {Uid = "Backpack", Size = 10, Resizable = true};
         [SerializeField] private Storage.Settings _belt = new Storage.Settings {Uid = "Belt", Size = 5};
@@ -48,6 +50,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HorizontalPlane>().AsSingle();
             Container.BindInterfacesAndSelfTo<PlayerStuckChecker>().AsSingle();
             Container.BindInterfacesAndSelfTo<ReplaceController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ConstructionUpgradeManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<PreviewFactory>().AsSingle();
             Container.BindInterfacesAndSelfTo<BuildController>().AsSingle();
 
@@ -78,6 +81,7 @@ namespace Installers
         {
             BindInterfaceWindow(_healthBarView);
             BindInterfaceWindow(_console);
+            BindInterfaceWindow(_constructionUpgradePopup);
         }
 
         private void ConstructOthers()

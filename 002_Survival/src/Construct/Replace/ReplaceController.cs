@@ -1,9 +1,13 @@
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Construct.Controllers;
 using Construct.Model;
 using Construct.Replace.Signals;
+using Containers;
 using Spreadsheets.Stepables;
 using Survival.Signals;
 using Survival.Widgets;
+using Things.Enums;
 using UnityEngine;
 using Zenject;
 using static Survival.Windows.Panels.HudControlsManager;
@@ -11,7 +15,8 @@ using static Survival.Windows.Panels.HudControlsManager;
 namespace Construct.Replace
 {
     /// <summary>
-    /// Moving a built piece: the HUD's replace button (InitReplace) starts the mode; the action
+    /// The built pieces under the aim. A hammer in hand and the action button open a piece's
+    /// upgrade. Moving a built piece: the HUD's replace button (InitReplace) starts the mode; the action
     /// button picks the piece in the aimed cell (a centre piece before the ground under it) when
     /// nothing stands on it (ChooseReplace). The piece leaves the grid and its ghost follows the
     /// aim; the replace button turns it, the action button sets it on a free supported cell (its
@@ -29,12 +34,14 @@ namespace Construct.Replace
         private readonly ReplaceSignals _replaceSignals;
         private readonly PressButton _pressButton;
         private readonly BuilderPreview _preview;
+        private readonly IStorage _inventory;
+        private readonly OpenSignal<ConstructionUpgradeManager, string> _upgrade;
 
         private bool _active;
         private ConstructionInstance _instance;
 
         public ReplaceController(Builder builder, Building building, BuildController buildController, Coordinates coordinates,
-            HorizontalPlane plane, Camera camera, ReplaceSignals replaceSignals, PressButton pressButton, BuilderPreview preview)
+            HorizontalPlane plane, Camera camera, ReplaceSignals replaceSignals, PressButton pressButton, BuilderPreview preview, IStorage inventory, WindowsController windows)
         {
             _builder = builder;
             _building = building;
@@ -45,6 +52,8 @@ namespace Construct.Replace
             _replaceSignals = replaceSignals;
             _pressButton = pressButton;
             _preview = preview;
+            _inventory = inventory;
+            _upgrade = windows.Window<ConstructionUpgradeManager, string>();
         }
 
         public bool IsPaused => _instance == null;
@@ -83,8 +92,14 @@ namespace Construct.Replace
 
         private void OnPress(TypeButtons button)
         {
-            if (!_active || button != TypeButtons.Action)
+            if (button != TypeButtons.Action || !_buildController.IsPaused)
             {
+                return;
+            }
+
+            if (!_active)
+            {
+                OfferUpgrade();
                 return;
             }
 
@@ -116,6 +131,23 @@ namespace Construct.Replace
             Release();
             _builder.Save();
             _replaceSignals.ResetReplace.Fire();
+        }
+
+        /// <summary>
+        /// A hammer in hand opens the upgrade of the aimed piece while it has one left.
+        /// </summary>
+        private void OfferUpgrade()
+        {
+            if (_inventory.Selected?.Thing?.Use != ThingUse.Hammer)
+            {
+                return;
+            }
+
+            var aimed = Aimed();
+            if (aimed != null && aimed.Section.Level < _builder.GetElement(aimed.Element).MaxLevel)
+            {
+                _upgrade.Fire(aimed.Uid);
+            }
         }
 
         /// <summary>
