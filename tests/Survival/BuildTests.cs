@@ -4,6 +4,7 @@ using Construct.Controllers;
 using Construct.Model;
 using Construct.Replace.Signals;
 using Containers;
+using Installers;
 using Containers.Controllers;
 using Containers.Models;
 using Survival.Components;
@@ -177,6 +178,56 @@ namespace Survival.Tests.Survival
                 Assert.Equal(planks - 2, inventory.Count("Plank"));
                 Assert.Equal(0, inventory.Count(rope));
                 Assert.False(popup != null && popup.gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ADemolishedFoundationTakesTheChestOnItAndLeavesTheWallItSharesButNeverTheLastFoundation()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var builder = Scene<Builder>();
+                var constructions = Scene<Constructions>();
+                var first = builder.GetConstructions().Single();
+                var second = builder.Create(constructions.Find("WoodenFoundation"), Air.Ground, Vector3.right, Quaternion.identity);
+                var wall = builder.Create(constructions.Find("WoodenWall"), constructions.Find("WoodenWall").Placement, Vector3.right * 0.5f, Quaternion.identity);
+                var chest = builder.Create(constructions.Find("ChestNormal"), Air.Center, Vector3.right, Quaternion.identity);
+                var destroy = Scene<ConstructionDestroy>();
+
+                destroy.Fire(second);
+                GameRun.Frames(1);
+                Assert.Equal(new[] {first.Uid, wall.Uid}, builder.GetConstructions().Select(piece => piece.Uid));
+                Assert.True(chest == null);
+                var saved = Scene<IDataService>().GetObject<BuilderJson>(SettingsPrefs.GetKey("Builder"));
+                Assert.Equal(new[] {first.Uid, wall.Uid}, saved.Sections.Select(section => section.Uid));
+
+                destroy.Fire(first);
+                Assert.Same(first, builder.Find(first.Uid));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ChoosingAChestTurnsThePlayerTowardTheFoundationThatCanHoldItWhereItBecomesAChestStation()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var builder = Scene<Builder>();
+                builder.Create(Scene<Constructions>().Find("WoodenFoundation"), Air.Ground, Vector3.left, Quaternion.identity);
+
+                Scene<CraftBuilding>().Fire(Give("ChestNormal", 1), null, null, null);
+                GameRun.Frames(60);
+                Assert.Equal(Vector3.left, Object.FindObjectOfType<BuilderPreview>(true).transform.position);
+                Press();
+
+                var chest = builder.GetConstructions().Single(piece => piece.Element == "ChestNormal");
+                Assert.Equal(Vector3.left, chest.transform.position);
+                var station = Scene<StationManager>().FindInstance(chest.GetComponent<UIStationComponent>().Uid);
+                Assert.Equal("Chest", station.Kind);
+                Assert.NotNull(station.StorageInput);
                 Assert.Empty(StandIn.Errors);
             }
         }
