@@ -55,8 +55,8 @@ namespace Installers
             Container.Bind<IStorage>().WithId("equipment").FromMethod(ctx => ctx.Container.Resolve<ContainersFactory>().Container(_equipment)).AsSingle();
             Container.BindInterfacesAndSelfTo<StackContainer>().AsSingle();
             Container.BindInterfacesAndSelfTo<CellContainer>().AsSingle();
-            Container.BindInterfacesAndSelfTo<PlayerSaver>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryObserver>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PlayerSaver>().AsSingle();
             Container.BindInterfacesAndSelfTo<ConsoleManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<Opening>().AsSingle();

@@ -2,7 +2,9 @@ using System;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
+using Other;
 using Survival.Controllers;
+using Survival.Signals;
 using UnityEngine;
 using Zenject;
 
@@ -12,7 +14,7 @@ namespace Save
     /// Loads the player's inventories and then the raft when the level starts (a game with no raft
     /// saved starts on one foundation under the player, the ground piece that is never removed),
     /// and writes the inventories back into the player's save when it ends (the raft saves itself
-    /// on each change).
+    /// on each change). Belt items the move to the five-slot belt took out are given back.
     /// </summary>
     public class PlayerSaver : IInitializable, IDisposable
     {
@@ -20,9 +22,11 @@ namespace Save
         private readonly PlayerManager _player;
         private readonly Builder _builder;
         private readonly Constructions _constructions;
+        private readonly AddItem _addItem;
 
-        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions)
+        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions, AddItem addItem)
         {
+            _addItem = addItem;
             _containers = containers;
             _player = player;
             _builder = builder;
@@ -32,6 +36,16 @@ namespace Save
         public void Initialize()
         {
             _containers.Load(_player.GetPlayerJson());
+            for (var i = 0; i < AddItemAfterSetNewInterface.Item.Length; i++)
+            {
+                if (AddItemAfterSetNewInterface.Item[i] != null)
+                {
+                    _addItem.Fire(AddItemAfterSetNewInterface.Item[i], AddItemAfterSetNewInterface.Quantity[i]);
+                    AddItemAfterSetNewInterface.Item[i] = null;
+                    AddItemAfterSetNewInterface.Quantity[i] = 0;
+                }
+            }
+
             if (!_builder.Load())
             {
                 _builder.Create(_constructions.Find("WoodenFoundation"), Air.Ground, Vector3.zero, Quaternion.identity);
