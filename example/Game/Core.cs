@@ -190,6 +190,7 @@ namespace Example
             CoreField<UIDragContainerDisplay>(drops, "_inventory").gameObject.AddComponent<GridLayoutGroup>();
             Assets.Set(installer, "_dropContainerPanel", drops);
             Assets.Set(installer, "_dropContainerClosedPanel", Assets.Prefab<UIDropContainerClosedPanel>());
+            Assets.Set(installer, "_changeNamePopup", Assets.Prefab<ChangeNamePopup>());
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -185,6 +186,35 @@ namespace Survival.Tests.Survival
                 run.Start("Game");
                 GameRun.Frames(5);
                 Assert.Equal(2, Storage(Scene(), "Backpack").Cells.Where(c => c.Contains("Rope")).Sum(c => c.Quantity));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheBackpacksNameFieldRenamesThePlayerAndANameTheCheckRefusesIsRefused()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                OpenBackpack();
+                var info = Object.FindObjectOfType<UIInventoryInfoPanelNEW>();
+                Field<UISimpleButton>(info, "_nameButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                var popup = Object.FindObjectOfType<ChangeNamePopup>();
+                Field<InputField>(popup, "_inputField").text = "Robinson";
+                Field<UISimpleButton>(popup, "_accept").OnPointerClick(null);
+                GameRun.Frames(2);
+                var player = Scene().Resolve<PlayerManager>().GetPlayerJson();
+                Assert.Equal("Robinson", player.Name);
+                Assert.Equal("Robinson", Field<Text>(info, "_playerName").text);
+
+                Field<UISimpleButton>(info, "_change").OnPointerClick(null);
+                GameRun.Frames(2);
+                Field<InputField>(popup, "_inputField").text = "9 Pirates!";
+                Field<UISimpleButton>(popup, "_accept").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal("Robinson", player.Name);
+                Assert.False(popup.gameObject.activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }

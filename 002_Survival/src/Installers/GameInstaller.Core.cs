@@ -83,6 +83,7 @@ namespace Installers
         [SerializeField] private UIChestPanelExtendable _chestPanel;
         [SerializeField] private UIDropContainerPanel _dropContainerPanel;
         [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
+        [SerializeField] private ChangeNamePopup _changeNamePopup;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
@@ -127,6 +128,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChangeNamePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
@@ -198,6 +201,7 @@ namespace Installers
             BindInterfaceWindow(_chestPanel);
             BindInterfaceWindow(_dropContainerPanel);
             BindInterfaceWindow(_dropContainerClosedPanel);
+            BindInterfaceWindow(_changeNamePopup);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
         }

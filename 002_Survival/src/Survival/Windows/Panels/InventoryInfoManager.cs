@@ -1,4 +1,6 @@
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using Containers;
 using Containers.Controllers;
 using Survival.Controllers;
@@ -14,7 +16,8 @@ namespace Survival.Windows.Panels
     /// <summary>
     /// The character beside the backpack (the backpack window opened from the HUD): the
     /// equipment and belt columns, the player's name and health, and the 3D player turned by its
-    /// touchpad. Its cells move items through the selection the inventory panel registers.
+    /// touchpad; the name opens the rename popup. Its cells move items through the selection the
+    /// inventory panel registers.
     /// </summary>
     public class InventoryInfoManager : IBackpack
     {
@@ -26,11 +29,14 @@ namespace Survival.Windows.Panels
         private readonly PlayerManager _player;
         private readonly PlayerStatus _status;
         private readonly Player3dManager _player3d;
+        private readonly Transitions _transitions;
         private bool _initialized;
 
         public InventoryInfoManager(UIInventoryInfoPanelNEW view, ContainersFactory containers, [Inject(Id = "equipment")] IStorage equipment,
-            SelectionManager selection, UIDragItem dragItem, PlayerManager player, PlayerStatus status, Player3dManager player3d)
+            SelectionManager selection, UIDragItem dragItem, PlayerManager player, PlayerStatus status, Player3dManager player3d,
+            Transitions transitions)
         {
+            _transitions = transitions;
             _view = view;
             _containers = containers;
             _equipment = equipment;
@@ -63,7 +69,7 @@ namespace Survival.Windows.Panels
 
         public void Listen()
         {
-            _view.Listen(OnClick, OnDrag, OnClick, OnDrag, null, null, null, _dragItem);
+            _view.Listen(OnClick, OnDrag, OnClick, OnDrag, null, _transitions.ChangeName.Fire, _transitions.ChangeName.Fire, _dragItem);
             _selection.Listen(Refresh);
             Refresh();
         }
@@ -88,6 +94,16 @@ namespace Survival.Windows.Panels
         {
             _view.Set(_player.GetPlayerJson().Name, _status.Health.Value, _status.Health.Maximum);
             _view.Refresh();
+        }
+
+        public class Transitions
+        {
+            public readonly OpenSignal<ChangeNamePopupManager> ChangeName;
+
+            public Transitions(WindowsController window)
+            {
+                ChangeName = window.Window<ChangeNamePopupManager>();
+            }
         }
     }
 }
