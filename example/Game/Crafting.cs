@@ -11,7 +11,7 @@ namespace Example
     {
         /// <summary>
         /// The crafting part: the recipes of the raft, the studied recipes' list (its slot prefab
-        /// with the interactable the list names) and the recipe's info panel.
+        /// with the interactable the list names), the recipe's info panel and the stations' panels.
         /// </summary>
         static partial void Crafting(GameInstaller installer)
         {
@@ -22,6 +22,11 @@ namespace Example
             Assets.Set(recipes, "_recipePrefab", slot);
             Assets.Set(installer, "_craftRecipesStudiedPanel", Assets.Fill(recipes, recipes.transform, 3));
             Assets.Set(installer, "_craftStudiedInfoPanel", CraftingPrefab<UICraftStudiedInfoPanel>());
+            var recipe = Assets.Prefab<UIRecipieCell>();
+            recipe.gameObject.AddComponent<InteractableComponent>();
+            var manufacture = Assets.Prefab<UIManufacturePanel>();
+            Assets.Set(manufacture, "_recieptIcon", recipe.gameObject);
+            Assets.Set(installer, "_manufacturePanel", manufacture);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
@@ -14,6 +15,8 @@ using Survival.Controllers;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets;
+using Survival.Widgets.UI.Cells_Controllers;
+using Containers;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
@@ -147,6 +150,45 @@ namespace Survival.Tests.Survival
                 Assert.Equal(1, Scene<StationManager>().FindInstance(storage.Uid).Data.Single(d => d.Key == "Level").Value);
                 Assert.Equal(hunger + 20, Scene<PlayerStatus>().GetStatus("Hunger").Maximum);
                 Assert.Equal(planks - 4, inventory.Count("Plank"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSawmillMakesTheRecipePickedFromWhatIsPutInSpedUpByAVideoAndCollected()
+        {
+            StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<AddItem>().Fire("Wood", 2);
+                var inventory = Scene<StackContainer>();
+                var planks = inventory.Count("Plank");
+                var sawmill = Build("Sawmill");
+                var station = Scene<StationManager>().FindInstance(sawmill.Uid);
+                Scene<OpenStation>().Fire(sawmill);
+                GameRun.Frames(2);
+
+                var panel = Object.FindObjectOfType<UIManufacturePanel>();
+                Object.FindObjectsOfType<UIRecipieCell>().First(c => c.gameObject.activeInHierarchy).OnPointerClick(null);
+                Assert.Equal("Plank", station.Manufacture.Recipe.Result[0].Thing.Uid);
+                Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory").Cells[Array.FindIndex(inventory.Storage.Cells, c => c.Contains("Wood"))].OnPointerClick(null);
+                Field<UIDragContainerDisplay>(panel, "_gridInput").GetComponentsInChildren<UIDragItemCell>().Last().OnPointerClick(null);
+                Assert.Equal(2, station.StorageInput.Cells[0].Quantity);
+
+                Field<UISimpleButton>(panel, "_speedUp").OnPointerClick(null);
+                GameRun.Frames(5);
+                // The station runs on the clock, a refresh a second.
+                for (var i = 0; i < 30 && station.StorageOutput.Cells[0].Thing == null; i++)
+                {
+                    Thread.Sleep(100);
+                    GameRun.Frames(1);
+                }
+
+                Field<UISimpleButton>(panel, "_advertise").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(planks + 1, inventory.Count("Plank"));
+                Assert.Equal(1, station.StorageInput.Cells[0].Quantity);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -82,6 +82,7 @@ namespace Installers
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
+        [SerializeField] private UIManufacturePanel _manufacturePanel;
 
         private void CoreManagers()
         {
@@ -190,6 +191,7 @@ namespace Installers
             BindInterfaceWindow(_dragInventoryPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
+            BindInterfaceWindow(_manufacturePanel);
         }
 
         private void CoreOthers()
