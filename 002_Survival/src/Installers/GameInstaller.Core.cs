@@ -87,6 +87,7 @@ namespace Installers
         [SerializeField] private ChangeNamePopup _changeNamePopup;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
+        [SerializeField] private UIManufacturePanel _manufacturePanel;
 
         private void CoreManagers()
         {
@@ -206,6 +207,7 @@ namespace Installers
             BindInterfaceWindow(_changeNamePopup);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
+            BindInterfaceWindow(_manufacturePanel);
         }
 
         private void CoreOthers()
