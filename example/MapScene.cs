@@ -5,6 +5,7 @@ using Installers;
 using Other;
 using Survival.Map;
 using Survival.Views;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using TMPro;
 using UnityEngine;
@@ -57,6 +58,7 @@ namespace Example
             Assets.Set(installer, "_socialButtons", Assets.Survival<SocialButtonSettings>("SocialButtonSettings"));
             Assets.Set(installer, "_mapView", Assets.Prefab<MapView>());
             Assets.Set(installer, "_announceView", AnnounceView());
+            Assets.Set(installer, "_exitFromGameView", Assets.Prefab<UIExitFromGameView>());
         }
 
         /// <summary>

@@ -86,6 +86,7 @@ namespace Example
             Assets.Set(installer, "_radarPanel", Assets.Prefab<Survival.Views.UIPanels.UIRadarPanel>());
             Assets.Set(installer, "_rewardView", Assets.Prefab<Survival.Views.UIPanels.UIRewardView>());
             Assets.Set(installer, "_backToRaftPopup", Assets.Prefab<Survival.Views.UIView.UIBackToRaftPopup>());
+            Assets.Set(installer, "_exitFromGameView", Assets.Prefab<Survival.Views.UIView.UIExitFromGameView>());
         }
 
         /// <summary>

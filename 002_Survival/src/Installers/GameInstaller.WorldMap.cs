@@ -51,6 +51,7 @@ namespace Installers
         [SerializeField] private UIRadarPanel _radarPanel;
         [SerializeField] private UIRewardView _rewardView;
         [SerializeField] private UIBackToRaftPopup _backToRaftPopup;
+        [SerializeField] private UIExitFromGameView _exitFromGameView;
 
         private void WorldMapManagers()
         {
@@ -76,6 +77,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<RadarManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<IslandRewardManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BackToRaftManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
         }
 
         private void WorldMapWindows()
@@ -90,6 +92,7 @@ namespace Installers
             BindInterfaceWindow(_radarPanel);
             BindInterfaceWindow(_rewardView);
             BindInterfaceWindow(_backToRaftPopup);
+            BindInterfaceWindow(_exitFromGameView);
         }
 
         private void WorldMapOthers()

@@ -4,6 +4,7 @@ using Other;
 using Spreadsheets.Stepables;
 using Survival.Map;
 using Survival.Views;
+using Survival.Views.UIView;
 using Survival.Windows;
 using UnityEngine;
 
@@ -20,6 +21,7 @@ namespace Installers
         [SerializeField] private SocialButtonSettings _socialButtons;
         [SerializeField] private MapView _mapView;
         [SerializeField] private UIUpdatesAnnounceView _announceView;
+        [SerializeField] private UIExitFromGameView _exitFromGameView;
 
         protected override void InstallManagers()
         {
@@ -38,12 +40,14 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
         }
 
         protected override void InstallWindows()
         {
             BindInterfaceWindow(_mapView);
             BindInterfaceWindow(_announceView);
+            BindInterfaceWindow(_exitFromGameView);
         }
 
         protected override void InstallSignals()

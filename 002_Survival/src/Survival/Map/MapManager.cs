@@ -2,14 +2,14 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using UnityEngine;
+using Survival.Windows;
 using Zenject;
 
 namespace Survival.Map
 {
     /// <summary>
     /// The lobby map window, opened when the scene starts: it holds the location markers and the
-    /// side panel; Escape leaves the game.
+    /// side panel; Escape asks before leaving the game.
     /// </summary>
     public class MapManager : AbstractWindowManager, IRootWindow, IInitializable
     {
@@ -17,6 +17,7 @@ namespace Survival.Map
         private readonly IMap _map;
         private readonly SidePanelManager _sidePanel;
         private readonly OpenSignal<MapManager> _open;
+        private readonly OpenSignal<ExitFromGameManager> _exit;
 
         public MapManager(MapView view, IMap map, SidePanelManager sidePanel, WindowsController windows) : base(view)
         {
@@ -24,6 +25,7 @@ namespace Survival.Map
             _map = map;
             _sidePanel = sidePanel;
             _open = windows.Window<MapManager>();
+            _exit = windows.Window<ExitFromGameManager>();
         }
 
         public void Initialize()
@@ -37,7 +39,7 @@ namespace Survival.Map
             _view.Attach(_sidePanel);
             _map.Listen();
             _sidePanel.Listen();
-            _view.Listen(() => Application.Quit());
+            _view.Listen(_exit.Fire);
         }
 
         public override void Unlisten()

@@ -80,7 +80,7 @@ namespace Survival.Windows.Panels
         public void Listen()
         {
             _view.Listen(_joys, _transitions.Settings.Fire, () => _transitions.Backpack.Fire(string.Empty), () => OnCrafting(string.Empty),
-                OnMap, () => Application.Quit(), index => _pressButton.Fire(TypeButtons.Action), OnReplace,
+                OnMap, _transitions.Exit.Fire, index => _pressButton.Fire(TypeButtons.Action), OnReplace,
                 _view.ShowDublonDescription, _tutorial);
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
@@ -145,6 +145,7 @@ namespace Survival.Windows.Panels
             public readonly OpenSignal<MapComplexManager> Map;
             public readonly OpenSignal<PauseManager> Settings;
             public readonly OpenSignal<BackToRaftManager> BackToRaft;
+            public readonly OpenSignal<ExitFromGameManager> Exit;
 
             public Transitions(WindowsController window)
             {
@@ -153,6 +154,7 @@ namespace Survival.Windows.Panels
                 Map = window.Window<MapComplexManager>();
                 Settings = window.Window<PauseManager>();
                 BackToRaft = window.Window<BackToRaftManager>();
+                Exit = window.Window<ExitFromGameManager>();
             }
         }
     }
