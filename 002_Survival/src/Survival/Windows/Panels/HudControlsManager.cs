@@ -48,13 +48,15 @@ namespace Survival.Windows.Panels
         private readonly Transitions _transitions;
         private readonly PressButton _pressButton;
         private readonly ReplaceSignals _replace;
+        private readonly ScreenMessage _screenMessage;
         private readonly PlayerPositionManager _position;
         private bool _tutorial;
 
         public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
             PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace,
-            PlayerPositionManager position)
+            ScreenMessage screenMessage, PlayerPositionManager position)
         {
+            _screenMessage = screenMessage;
             _position = position;
             _pressButton = pressButton;
             _replace = replace;
@@ -84,6 +86,7 @@ namespace Survival.Windows.Panels
                 _view.ShowDublonDescription, _tutorial);
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
+            _screenMessage.Listen(_view.ShowItemGet);
             // On an island the map button shows home and nothing of the raft can be moved.
             var onIsland = _position.State == Position.Island;
             _view.ShowButtons(true, onIsland, !onIsland);
@@ -99,6 +102,7 @@ namespace Survival.Windows.Panels
         public void Unlisten()
         {
             _screenState.Unlisten(_view.OnScreenStateChange);
+            _screenMessage.Unlisten(_view.ShowItemGet);
             _view.Unlisten();
         }
 
