@@ -167,6 +167,35 @@ namespace Survival.Tests.Survival
             }
         }
 
+        [Fact]
+        public void TheLobbyAnnouncesANewVersionOnce()
+        {
+            using (var run = new GameRun("Map"))
+            {
+                try
+                {
+                    GameRun.Frames(5);
+                    Assert.Null(Object.FindObjectOfType<UIUpdatesAnnounceView>());
+
+                    Application.version = "2.0";
+                    run.Start("Map");
+                    GameRun.Frames(5);
+                    Field<UISimpleButton>(Object.FindObjectOfType<UIUpdatesAnnounceView>(), "_close").OnPointerClick(null);
+                    GameRun.Frames(3);
+                    Assert.Null(Object.FindObjectOfType<UIUpdatesAnnounceView>());
+
+                    run.Start("Map");
+                    GameRun.Frames(5);
+                    Assert.Null(Object.FindObjectOfType<UIUpdatesAnnounceView>());
+                    Assert.Empty(StandIn.Errors);
+                }
+                finally
+                {
+                    Application.version = "1.0";
+                }
+            }
+        }
+
         /// <summary>Through the map's island button, the pre-trip popup's OK and the trip's timer.</summary>
         private static void LandOnIsland(int island)
         {

@@ -36,10 +36,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MarkerManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapCameraManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SidePanelManager>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
+            // After the map, whose window the announcement opens over.
+            Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
         }
 

@@ -5,8 +5,14 @@ using UnityEngine;
 
 namespace Survival.Map
 {
-    public class AnnounceManager
+    /// <summary>
+    /// Announces what a new version brings, once per version, when the lobby map opens; a first
+    /// launch only notes its version.
+    /// </summary>
+    public class AnnounceManager : Zenject.IInitializable
     {
+        private const string AnnouncedVersion = "Announce.Version";
+
         private readonly IDataService _dataService;
         private readonly Transitions _transitions;
         private readonly Statistics.StatisticsManager _statistics;
@@ -20,12 +26,20 @@ namespace Survival.Map
             _statistics = statistics;
         }
 
-        /// <summary>
-        /// Holds no setup.
-        /// </summary>
         public void Initialize()
         {
-    
+            var announced = _dataService.Has(AnnouncedVersion) ? _dataService.GetString(AnnouncedVersion) : null;
+            if (announced == Application.version)
+            {
+                return;
+            }
+
+            _dataService.SetString(AnnouncedVersion, Application.version);
+            _dataService.Save();
+            if (announced != null)
+            {
+                Anounce();
+            }
         }
 
         void Anounce()
