@@ -4,6 +4,7 @@ using Other;
 using Spreadsheets.Stepables;
 using Survival.Map;
 using Survival.Views;
+using Survival.Views.UIView;
 using Survival.Windows;
 using UnityEngine;
 
@@ -20,6 +21,7 @@ namespace Installers
         [SerializeField] private SocialButtonSettings _socialButtons;
         [SerializeField] private MapView _mapView;
         [SerializeField] private UIUpdatesAnnounceView _announceView;
+        [SerializeField] private UIExitFromGameView _exitFromGameView;
 
         protected override void InstallManagers()
         {
@@ -34,16 +36,19 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MarkerManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapCameraManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SidePanelManager>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapManager>().AsSingle();
+            // After the map, whose window the announcement opens over.
+            Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
         }
 
         protected override void InstallWindows()
         {
             BindInterfaceWindow(_mapView);
             BindInterfaceWindow(_announceView);
+            BindInterfaceWindow(_exitFromGameView);
         }
 
         protected override void InstallSignals()
