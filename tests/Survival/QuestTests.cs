@@ -7,6 +7,7 @@ using Quests;
 using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using DefaultNamespace.Survival.StopTraining;
 using Containers.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
 using Statistics.Signals;
@@ -183,6 +184,22 @@ namespace Survival.Tests.Survival
                 var entry = Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Single(x => x.Uid == "Tutorial01");
                 Assert.Equal(QuestState.Done, entry.State);
                 Assert.True(Field<GameObject>(OpenList("Tutorial01"), "_done").activeSelf);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void ATrainingQuestsStartAsksWhetherToGoOnAndNoStopsTheTraining()
+        {
+            using (NewPlayer(1))
+            {
+                Assert.True(WaitStarted("Tutorial39"));
+                GameRun.Frames(5);
+                var popup = Object.FindObjectOfType<YesNoPopup>();
+                Assert.NotNull(popup);
+                Field<UISimpleButton>(popup, "_noButton").OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.True(Scene<StopTrainingManager>().IsStop);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Acme.Cloud.DataService.Interfaces;
 using Assets.Scripts.Quests;
+using DefaultNamespace.Survival.StopTraining;
 using Observer;
 using Observer.Models;
 using Quests.Enums;
@@ -42,6 +43,7 @@ namespace Quests
         private readonly AddItem _addItem;
         private readonly Items _items;
         private readonly StatisticsManager _statistics;
+        private readonly StopTrainingManager _stopTraining;
         private readonly Observable<string> _questUid;
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
         /// <summary>Last known total of each statistics key a condition counts.</summary>
@@ -49,8 +51,9 @@ namespace Quests
 
         public QuestManager(QuestsDatabase db, QuestSignals signals, StatisticsHappened happened,
             QuestStarter starter, IDataService service, AddItem addItem, Items items,
-            StatisticsManager statistics, ObserverManager observerManager)
+            StatisticsManager statistics, ObserverManager observerManager, StopTrainingManager stopTraining)
         {
+            _stopTraining = stopTraining;
             _statistics = statistics;
             _questUid = (Observable<string>) observerManager.GetObserver<string>("QuestStartUid");
             _db = db;
@@ -129,6 +132,8 @@ namespace Quests
             Save();
             _questUid.Value = uid;
             _starter.AddQuestToWindow(entry, Main);
+            // A training quest asks first whether to go on with the training.
+            _stopTraining.Start(quest);
             _signals.Start.Fire(uid);
             _signals.QuestStepStart.Fire(uid, 0);
         }
