@@ -80,6 +80,9 @@ namespace Installers
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
+        [SerializeField] private UIChestPanelExtendable _chestPanel;
+        [SerializeField] private UIDropContainerPanel _dropContainerPanel;
+        [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
 
@@ -87,6 +90,7 @@ namespace Installers
         {
             Container.BindInterfacesAndSelfTo<StationManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Caster>().AsSingle();
             Container.BindInterfacesAndSelfTo<ProcessesManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SelectionManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();
@@ -123,6 +127,10 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DropContainerClosedManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftingStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ManufactureManager>().AsSingle();
@@ -187,6 +195,9 @@ namespace Installers
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
+            BindInterfaceWindow(_chestPanel);
+            BindInterfaceWindow(_dropContainerPanel);
+            BindInterfaceWindow(_dropContainerClosedPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
         }
