@@ -11,7 +11,11 @@ using DefaultNamespace.Survival.StopTraining;
 using Containers.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
 using Statistics.Signals;
+using Survival.Signals;
+using Survival.Views.EventsMessage;
 using Survival.Views.UIView;
+using Survival.Windows;
+using UnityEngine.UI;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using Xunit;
@@ -200,6 +204,19 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(popup, "_noButton").OnPointerClick(null);
                 GameRun.Frames(5);
                 Assert.True(Scene<StopTrainingManager>().IsStop);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void AnEventBannerReadsItsEnglishText()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<EventMessage>().Fire("SharkAttack", EventMessageType.Start);
+                GameRun.Frames(5);
+                Assert.Equal("The shark attacks the raft!", Field<Text>(Object.FindObjectOfType<EventsMessageView>(true), "_text1").text);
                 Assert.Empty(StandIn.Errors);
             }
         }
