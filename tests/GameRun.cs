@@ -67,6 +67,8 @@ namespace Survival.Tests
             Application.platform = RuntimePlatform.LinuxPlayer;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             StandInStore.Reset();
+            // A static of the game, gone with the process in a real restart.
+            typeof(SubscriptionManager).GetProperty(nameof(SubscriptionManager.IsPremium)).SetValue(null, false);
             DOTween.KillAll();
             if (Directory.Exists(DataPath))
             {

@@ -5,7 +5,8 @@ using Zenject;
 
 /// <summary>
 /// Premium is an active store subscription (any of the Subscriptions asset), read once the store
-/// is ready, and saved for the next start's splash, which comes before the store's answer.
+/// is ready or a subscription is bought (the shop's subscription offer), and saved for the next
+/// start's splash, which comes before the store's answer.
 /// </summary>
 public class SubscriptionManager : IInitializable
 {
@@ -25,6 +26,14 @@ public class SubscriptionManager : IInitializable
     public void Initialize()
     {
         _market.ListenInitialize(OnMarketInitialize);
+    }
+
+    /// <summary>
+    /// Subscribes in the store; premium is read again once the store answers.
+    /// </summary>
+    public void Subscribe(string uid)
+    {
+        _market.Subscribe(uid, (subscription, response) => OnMarketInitialize(true));
     }
 
     private void OnMarketInitialize(bool initialized)

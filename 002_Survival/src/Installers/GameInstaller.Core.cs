@@ -1,4 +1,5 @@
 using Acme.Gui;
+using DefaultNamespace.ModernShop;
 using Dublons;
 using Dublons.Signals;
 using ItemsPurchase;
@@ -77,6 +78,8 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIBankView _bankView;
+        [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
@@ -115,6 +118,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<EffectPanelManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<HudManager>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<HudManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
@@ -154,6 +158,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ItemsPurchaseManager>().AsSingle();
@@ -192,6 +199,7 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
@@ -220,6 +228,7 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            Container.BindInstance(_modernShopCell).WhenInjectedInto<ModernShopPanelManager>();
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
             {

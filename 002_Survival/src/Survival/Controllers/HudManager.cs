@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui;
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Advertising.Enums;
@@ -28,7 +29,8 @@ namespace Survival.Controllers
     /// enemy's death adds its experience), the dublons and the running processes; a restore
     /// button shows a video that adds the status's regenerate amount. A status falling to one of
     /// its alert steps (percent of its maximum) shows its bar; one that never drains by itself
-    /// (health) hides again when it climbs back over its first step.
+    /// (health) hides again when it climbs back over its first step. The status bar's processes
+    /// and bank buttons open the bank.
     /// </summary>
     public class HudManager : IInitializable, IDisposable, IStepable
     {
@@ -47,14 +49,16 @@ namespace Survival.Controllers
         private readonly Settings _settings;
         private readonly StatusSignals _statusSignals;
         private readonly StatusesSettings _statusesSettings;
+        private readonly Transitions _transitions;
         private bool _isPause;
         private bool _isPlayerScreen = true;
 
         public HudManager(List<IHud> panels, HudPanelView view, StatusManager status, UIHudStatusBar statusBar,
             PlayerStatus playerStatus, PlayerManager player, ProcessesManager processes, AddExpirience addExpirience,
             Pause pause, ScreenStateChange screenState, AdvertiseShow advertise, CharacteristicsManager characteristics,
-            Settings settings, StatusSignals statusSignals, StatusesSettings statusesSettings)
+            Settings settings, StatusSignals statusSignals, StatusesSettings statusesSettings, Transitions transitions)
         {
+            _transitions = transitions;
             _statusSignals = statusSignals;
             _statusesSettings = statusesSettings;
             _panels = panels;
@@ -80,6 +84,7 @@ namespace Survival.Controllers
             _panels.ForEach(p => p.Listen());
             _status.Listen();
             _statusBar.Listen(OnRestore);
+            _statusBar.ListenButtonProcesses(_transitions.Bank.Fire, _transitions.Bank.Fire, _transitions.Bank.Fire);
             _addExpirience.Listen(OnExpirience);
             _pause.Listen(OnPause);
             _screenState.Listen(OnScreenState);
@@ -187,6 +192,16 @@ namespace Survival.Controllers
         {
             /// <summary>Experience to reach level 1; each next level asks this much more.</summary>
             public int ExpiriencePerLevel = 100;
+        }
+
+        public class Transitions
+        {
+            public readonly OpenSignal<BankManager> Bank;
+
+            public Transitions(WindowsController window)
+            {
+                Bank = window.Window<BankManager>();
+            }
         }
     }
 }
