@@ -1,6 +1,7 @@
 using System.Linq;
 using Acme.Gui;
 using Acme.Localization.Components;
+using Acme.NativeAdvertising;
 using Installers;
 using Other;
 using Survival.Map;
@@ -17,7 +18,7 @@ namespace Example
 {
     /// <summary>
     /// The Map scene as its scene file would make it: the main camera and the event system, the three locations on
-    /// layer "Marker", the panels of the map (markers, side panel, the click catcher), the video
+    /// layer "Marker", the panels of the map (markers, side panel with its native ad, the click catcher), the video
     /// played before the game loads, the timelines of the camera flights and the map's assets.
     /// </summary>
     public static class MapScene
@@ -40,6 +41,7 @@ namespace Example
             var side = MapChild<SidePanel>(hud, "SidePanel");
             Assets.Set(side, "_prefab", Assets.Prefab<SocialButton>());
             Assets.Set(side, "_container", MapChild<RectTransform>(side.transform, "Socials"));
+            Assets.Part("NativeBanner", side.transform, typeof(RectTransform), typeof(UINativeBannerInject));
 
             var video = new GameObject("MyVideoPlayer").AddComponent<MyVideoPlayer>();
             Assets.Set(video, "_screen", MapChild<RawImage>(video.transform, "Screen").gameObject);

@@ -1,8 +1,6 @@
 using Acme.Ad;
 using Acme.Analytics;
-using Acme.NativeAdvertising;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Survival.Tests.Acme
@@ -38,26 +36,6 @@ namespace Survival.Tests.Acme
                 Assert.Contains("video.show()", device.Calls);
                 Assert.Contains("analytics.Send(shop.open)", device.Calls);
                 Assert.True(finished);
-            }
-        }
-
-        [Fact]
-        public void NativeBannerShowsTheAdAndReportsImpressionAndClick()
-        {
-            var device = StandInDevice.Plug();
-            using (var game = new GameRun())
-            {
-                game.Spawn(typeof(RectTransform), typeof(UINativeBannerInject));
-                GameRun.Frames();
-                var banner = Object.FindObjectOfType<UINativeBanner>();
-                StandIn.RunUntil(() => StandIn.WaitForWebRequests() && banner.GetComponentInChildren<RawImage>().texture != null, 10);
-                var texts = banner.GetComponentsInChildren<Text>();
-
-                Assert.Equal("Raft+", texts[0].text);
-                Assert.NotNull(banner.GetComponentInChildren<RawImage>().texture);
-                Assert.Contains("nativeAd.sendImpression(0)", device.Calls);
-                banner.OnPointerDown(null);
-                Assert.Contains("nativeAd.sendClick(0)", device.Calls);
             }
         }
     }

@@ -1,10 +1,11 @@
 namespace Advertising.Enums
 {
     /// <summary>
-    /// Screen that asks for a banner (AdvertiseShow.ShowBanner); no place is named in the code yet.
+    /// Screen that asks for a banner (AdvertiseShow.ShowBanner).
     /// </summary>
     public enum BannerPlace
     {
-        None
+        None,
+        Hud
     }
 }

@@ -6,6 +6,7 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Advertising.Enums;
+using Advertising.Enums;
 using DefaultNamespace;
 using Spreadsheets.Stepables;
 using Survival.Models;
@@ -30,7 +31,7 @@ namespace Survival.Controllers
     /// button shows a video that adds the status's regenerate amount. A status falling to one of
     /// its alert steps (percent of its maximum) shows its bar; one that never drains by itself
     /// (health) hides again when it climbs back over its first step. The status bar's processes
-    /// and bank buttons open the bank.
+    /// and bank buttons open the bank. The ad banner shows below the HUD while it is up.
     /// </summary>
     public class HudManager : IInitializable, IDisposable, IStepable
     {
@@ -89,10 +90,12 @@ namespace Survival.Controllers
             _pause.Listen(OnPause);
             _screenState.Listen(OnScreenState);
             ShowLevel();
+            _advertise.ShowBanner(BannerPlace.Hud);
         }
 
         public void Dispose()
         {
+            _advertise.HideBanner();
             _screenState.Unlisten(OnScreenState);
             _pause.Unlisten(OnPause);
             _addExpirience.Unlisten(OnExpirience);
