@@ -187,5 +187,24 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void TheRodCastOnTheWaterCatchesAFishEachTime()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Hook", "FishingRod");
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("FishingRod");
+                var inventory = Scene<StackContainer>();
+
+                Scene<ActivityController>().PressButton(0);
+                Assert.True(StandIn.RunUntil(() => inventory.Count("Fish") == 1, 600));
+                Scene<ActivityController>().PressButton(0);
+                Assert.True(StandIn.RunUntil(() => inventory.Count("Fish") == 2, 600));
+                Assert.Equal(98, belt.Cells[1].Durability);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }

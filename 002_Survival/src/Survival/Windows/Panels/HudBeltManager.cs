@@ -38,8 +38,13 @@ namespace Survival.Windows.Panels
         private readonly HookDrawer _hook;
         private readonly PickablesManager _pickables;
         private readonly AddItem _addItem;
+        private readonly FishingDrawer _fishing;
         private bool _pressed;
         private Hooking _hooking;
+        private bool _casting;
+
+        /// <summary>The pickable whose loot the rod catches.</summary>
+        private const string Fish = "Fish";
 
         private enum Hooking
         {
@@ -54,8 +59,9 @@ namespace Survival.Windows.Panels
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
-            HookDrawer hook, PickablesManager pickables, AddItem addItem)
+            HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem)
         {
+            _fishing = fishing;
             _hook = hook;
             _pickables = pickables;
             _addItem = addItem;
@@ -82,6 +88,7 @@ namespace Survival.Windows.Panels
             _belt.Listen(Refresh);
             ArmsDrawer.Reload = _controls.StartReload;
             _hook.Listen(OnHookLanded, OnHookMissed);
+            _fishing.Listen(OnFishCaught, OnFishMissed);
             Refresh();
         }
 
@@ -89,6 +96,7 @@ namespace Survival.Windows.Panels
         {
             _belt.Unlisten(Refresh);
             _hook.Unlisten();
+            _fishing.Unlisten();
             ArmsDrawer.Reload = null;
         }
 
@@ -194,6 +202,15 @@ namespace Survival.Windows.Panels
                     }
 
                     break;
+                case ThingUse.FishingRod:
+                    // The line is cast at the middle of the swing.
+                    if (!_casting)
+                    {
+                        _casting = true;
+                        _arms.Use(cell.Thing.Use, _fishing.Drop);
+                    }
+
+                    break;
                 default:
                     _arms.Use(cell.Thing.Use, () => Wear(cell));
                     break;
@@ -258,6 +275,25 @@ namespace Survival.Windows.Panels
             {
                 Wear(cell);
             }
+        }
+
+        /// <summary>The line fell on the water: a fish is caught, and the rod wears by one.</summary>
+        private void OnFishCaught()
+        {
+            OnFishMissed();
+            Give(Fish);
+            var cell = Held();
+            if (cell != null)
+            {
+                Wear(cell);
+            }
+        }
+
+        private void OnFishMissed()
+        {
+            _casting = false;
+            _fishing.Disable();
+            Redraw();
         }
 
         /// <summary>The loot of a pickable uid, through AddItem; special and "Nothing" entries give nothing.</summary>
