@@ -209,6 +209,8 @@ namespace Example
             Assets.Set(installer, "_armyBoxOpenView", Assets.Prefab<UIArmyBoxOpenView>());
             Assets.Set(installer, "_dublonChestOpenView", Assets.Prefab<UIDublonChestOpenView>());
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
+            Assets.Set(installer, "_bankView", CoreTop(Assets.Prefab<UIBankView>()));
+            Assets.Set(installer, "_modernShopCell", Assets.Prefab<DefaultNamespace.ModernShop.ModernShopBigCellView>());
             Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
             Assets.Set(installer, "_dragInventoryPanel", Assets.Prefab<UIInventoryPanelExtendable>());
@@ -217,6 +219,7 @@ namespace Example
             CoreField<UIDragContainerDisplay>(drops, "_inventory").gameObject.AddComponent<GridLayoutGroup>();
             Assets.Set(installer, "_dropContainerPanel", drops);
             Assets.Set(installer, "_dropContainerClosedPanel", Assets.Prefab<UIDropContainerClosedPanel>());
+            Assets.Set(installer, "_changeNamePopup", Assets.Prefab<ChangeNamePopup>());
         }
 
         /// <summary>

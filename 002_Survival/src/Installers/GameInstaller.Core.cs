@@ -1,4 +1,5 @@
 using Acme.Gui;
+using DefaultNamespace.ModernShop;
 using Dublons;
 using Dublons.Signals;
 using ItemsPurchase;
@@ -78,14 +79,18 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIBankView _bankView;
+        [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
         [SerializeField] private UIChestPanelExtendable _chestPanel;
         [SerializeField] private UIDropContainerPanel _dropContainerPanel;
         [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
+        [SerializeField] private ChangeNamePopup _changeNamePopup;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
+        [SerializeField] private UIManufacturePanel _manufacturePanel;
 
         private void CoreManagers()
         {
@@ -117,6 +122,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<EffectPanelManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<HudManager>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<HudManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
@@ -129,6 +135,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BackpackManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<InventoryInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChangeNamePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
@@ -156,6 +164,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ItemsPurchaseManager>().AsSingle();
@@ -194,14 +205,17 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
             BindInterfaceWindow(_chestPanel);
             BindInterfaceWindow(_dropContainerPanel);
             BindInterfaceWindow(_dropContainerClosedPanel);
+            BindInterfaceWindow(_changeNamePopup);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
+            BindInterfaceWindow(_manufacturePanel);
         }
 
         private void CoreOthers()
@@ -223,6 +237,7 @@ namespace Installers
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
             Container.BindInstance(_floatingItems);
+            Container.BindInstance(_modernShopCell).WhenInjectedInto<ModernShopPanelManager>();
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
             {
