@@ -3,6 +3,8 @@ using Containers;
 using Containers.Controllers;
 using Survival.Activities;
 using Survival.Ai.Enemy;
+using Markers;
+using Quests.Signals;
 using Survival.Components;
 using Survival.Drawers;
 using Survival.Signals;
@@ -203,6 +205,30 @@ namespace Survival.Tests.Survival
                 Scene<ActivityController>().PressButton(0);
                 Assert.True(StandIn.RunUntil(() => inventory.Count("Fish") == 2, 600));
                 Assert.Equal(98, belt.Cells[1].Durability);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ATapOnAPickableMarkerPutsItsLootInTheInventoryAndTakesItAway()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<QuestStepStart>().Fire("Tutorial13", 0);
+                var markers = Object.FindObjectOfType<UIHudMarkerView>();
+                var stacks = Object.FindObjectsOfType<PickableComponent>().Where(stack => stack.name.StartsWith("Thatch")).ToArray();
+                Assert.Equal(3, stacks.Length);
+
+                foreach (var stack in stacks.Take(2))
+                {
+                    Assert.True(markers.Click("pickable" + stack.GetInstanceID()));
+                }
+
+                GameRun.Frames(2);
+                Assert.True(Scene<StackContainer>().Count("Leaf") >= 2);
+                Assert.True(stacks[0] == null && stacks[1] == null && stacks[2] != null);
+                Assert.Null(markers.Find("pickable" + stacks[0].GetInstanceID()));
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -4,6 +4,7 @@ using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using DamageSystem;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
 using Survival.Signals;
@@ -39,6 +40,8 @@ namespace Survival.Windows.Panels
         private readonly PickablesManager _pickables;
         private readonly AddItem _addItem;
         private readonly FishingDrawer _fishing;
+        private readonly AddSpecialItem _addSpecialItem;
+        private readonly DoPickup _doPickup;
         private bool _pressed;
         private Hooking _hooking;
         private bool _casting;
@@ -59,8 +62,11 @@ namespace Survival.Windows.Panels
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
-            HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem)
+            HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem, AddSpecialItem addSpecialItem,
+            DoPickup doPickup)
         {
+            _addSpecialItem = addSpecialItem;
+            _doPickup = doPickup;
             _fishing = fishing;
             _hook = hook;
             _pickables = pickables;
@@ -89,6 +95,7 @@ namespace Survival.Windows.Panels
             ArmsDrawer.Reload = _controls.StartReload;
             _hook.Listen(OnHookLanded, OnHookMissed);
             _fishing.Listen(OnFishCaught, OnFishMissed);
+            _doPickup.Listen(OnPickup);
             Refresh();
         }
 
@@ -97,6 +104,7 @@ namespace Survival.Windows.Panels
             _belt.Unlisten(Refresh);
             _hook.Unlisten();
             _fishing.Unlisten();
+            _doPickup.Unlisten(OnPickup);
             ArmsDrawer.Reload = null;
         }
 
@@ -294,6 +302,21 @@ namespace Survival.Windows.Panels
             _casting = false;
             _fishing.Disable();
             Redraw();
+        }
+
+        /// <summary>A pickable tapped by its marker is taken: its loot, or a special item by uid.</summary>
+        private void OnPickup(PickableComponent pickable)
+        {
+            if (pickable.Special)
+            {
+                _addSpecialItem.Fire(pickable.Uid);
+            }
+            else
+            {
+                Give(pickable.Uid);
+            }
+
+            pickable.Destroy();
         }
 
         /// <summary>The loot of a pickable uid, through AddItem; special and "Nothing" entries give nothing.</summary>
