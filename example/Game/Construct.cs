@@ -93,6 +93,11 @@ namespace Example
         private static GameObject ConstructionPrefab(string uid)
         {
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
+            if (uid.EndsWith("Foundation"))
+            {
+                // The floor the player stands on.
+                prefab.layer = LayerMask.NameToLayer("Foundation");
+            }
             if (Assets.Survival<Survival.Models.Stations>("Stations").Find(uid) != null)
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;

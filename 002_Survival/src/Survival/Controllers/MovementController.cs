@@ -24,6 +24,8 @@ namespace Survival.Controllers
             public float Speed = 3f;
             /// <summary>How far the view turns up or down, in degrees.</summary>
             public float PitchClamp = 80f;
+            /// <summary>The fall's acceleration, in units per second squared.</summary>
+            public float Gravity = 9.8f;
         }
 
         private readonly PlayerOnIsland _playerOnIsland;
@@ -32,7 +34,11 @@ namespace Survival.Controllers
         private readonly AutoMove _autoMove;
         private readonly LockInput _lockInput;
         private readonly Settings _settings;
+        private readonly Swimming _swimming;
+        private readonly CharacterController _body;
         private bool _onIsland;
+        private bool _isSwimming;
+        private float _fall;
         private float _lockedUntil;
         private Transform _target;
         private float _distance;
@@ -40,8 +46,10 @@ namespace Survival.Controllers
         private Action _onArrive;
 
         public MovementController(PlayerOnIsland playerOnIsland, Movement movement, JoysPlayerSettings joys, AutoMove autoMove,
-            LockInput lockInput, Settings settings)
+            LockInput lockInput, Settings settings, Swimming swimming)
         {
+            _swimming = swimming;
+            _body = movement.GetComponent<CharacterController>();
             _playerOnIsland = playerOnIsland;
             _movement = movement;
             _joys = joys.Joys;
@@ -68,6 +76,7 @@ namespace Survival.Controllers
 
         public void Tick()
         {
+            Fall();
             if (_target != null || _onArrive != null)
             {
                 WalkToTarget();
@@ -79,10 +88,55 @@ namespace Survival.Controllers
                 return;
             }
 
-            var velocity = new Vector3(_joys.Sideways.Value, 0, _joys.Straight.Value) * _settings.Speed;
+            // On a ladder the stick climbs instead of walking.
+            var velocity = _movement.UseLadder
+                ? new Vector3(_joys.Sideways.Value, _joys.Straight.Value, 0) * _settings.Speed
+                : new Vector3(_joys.Sideways.Value, 0, _joys.Straight.Value) * _settings.Speed;
             _movement.Move(ref velocity);
             _movement.Yaw(_joys.Yaw.Value * _joys.Sensitivity, 360);
             _movement.Pitch(_joys.Pitch.Value * _joys.Sensitivity, _settings.PitchClamp);
+        }
+
+        /// <summary>
+        /// Tells when the player goes into or out of the water (Swimming); in the water the player
+        /// floats at its level, on a ladder hangs, else falls until standing on the raft below
+        /// (GroundDistance, 0 when there is none within reach).
+        /// </summary>
+        private void Fall()
+        {
+            var swimming = _movement.IsSwimming();
+            if (swimming != _isSwimming)
+            {
+                _isSwimming = swimming;
+                _swimming.Fire(swimming);
+            }
+
+            var position = _movement.Position;
+            if (swimming || _movement.UseLadder)
+            {
+                _fall = 0;
+                if (position.y < _movement.WaterLevel())
+                {
+                    _movement.SetPosition(new Vector3(position.x, _movement.WaterLevel(), position.z));
+                }
+
+                return;
+            }
+
+            _fall += _settings.Gravity * Time.deltaTime;
+            var drop = _fall * Time.deltaTime;
+            // The ground cast is a sphere of 0.25 from the body's centre.
+            var aboveGround = _movement.GroundDistance - (_body.height * 0.5f - 0.25f);
+            if (_movement.GroundDistance > 0 && aboveGround <= drop)
+            {
+                drop = Mathf.Max(aboveGround, 0);
+                _fall = 0;
+            }
+
+            if (drop > 0)
+            {
+                _movement.SetPosition(position + Vector3.down * drop);
+            }
         }
 
         private void WalkToTarget()
