@@ -12,8 +12,8 @@ namespace Installers
 {
     /// <summary>
     /// The Map scene: the lobby map of locations (Raft, BoatIsland, Temple) with their markers,
-    /// the camera that flies in on a location, the side panel of social links and the updates
-    /// announcement.
+    /// the camera that flies in on a location, the side panel of social links, the updates
+    /// announcement and the sandbox offer.
     /// </summary>
     public class MapInstaller : BaseMonoInstaller
     {
@@ -22,6 +22,7 @@ namespace Installers
         [SerializeField] private MapView _mapView;
         [SerializeField] private UIUpdatesAnnounceView _announceView;
         [SerializeField] private UIExitFromGameView _exitFromGameView;
+        [SerializeField] private SandboxWindow _sandboxWindow;
 
         protected override void InstallManagers()
         {
@@ -41,6 +42,7 @@ namespace Installers
             // After the map, whose window the announcement opens over.
             Container.BindInterfacesAndSelfTo<AnnounceManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SandboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
         }
 
@@ -49,6 +51,7 @@ namespace Installers
             BindInterfaceWindow(_mapView);
             BindInterfaceWindow(_announceView);
             BindInterfaceWindow(_exitFromGameView);
+            BindInterfaceWindow(_sandboxWindow);
         }
 
         protected override void InstallSignals()
