@@ -39,7 +39,7 @@ namespace Construct.Controllers
         }
 
         /// <summary>
-        /// The current level shows the last upgrade's icon, or the item's own before any upgrade.
+        /// The current level shows the last upgrade's icon, or the item's own (if any) before any upgrade.
         /// </summary>
         public void Open(string uid)
         {
@@ -48,7 +48,7 @@ namespace Construct.Controllers
             var construction = _builder.GetElement(instance.Element);
             var level = instance.Section.Level;
             _upgrade = construction.Upgrades[level];
-            var current = level > 0 ? construction.Upgrades[level - 1].Icon : _items.Get(construction.Uid).Icon;
+            var current = level > 0 ? construction.Upgrades[level - 1].Icon : _items.Get(construction.Uid)?.Icon;
             _view.Show(current, _upgrade.Icon,
                 _upgrade.Ingredients.Select(ingredient => ingredient.Item).ToList(),
                 _upgrade.Ingredients.Select(ingredient => ingredient.Amount).ToList(),
