@@ -4,19 +4,21 @@ using Construct.Controllers;
 using Construct.Model;
 using Construct.Replace.Signals;
 using Containers;
-using Installers;
 using Containers.Controllers;
 using Containers.Models;
+using Installers;
+using InteractableInterface.StandartView;
+using Save;
 using Survival.Components;
 using Survival.Controllers;
-using Save;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
-using Survival.Widgets.UI.Button;
 using Survival.Widgets;
+using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -46,42 +48,58 @@ namespace Survival.Tests.Survival
             Object.FindObjectOfType<UIHudControlsPanel>().transform.Find(button).GetComponent<UISimpleButton>().OnPointerClick(null);
         }
 
+        /// <summary>Crafts a recipe from the HUD's craft window.</summary>
+        private static void Craft(string recipe)
+        {
+            Tap("_craftingButton");
+            GameRun.Frames(2);
+            Object.FindObjectsOfType<InteractableComponent>().First(component => component.ComponentUid == recipe).GetComponent<UICraftRecipeStudiedSlot>().OnPointerClick(null);
+            Object.FindObjectOfType<CraftStudiedCraftSubPanel>().transform.Find("_buttonCraftEnabled").GetComponent<UISimpleButton>().OnPointerClick(null);
+            GameRun.Frames(2);
+        }
+
         private static void Press()
         {
             Tap("_actionButtons0");
         }
 
         [Fact]
-        public void BuildModeTurnsToAFreeCellBuildsThereAndPaysRefusesItTakenThenAWallGoesBetweenTwoFoundations()
+        public void ACraftedFoundationTurnsThePlayerToAFreeCellIsBuiltAndPaidThereRefusedOnATakenCellThenAWallGoesBetweenTwo()
         {
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
                 var builder = Scene<Builder>();
-                var foundations = Give("WoodenFoundation", 2);
+                var inventory = Scene<StackContainer>();
+                inventory.Put(new ThingType("Plank"), 8);
+                inventory.Put(new ThingType("Rope"), 2);
+                var planks = inventory.Count("Plank");
 
-                Scene<CraftBuilding>().Fire(foundations, null, null, null);
+                Craft("WoodenFoundation");
                 GameRun.Frames(60);
                 var preview = Object.FindObjectOfType<BuilderPreview>(true);
                 Assert.True(preview.gameObject.activeSelf);
                 Press();
-
                 Assert.Equal(2, builder.GetConstructions().Count(piece => piece.Element == "WoodenFoundation"));
                 var built = builder.GetConstructions().Last();
                 Assert.Equal(preview.transform.position, built.transform.position);
-                Assert.Equal(1, foundations.Quantity);
+                Assert.Equal(planks - 2, inventory.Count("Plank"));
+                Assert.False(preview.gameObject.activeSelf);
+
+                Craft("WoodenFoundation");
+                Scene<PlayerLookAt>().Fire(built.transform.position, 0.2f);
+                GameRun.Frames(60);
                 Press();
                 Assert.Equal(2, builder.GetConstructions().Count);
-                Assert.Equal(1, foundations.Quantity);
+                Assert.Equal(planks - 2, inventory.Count("Plank"));
 
-                Scene<CraftBuilding>().Fire(Give("WoodenWall", 1), null, null, null);
-                Scene<PlayerLookAt>().Fire((built.transform.position + Vector3.zero) * 0.5f, 0.2f);
+                Craft("WoodenWall");
+                Scene<PlayerLookAt>().Fire(built.transform.position * 0.5f, 0.2f);
                 GameRun.Frames(60);
                 Press();
                 var wall = builder.GetConstructions().Single(piece => piece.Element == "WoodenWall");
                 Assert.True(builder.HasSupport(wall.Section));
-                Assert.Equal(0, Scene<StackContainer>().Count("WoodenWall"));
-                Assert.False(preview.gameObject.activeSelf);
+                Assert.Equal(planks - 4, inventory.Count("Plank"));
                 Assert.Empty(StandIn.Errors);
             }
         }
