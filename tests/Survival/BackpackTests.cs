@@ -17,7 +17,10 @@ using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using Things.Models;
+using Survival.Player3d;
+using Survival.Widgets.UI.Controll;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -215,6 +218,21 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(2);
                 Assert.Equal("Robinson", player.Name);
                 Assert.False(popup.gameObject.activeSelf);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheBackpacksTouchpadTurnsThe3dPlayer()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                OpenBackpack();
+                var touchpad = Field<UITouchpad>(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_rotateTouchpad");
+                touchpad.OnDrag(new PointerEventData(null) {delta = new Vector2(2f, 0f)});
+                var model = Field<GameObject>(Object.FindObjectOfType<Player3dView>(), "_player");
+                Assert.Equal(310f, model.transform.eulerAngles.y, 3);
                 Assert.Empty(StandIn.Errors);
             }
         }

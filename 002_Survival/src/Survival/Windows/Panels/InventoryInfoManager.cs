@@ -71,12 +71,14 @@ namespace Survival.Windows.Panels
         {
             _view.Listen(OnClick, OnDrag, OnClick, OnDrag, null, _transitions.ChangeName.Fire, _transitions.ChangeName.Fire, _dragItem);
             _selection.Listen(Refresh);
+            _player3d.Listen(_view.GetTouch());
             Refresh();
         }
 
         public void Unlisten()
         {
             _selection.Unlisten(Refresh);
+            _view.GetTouch().Unlisten();
             _view.Unlisten();
         }
 
