@@ -1,4 +1,5 @@
 using Acme.Gui;
+using DefaultNamespace.ModernShop;
 using Dublons;
 using Dublons.Signals;
 using ItemsPurchase;
@@ -50,6 +51,7 @@ namespace Installers
         [SerializeField] private StartIngridients _startIngridients;
         [SerializeField] private WeaponModels _weaponModels;
         [SerializeField] private MovementController.Settings _movement = new MovementController.Settings();
+        [SerializeField] private FloatingItemsSpawner.Settings _floatingItems = new FloatingItemsSpawner.Settings();
         [SerializeField] private Things.Models.Recipes _recipes;
         [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [Header("Core windows")]
@@ -77,6 +79,8 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIBankView _bankView;
+        [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
         [SerializeField] private UIInventoryPanelExtendable _dragInventoryPanel;
@@ -86,6 +90,7 @@ namespace Installers
         [SerializeField] private ChangeNamePopup _changeNamePopup;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
+        [SerializeField] private UIManufacturePanel _manufacturePanel;
 
         private void CoreManagers()
         {
@@ -96,6 +101,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SelectionManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DragInventoryManagerExtendable>().AsSingle();
             Container.BindInterfacesAndSelfTo<PickablesManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FloatingItemsSpawner>().AsSingle();
             Container.BindInterfacesAndSelfTo<MovementController>().AsSingle();
             Container.BindInterfacesAndSelfTo<ActivityController>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationBonfireManager>().AsSingle();
@@ -116,6 +122,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<EffectPanelManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<HudManager>().AsSingle().NonLazy();
+            Container.BindInterfacesAndSelfTo<HudManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
@@ -157,6 +164,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ItemsPurchaseManager>().AsSingle();
@@ -195,6 +205,7 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
@@ -204,6 +215,7 @@ namespace Installers
             BindInterfaceWindow(_changeNamePopup);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
+            BindInterfaceWindow(_manufacturePanel);
         }
 
         private void CoreOthers()
@@ -224,6 +236,8 @@ namespace Installers
             Container.BindInstance(_startIngridients);
             Container.BindInstance(_weaponModels);
             Container.BindInstance(_movement);
+            Container.BindInstance(_floatingItems);
+            Container.BindInstance(_modernShopCell).WhenInjectedInto<ModernShopPanelManager>();
             // The ingredients take their items from the catalogue the first time the asset is asked for.
             Container.Bind<Things.Models.Recipes>().FromMethod(ctx =>
             {
@@ -234,6 +248,8 @@ namespace Installers
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<HookDrawer>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<FishingDrawer>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Player3dView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<UIDragItem>().FromComponentInHierarchy().AsSingle();
         }
