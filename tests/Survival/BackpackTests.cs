@@ -81,8 +81,9 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void TheInventoryBesideAStationExtendsTheBackpackForItsDublons()
+        public void TheInventoryBesideAStationExtendsTheBackpackForItsDublonsOrAVideo()
         {
+            StandInDevice.Plug();
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
@@ -98,6 +99,9 @@ namespace Survival.Tests.Survival
                 Assert.Equal(15, Storage(scene, "Backpack").Length);
                 Assert.Equal(5, scene.Resolve<PlayerManager>().GetPlayerJson().Dublon);
                 Assert.Equal(20, Field<UIDragContainerDisplay>(panel, "_inventory").Cells.Count);
+                Field<UISimpleButton>(panel, "_buyVideo").OnPointerClick(null);
+                GameRun.Frames(10);
+                Assert.Equal(20, Storage(scene, "Backpack").Length);
                 Assert.Empty(StandIn.Errors);
             }
         }
@@ -237,13 +241,51 @@ namespace Survival.Tests.Survival
             }
         }
 
+        [Fact]
+        public void TheBonfireTakesOneFishIntoItsOneItemInputAndLeavesNoPickFilterBehind()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Scene();
+                scene.Resolve<AddItem>().Fire("Fish", 3);
+                scene.Resolve<AddItem>().Fire("Rope", 2);
+                var input = OpenStation(scene, "Bonfire");
+                var inventory = scene.Resolve<StackContainer>().Storage;
+                var cells = Field<UIDragContainerDisplay>(Object.FindObjectsOfType<UIInventoryPanelExtendable>()
+                    .Single(p => p.GetType() == typeof(UIInventoryPanelExtendable)), "_inventory").Cells;
+
+                cells[Index(inventory, "Rope")].OnPointerClick(null);
+                Assert.False(inventory.Cells[Index(inventory, "Rope")].Selected);
+                var fish = cells[Index(inventory, "Fish")];
+                fish.OnPointerDown(null);
+                fish.OnBeginDrag(null);
+                Field<ItemDropZone>(Object.FindObjectOfType<UIStationBonfirePanel>(), "_dropZone").OnDrop(null);
+                fish.OnEndDrag(null);
+                Assert.Equal(1, input.Cells[0].Quantity);
+                Assert.Equal(2, inventory.Cells.Where(c => c.Contains("Fish")).Sum(c => c.Quantity));
+
+                Field<UISimpleButton>(Object.FindObjectOfType<UIBackpackView>(), "_close").OnPointerClick(null);
+                GameRun.Frames(2);
+                OpenStation(scene, "ChestNormal");
+                cells[Index(inventory, "Rope")].OnPointerClick(null);
+                Assert.True(inventory.Cells[Index(inventory, "Rope")].Selected);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         /// <summary>
-        /// Builds a chest on the raft and taps it; its storage.
+        /// Builds a chest (a station) on the raft and taps it; its input storage.
         /// </summary>
         private static IStorage OpenChest(DiContainer scene)
         {
-            var chest = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().Find("ChestNormal"), Air.Center, new Vector3(0f, 0f, 1f), Quaternion.identity);
-            scene.Resolve<OpenStation>().Fire(chest.GetComponent<UIStationComponent>());
+            return OpenStation(scene, "ChestNormal");
+        }
+
+        private static IStorage OpenStation(DiContainer scene, string uid)
+        {
+            var station = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().Find(uid), Air.Center, new Vector3(0f, 0f, uid.Length), Quaternion.identity);
+            scene.Resolve<OpenStation>().Fire(station.GetComponent<UIStationComponent>());
             GameRun.Frames(2);
             return scene.Resolve<StationManager>().Current.StorageInput;
         }

@@ -30,6 +30,9 @@ namespace Survival.Controllers
             _items = items;
         }
 
+        /// <summary>The selected cell, or null.</summary>
+        public Cell Selected => _selectedContainer?.Storage.Cells[_selectedIndex];
+
         public void Filter(Func<Cell, int, CellContainer, bool> filter) => _filters.Add(filter);
 
         public void Unfilter(Func<Cell, int, CellContainer, bool> filter) => _filters.Remove(filter);

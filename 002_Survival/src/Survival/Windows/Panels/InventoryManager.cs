@@ -110,9 +110,12 @@ namespace Survival.Windows.Panels
             return !_equipment.Cells.Contains(cell) || target == null || target.Kind == ThingClass.Armor;
         }
 
+        /// <summary>
+        /// The cell the selection holds (a belt cell's own flag also marks the HUD's slot in hand).
+        /// </summary>
         private Cell Selected()
         {
-            return _backpack.Selected ?? _belt.Selected;
+            return _selection.Selected;
         }
 
         /// <summary>
