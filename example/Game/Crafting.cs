@@ -3,6 +3,7 @@ using InteractableInterface.StandartView;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
 using Survival.Widgets;
+using System.Linq;
 using UnityEngine;
 
 namespace Example
@@ -27,6 +28,15 @@ namespace Example
             var manufacture = Assets.Prefab<UIManufacturePanel>();
             Assets.Set(manufacture, "_recieptIcon", recipe.gameObject);
             Assets.Set(installer, "_manufacturePanel", manufacture);
+            var upgradableSlot = Assets.Prefab<UIRecipeUpgradableSlot>();
+            upgradableSlot.gameObject.AddComponent<InteractableComponent>();
+            var upgradableRecipes = StandIn.CreatePrefab("UIRecipesUpgradablePanel", typeof(RectTransform), typeof(UIRecipesUpgradablePanel)).GetComponent<UIRecipesUpgradablePanel>();
+            Assets.Set(upgradableRecipes, "_recipePrefab", upgradableSlot);
+            Assets.Set(installer, "_recipesUpgradablePanel", Assets.Fill(upgradableRecipes, upgradableRecipes.transform, 3));
+            var station = Assets.Prefab<UIStationUpgradablePanel>();
+            var progress = CoreField<UIBonfireProgressContainerDisplay>(station, "_progressDisplay");
+            Assets.Set(progress, "_slots", System.Linq.Enumerable.Range(0, 4).Select(i => Assets.Fill(new UIBonfireProgressContainerDisplay.Slot(), progress.transform, 2)).ToArray());
+            Assets.Set(installer, "_stationUpgradablePanel", station);
         }
 
         /// <summary>

@@ -86,6 +86,8 @@ namespace Installers
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
+        [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
+        [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
 
         private void CoreManagers()
         {
@@ -138,6 +140,10 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -202,6 +208,8 @@ namespace Installers
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);
+            BindInterfaceWindow(_recipesUpgradablePanel);
+            BindInterfaceWindow(_stationUpgradablePanel);
         }
 
         private void CoreOthers()

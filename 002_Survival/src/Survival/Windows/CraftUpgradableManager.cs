@@ -9,8 +9,9 @@ using Survival.Windows.Panels;
 namespace Survival.Windows
 {
     /// <summary>
-    /// The crafting window of an upgradable station: the ICrafting panel named after the station
-    /// goes to the recipes slot, the station upgrade panel ("UprgadeStation") to the info slot.
+    /// The crafting window of an upgradable station: its recipes ("StationUpgradable") in the
+    /// recipes slot, and in the info slot the station's production panel or, opened with
+    /// "UprgadeStation", the station upgrade panel.
     /// </summary>
     public class CraftUpgradableManager : AbstractWindowManager, IOpen<CraftUpgradableManager.Data>
     {
@@ -19,6 +20,8 @@ namespace Survival.Windows
             public string StationUid;
         }
 
+        private const string RecipesUid = "StationUpgradable";
+        private const string StationUid = "StationUpgradableInfo";
         private const string UpgradeUid = "UprgadeStation";
 
         private readonly UICraftUpgradableView _view;
@@ -46,18 +49,18 @@ namespace Survival.Windows
             _view.Listen(_onBack.Fire);
             _view.AttachTop(_health);
 
-            var recipes = _panels.FirstOrDefault(p => p.Uid == _station);
+            var recipes = _panels.FirstOrDefault(p => p.Uid == RecipesUid);
             if (recipes != null)
             {
                 _view.AttachRecipes(recipes);
                 _attached.Add(recipes);
             }
 
-            var upgrade = _panels.FirstOrDefault(p => p.Uid == UpgradeUid);
-            if (upgrade != null)
+            var info = _panels.FirstOrDefault(p => p.Uid == (_station == UpgradeUid ? UpgradeUid : StationUid));
+            if (info != null)
             {
-                _view.AttachInfo(upgrade);
-                _attached.Add(upgrade);
+                _view.AttachInfo(info);
+                _attached.Add(info);
             }
 
             _attached.ForEach(p => p.Listen());
