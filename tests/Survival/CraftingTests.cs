@@ -8,6 +8,9 @@ using Containers.Controllers;
 using Survival.Components;
 using Survival.Signals;
 using Survival.Models;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
 using Survival.Views;
 using Survival.Views.UIPanels;
 using InteractableInterface.StandartView;
@@ -129,8 +132,9 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void TheFoodStorageUpgradeTakesItsIngredientsAndRaisesTheMostHunger()
+        public void TheFoodStorageUpgradeRaisesTheMostHungerAndAVideoAtTheCanopyHeals()
         {
+            StandInDevice.Plug();
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
@@ -151,6 +155,18 @@ namespace Survival.Tests.Survival
                 Assert.Equal(1, Scene<StationManager>().FindInstance(storage.Uid).Data.Single(d => d.Key == "Level").Value);
                 Assert.Equal(hunger + 20, Scene<PlayerStatus>().GetStatus("Hunger").Maximum);
                 Assert.Equal(planks - 4, inventory.Count("Plank"));
+
+                Field<UISimpleButton>(Object.FindObjectOfType<UIBackpackView>(), "_close").OnPointerClick(null);
+                var health = Scene<PlayerStatus>().Health;
+                Scene<ICharacteristicManager>().Change("Health", new ChangesData(EffectType.down, 0, health.Maximum / 2, "Test"));
+                var hurt = health.Value;
+                Scene<OpenStation>().Fire(Build("Canopy"));
+                GameRun.Frames(2);
+                var video = Field<UISimpleButton>(panel, "_statusVideo");
+                Assert.True(video.gameObject.activeInHierarchy);
+                video.OnPointerClick(null);
+                GameRun.Frames(10);
+                Assert.True(health.Value > hurt);
                 Assert.Empty(StandIn.Errors);
             }
         }
