@@ -37,6 +37,7 @@ namespace Example
             var progress = CoreField<UIBonfireProgressContainerDisplay>(station, "_progressDisplay");
             Assets.Set(progress, "_slots", System.Linq.Enumerable.Range(0, 4).Select(i => Assets.Fill(new UIBonfireProgressContainerDisplay.Slot(), progress.transform, 2)).ToArray());
             Assets.Set(installer, "_stationUpgradablePanel", station);
+            Assets.Set(installer, "_fabricPanel", Assets.Prefab<UIFabricPanel>());
         }
 
         /// <summary>

@@ -211,6 +211,36 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void TheGardenGrowsOnTheClockSpedUpByAVideoAndIsCollected()
+        {
+            StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var inventory = Scene<StackContainer>();
+                var potatoes = inventory.Count("Potato");
+                var garden = Build("Garden");
+                var station = Scene<StationManager>().FindInstance(garden.Uid);
+                Scene<OpenStation>().Fire(garden);
+                GameRun.Frames(2);
+
+                var panel = Object.FindObjectOfType<UIFabricPanel>();
+                Field<UISimpleButton>(panel, "_speedUp").OnPointerClick(null);
+                for (var i = 0; i < 30 && station.StorageOutput.Cells[0].Thing == null; i++)
+                {
+                    Thread.Sleep(100);
+                    GameRun.Frames(1);
+                }
+
+                Field<UISimpleButton>(panel, "_advertise").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(potatoes + 1, inventory.Count("Potato"));
+                Assert.Null(station.StorageOutput.Cells[0].Thing);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void TheSmelterCooksItsRecipeInTimedSlotsOneOpenedByAVideoAndIsUpgradedAfterThreeRuns()
         {
             StandInDevice.Plug();

@@ -93,6 +93,7 @@ namespace Installers
         [SerializeField] private UIManufacturePanel _manufacturePanel;
         [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
         [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
+        [SerializeField] private UIFabricPanel _fabricPanel;
 
         private void CoreManagers()
         {
@@ -153,6 +154,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<RecipesUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -224,6 +226,7 @@ namespace Installers
             BindInterfaceWindow(_manufacturePanel);
             BindInterfaceWindow(_recipesUpgradablePanel);
             BindInterfaceWindow(_stationUpgradablePanel);
+            BindInterfaceWindow(_fabricPanel);
         }
 
         private void CoreOthers()
