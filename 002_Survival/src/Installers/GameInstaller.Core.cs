@@ -91,6 +91,9 @@ namespace Installers
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
+        [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
+        [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
+        [SerializeField] private UIFabricPanel _fabricPanel;
 
         private void CoreManagers()
         {
@@ -147,6 +150,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -216,6 +224,9 @@ namespace Installers
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);
+            BindInterfaceWindow(_recipesUpgradablePanel);
+            BindInterfaceWindow(_stationUpgradablePanel);
+            BindInterfaceWindow(_fabricPanel);
         }
 
         private void CoreOthers()
