@@ -129,6 +129,7 @@ namespace Example
                 Assets.Part("Value", CoreField<UISimpleButton>(statusBar, restore).transform, typeof(Text));
             }
             Assets.Set(installer, "_statusBar", statusBar);
+            Assets.Set(installer, "_damagePanel", Assets.Prefab<UIHudDamagePanel>());
             var controls = Assets.Prefab<UIHudControlsPanel>();
             CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
             CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();

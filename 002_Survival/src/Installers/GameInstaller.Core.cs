@@ -57,6 +57,7 @@ namespace Installers
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
+        [SerializeField] private UIHudDamagePanel _damagePanel;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
         [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
@@ -113,6 +114,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HudManager>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudDamageManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
@@ -164,6 +166,7 @@ namespace Installers
             BindInterfaceWindow(_statusStoragePanel);
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
+            BindInterfaceWindow(_damagePanel);
             BindInterfaceWindow(_controlsPanel);
             BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);

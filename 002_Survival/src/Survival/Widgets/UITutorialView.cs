@@ -14,10 +14,12 @@ namespace Survival.Widgets
         [SerializeField] private GameObject _look;
 
         [Inject] private TutorialStepDone _stepDone;
+        private bool _listening;
 
         public void Listen()
         {
             _stepDone.Listen(OnStepDone);
+            _listening = true;
         }
 
         public void StartTutorial()
@@ -37,12 +39,16 @@ namespace Survival.Widgets
             {
                 SetActive(_look, false);
                 _stepDone.Unlisten(OnStepDone);
+                _listening = false;
             }
         }
 
         private void OnDestroy()
         {
-            _stepDone?.Unlisten(OnStepDone);
+            if (_listening)
+            {
+                _stepDone.Unlisten(OnStepDone);
+            }
         }
 
         private static void SetActive(GameObject target, bool active)
