@@ -1,9 +1,17 @@
 using System.Linq;
 using Containers;
 using Containers.Controllers;
+using Survival.Activities;
+using Survival.Ai.Enemy;
+using Survival.Components;
 using Survival.Drawers;
+using Survival.Signals;
+using Survival.Views.PrimitiveView;
+using Survival.Views.PrimitiveView.Models;
+using Survival.Views.EventsMessage;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
@@ -34,9 +42,15 @@ namespace Survival.Tests.Survival
             return belt;
         }
 
+        /// <summary>The main action button of the HUD.</summary>
+        private static UIControlButton Action()
+        {
+            return GameObject.Find("_actionButtons0").GetComponent<UIControlButton>();
+        }
+
         private static string ActionIcon()
         {
-            var icon = Object.FindObjectOfType<UIControlButton>().transform.Find("_icon").GetComponent<Image>().sprite;
+            var icon = Action().transform.Find("_icon").GetComponent<Image>().sprite;
             return icon == null ? null : icon.name;
         }
 
@@ -66,6 +80,110 @@ namespace Survival.Tests.Survival
                 Assert.Null(belt.Selected);
                 Assert.Null(Object.FindObjectOfType<ArmsDrawer>().Current);
                 Assert.Null(ActionIcon());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheActionButtonSwingsTheSelectedToolWhichWearsAndLeavesTheBeltWhenBroken()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Hammer", "Axe");
+                var panel = Object.FindObjectOfType<UIHudBeltPanel>();
+                panel.PressCellButton(1);
+                GameRun.Frames(2);
+
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.Equal(99, belt.Cells[1].Durability);
+
+                belt.Cells[1].SetDurability(1);
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.True(belt.Cells[1].IsEmpty());
+                Assert.Null(Object.FindObjectOfType<ArmsDrawer>().Current);
+                Assert.Equal(100, belt.Cells[0].Durability);
+                Assert.Contains("broke", Object.FindObjectOfType<EventsMessageView>().GetComponentInChildren<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSelectedWeaponHitsTheEnemyAheadAndTheBowSpendsAnArrowAndReloads()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Belt("Spear", "Bow");
+                Scene<StackContainer>().Put(new ThingType("Arrow"), 2);
+                var eye = Camera.main.transform;
+                var enemy = Scene<EnemyFabric>().Create("Zombie", eye.position + eye.forward * 2f, Quaternion.identity);
+                var panel = Object.FindObjectOfType<UIHudBeltPanel>();
+                var damage = Object.FindObjectOfType<UIHudControlsPanel>().transform.Find("_damageText").GetComponent<Text>();
+
+                panel.PressCellButton("Spear");
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(60);
+                Assert.Equal("25", damage.text);
+
+                panel.PressCellButton("Bow");
+                Scene<ActivityController>().PressButton(0);
+                GameRun.Frames(10);
+                var reload = Object.FindObjectOfType<UIRoundProgressBar>().transform.Find("_fill").GetComponent<Image>();
+                Assert.True(reload.gameObject.activeSelf && reload.fillAmount > 0f && reload.fillAmount < 1f);
+                GameRun.Frames(50);
+                Assert.Equal("20", damage.text);
+                Assert.Equal(1, Scene<StackContainer>().Count("Arrow"));
+                Assert.Equal("1", Object.FindObjectOfType<UIControlButton>().transform.Find("_ammo").GetComponent<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void AnItemReceivedMessageShowsItsSplashOnTheHud()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<ScreenMessage>().Fire(new ItemAdd(null, "Plank"));
+                Scene<ScreenMessage>().Fire(new ItemAdd(null, "Rope"));
+                GameRun.Frames(40);
+
+                var splash = Object.FindObjectOfType<SplashView>();
+                Assert.Equal("Rope", splash.transform.Find("_itemTitle").GetComponent<Text>().text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheHookThrownOnTheWaterGrabsTheItemsDriftingByAndReelsThemIntoTheInventory()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Hook");
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
+                Scene<TestSpawnPickable>().Fire("Plank");
+                Scene<TestSpawnPickable>().Fire("Plastic");
+                var items = Object.FindObjectsOfType<FloatingItemComponent>();
+                var inventory = Scene<StackContainer>();
+
+                Action().OnPointerDown(null);
+                GameRun.Frames(10);
+                Assert.Equal(1f, Object.FindObjectOfType<UIProgressBarHideable>().transform.Find("_fill").GetComponent<Image>().fillAmount);
+                Action().OnPointerUp(null);
+                var hook = Scene<HookDrawer>();
+                Assert.True(StandIn.RunUntil(() => items.All(item => item.transform.parent == hook.transform), 1200));
+
+                Action().OnPointerDown(null);
+                Assert.True(StandIn.RunUntil(() => inventory.Count("Plank") > 0, 1200));
+                Action().OnPointerUp(null);
+                GameRun.Frames(1);
+                Assert.True(inventory.Count("Plastic") > 0);
+                Assert.Equal(99, belt.Cells[0].Durability);
+                Assert.All(items, item => Assert.True(item == null));
                 Assert.Empty(StandIn.Errors);
             }
         }
