@@ -11,6 +11,7 @@ using DefaultNamespace.Survival.Ai.Enemy.ZombieSoldierWalking;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft;
 using DefaultNamespace.Survival.Ai.EnemyShark;
+using DropContainers;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Ai.Enemy.Models;
 using Survival.Islands.Data.Enemies;
@@ -31,10 +32,13 @@ namespace Survival.Ai.Enemy
         private readonly Settings _settings;
         private readonly Pause _pause;
         private readonly HealthBarManager _healthBars;
+        private readonly DropContainerManager _dropContainers;
         private readonly Dictionary<GameObject, IEnemyManager> _enemies = new Dictionary<GameObject, IEnemyManager>();
 
-        public EnemyFabric(DiContainer container, Managers managers, Settings settings, Pause pause, HealthBarManager healthBars)
+        public EnemyFabric(DiContainer container, Managers managers, Settings settings, Pause pause, HealthBarManager healthBars,
+            DropContainerManager dropContainers)
         {
+            _dropContainers = dropContainers;
             _container = container;
             _managers = managers;
             _settings = settings;
@@ -67,6 +71,17 @@ namespace Survival.Ai.Enemy
             obj.transform.position = position;
             obj.transform.rotation = rotation;
             var manager = CreateManager(data.Manager);
+            if (manager == null)
+            {
+                Debug.LogError("[EnemyFabric] no manager of kind " + data.Manager + " for enemy " + uid);
+                Object.Destroy(obj);
+                return null;
+            }
+
+            // The body is loot once the enemy is dead (its drop container is switched on then).
+            var loot = obj.GetComponent<DropContainerComponent>();
+            if (loot != null)
+                _dropContainers.CreateContainer(loot);
             manager.Initialiaze(obj, model);
             _enemies[obj] = manager;
             manager.StartEnemy();
@@ -110,7 +125,8 @@ namespace Survival.Ai.Enemy
                 case TypeManager.CommandoOnRaft: return _container.Instantiate<ManagerCommandoOnRaft>();
                 case TypeManager.ZombieSoldier: return _container.Instantiate<ManagerZombieSoldier>();
                 case TypeManager.ZombieSoldierWalking: return _container.Instantiate<ManagerZombieSoldierWalking>();
-                default: return _container.Instantiate<ManagerEnemyShark>();
+                case TypeManager.Shark: return _container.Instantiate<ManagerEnemyShark>();
+                default: return null;
             }
         }
 

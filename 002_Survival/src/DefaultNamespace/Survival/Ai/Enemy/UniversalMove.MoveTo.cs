@@ -1,4 +1,6 @@
 using System;
+using Survival.Signals;
+using Zenject;
 
 namespace DefaultNamespace.Survival.Ai.Enemy
 {
@@ -8,6 +10,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         /// The enemy's uid, for the action events of derived movers.
         /// </summary>
         protected string Uid => _uid;
+
+        [Inject]
+        private EnemyActionDone _actionDone;
 
         /// <summary>
         /// Moving to the target is the movers' own (SoldierMove); one without movement is where it

@@ -1,6 +1,7 @@
 using System;
 using Construct.Model;
 using DefaultNamespace.Survival.Ai.Enemy.Interfaces;
+using DG.Tweening;
 using UnityEngine;
 
 namespace DefaultNamespace.Survival.Ai.Enemy
@@ -91,8 +92,27 @@ namespace DefaultNamespace.Survival.Ai.Enemy
                 _endAnimation();
         }
 
+        /// <summary>
+        /// Plays the clip of this index (the Animator's "Action"); when its time has passed, the
+        /// caller's end runs, or without one the enemy's step is done (a death goes on to its
+        /// corpse). It plays even after Stop, as a death comes after it.
+        /// </summary>
         public void StartAnimation(int index, Action endAnimation = null)
         {
+            _endAnimation = endAnimation;
+            Animator animator = GetAnimator();
+            if (this == null || this.gameObject == null || animator == null)
+                return;
+            animator.SetInteger("Action", index);
+            DOVirtual.DelayedCall(animator.GetCurrentAnimatorStateInfo(0).length, () =>
+            {
+                if (this == null)
+                    return;
+                if (endAnimation != null)
+                    endAnimation();
+                else
+                    _actionDone.Fire(_uid, TypeEndAction.Done);
+            });
         }
 
         protected Animator GetAnimator()

@@ -303,6 +303,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _analyticsRaft.SharkKilled();
             _attack.Unlisten();
             // The exception is logged and not rethrown, so death handling goes on.

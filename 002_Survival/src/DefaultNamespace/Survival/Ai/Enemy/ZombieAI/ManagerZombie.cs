@@ -123,7 +123,11 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _attack.Unlisten();
+            // Done is fired before the marker changes, so the pending step finishes before Die
+            // starts.
+            _actionDone.Fire(GetUid, TypeEndAction.Done);
             _addExpirience.Fire(GetModel.Exp);
             _markerForSequence = AllZombieMoveData.Die;
             ActionStart();

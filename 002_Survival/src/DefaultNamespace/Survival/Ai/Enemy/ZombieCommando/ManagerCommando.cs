@@ -91,6 +91,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _addExpirience.Fire(GetModel.Exp);
             _attack.Unlisten();
             _markerForSequence = CommandoMoveData.Die;

@@ -80,6 +80,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommandoOnRaft
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _attack.Unlisten();
             _addExpirience.Fire(GetModel.Exp);
             _markerForSequence = 4;

@@ -76,6 +76,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldier
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _attack.Unlisten();
             if (_swimmingSignal.HasHandler)
                 _swimmingSignal.Unlisten(OnPlayerSwimming);

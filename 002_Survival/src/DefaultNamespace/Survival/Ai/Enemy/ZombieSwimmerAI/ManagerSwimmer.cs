@@ -68,6 +68,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _addExpirience.Fire(GetModel.Exp);
             _attack.Unlisten();
             // This must come before ActionStart, which reads _markerForSequence to choose the

@@ -81,10 +81,10 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
+            _enemyFabric.Destroy(_obj, true);
             _attack.Unlisten();
+            _actionDone.Fire(GetUid, TypeEndAction.Fail);
             _addExpirience.Fire(GetModel.Exp);
-            _markerForSequence = 4;
-            ActionStart();
         }
 
         /// <summary>
