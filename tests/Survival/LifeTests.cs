@@ -226,5 +226,36 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void GameOverCountsEnemyDeathsNotBitesAndTheResourcesCollected()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var shark = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values.Single();
+                Scene.Resolve<EnemyDestroy>().Fire(shark);
+                ((DefaultNamespace.Survival.Ai.Enemy.BaseEnemyManager) shark).DoDamage(1000);
+                GameRun.Frames(5);
+
+                var net = new GameObject("Net");
+                net.SetActive(false);
+                var collector = net.AddComponent<CollectorController>();
+                Scene.InjectGameObject(net);
+                net.SetActive(true);
+                var plank = new GameObject("Plank").AddComponent<global::Survival.Components.PickableComponent>();
+                typeof(global::Survival.Components.PickableComponent).GetField("_uid", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(plank, "Plank");
+                collector.OnCollect(plank);
+                collector.OnCollect(plank);
+
+                Scene.Resolve<Damage>().Fire("Shark", 1000);
+                StandIn.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameOver", 1200);
+                GameRun.Frames(30);
+                var view = Object.FindObjectOfType<global::Survival.GameOver.StatisticsWindowView>();
+                Assert.Equal("1", Field<Text>(view, "_sharkKills").text);
+                Assert.Equal("2", Field<Text>(view, "_resource").text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }

@@ -8,14 +8,11 @@ namespace Statistics
 {
     /// <summary>
     /// Keeps the player's statistics entries (saved under "statistics.&lt;key&gt;") from StatisticsInc and
-    /// StatisticsAdd, and relays each change as StatisticsHappened(key, total). Every kill
-    /// ("player.kill.&lt;enemy&gt;") also counts into "player.enemyKills".
+    /// StatisticsAdd, and relays each change as StatisticsHappened(key, total).
     /// </summary>
     public class StatisticsManager : IInitializable, IDisposable
     {
         private const string Prefix = "statistics.";
-        private const string KillPrefix = "player.kill.";
-        private const string Kills = "player.enemyKills";
 
         private readonly IDataService _dataService;
         private readonly StatisticsInc _inc;
@@ -74,15 +71,6 @@ namespace Statistics
         }
 
         private void OnAdd(string key, float value)
-        {
-            Count(key, value);
-            if (key.StartsWith(KillPrefix))
-            {
-                Count(Kills, value);
-            }
-        }
-
-        private void Count(string key, float value)
         {
             var entry = Find(key) ?? new StatisticsEntry();
             entry.Total += value;

@@ -13,6 +13,7 @@ namespace Survival.Controllers
         [Inject] private PickablesManager _pickables;
         [Inject] private Items _db;
         [Inject] private CollectItems _collect;
+        [Inject] private Statistics.Signals.StatisticsAdd _statisticsAdd;
         [HideInInspector] public string Uid;
 
         private void OnTriggerEnter(Collider other)
@@ -49,6 +50,7 @@ namespace Survival.Controllers
 
                     var item = _db.Get(entry.Uid);
                     _collect.Fire(Uid, item, entry.Count);
+                    _statisticsAdd.Fire("resource.collected.all", entry.Count);
                 }
 
                 return true;

@@ -12,6 +12,7 @@ using DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI;
 using DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft;
 using DefaultNamespace.Survival.Ai.EnemyShark;
 using DropContainers;
+using Statistics.Signals;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Ai.Enemy.Models;
 using Survival.Islands.Data.Enemies;
@@ -33,11 +34,13 @@ namespace Survival.Ai.Enemy
         private readonly Pause _pause;
         private readonly HealthBarManager _healthBars;
         private readonly DropContainerManager _dropContainers;
+        private readonly StatisticsInc _statisticsInc;
         private readonly Dictionary<GameObject, IEnemyManager> _enemies = new Dictionary<GameObject, IEnemyManager>();
 
         public EnemyFabric(DiContainer container, Managers managers, Settings settings, Pause pause, HealthBarManager healthBars,
-            DropContainerManager dropContainers)
+            DropContainerManager dropContainers, StatisticsInc statisticsInc)
         {
+            _statisticsInc = statisticsInc;
             _dropContainers = dropContainers;
             _container = container;
             _managers = managers;
@@ -102,13 +105,16 @@ namespace Survival.Ai.Enemy
         }
 
         /// <summary>
-        /// The enemy is no longer live; its body stays (as loot) when keepBody is set.
+        /// The enemy is no longer live; its body stays (as loot) when keepBody is set, as a dead
+        /// enemy's does.
         /// </summary>
         public void Destroy(GameObject obj, bool keepBody)
         {
             if (obj == null)
                 return;
-            _enemies.Remove(obj);
+            // A body kept is a death: the player's kill.
+            if (_enemies.Remove(obj) && keepBody)
+                _statisticsInc.Fire("player.enemyKills");
             _healthBars.Remove(obj);
             if (!keepBody)
                 Object.Destroy(obj);
