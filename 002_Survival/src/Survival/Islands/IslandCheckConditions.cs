@@ -63,6 +63,13 @@ namespace Survival.Islands
 			{
 				return true;
 			}
+			// A boat not built yet has a popup of its own that leads to building it.
+			if (notMatch.Constructions && notMatch.Uid == Boat)
+			{
+				this._noBoatWindow = this._windows.Window<NoBoatWindowManager, string>();
+				this._noBoatWindow.Fire("NoBoat");
+				return false;
+			}
 			this._conditionsWindow = this._windows.Window<RequestManager, DataForRequirementWindow>();
 			this._conditionsWindow.Fire(new DataForRequirementWindow(requirements, model, notMatch));
 			return false;
@@ -72,6 +79,8 @@ namespace Survival.Islands
 		{
 			return this._required.GetCost(island);
 		}
+
+		private const string Boat = "Boat";
 
 		private readonly Builder _builder;
 		

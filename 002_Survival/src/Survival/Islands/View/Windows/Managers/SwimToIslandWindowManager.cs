@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Acme.Gui.Abstractions;
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
@@ -38,8 +39,9 @@ namespace Survival.Islands.View.Windows.Managers
         private IslandManager _island;
 
         private OpenSignal<NeedWaterFoodWindowManager, NeedWaterFoodWindowManager.Model> _needWaterWindowManager;
-        public SwimToIslandWindowManager(SwimToIslandWindow view, OnBack onBack, LocalizationManager localizationManager, IslandPrefabs islands, EnemyFabric enemyFabric, IslandRequired islandRequired, ICharacteristicManager characteristicsManager, DropContainers.Resource.DropContainers dropContainers, TryRemoveStatus removeStatus, HudControlsManager hudControlsManager, ResOnIslandData resOnIslandData, IslandsEnvironmentObjects islandsEnvironmentObjects) : base(view)
+        public SwimToIslandWindowManager(SwimToIslandWindow view, OnBack onBack, LocalizationManager localizationManager, IslandPrefabs islands, EnemyFabric enemyFabric, IslandRequired islandRequired, ICharacteristicManager characteristicsManager, DropContainers.Resource.DropContainers dropContainers, TryRemoveStatus removeStatus, HudControlsManager hudControlsManager, ResOnIslandData resOnIslandData, IslandsEnvironmentObjects islandsEnvironmentObjects, WindowsController windows) : base(view)
         {
+            _needWaterWindowManager = windows.Window<NeedWaterFoodWindowManager, NeedWaterFoodWindowManager.Model>();
             _view = view;
             _onBack = onBack;
             _localizationManager = localizationManager;
@@ -104,6 +106,15 @@ namespace Survival.Islands.View.Windows.Managers
             }
             var model = _island.GetModel();
             var cost = _islandRequired.GetCost(model.Index);
+            // Short of food or water, the popup leads to the station that makes it.
+            var needFood = _characteristicsManager.GetCharacteristic("Hunger").Value < cost.Food;
+            var needWater = _characteristicsManager.GetCharacteristic("Thirst").Value < cost.Water;
+            if (needFood || needWater)
+            {
+                _needWaterWindowManager.Fire(new NeedWaterFoodWindowManager.Model {CloseParent = OnClose, NeedFood = needFood, NeedWater = needWater});
+                return;
+            }
+
             // The food and water charge goes through TryRemoveStatus, and the trip starts only in
             // OnEnough.
             var w = new StatusData
