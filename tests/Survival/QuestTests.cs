@@ -7,6 +7,8 @@ using Quests;
 using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using InteractableDescription.Views;
+using Survival.Views;
 using DefaultNamespace.Survival.StopTraining;
 using Containers.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
@@ -57,7 +59,10 @@ namespace Survival.Tests.Survival
 
         private static T Field<T>(object target, string name)
         {
-            return (T) target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+                type = type.BaseType;
+            return (T) type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         /// <summary>
@@ -217,6 +222,32 @@ namespace Survival.Tests.Survival
                 Scene<EventMessage>().Fire("SharkAttack", EventMessageType.Start);
                 GameRun.Frames(5);
                 Assert.Equal("The shark attacks the raft!", Field<Text>(Object.FindObjectOfType<EventsMessageView>(true), "_text1").text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void AnItemLinkShowsTheItemsTextsACraftLinkOpensCraftingAndAnItemCellTellsWhereItIsFound()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var cell = new GameObject("Cell", typeof(RectTransform)).AddComponent<ItemObjectFindDescription>();
+                Object.FindObjectOfType<SceneContext>().Container.InjectGameObject(cell.gameObject);
+                cell.SetItem("Wood", "Wood");
+                cell.OnPointerClick(null);
+                var simple = Object.FindObjectOfType<SimpleDescription>();
+                Assert.Equal("Wood", Field<Text>(simple, "_title").text);
+                Assert.EndsWith("Found floating in the sea: catch it with the hook.", Field<Text>(simple, "_text").text);
+
+                Scene<LinkObjectDescription>().Show("Item.Axe", simple);
+                var link = Object.FindObjectOfType<LinkDescription>();
+                Assert.Equal("Axe", Field<Text>(link, "_title").text);
+                Assert.Equal("Chops wood and breaks crates.", Field<Text>(link, "_text").text);
+
+                Scene<LinkObjectDescription>().Show("Craft.Plank", simple);
+                GameRun.Frames(5);
+                Assert.NotNull(Object.FindObjectOfType<UICraftingView>());
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -46,10 +46,22 @@ namespace InteractableDescription.Managers
             {
                 return;
             }
-            // Splits the object name on dots and keeps the first non-empty segment, e.g.
-            // "Item.Axe" gives "Item". An empty name or one made only of dots throws
-            // IndexOutOfRange.
-            _ = obj.Name.Split(new[] {'.'}, StringSplitOptions.RemoveEmptyEntries)[0];
+            // Splits the object name on dots; the first non-empty segment names what the link
+            // shows, e.g. "Item.Axe" gives "Item" and the item "Axe". An empty name or one made
+            // only of dots throws IndexOutOfRange.
+            var data = obj.Name.Split(new[] {'.'}, StringSplitOptions.RemoveEmptyEntries);
+            switch (data[0])
+            {
+                case "Station":
+                    ShowStationReciept(data[1]);
+                    break;
+                case "Item":
+                    ShowItemDescription(data[1], obj, description);
+                    break;
+                case "Craft":
+                    ShowItemInCraft(data);
+                    break;
+            }
         }
     
         /// <summary>
