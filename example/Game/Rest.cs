@@ -43,6 +43,7 @@ namespace Example
             Assets.Set(installer, "_questsPanel", Assets.Prefab<UINewQuestsPanel>());
             Assets.Set(installer, "_hudQuestPanel", Assets.Prefab<UINewHudQuestPanel>());
             Assets.Set(installer, "_tutorialStartQuest", "Tutorial01");
+            Assets.Set(installer, "_questConditions", new Quests.Conditions.AbstractCondition[] {Assets.Survival<Quests.Conditions.Consume>("Consume")});
             Assets.Set(installer, "_pushSettings", new LocalPushManager.Settings {MinHour = 10, MaxHour = 21, PushCount = 3, JourneyPushIndex = 0});
 
             var context = installer.GetComponent<SceneContext>();

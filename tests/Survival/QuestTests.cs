@@ -7,6 +7,10 @@ using Quests;
 using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using Containers;
+using Survival.Views.Panels;
+using Survival.Widgets;
+using Survival.Widgets.UI.Cells_Controllers;
 using InteractableDescription.Views;
 using Survival.Views;
 using DefaultNamespace.Survival.StopTraining;
@@ -248,6 +252,30 @@ namespace Survival.Tests.Survival
                 Scene<LinkObjectDescription>().Show("Craft.Plank", simple);
                 GameRun.Frames(5);
                 Assert.NotNull(Object.FindObjectOfType<UICraftingView>());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void EatingCountsTheConsumeConditionAndItemsTakenCountTheirTakeKey()
+        {
+            using (NewPlayer(17))
+            {
+                Assert.True(WaitStarted("Tutorial14"));
+                Scene<AddItem>().Fire("FishFried", 1);
+                Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                var panel = Object.FindObjectOfType<UIInventoryPanel>();
+                var backpack = Scene<ContainersFactory>().Storages["Backpack"];
+                Field<UIDragContainerDisplay>(panel, "_inventory").Cells[System.Array.FindIndex(backpack.Cells, c => c.Contains("FishFried"))].OnPointerClick(null);
+                Field<UISimpleButton>(panel, "_use").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.True(Scene<QuestManager>().GetQuestProgress("Tutorial14").Steps[0].IsFinish);
+                Take("Tutorial14");
+
+                Assert.True(WaitStarted("Tutorial15"));
+                Scene<AddItem>().Fire("Leaf", 3);
+                Assert.Equal(3, Scene<QuestManager>().GetQuestProgress("Tutorial15").Steps[0].Now);
                 Assert.Empty(StandIn.Errors);
             }
         }

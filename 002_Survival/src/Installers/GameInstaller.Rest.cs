@@ -27,6 +27,7 @@ namespace Installers
         [SerializeField] private UINewQuestsPanel _questsPanel;
         [SerializeField] private UINewHudQuestPanel _hudQuestPanel;
         [SerializeField] private string _tutorialStartQuest;
+        [SerializeField] private Quests.Conditions.AbstractCondition[] _questConditions = new Quests.Conditions.AbstractCondition[0];
         [SerializeField] private LocalPushManager.Settings _pushSettings = new LocalPushManager.Settings();
 
         private void RestManagers()
@@ -59,6 +60,7 @@ namespace Installers
         {
             Container.BindInstance(_descriptionBase);
             Container.BindInstance(_quests);
+            Container.BindInstance(_questConditions);
             Container.BindInterfacesAndSelfTo<QuestSignals>().AsSingle();
             Container.Bind<InteractableView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<InteractableSelecterInventory>().FromComponentInHierarchy().AsSingle();

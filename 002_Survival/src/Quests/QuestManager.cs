@@ -6,6 +6,7 @@ using Assets.Scripts.Quests;
 using DefaultNamespace.Survival.StopTraining;
 using Observer;
 using Observer.Models;
+using Quests.Conditions;
 using Quests.Enums;
 using Quests.Signals;
 using Statistics;
@@ -21,9 +22,10 @@ namespace Quests
     /// "QuestStartUid" observer), each happening of a condition's statistics key counts what it
     /// added to the key's total, a quest whose conditions are all met is Completed, and taking it in
     /// the quest list gives its rewards and makes it Done; done quests stay in the list, so they do
-    /// not start again. Progress is saved under "Quests".
+    /// not start again. A condition asset (e.g. "Consume") counts one for the key of its name each
+    /// time it completes. Progress is saved under "Quests".
     /// </summary>
-    public class QuestManager : IInitializable, IDisposable
+    public class QuestManager : IInitializable, ITickable, IDisposable
     {
         /// <summary>
         /// Progress of a quest, one entry per condition.
@@ -44,6 +46,8 @@ namespace Quests
         private readonly Items _items;
         private readonly StatisticsManager _statistics;
         private readonly StopTrainingManager _stopTraining;
+        private readonly AbstractCondition[] _conditions;
+        private readonly DiContainer _di;
         private readonly Observable<string> _questUid;
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
         /// <summary>Last known total of each statistics key a condition counts.</summary>
@@ -51,8 +55,11 @@ namespace Quests
 
         public QuestManager(QuestsDatabase db, QuestSignals signals, StatisticsHappened happened,
             QuestStarter starter, IDataService service, AddItem addItem, Items items,
-            StatisticsManager statistics, ObserverManager observerManager, StopTrainingManager stopTraining)
+            StatisticsManager statistics, ObserverManager observerManager, StopTrainingManager stopTraining,
+            AbstractCondition[] conditions, DiContainer di)
         {
+            _conditions = conditions;
+            _di = di;
             _stopTraining = stopTraining;
             _statistics = statistics;
             _questUid = (Observable<string>) observerManager.GetObserver<string>("QuestStartUid");
@@ -84,10 +91,29 @@ namespace Quests
             _signals.Awake.Listen(StartQuest);
             _happened.Listen(OnHappened);
             _starter.Listen(OnTake);
+            foreach (var condition in _conditions)
+            {
+                _di.Inject(condition);
+                condition.Initialize();
+            }
+        }
+
+        public void Tick()
+        {
+            foreach (var condition in _conditions)
+            {
+                if (!condition.IsComplete())
+                    continue;
+                condition.Destroy();
+                Count(condition.name, 1);
+                condition.Initialize();
+            }
         }
 
         public void Dispose()
         {
+            foreach (var condition in _conditions)
+                condition.Destroy();
             _signals.Awake.Unlisten(StartQuest);
             _happened.Unlisten(OnHappened);
             _starter.Unlisten();
@@ -142,9 +168,12 @@ namespace Quests
         {
             var amount = _totals.TryGetValue(key, out var last) ? total - last : 0;
             _totals[key] = total;
-            if (amount <= 0)
-                return;
+            if (amount > 0)
+                Count(key, amount);
+        }
 
+        private void Count(string key, int amount)
+        {
             foreach (var entry in _entries.ToArray())
             {
                 if (entry.State != QuestState.Active)

@@ -27,7 +27,8 @@ namespace Quests.Conditions
 
         public override void Destroy()
         {
-            
+            _consume.Unlisten(OnComplete);
+            _complete = false;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Containers.Controllers;
 using Containers.Models;
+using Statistics.Signals;
 using Survival.Signals;
 using Things.Models;
 using Zenject;
@@ -11,8 +12,8 @@ namespace Survival.Controllers.InventoryObserver
 {
     /// <summary>
     /// The player's inventory side of the item signals: AddItem and AddItemGroup put items into
-    /// the backpack and belt, each put announced by AddItemMessage; what finds no room is kept
-    /// aside until AddBufferedItem.
+    /// the backpack and belt, each put announced by AddItemMessage and counted as the statistic
+    /// "Take.&lt;item&gt;"; what finds no room is kept aside until AddBufferedItem.
     /// </summary>
     public class InventoryObserver : IInitializable, IDisposable
     {
@@ -22,11 +23,13 @@ namespace Survival.Controllers.InventoryObserver
         private readonly AddItemGroup _addItemGroup;
         private readonly AddBufferedItem _addBufferedItem;
         private readonly AddItemMessage _addItemMessage;
+        private readonly StatisticsAdd _statisticsAdd;
         private readonly List<Cell> _buffer = new List<Cell>();
 
         public InventoryObserver(StackContainer inventory, Items items, AddItem addItem, AddItemGroup addItemGroup,
-            AddBufferedItem addBufferedItem, AddItemMessage addItemMessage)
+            AddBufferedItem addBufferedItem, AddItemMessage addItemMessage, StatisticsAdd statisticsAdd)
         {
+            _statisticsAdd = statisticsAdd;
             _inventory = inventory;
             _items = items;
             _addItem = addItem;
@@ -88,7 +91,10 @@ namespace Survival.Controllers.InventoryObserver
         {
             var fit = _inventory.GetFitAmount(thing, count);
             if (fit > 0 && _inventory.Put(thing, fit))
+            {
                 _addItemMessage.Fire(thing, fit);
+                _statisticsAdd.Fire("Take." + thing.Uid, fit);
+            }
 
             if (fit < count)
             {
