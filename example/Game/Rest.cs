@@ -14,7 +14,9 @@ using LocalPushNotification.StationPush;
 using Push.Local;
 using Quests;
 using Quests.UI;
+using Survival.Views;
 using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -36,6 +38,11 @@ namespace Example
             frame.Finger = new GameObject("Finger", typeof(RectTransform)).AddComponent<Image>();
             frame.Finger.transform.SetParent(frame.transform, false);
             frame.gameObject.SetActive(false);
+
+            // The elements the tutorial quests' steps name.
+            var crafting = CoreField<UISimpleButton>(CoreField<UIHudControlsPanel>(installer, "_controlsPanel"), "_craftingButton");
+            Assets.Set(crafting.gameObject.AddComponent<InteractableComponent>(), "_uid", "Crafting");
+            Assets.Set(CoreField<UICraftingView>(installer, "_craftingView").gameObject.AddComponent<InteractableWindow>(), "_uid", "Crafting");
 
             Assets.Set(installer, "_ensPanel", Assets.Prefab<UIStaticENSPanel>());
             Assets.Set(installer, "_descriptionBase", Assets.Survival<DescriptionBase>("DescriptionBase"));

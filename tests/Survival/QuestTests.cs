@@ -7,6 +7,7 @@ using Quests;
 using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using InteractableInterface.StandartView;
 using Containers;
 using Survival.Views.Panels;
 using Survival.Widgets;
@@ -276,6 +277,32 @@ namespace Survival.Tests.Survival
                 Assert.True(WaitStarted("Tutorial15"));
                 Scene<AddItem>().Fire("Leaf", 3);
                 Assert.Equal(3, Scene<QuestManager>().GetQuestProgress("Tutorial15").Steps[0].Now);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void ThePointerSelectsAStepsElementMovesOnAtItsPressAndLetsGoAtTheQuestsEnd()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                GameRun.Frames(5);
+                var crafting = Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+                Assert.True(crafting.GetComponent<InteractableComponent>().IsSelected);
+
+                foreach (var handler in crafting.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+                    handler.OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.False(crafting.GetComponent<InteractableComponent>().IsSelected);
+                Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Plank").IsSelected);
+
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                GameRun.Frames(5);
+                Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Rope").IsSelected);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                GameRun.Frames(5);
+                Assert.DoesNotContain(Object.FindObjectsOfType<InteractableComponent>(true), c => c.IsSelected);
                 Assert.Empty(StandIn.Errors);
             }
         }

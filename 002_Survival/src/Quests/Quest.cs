@@ -24,6 +24,8 @@ namespace Quests
             public string Key;
             public string Icon;
             public int Value = 1;
+            /// <summary>The elements the tutorial pointer shows for this step.</summary>
+            public SelectSteps Select = new SelectSteps();
         }
 
         [Serializable]

@@ -26,6 +26,7 @@ namespace InteractableInterface.View
 		public string WindowUid { get { return "Main"; } }
 		public void SetVisible(bool on)
 		{
+			_selecter.SetVisible(on);
 		}
 		public bool IsActive { get { return gameObject.activeSelf; } }
 
