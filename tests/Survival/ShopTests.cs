@@ -1,8 +1,15 @@
 using System.Linq;
 using Acme.Localization.Controllers;
 using DefaultNamespace.ModernShop;
-using Survival.Controllers;
+using Construct.Controllers;
+using Construct.Model;
+using Survival.Scales.DataBase;
 using Survival.Views.Panels;
+using Survival.Components;
+using Survival.Controllers;
+using Survival.Models;
+using Survival.Scales;
+using Survival.Views.UIPanels;
 using Survival.Views.UIView;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -86,6 +93,39 @@ namespace Survival.Tests.Survival
                 Assert.True(SubscriptionManager.IsPremium);
                 Assert.Empty(StandIn.Errors);
             }
+        }
+
+        /// <summary>
+        /// Health falling to its alert step warns the player; with a canopy on the raft the
+        /// warning's canopy button opens it.
+        /// </summary>
+        [Fact]
+        public void LowHealthWarnsAndTheCanopyButtonOpensTheCanopy()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Object.FindObjectOfType<Zenject.SceneContext>().Container;
+                var canopy = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().List.First(c => c.Uid == "Canopy"), Air.Center,
+                    new Vector3(2, 0, 0), Quaternion.identity).GetComponent<UIStationComponent>();
+                scene.Resolve<CharacteristicsManager>().Change("Health", new ChangesData(EffectType.down, 0, 85, "Test"));
+                GameRun.Frames(3);
+                var alert = Object.FindObjectOfType<UIHpAlertView>();
+                Assert.True(alert.isActiveAndEnabled);
+                Assert.Equal("15", Field<UnityEngine.UI.Text>(alert, "_hpText").text);
+
+                Button(alert, "_canopy").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(alert.isActiveAndEnabled);
+                Assert.Equal(canopy.Uid, scene.Resolve<StationManager>().Current.Uid);
+                Assert.True(Object.FindObjectOfType<UIStatusStoragePanel>().isActiveAndEnabled);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            return (T) target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
         }
 
         private static YesNoPopup OfferPopup(string header)

@@ -80,6 +80,7 @@ namespace Installers
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIBankView _bankView;
+        [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -165,6 +166,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
@@ -206,6 +209,7 @@ namespace Installers
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_bankView);
+            BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
