@@ -211,6 +211,7 @@ namespace Example
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
             Assets.Set(installer, "_bankView", CoreTop(Assets.Prefab<UIBankView>()));
             Assets.Set(installer, "_hpAlertView", Assets.Prefab<UIHpAlertView>());
+            Assets.Set(installer, "_purchaseDonePopup", Assets.Prefab<PurchaseDonePopup>());
             Assets.Set(installer, "_modernShopCell", Assets.Prefab<DefaultNamespace.ModernShop.ModernShopBigCellView>());
             Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());

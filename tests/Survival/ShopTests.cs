@@ -59,8 +59,8 @@ namespace Survival.Tests.Survival
 
         /// <summary>
         /// The status bar's bank button opens the bank with the shop's cells; a paid dublon pack
-        /// becomes dublons, an unpaid one gives nothing, and the subscription cell makes the
-        /// player premium at once.
+        /// becomes dublons and is confirmed, an unpaid one gives nothing, and the subscription
+        /// cell makes the player premium at once.
         /// </summary>
         [Fact]
         public void BankSellsDublonsAndThePremiumSubscription()
@@ -86,8 +86,15 @@ namespace Survival.Tests.Survival
                 Button(cells.Last(), "_button").OnPointerClick(null);
                 GameRun.Frames(3);
                 Assert.Equal(dublons + 500, player.Dublon);
+                var done = Object.FindObjectOfType<PurchaseDonePopup>();
+                Assert.True(done.isActiveAndEnabled);
+                Assert.Equal("500", Field<UnityEngine.UI.Text>(done, "_count").text);
+                Button(done, "_ok").OnPointerClick(null);
+                GameRun.Frames(3);
 
                 StandInStore.MarkPaid("com.acme.raft.vip");
+                cells = bank.GetComponentsInChildren<ModernShopBigCellView>();
+                Assert.Equal(3, cells.Length);
                 Button(cells[1], "_button").OnPointerClick(null);
                 GameRun.Frames(3);
                 Assert.True(SubscriptionManager.IsPremium);

@@ -81,6 +81,7 @@ namespace Installers
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIBankView _bankView;
         [SerializeField] private UIHpAlertView _hpAlertView;
+        [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -169,6 +170,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HpAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -210,6 +213,7 @@ namespace Installers
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_hpAlertView);
+            BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Acme.Market;
+using Survival.Windows;
 using UnityEngine;
 using Zenject;
 
@@ -12,7 +15,7 @@ namespace DefaultNamespace.ModernShop
     /// The shop's offers as cells ("ModernShop" panel): one cell for each cell of the shop data,
     /// rubric by rubric and line by line, with its name (localization section "ModernShop"), its
     /// rewards and the store's price. A tap buys the goods through the shop, or subscribes where
-    /// the cell names a subscription.
+    /// the cell names a subscription; a purchase done is confirmed with its first reward.
     /// </summary>
     public class ModernShopPanelManager : IPanel
     {
@@ -23,12 +26,14 @@ namespace DefaultNamespace.ModernShop
         private readonly LocalizationManager _localization;
         private readonly SubscriptionsDataBase _subscriptions;
         private readonly SubscriptionManager _subscription;
+        private readonly Transitions _transitions;
         private readonly List<ModernShopBaseCellView> _cells = new List<ModernShopBaseCellView>();
         private readonly List<string> _uids = new List<string>();
 
         public ModernShopPanelManager(ModernShopData data, ModernShopManager shop, ModernShopBigCellView cellPrefab, DiContainer container,
-            LocalizationManager localization, SubscriptionsDataBase subscriptions, SubscriptionManager subscription)
+            LocalizationManager localization, SubscriptionsDataBase subscriptions, SubscriptionManager subscription, Transitions transitions)
         {
+            _transitions = transitions;
             _data = data;
             _shop = shop;
             _cellPrefab = cellPrefab;
@@ -92,7 +97,24 @@ namespace DefaultNamespace.ModernShop
                 return;
             }
 
-            _shop.Buy(uid, null);
+            var rewards = _shop.GetRewards(uid);
+            _shop.Buy(uid, () =>
+            {
+                if (rewards.Count > 0)
+                {
+                    _transitions.PurchaseDone.Fire(rewards[0]);
+                }
+            });
+        }
+
+        public class Transitions
+        {
+            public readonly OpenSignal<PurchaseDonePopupManager, ModernShopView.Thing> PurchaseDone;
+
+            public Transitions(WindowsController window)
+            {
+                PurchaseDone = window.Window<PurchaseDonePopupManager, ModernShopView.Thing>();
+            }
         }
     }
 }
