@@ -170,6 +170,7 @@ namespace Example
                 Assets.Part("Value", CoreField<UISimpleButton>(statusBar, restore).transform, typeof(Text));
             }
             Assets.Set(installer, "_statusBar", statusBar);
+            Assets.Set(installer, "_damagePanel", Assets.Prefab<UIHudDamagePanel>());
             var controls = Assets.Prefab<UIHudControlsPanel>();
             CoreField<GameObject>(controls, "_joystickMove").AddComponent<UIStick>();
             CoreField<GameObject>(controls, "_joystickLook").AddComponent<UITouchpad>();
@@ -210,6 +211,8 @@ namespace Example
             Assets.Set(installer, "_dublonChestOpenView", Assets.Prefab<UIDublonChestOpenView>());
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
             Assets.Set(installer, "_bankView", CoreTop(Assets.Prefab<UIBankView>()));
+            Assets.Set(installer, "_hpAlertView", Assets.Prefab<UIHpAlertView>());
+            Assets.Set(installer, "_purchaseDonePopup", Assets.Prefab<PurchaseDonePopup>());
             Assets.Set(installer, "_modernShopCell", Assets.Prefab<DefaultNamespace.ModernShop.ModernShopBigCellView>());
             Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());
