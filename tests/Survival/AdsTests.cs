@@ -13,6 +13,13 @@ using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views.UIPanels;
 using Survival.Widgets;
+using Survival.GlobalMap;
+using Survival.Islands.View.Windows.View;
+using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.PopWindows;
+using Survival.GlobalMap.MapView.Other;
+using Survival.Views.Panels;
+using Index = Survival.Islands.Data.Index;
 using Survival.Models;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
@@ -97,6 +104,43 @@ namespace Survival.Tests.Survival
             GameRun.Frames(2);
             Field<UISimpleButton>(Shown<YesNoPopup>(), "_yesButton").OnPointerClick(null);
             GameRun.Frames(2);
+        }
+
+        [Fact]
+        public void EverySecondReturnFromAnIslandShowsAnInterstitial()
+        {
+            var device = StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                for (var trip = 1; trip <= 2; trip++)
+                {
+                    Field<UISimpleButton>(Shown<UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
+                    GameRun.Frames(5);
+                    var island = Object.FindObjectsOfType<UIMapButton>().First(b => b.name == "Island" + new Index(1, 1));
+                    typeof(UIMapButton).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(island, null);
+                    GameRun.Frames(2);
+                    Field<UISimpleButton>(Shown<SwimToIslandWindow>(), "_ok").OnPointerClick(null);
+                    GameRun.Frames(5);
+                    StandIn.RunUntil(() => Scene<PlayerPositionManager>().State == Position.Island, 2000, 0.1f);
+                    GameRun.Frames(5);
+                    var reward = Object.FindObjectsOfType<UIRewardView>().FirstOrDefault(v => v.gameObject.activeInHierarchy);
+                    if (reward != null)
+                    {
+                        Field<UISimpleButton>(reward, "_take").OnPointerClick(null);
+                        GameRun.Frames(2);
+                    }
+
+                    device.Calls.Clear();
+                    Field<UISimpleButton>(Shown<UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
+                    GameRun.Frames(5);
+                    Field<UISimpleButton>(Shown<UIBackToRaftPopup>(), "_ok").OnPointerClick(null);
+                    GameRun.Frames(5);
+                    Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
+                    Assert.Equal(trip == 2, device.Calls.Contains("interstitial.show()"));
+                }
+                Assert.Empty(StandIn.Errors);
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
+using Survival.Helpers;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.UIView;
@@ -10,7 +11,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources.
+    /// island for its anchor and clears the island's resources. An interstitial is readied when it
+    /// opens and may show on the way back (InterstitialController paces them).
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
     {
@@ -19,9 +21,11 @@ namespace Survival.Windows
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly PlayerPositionManager _position;
         private readonly SpawningResOnIslandManager _resources;
+        private readonly InterstitialController _interstitial;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources)
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources,
+            InterstitialController interstitial)
             : base(view)
         {
             _view = view;
@@ -29,11 +33,13 @@ namespace Survival.Windows
             _playerOnIsland = playerOnIsland;
             _position = position;
             _resources = resources;
+            _interstitial = interstitial;
         }
 
         public override void Listen()
         {
             _view.Listen(_onBack.Fire, _onBack.Fire, OnOk);
+            _interstitial.PreloadForIsland();
         }
 
         private void OnOk()
@@ -43,6 +49,7 @@ namespace Survival.Windows
             _resources.Destroy();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
+            _interstitial.ShowOnReturnIsland();
         }
     }
 }
