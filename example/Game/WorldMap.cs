@@ -60,7 +60,10 @@ namespace Example
 
             foreach (var res in Enum.GetNames(typeof(ResType)))
             {
-                StandIn.RegisterResource("ResOnIsland/" + res, StandIn.CreatePrefab(res, typeof(BoxCollider)));
+                // A live resource is on the ResOnIsland layer, where the tools' blows find it.
+                var resource = StandIn.CreatePrefab(res, typeof(BoxCollider));
+                resource.layer = LayerMask.NameToLayer("ResOnIsland");
+                StandIn.RegisterResource("ResOnIsland/" + res, resource);
             }
 
             var prefabs = Assets.Survival<IslandPrefabs>("IslandPrefabs");

@@ -4,7 +4,15 @@ using Containers.Controllers;
 using Survival.Activities;
 using Survival.Ai.Enemy;
 using Acme.Joys;
+using System.Reflection;
 using Markers;
+using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.Other;
+using Survival.Islands.ResOnIsland;
+using Survival.Islands.ResOnIsland.Model;
+using Survival.Islands.View.Windows.View;
+using Index = Survival.Islands.Data.Index;
 using Quests.Signals;
 using Survival.Components;
 using Survival.Controllers;
@@ -261,6 +269,44 @@ namespace Survival.Tests.Survival
                 Assert.True(StandIn.RunUntil(() => swims.Count == 2, 300));
                 Assert.False(swims[1]);
                 Assert.True(player.UseLadder);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void OnAnIslandAResourceMarkerWalksThePlayerOverAndTheToolInHandGathersIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var belt = Belt("Axe", "Pickaxe");
+                Object.FindObjectOfType<UIHudControlsPanel>().transform.Find("_mapButton").GetComponent<UISimpleButton>().OnPointerClick(null);
+                GameRun.Frames(5);
+                var island = Object.FindObjectsOfType<UIMapButton>().First(button => button.name == "Island" + new Index(1, 1));
+                typeof(UIMapButton).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(island, null);
+                GameRun.Frames(2);
+                Object.FindObjectOfType<SwimToIslandWindow>().transform.Find("_ok").GetComponent<UISimpleButton>().OnPointerClick(null);
+                StandIn.RunUntil(() => Scene<PlayerPositionManager>().State == Position.Island, 2000, 0.1f);
+                GameRun.Frames(5);
+
+                var markers = Object.FindObjectOfType<UIHudMarkerView>();
+                var inventory = Scene<IStorage>();
+                foreach (var (type, tool) in new[] {(ResType.Tree, "Axe"), (ResType.Stone, "Pickaxe")})
+                {
+                    // With the tool in hand, a tap on the marker walks the player over and swings it, once a tap.
+                    Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton(tool);
+                    var resource = Object.FindObjectsOfType<ResOnIslandComponentMarker>().First(res => res.Type == type);
+                    var items = inventory.Cells.Sum(cell => cell.Quantity);
+                    for (var tap = 0; tap < 20 && inventory.Cells.Sum(cell => cell.Quantity) == items; tap++)
+                    {
+                        Assert.True(markers.Click(resource.gameObject.GetInstanceID().ToString()));
+                        GameRun.Frames(120);
+                    }
+
+                    Assert.True(inventory.Cells.Sum(cell => cell.Quantity) > items);
+                }
+
+                Assert.True(belt.Cells[0].Durability < 100 && belt.Cells[1].Durability < 100);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -99,7 +99,7 @@ namespace Survival.Controllers
 
         /// <summary>
         /// Tells when the player goes into or out of the water (Swimming); in the water the player
-        /// floats at its level, on a ladder hangs, else falls until standing on the raft below
+        /// floats at its level, on a ladder or an island stays, else falls until standing on the raft below
         /// (GroundDistance, 0 when there is none within reach).
         /// </summary>
         private void Fall()
@@ -111,8 +111,9 @@ namespace Survival.Controllers
                 _swimming.Fire(swimming);
             }
 
+            // The ground of an island holds the player where the landing put them.
             var position = _movement.Position;
-            if (swimming || _movement.UseLadder)
+            if (swimming || _movement.UseLadder || _onIsland)
             {
                 _fall = 0;
                 if (position.y < _movement.WaterLevel())

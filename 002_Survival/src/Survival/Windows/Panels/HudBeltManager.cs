@@ -7,6 +7,7 @@ using DamageSystem;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
+using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
@@ -42,9 +43,13 @@ namespace Survival.Windows.Panels
         private readonly FishingDrawer _fishing;
         private readonly AddSpecialItem _addSpecialItem;
         private readonly DoPickup _doPickup;
+        private readonly SpawningResOnIslandManager.PickaxeHit _pickaxeHit;
         private bool _pressed;
         private Hooking _hooking;
         private bool _casting;
+
+        /// <summary>How far a tool reaches an island resource (the walk to a big one stops 3.5 away).</summary>
+        private const float Reach = 4f;
 
         /// <summary>The pickable whose loot the rod catches.</summary>
         private const string Fish = "Fish";
@@ -63,8 +68,9 @@ namespace Survival.Windows.Panels
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
             HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem, AddSpecialItem addSpecialItem,
-            DoPickup doPickup)
+            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit)
         {
+            _pickaxeHit = pickaxeHit;
             _addSpecialItem = addSpecialItem;
             _doPickup = doPickup;
             _fishing = fishing;
@@ -220,8 +226,22 @@ namespace Survival.Windows.Panels
 
                     break;
                 default:
-                    _arms.Use(cell.Thing.Use, () => Wear(cell));
+                    _arms.Use(cell.Thing.Use, () =>
+                    {
+                        Chop();
+                        Wear(cell);
+                    });
                     break;
+            }
+        }
+
+        /// <summary>The blow lands on the island resource nearest within reach, if any.</summary>
+        private void Chop()
+        {
+            var near = Physics.OverlapSphere(_camera.transform.position, Reach, LayerMask.GetMask("ResOnIsland", "ResOnIslandExisting"));
+            if (near.Length > 0)
+            {
+                _pickaxeHit.Fire(near[0].gameObject);
             }
         }
 
