@@ -59,6 +59,7 @@ namespace Installers
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
+        [SerializeField] private UIHudDamagePanel _damagePanel;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
         [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
@@ -80,6 +81,8 @@ namespace Installers
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIBankView _bankView;
+        [SerializeField] private UIHpAlertView _hpAlertView;
+        [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -91,6 +94,9 @@ namespace Installers
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
+        [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
+        [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
+        [SerializeField] private UIFabricPanel _fabricPanel;
 
         private void CoreManagers()
         {
@@ -125,6 +131,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HudManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudDamageManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
@@ -147,6 +154,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -165,7 +177,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -185,6 +201,7 @@ namespace Installers
             BindInterfaceWindow(_statusStoragePanel);
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
+            BindInterfaceWindow(_damagePanel);
             BindInterfaceWindow(_controlsPanel);
             BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
@@ -206,6 +223,8 @@ namespace Installers
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_bankView);
+            BindInterfaceWindow(_hpAlertView);
+            BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
@@ -216,6 +235,9 @@ namespace Installers
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);
+            BindInterfaceWindow(_recipesUpgradablePanel);
+            BindInterfaceWindow(_stationUpgradablePanel);
+            BindInterfaceWindow(_fabricPanel);
         }
 
         private void CoreOthers()
