@@ -125,7 +125,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void TheReplaceButtonMovesAChestWithItsStationLettingThePlayerThroughAndResetPutsAChosenPieceBack()
+        public void TheReplaceButtonMovesAChestWithItsStationLettingThePlayerThroughResetPutsAChosenPieceBackAndASecondTapEndsTheMode()
         {
             using (new GameRun("Game"))
             {
@@ -161,6 +161,11 @@ namespace Survival.Tests.Survival
                 signals.ResetReplace.Fire();
                 Assert.True(chest.gameObject.activeSelf);
                 Assert.False(Scene<Building>().IsEmpty(Vector3.zero, Air.Center));
+
+                Tap("_replaceButton");
+                Tap("_replaceButton");
+                Press();
+                Assert.True(chest.gameObject.activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }

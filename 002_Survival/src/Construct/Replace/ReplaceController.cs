@@ -16,12 +16,12 @@ namespace Construct.Replace
 {
     /// <summary>
     /// The built pieces under the aim. A hammer in hand and the action button open a piece's
-    /// upgrade. Moving a built piece: the HUD's replace button (InitReplace) starts the mode; the action
-    /// button picks the piece in the aimed cell (a centre piece before the ground under it) when
-    /// nothing stands on it (ChooseReplace). The piece leaves the grid and its ghost follows the
-    /// aim; the replace button turns it, the action button sets it on a free supported cell (its
-    /// station or crate follows, the raft is saved) and ResetReplace ends the mode, putting an
-    /// unmoved piece back.
+    /// upgrade. Moving a built piece: the HUD's replace button (InitReplace) starts the mode and,
+    /// tapped again before a choice, ends it; the action button picks the piece in the aimed cell
+    /// (a centre piece before the ground under it) when nothing stands on it (ChooseReplace). The
+    /// piece leaves the grid and its ghost follows the aim; the replace button turns it, the
+    /// action button sets it on a free supported cell (its station or crate follows, the raft is
+    /// saved) and ResetReplace ends the mode, putting an unmoved piece back.
     /// </summary>
     public class ReplaceController : IInitializable, ILateDisposable, IStepable
     {
@@ -41,7 +41,8 @@ namespace Construct.Replace
         private ConstructionInstance _instance;
 
         public ReplaceController(Builder builder, Building building, BuildController buildController, Coordinates coordinates,
-            HorizontalPlane plane, Camera camera, ReplaceSignals replaceSignals, PressButton pressButton, BuilderPreview preview, IStorage inventory, WindowsController windows)
+            HorizontalPlane plane, Camera camera, ReplaceSignals replaceSignals, PressButton pressButton, BuilderPreview preview,
+            IStorage inventory, WindowsController windows)
         {
             _builder = builder;
             _building = building;
@@ -84,6 +85,12 @@ namespace Construct.Replace
             if (_instance != null)
             {
                 _replaceSignals.RotateBuilding.Fire();
+                return;
+            }
+
+            if (_active)
+            {
+                _replaceSignals.ResetReplace.Fire();
                 return;
             }
 
