@@ -220,6 +220,7 @@ namespace Example
             Assets.Set(installer, "_dropContainerPanel", drops);
             Assets.Set(installer, "_dropContainerClosedPanel", Assets.Prefab<UIDropContainerClosedPanel>());
             Assets.Set(installer, "_changeNamePopup", Assets.Prefab<ChangeNamePopup>());
+            Assets.Set(installer, "_backpackInfoPanel", Assets.Prefab<UIBackpackInfoPanel>());
         }
 
         /// <summary>

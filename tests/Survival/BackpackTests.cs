@@ -107,6 +107,30 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void TheBackpackButtonShowsItsLevelAndExtendsItForDublons()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                OpenBackpack();
+                Field<UISimpleButton>(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_backpack").OnPointerClick(null);
+                GameRun.Frames(2);
+                var info = Object.FindObjectOfType<UIBackpackInfoPanel>();
+                Assert.Equal(new[] {"1/4", "10 > 15", "20"}, new[] {"_backpackLevel", "_slots", "_cost"}.Select(f => Field<Text>(info, f).text));
+
+                Scene().Resolve<PlayerManager>().GetPlayerJson().Dublon = 20;
+                Field<UISimpleButton>(info, "_dublons").OnPointerClick(null);
+                Assert.Equal(new[] {"2/4", "15 > 20", "40"}, new[] {"_backpackLevel", "_slots", "_cost"}.Select(f => Field<Text>(info, f).text));
+                Field<UISimpleButton>(info, "_close").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.False(info.gameObject.activeSelf);
+                var grid = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanel>(), "_inventory").Cells;
+                Assert.Equal(15, grid.Count(c => c.gameObject.activeSelf));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void ABuiltChestTakesAllFromTheBackpackAndGivesItBack()
         {
             using (new GameRun("Game"))

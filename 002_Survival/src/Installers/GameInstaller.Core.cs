@@ -88,6 +88,7 @@ namespace Installers
         [SerializeField] private UIDropContainerPanel _dropContainerPanel;
         [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
         [SerializeField] private ChangeNamePopup _changeNamePopup;
+        [SerializeField] private UIBackpackInfoPanel _backpackInfoPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
@@ -137,6 +138,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChangeNamePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BackpackInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
@@ -213,6 +215,7 @@ namespace Installers
             BindInterfaceWindow(_dropContainerPanel);
             BindInterfaceWindow(_dropContainerClosedPanel);
             BindInterfaceWindow(_changeNamePopup);
+            BindInterfaceWindow(_backpackInfoPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);

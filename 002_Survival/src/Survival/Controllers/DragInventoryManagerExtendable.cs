@@ -44,9 +44,9 @@ namespace Survival.Controllers
             _advertise = advertise;
         }
 
-        private int BackpackSize => _containers.Storages[Backpack].Length;
+        public int BackpackSize => _containers.Storages[Backpack].Length;
 
-        private const string Backpack = "Backpack";
+        public const string Backpack = "Backpack";
 
         public string Uid => "DragInventory";
 
@@ -98,16 +98,36 @@ namespace Survival.Controllers
 
         private void OnBuy()
         {
+            ExtendForDublons(null);
+        }
+
+        private void OnBuyVideo()
+        {
+            ExtendForVideo(null);
+        }
+
+        /// <summary>
+        /// Pays the next size's dublons and extends the backpack to it; then onDone.
+        /// </summary>
+        public void ExtendForDublons(Action onDone)
+        {
             if (_settings.NextSize(Backpack, BackpackSize) == 0)
             {
                 return;
             }
 
             _settings.Next(Backpack, BackpackSize, out var size, out var cost);
-            _dublons.DublonSubtract.Fire(cost, () => Extend(size), null, "backpack.extend." + size);
+            _dublons.DublonSubtract.Fire(cost, () =>
+            {
+                Extend(size);
+                onDone?.Invoke();
+            }, null, "backpack.extend." + size);
         }
 
-        private void OnBuyVideo()
+        /// <summary>
+        /// Extends the backpack to its next size once a video is watched; then onDone.
+        /// </summary>
+        public void ExtendForVideo(Action onDone)
         {
             var size = _settings.NextSize(Backpack, BackpackSize);
             if (size == 0)
@@ -120,6 +140,7 @@ namespace Survival.Controllers
                 if (result == Result.Success)
                 {
                     Extend(size);
+                    onDone?.Invoke();
                 }
             }, size.ToString());
         }

@@ -47,6 +47,7 @@ namespace Survival.Views.UIPanels
         {
             _backpackLevel.text = levels;
             _slots.text = slots;
+            _cost.text = cost.ToString();
         }
 
         /// <summary>

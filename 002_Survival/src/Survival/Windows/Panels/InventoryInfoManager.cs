@@ -16,7 +16,7 @@ namespace Survival.Windows.Panels
     /// <summary>
     /// The character beside the backpack (the backpack window opened from the HUD): the
     /// equipment and belt columns, the player's name and health, and the 3D player turned by its
-    /// touchpad; the name opens the rename popup. Its cells move items through the selection the
+    /// touchpad; the name opens the rename popup, the backpack button its level. Its cells move items through the selection the
     /// inventory panel registers.
     /// </summary>
     public class InventoryInfoManager : IBackpack
@@ -69,7 +69,7 @@ namespace Survival.Windows.Panels
 
         public void Listen()
         {
-            _view.Listen(OnClick, OnDrag, OnClick, OnDrag, null, _transitions.ChangeName.Fire, _transitions.ChangeName.Fire, _dragItem);
+            _view.Listen(OnClick, OnDrag, OnClick, OnDrag, _transitions.BackpackInfo.Fire, _transitions.ChangeName.Fire, _transitions.ChangeName.Fire, _dragItem);
             _selection.Listen(Refresh);
             _player3d.Listen(_view.GetTouch());
             Refresh();
@@ -101,10 +101,12 @@ namespace Survival.Windows.Panels
         public class Transitions
         {
             public readonly OpenSignal<ChangeNamePopupManager> ChangeName;
+            public readonly OpenSignal<BackpackInfoManager> BackpackInfo;
 
             public Transitions(WindowsController window)
             {
                 ChangeName = window.Window<ChangeNamePopupManager>();
+                BackpackInfo = window.Window<BackpackInfoManager>();
             }
         }
     }
