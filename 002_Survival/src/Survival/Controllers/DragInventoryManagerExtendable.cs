@@ -21,6 +21,9 @@ namespace Survival.Controllers
     /// </summary>
     public class DragInventoryManagerExtendable : IBackpack
     {
+        /// <summary>The storage extended, and its sizes' name in the extension settings.</summary>
+        public const string Backpack = "Backpack";
+
         private readonly UIInventoryPanelExtendable _view;
         private readonly StackContainer _inventory;
         private readonly SelectionManager _selection;
@@ -45,8 +48,6 @@ namespace Survival.Controllers
         }
 
         public int BackpackSize => _containers.Storages[Backpack].Length;
-
-        public const string Backpack = "Backpack";
 
         public string Uid => "DragInventory";
 
