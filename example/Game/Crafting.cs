@@ -2,6 +2,7 @@ using Installers;
 using InteractableInterface.StandartView;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
+using Survival.Views.UIView;
 using Survival.Widgets;
 using System.Linq;
 using UnityEngine;
@@ -38,6 +39,7 @@ namespace Example
             Assets.Set(progress, "_slots", System.Linq.Enumerable.Range(0, 4).Select(i => Assets.Fill(new UIBonfireProgressContainerDisplay.Slot(), progress.transform, 2)).ToArray());
             Assets.Set(installer, "_stationUpgradablePanel", station);
             Assets.Set(installer, "_fabricPanel", Assets.Prefab<UIFabricPanel>());
+            Assets.Set(installer, "_lotteryBoxWindow", Assets.Prefab<UILotteryBoxWindow>());
         }
 
         /// <summary>

@@ -13,10 +13,10 @@ using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Views;
 using Survival.Views.UIPanels;
+using Survival.Views.UIView;
 using InteractableInterface.StandartView;
 using Survival.Controllers;
 using Survival.Views.Panels;
-using Survival.Views.UIView;
 using Survival.Widgets;
 using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Widgets.UIStations.UpgradablePanel;
@@ -236,6 +236,30 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(2);
                 Assert.Equal(potatoes + 1, inventory.Count("Potato"));
                 Assert.Null(station.StorageOutput.Cells[0].Thing);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheLotteryBoxOpensForDublonsBeforeItsTimeAndGivesOneOfItsPrizes()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Scene<PlayerManager>().GetPlayerJson();
+                player.Dublon = 100;
+                var inventory = Scene<StackContainer>();
+                var prizes = new[] {"Plank", "Rope", "Metal", "FishFried"};
+                var before = prizes.Sum(inventory.Count);
+                Scene<OpenStation>().Fire(Build("LotteryBox"));
+                GameRun.Frames(2);
+
+                var window = Object.FindObjectOfType<UILotteryBoxWindow>();
+                Assert.Equal("3", Field<Text>(window, "_cost").text);
+                Field<UISimpleButton>(window, "_open").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(97, player.Dublon);
+                Assert.True(prizes.Sum(inventory.Count) > before);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -94,6 +94,7 @@ namespace Installers
         [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
         [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
         [SerializeField] private UIFabricPanel _fabricPanel;
+        [SerializeField] private UILotteryBoxWindow _lotteryBoxWindow;
 
         private void CoreManagers()
         {
@@ -155,6 +156,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<LotteryBoxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -227,6 +229,7 @@ namespace Installers
             BindInterfaceWindow(_recipesUpgradablePanel);
             BindInterfaceWindow(_stationUpgradablePanel);
             BindInterfaceWindow(_fabricPanel);
+            BindInterfaceWindow(_lotteryBoxWindow);
         }
 
         private void CoreOthers()

@@ -25,12 +25,13 @@ namespace Survival.Controllers
     /// Stations asset, with storages "&lt;container&gt;.&lt;section&gt;" and entries kept by the
     /// ContainersFactory, runs their production once a second and opens the station the player
     /// chose (OpenStation; the action button fires it for the station the player looks at): an
-    /// upgradable station in its crafting window, any other in the backpack window with the panel
-    /// named after its kind.
+    /// upgradable station in its crafting window, the lottery box in its own, any other in the
+    /// backpack window with the panel named after its kind.
     /// </summary>
     public class StationManager : IInitializable, ITickable, IDisposable
     {
         private const string Upgradable = "StationUpgradable";
+        private const string LotteryBox = "LotteryBox";
         /// <summary>How far the player reaches a station, and its layer (set by the Builder).</summary>
         private const float Reach = 4f;
         private const int StationLayer = 19;
@@ -194,6 +195,10 @@ namespace Survival.Controllers
             {
                 _transitions.Craft.Fire(new CraftUpgradableManager.Data {StationUid = Current.Kind});
             }
+            else if (Current.Kind == LotteryBox)
+            {
+                _transitions.LotteryBox.Fire();
+            }
             else
             {
                 _transitions.Backpack.Fire(Current.Kind);
@@ -224,11 +229,13 @@ namespace Survival.Controllers
         {
             public readonly OpenSignal<BackpackManager, string> Backpack;
             public readonly OpenSignal<CraftUpgradableManager, CraftUpgradableManager.Data> Craft;
+            public readonly OpenSignal<LotteryBoxManager> LotteryBox;
 
             public Transitions(WindowsController window)
             {
                 Backpack = window.Window<BackpackManager, string>();
                 Craft = window.Window<CraftUpgradableManager, CraftUpgradableManager.Data>();
+                LotteryBox = window.Window<LotteryBoxManager>();
             }
         }
     }
