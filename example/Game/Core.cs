@@ -83,7 +83,9 @@ namespace Example
 
             var photoCamera = new GameObject("PhotoCamera", typeof(Camera)).AddComponent<CameraView>();
             Assets.Set(photoCamera, "_center", new GameObject("PhotoCenter").transform);
-            photoCamera.gameObject.AddComponent<CameraManager>();
+            var photoShot = photoCamera.gameObject.AddComponent<CameraManager>();
+            Assets.Set(photoShot, "_watermark", new Texture2D(8, 8));
+            Assets.Set(photoShot, "_watermarkMask", new Texture2D(8, 8));
             new GameObject("FileTexture").AddComponent<FileTexture>();
             var preview = new GameObject("Player3dView", typeof(Camera)).AddComponent<Player3dView>();
             Assets.Fill(preview, preview.transform, 1);
@@ -104,7 +106,9 @@ namespace Example
             CoreField<GameObject>(mode, "_move").AddComponent<UIStick>();
             CoreField<GameObject>(mode, "_look").AddComponent<UITouchpad>();
             Assets.Set(photo, "_modeView", mode);
-            Assets.Set(photo, "_twoButtonView", Assets.Prefab<TwoButtonView>());
+            var shot = Assets.Prefab<TwoButtonView>();
+            shot.gameObject.AddComponent<Animator>();
+            Assets.Set(photo, "_twoButtonView", shot);
             var coins = ScriptableObject.CreateInstance<ShowFreeCoinsPrefabInstaller>();
             Assets.Set(coins, "_freeCoinsPanel", Assets.Prefab<ShowFreeCoinsPanel>());
             context.Installers = context.Installers.Append(photo).Append(installer.gameObject.AddComponent<ShowFreeCoinsInstaller>());

@@ -19,6 +19,9 @@ using Survival.Views.UIPanels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Islands.ResOnIsland;
+using Survival.PhotoMode;
+using Survival.PhotoMode.View;
+using Survival.Windows;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -242,6 +245,28 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(Object.FindObjectOfType<NoBoatWindow>(), "_ok").OnPointerClick(null);
                 GameRun.Frames(3);
                 Assert.NotNull(Object.FindObjectOfType<UICraftingView>());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void PhotoModeOpensFromPauseShootsAndSharesThePreview()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Plugins.NativeShare.Share.Shared.Clear();
+                Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Field<UISimpleButton>(Object.FindObjectOfType<PauseWindowView>(), "_photo").OnPointerClick(null);
+                GameRun.Frames(2);
+                Field<UISimpleButton>(Object.FindObjectOfType<UIPhotoModeView>(), "_action").OnPointerClick(null);
+                StandIn.RunUntil(() => Object.FindObjectOfType<TwoButtonView>() != null, 300);
+
+                Field<UISimpleButton>(Object.FindObjectOfType<TwoButtonView>(), "_share").OnPointerClick(null);
+                var shared = Assert.Single(Plugins.NativeShare.Share.Shared);
+                Assert.Equal("My raft", shared[0]);
+                Assert.True(System.IO.File.Exists(shared[2]));
                 Assert.Empty(StandIn.Errors);
             }
         }
