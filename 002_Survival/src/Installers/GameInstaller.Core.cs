@@ -59,6 +59,7 @@ namespace Installers
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
         [SerializeField] private UIUpgradeStationPanel _upgradeStationPanel;
         [SerializeField] private UIHudStatusBar _statusBar;
+        [SerializeField] private UIHudDamagePanel _damagePanel;
         [SerializeField] private UIHudControlsPanel _controlsPanel;
         [SerializeField] private UIHudBeltPanel _beltPanel;
         [SerializeField] private UiEffectPanel _effectPanel;
@@ -91,6 +92,9 @@ namespace Installers
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
+        [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
+        [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
+        [SerializeField] private UIFabricPanel _fabricPanel;
 
         private void CoreManagers()
         {
@@ -125,6 +129,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<HudManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<StatusManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HealthManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HudDamageManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudControlsManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<HudBeltManager>().AsSingle();
@@ -147,6 +152,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<CraftRecipesStudiedManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CraftStudiedInfoManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<RecipesUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -185,6 +195,7 @@ namespace Installers
             BindInterfaceWindow(_statusStoragePanel);
             BindInterfaceWindow(_upgradeStationPanel);
             BindInterfaceWindow(_statusBar);
+            BindInterfaceWindow(_damagePanel);
             BindInterfaceWindow(_controlsPanel);
             BindInterfaceWindow(_beltPanel);
             BindInterfaceWindow(_effectPanel);
@@ -216,6 +227,9 @@ namespace Installers
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);
+            BindInterfaceWindow(_recipesUpgradablePanel);
+            BindInterfaceWindow(_stationUpgradablePanel);
+            BindInterfaceWindow(_fabricPanel);
         }
 
         private void CoreOthers()
