@@ -133,12 +133,20 @@ namespace Survival.Tests.Survival
         }
     
         [Fact]
-        public void TheSceneStepsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
+        public void TheSceneStepsAndIslandsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
         {
             using (NewPlayer())
             {
                 Assert.True(WaitStarted("Tutorial01"));
                 Assert.NotNull(GameObject.Find("TutorialBox(Clone)"));
+            }
+
+            using (NewPlayer(4))
+            {
+                var island = new global::Survival.Islands.Data.Index(1, 2);
+                Assert.False(Scene<global::Survival.GlobalMap.AvailablePlacesManager>().IslandIsOpen(island));
+                Assert.True(WaitStarted("Tutorial35_NewIsland"));
+                Assert.True(Scene<global::Survival.GlobalMap.AvailablePlacesManager>().IslandIsOpen(island));
             }
 
             using (NewPlayer(16))
