@@ -81,6 +81,8 @@ namespace Installers
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIBankView _bankView;
+        [SerializeField] private UIHpAlertView _hpAlertView;
+        [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -175,7 +177,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -217,6 +223,8 @@ namespace Installers
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_bankView);
+            BindInterfaceWindow(_hpAlertView);
+            BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
