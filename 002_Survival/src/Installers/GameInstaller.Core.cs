@@ -91,12 +91,14 @@ namespace Installers
         [SerializeField] private UIDropContainerPanel _dropContainerPanel;
         [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
         [SerializeField] private ChangeNamePopup _changeNamePopup;
+        [SerializeField] private UIBackpackInfoPanel _backpackInfoPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
         [SerializeField] private UIRecipesUpgradablePanel _recipesUpgradablePanel;
         [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
         [SerializeField] private UIFabricPanel _fabricPanel;
+        [SerializeField] private UILotteryBoxWindow _lotteryBoxWindow;
 
         private void CoreManagers()
         {
@@ -144,6 +146,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChangeNamePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BackpackInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
@@ -159,6 +162,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<StationUpgradableManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<LotteryBoxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -232,12 +236,14 @@ namespace Installers
             BindInterfaceWindow(_dropContainerPanel);
             BindInterfaceWindow(_dropContainerClosedPanel);
             BindInterfaceWindow(_changeNamePopup);
+            BindInterfaceWindow(_backpackInfoPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);
             BindInterfaceWindow(_recipesUpgradablePanel);
             BindInterfaceWindow(_stationUpgradablePanel);
             BindInterfaceWindow(_fabricPanel);
+            BindInterfaceWindow(_lotteryBoxWindow);
         }
 
         private void CoreOthers()
