@@ -138,6 +138,7 @@ namespace Survival.Tests.Survival
                     GameRun.Frames(5);
                     Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
                     Assert.Equal(trip == 2, device.Calls.Contains("interstitial.show()"));
+                    Assert.False(Object.FindObjectOfType<AdvertiseSplash>(true).gameObject.activeSelf);
                 }
                 Assert.Empty(StandIn.Errors);
             }

@@ -108,6 +108,11 @@ namespace DefaultNamespace
             IsAdvertiseShowNow = true;
             _advertise.Show(AdvertiseType.Interstitital, result =>
             {
+                // The cover goes when the ad gives the focus back; an ad that never showed gives none.
+                if (_splash != null)
+                {
+                    _splash.Hide();
+                }
                 IsAdvertiseShowNow = false;
                 SetPauseForIOS(false);
                 if (result == Result.Success && onSuccess != null)
