@@ -7,6 +7,7 @@ using Markers;
 using Setting.ScriptableObject;
 using Survival;
 using Survival.Components;
+using Survival.Controllers;
 using Survival.Views.PrimitiveView;
 using Survival.Views.UIView;
 using Survival.Widgets;
@@ -98,9 +99,17 @@ namespace Example
                 // The floor the player stands on.
                 prefab.layer = LayerMask.NameToLayer("Foundation");
             }
-            if (Assets.Survival<Survival.Models.Stations>("Stations").Find(uid) != null)
+            var station = Assets.Survival<Survival.Models.Stations>("Stations").Find(uid);
+            if (station != null)
             {
                 prefab.AddComponent<UIStationComponent>().Station = uid;
+            }
+
+            if (station != null && station.Kind == "Collector")
+            {
+                // A collector catches what floats into it.
+                prefab.GetComponent<BoxCollider>().isTrigger = true;
+                prefab.AddComponent<CollectorController>();
             }
 
             if (uid == "Crate")
