@@ -40,6 +40,19 @@ namespace Example
             Assets.Set(installer, "_stationUpgradablePanel", station);
             Assets.Set(installer, "_fabricPanel", Assets.Prefab<UIFabricPanel>());
             Assets.Set(installer, "_lotteryBoxWindow", Assets.Prefab<UILotteryBoxWindow>());
+            // The collector has two video cells: a button, a no-internet and a no-video mark each.
+            var collector = Assets.Prefab<UICollectorPanel>();
+            var videos = CoreField<Survival.Widgets.UI.Button.UISimpleButton[]>(collector, "_videos").Take(2).ToArray();
+            foreach (var video in videos)
+            {
+                video.gameObject.AddComponent<CanvasGroup>();
+            }
+
+            Assets.Set(collector, "_videos", videos);
+            Assets.Set(collector, "_noInternetMedium", videos.Select(v => Assets.Part("NoInternet", collector.transform, typeof(RectTransform))).ToArray());
+            Assets.Set(collector, "_noVideo", videos.Select(v => Assets.Part("NoVideo", collector.transform, typeof(RectTransform))).ToArray());
+
+            Assets.Set(installer, "_collectorPanel", collector);
         }
 
         /// <summary>

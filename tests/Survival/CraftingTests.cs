@@ -241,6 +241,39 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void TheFishNetKeepsWhatFloatsInItsOpenCellsOpensOneMoreForAVideoAndIsCollected()
+        {
+            StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var inventory = Scene<StackContainer>();
+                var items = Scene<Items>();
+                var stones = inventory.Count("Stone");
+                var net = Build("FishNet");
+                var station = Scene<StationManager>().FindInstance(net.Uid);
+                var collect = Scene<CollectItems>();
+                collect.Fire(net.Uid, items.Get("Wood"), 3);
+                collect.Fire(net.Uid, items.Get("Leaf"), 2);
+                collect.Fire(net.Uid, items.Get("Stone"), 1);
+                Assert.Equal(0, station.StorageOutput.Cells.Count(c => c.Contains("Stone")));
+
+                Scene<OpenStation>().Fire(net);
+                GameRun.Frames(2);
+                var panel = Object.FindObjectOfType<UICollectorPanel>();
+                Field<UISimpleButton[]>(panel, "_videos")[0].OnPointerClick(null);
+                GameRun.Frames(10);
+                collect.Fire(net.Uid, items.Get("Stone"), 1);
+                Assert.True(station.StorageOutput.Cells[2].Contains("Stone"));
+                Field<UISimpleButton>(panel, "_advertise").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(stones + 1, inventory.Count("Stone"));
+                Assert.All(station.StorageOutput.Cells, c => Assert.Null(c.Thing));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void TheLotteryBoxOpensForDublonsBeforeItsTimeAndGivesOneOfItsPrizes()
         {
             using (new GameRun("Game"))

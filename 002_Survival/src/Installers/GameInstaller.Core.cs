@@ -96,6 +96,7 @@ namespace Installers
         [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
         [SerializeField] private UIFabricPanel _fabricPanel;
         [SerializeField] private UILotteryBoxWindow _lotteryBoxWindow;
+        [SerializeField] private UICollectorPanel _collectorPanel;
 
         private void CoreManagers()
         {
@@ -159,6 +160,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<LotteryBoxManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CollectorManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -233,6 +235,7 @@ namespace Installers
             BindInterfaceWindow(_stationUpgradablePanel);
             BindInterfaceWindow(_fabricPanel);
             BindInterfaceWindow(_lotteryBoxWindow);
+            BindInterfaceWindow(_collectorPanel);
         }
 
         private void CoreOthers()

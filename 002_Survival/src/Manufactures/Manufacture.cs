@@ -97,10 +97,12 @@ namespace Manufactures
             Progress.Value = 0;
         }
 
-        /// <summary>Puts items into the output, filling stacks of the same item first.</summary>
+        /// <summary>
+        /// Puts items into the output's open cells, filling stacks of the same item first.
+        /// </summary>
         protected void PutToOutput(Item item, int amount)
         {
-            foreach (var cell in Output.Where(c => c.Thing == item))
+            foreach (var cell in Output.Where(c => c.IsAvailable && c.Thing == item))
             {
                 var put = Math.Min(amount, Capacity(cell, item) - cell.Quantity);
                 if (put > 0)
@@ -110,7 +112,7 @@ namespace Manufactures
                 }
             }
 
-            foreach (var cell in Output.Where(c => c.IsEmpty()))
+            foreach (var cell in Output.Where(c => c.IsAvailable && c.IsEmpty()))
             {
                 if (amount <= 0)
                 {
@@ -128,7 +130,7 @@ namespace Manufactures
             }
         }
 
-        /// <summary>How many of the item the output can still take.</summary>
+        /// <summary>How many of the item the output's open cells can still take.</summary>
         protected int Room(Item item)
         {
             if (Output == null || item == null)
@@ -136,7 +138,7 @@ namespace Manufactures
                 return 0;
             }
 
-            return Output.Sum(c => c.IsEmpty() ? Capacity(c, item) : c.Thing == item ? Math.Max(0, Capacity(c, item) - c.Quantity) : 0);
+            return Output.Where(c => c.IsAvailable).Sum(c => c.IsEmpty() ? Capacity(c, item) : c.Thing == item ? Math.Max(0, Capacity(c, item) - c.Quantity) : 0);
         }
 
         private bool OutputFits(int runs)

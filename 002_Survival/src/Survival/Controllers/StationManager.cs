@@ -126,6 +126,13 @@ namespace Survival.Controllers
             var instance = new StationInstance(component.Uid, station, storages, entries, _analytics, _collectItems,
                 _statisticsAdd, _processesManager, _addItem);
             _instances[component.Uid] = instance;
+            // A collector's last output cells stay closed until a video opens them ("Video<i>" = 1).
+            var videos = instance.Data.Where(e => e.Key.StartsWith("Video")).ToArray();
+            for (var i = 0; instance.StorageOutput != null && i < videos.Length; i++)
+            {
+                instance.StorageOutput.Cells[instance.StorageOutput.Cells.Length - videos.Length + i].SetAvailable(videos[i].Value == 1);
+            }
+
             if (CanRefresh(instance))
             {
                 instance.Refresh(Now());
