@@ -81,6 +81,8 @@ namespace Installers
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIBankView _bankView;
+        [SerializeField] private UIHpAlertView _hpAlertView;
+        [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -89,6 +91,7 @@ namespace Installers
         [SerializeField] private UIDropContainerPanel _dropContainerPanel;
         [SerializeField] private UIDropContainerClosedPanel _dropContainerClosedPanel;
         [SerializeField] private ChangeNamePopup _changeNamePopup;
+        [SerializeField] private UIBackpackInfoPanel _backpackInfoPanel;
         [SerializeField] private UICraftRecipesStudiedPanel _craftRecipesStudiedPanel;
         [SerializeField] private UICraftStudiedInfoPanel _craftStudiedInfoPanel;
         [SerializeField] private UIManufacturePanel _manufacturePanel;
@@ -144,6 +147,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<InventoryInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<InventoryInfoManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChangeNamePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BackpackInfoManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ChestManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DropContainerClosedManager>().AsSingle();
@@ -179,7 +183,11 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<HpAlertManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -221,6 +229,8 @@ namespace Installers
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_bankView);
+            BindInterfaceWindow(_hpAlertView);
+            BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
@@ -228,6 +238,7 @@ namespace Installers
             BindInterfaceWindow(_dropContainerPanel);
             BindInterfaceWindow(_dropContainerClosedPanel);
             BindInterfaceWindow(_changeNamePopup);
+            BindInterfaceWindow(_backpackInfoPanel);
             BindInterfaceWindow(_craftRecipesStudiedPanel);
             BindInterfaceWindow(_craftStudiedInfoPanel);
             BindInterfaceWindow(_manufacturePanel);

@@ -21,6 +21,9 @@ namespace Survival.Controllers
     /// </summary>
     public class DragInventoryManagerExtendable : IBackpack
     {
+        /// <summary>The storage extended, and its sizes' name in the extension settings.</summary>
+        public const string Backpack = "Backpack";
+
         private readonly UIInventoryPanelExtendable _view;
         private readonly StackContainer _inventory;
         private readonly SelectionManager _selection;
@@ -44,9 +47,7 @@ namespace Survival.Controllers
             _advertise = advertise;
         }
 
-        private int BackpackSize => _containers.Storages[Backpack].Length;
-
-        private const string Backpack = "Backpack";
+        public int BackpackSize => _containers.Storages[Backpack].Length;
 
         public string Uid => "DragInventory";
 
@@ -98,16 +99,36 @@ namespace Survival.Controllers
 
         private void OnBuy()
         {
+            ExtendForDublons(null);
+        }
+
+        private void OnBuyVideo()
+        {
+            ExtendForVideo(null);
+        }
+
+        /// <summary>
+        /// Pays the next size's dublons and extends the backpack to it; then onDone.
+        /// </summary>
+        public void ExtendForDublons(Action onDone)
+        {
             if (_settings.NextSize(Backpack, BackpackSize) == 0)
             {
                 return;
             }
 
             _settings.Next(Backpack, BackpackSize, out var size, out var cost);
-            _dublons.DublonSubtract.Fire(cost, () => Extend(size), null, "backpack.extend." + size);
+            _dublons.DublonSubtract.Fire(cost, () =>
+            {
+                Extend(size);
+                onDone?.Invoke();
+            }, null, "backpack.extend." + size);
         }
 
-        private void OnBuyVideo()
+        /// <summary>
+        /// Extends the backpack to its next size once a video is watched; then onDone.
+        /// </summary>
+        public void ExtendForVideo(Action onDone)
         {
             var size = _settings.NextSize(Backpack, BackpackSize);
             if (size == 0)
@@ -120,6 +141,7 @@ namespace Survival.Controllers
                 if (result == Result.Success)
                 {
                     Extend(size);
+                    onDone?.Invoke();
                 }
             }, size.ToString());
         }
