@@ -99,6 +99,7 @@ namespace Installers
         [SerializeField] private UIStationUpgradablePanel _stationUpgradablePanel;
         [SerializeField] private UIFabricPanel _fabricPanel;
         [SerializeField] private UILotteryBoxWindow _lotteryBoxWindow;
+        [SerializeField] private UICollectorPanel _collectorPanel;
 
         private void CoreManagers()
         {
@@ -163,6 +164,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<StationUpgradableManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<LotteryBoxManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<CollectorManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -244,6 +246,7 @@ namespace Installers
             BindInterfaceWindow(_stationUpgradablePanel);
             BindInterfaceWindow(_fabricPanel);
             BindInterfaceWindow(_lotteryBoxWindow);
+            BindInterfaceWindow(_collectorPanel);
         }
 
         private void CoreOthers()
