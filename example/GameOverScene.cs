@@ -2,6 +2,7 @@ using System.Linq;
 using Installers;
 using Survival.GameOver;
 using Survival.Models;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -27,6 +28,7 @@ namespace Example
             Assets.Set(respawn, "_respawnButtons", Enumerable.Range(0, count).Select(i => Part<ButtonWithCost>(respawn, "Button" + i)).ToArray());
             Assets.Set(respawn, "_respawnPanels", Enumerable.Range(0, count).Select(i => Part<RespawnPanelView>(respawn, "Panel" + i)).ToArray());
             Assets.Set(installer, "_respawnWindow", respawn);
+            Assets.Set(installer, "_alertAttentionPopup", Assets.Prefab<UIAlertAttentionPopup>());
         }
 
         private static T Part<T>(Component parent, string name) where T : Component

@@ -6,6 +6,8 @@ using Dublons.Signals;
 using Spreadsheets.Stepables;
 using Survival.GameOver;
 using Survival.Models;
+using Survival.Views.UIView;
+using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -26,6 +28,9 @@ namespace Installers
         private RespawnWindowView _respawnWindow;
 
         [SerializeField]
+        private UIAlertAttentionPopup _alertAttentionPopup;
+
+        [SerializeField]
         private StatusesSettings _statusesSettings;
 
         [SerializeField]
@@ -44,6 +49,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseShow>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseShow.Transitions>().AsSingle();
         }
 
@@ -59,6 +65,7 @@ namespace Installers
         {
             BindInterfaceWindow(_statisticsWindow);
             BindInterfaceWindow(_respawnWindow);
+            BindInterfaceWindow(_alertAttentionPopup);
         }
 
         protected override void InstallSignals()

@@ -2,6 +2,7 @@ using System;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
+using DefaultNamespace.Survival.GameOver;
 using Other;
 using Survival.Controllers;
 using Survival.Signals;
@@ -14,7 +15,8 @@ namespace Save
     /// Loads the player's inventories and then the raft when the level starts (a game with no raft
     /// saved starts on one foundation under the player, the ground piece that is never removed),
     /// and writes the inventories back into the player's save when it ends (the raft saves itself
-    /// on each change). Belt items the move to the five-slot belt took out are given back.
+    /// on each change). Belt items the move to the five-slot belt took out are given back. After a
+    /// death the respawn kind clears what it says.
     /// </summary>
     public class PlayerSaver : IInitializable, IDisposable
     {
@@ -23,9 +25,12 @@ namespace Save
         private readonly Builder _builder;
         private readonly Constructions _constructions;
         private readonly AddItem _addItem;
+        private readonly ScoreItemsForGameOver _gameOverItems;
 
-        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions, AddItem addItem)
+        public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions, AddItem addItem,
+            ScoreItemsForGameOver gameOverItems)
         {
+            _gameOverItems = gameOverItems;
             _addItem = addItem;
             _containers = containers;
             _player = player;
@@ -50,6 +55,24 @@ namespace Save
             {
                 _builder.Create(_constructions.Find("WoodenFoundation"), Air.Ground, Vector3.zero, Quaternion.identity);
             }
+
+            if (_player.GetPlayerJson().ToCharacteristic)
+            {
+                ClearAfterDeath(_player.GetPlayerJson().RespawnType);
+            }
+        }
+
+        /// <summary>
+        /// The first start after a death loses what its respawn kind says: a new game the
+        /// inventory and the chests, a respawn the inventory, a paid respawn nothing.
+        /// </summary>
+        private void ClearAfterDeath(RespawnType respawn)
+        {
+            if (respawn == RespawnType.PaidRespawn)
+                return;
+            _gameOverItems.ClearThingsInventory();
+            if (respawn == RespawnType.NewGame)
+                _gameOverItems.ClearAllThingsChest();
         }
 
         public void Dispose()

@@ -1,4 +1,5 @@
 using System;
+using DefaultNamespace.Survival.GameOver;
 using Survival.Models;
 using Survival.Scales;
 using Survival.Scales.DataBase;
@@ -12,8 +13,8 @@ namespace Survival.Controllers
     /// transfer) the statuses take the respawn kind's values, then the characteristics load from
     /// the save (or start new); at the end they are saved. An enemy's Damage lowers the health;
     /// a health loss that leaves no health
-    /// fires Die with its source, and Die writes the cause into the player's save and loads the
-    /// GameOver scene.
+    /// fires Die with its source, and Die writes the cause into the player's save, counts the
+    /// items kept for the game over and loads the GameOver scene.
     /// </summary>
     public class PlayerLifeController : IInitializable, IDisposable
     {
@@ -27,11 +28,14 @@ namespace Survival.Controllers
         private readonly EffectDamage _effectDamage;
         private readonly Die _die;
         private readonly Loading _loading;
+        private readonly ScoreItemsForGameOver _scoreItems;
         private bool _dead;
 
         public PlayerLifeController(CharacteristicsManager characteristics, PlayerStatus status, StatusesSettings settings,
-            PlayerManager player, Damage damage, EffectDamage effectDamage, Die die, Loading loading)
+            PlayerManager player, Damage damage, EffectDamage effectDamage, Die die, Loading loading,
+            ScoreItemsForGameOver scoreItems)
         {
+            _scoreItems = scoreItems;
             _characteristics = characteristics;
             _status = status;
             _settings = settings;
@@ -93,6 +97,7 @@ namespace Survival.Controllers
         private void OnDie(string cause)
         {
             _player.GetPlayerJson().Death = cause;
+            _scoreItems.ScoreQuantity();
             _player.Save();
             _loading.LoadScene(GameOverScene);
         }

@@ -4,6 +4,7 @@ using Dublons.Signals;
 using LoadLevelManager;
 using Survival.Controllers;
 using Survival.Models;
+using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels;
 
 namespace Survival.GameOver
@@ -61,7 +62,8 @@ namespace Survival.GameOver
         private void OnButton(int index)
         {
             var respawn = _settings.RespawnsSettings[index];
-            _dublons.DublonSubtract.Fire(respawn.DublonCost, () => Respawn(respawn), null, "respawn." + respawn.Type);
+            _dublons.DublonSubtract.Fire(respawn.DublonCost, () => Respawn(respawn),
+                () => _view.BlockedButton(ButtonWithCost.CostType.Dublons), "respawn." + respawn.Type);
         }
 
         private void Respawn(StatusesSettings.Respawn respawn)
