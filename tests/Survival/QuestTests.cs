@@ -7,6 +7,13 @@ using Quests;
 using Quests.Enums;
 using Quests.UI;
 using Save.Models;
+using InteractableInterface.StandartView;
+using Containers;
+using Survival.Views.Panels;
+using Survival.Widgets;
+using Survival.Widgets.UI.Cells_Controllers;
+using InteractableDescription.Views;
+using Survival.Views;
 using DefaultNamespace.Survival.StopTraining;
 using Containers.Controllers;
 using Survival.GlobalMap.MapView.MapComplex;
@@ -57,7 +64,10 @@ namespace Survival.Tests.Survival
 
         private static T Field<T>(object target, string name)
         {
-            return (T) target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+                type = type.BaseType;
+            return (T) type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         /// <summary>
@@ -123,12 +133,20 @@ namespace Survival.Tests.Survival
         }
     
         [Fact]
-        public void TheSceneStepsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
+        public void TheSceneStepsAndIslandsMeetTheTutorialQuestsAndTutorial13EndsTheTutorial()
         {
             using (NewPlayer())
             {
                 Assert.True(WaitStarted("Tutorial01"));
                 Assert.NotNull(GameObject.Find("TutorialBox(Clone)"));
+            }
+
+            using (NewPlayer(4))
+            {
+                var island = new global::Survival.Islands.Data.Index(1, 2);
+                Assert.False(Scene<global::Survival.GlobalMap.AvailablePlacesManager>().IslandIsOpen(island));
+                Assert.True(WaitStarted("Tutorial35_NewIsland"));
+                Assert.True(Scene<global::Survival.GlobalMap.AvailablePlacesManager>().IslandIsOpen(island));
             }
 
             using (NewPlayer(16))
@@ -217,6 +235,82 @@ namespace Survival.Tests.Survival
                 Scene<EventMessage>().Fire("SharkAttack", EventMessageType.Start);
                 GameRun.Frames(5);
                 Assert.Equal("The shark attacks the raft!", Field<Text>(Object.FindObjectOfType<EventsMessageView>(true), "_text1").text);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void AnItemLinkShowsTheItemsTextsACraftLinkOpensCraftingAndAnItemCellTellsWhereItIsFound()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var cell = new GameObject("Cell", typeof(RectTransform)).AddComponent<ItemObjectFindDescription>();
+                Object.FindObjectOfType<SceneContext>().Container.InjectGameObject(cell.gameObject);
+                cell.SetItem("Wood", "Wood");
+                cell.OnPointerClick(null);
+                var simple = Object.FindObjectOfType<SimpleDescription>();
+                Assert.Equal("Wood", Field<Text>(simple, "_title").text);
+                Assert.EndsWith("Found floating in the sea: catch it with the hook.", Field<Text>(simple, "_text").text);
+
+                Scene<LinkObjectDescription>().Show("Item.Axe", simple);
+                var link = Object.FindObjectOfType<LinkDescription>();
+                Assert.Equal("Axe", Field<Text>(link, "_title").text);
+                Assert.Equal("Chops wood and breaks crates.", Field<Text>(link, "_text").text);
+
+                Scene<LinkObjectDescription>().Show("Craft.Plank", simple);
+                GameRun.Frames(5);
+                Assert.NotNull(Object.FindObjectOfType<UICraftingView>());
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void EatingCountsTheConsumeConditionAndItemsTakenCountTheirTakeKey()
+        {
+            using (NewPlayer(17))
+            {
+                Assert.True(WaitStarted("Tutorial14"));
+                Scene<AddItem>().Fire("FishFried", 1);
+                Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                var panel = Object.FindObjectOfType<UIInventoryPanel>();
+                var backpack = Scene<ContainersFactory>().Storages["Backpack"];
+                Field<UIDragContainerDisplay>(panel, "_inventory").Cells[System.Array.FindIndex(backpack.Cells, c => c.Contains("FishFried"))].OnPointerClick(null);
+                Field<UISimpleButton>(panel, "_use").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.True(Scene<QuestManager>().GetQuestProgress("Tutorial14").Steps[0].IsFinish);
+                Take("Tutorial14");
+
+                Assert.True(WaitStarted("Tutorial15"));
+                Scene<AddItem>().Fire("Leaf", 3);
+                Assert.Equal(3, Scene<QuestManager>().GetQuestProgress("Tutorial15").Steps[0].Now);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+    
+        [Fact]
+        public void ThePointerSelectsAStepsElementMovesOnAtItsPressAndLetsGoAtTheQuestsEnd()
+        {
+            using (NewPlayer())
+            {
+                Assert.True(WaitStarted("Tutorial01"));
+                GameRun.Frames(5);
+                var crafting = Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+                Assert.True(crafting.GetComponent<InteractableComponent>().IsSelected);
+
+                foreach (var handler in crafting.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+                    handler.OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.False(crafting.GetComponent<InteractableComponent>().IsSelected);
+                Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Plank").IsSelected);
+
+                Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
+                GameRun.Frames(5);
+                Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Rope").IsSelected);
+                Scene<StatisticsAdd>().Fire("craft.item.Rope", 1);
+                GameRun.Frames(5);
+                Assert.DoesNotContain(Object.FindObjectsOfType<InteractableComponent>(true), c => c.IsSelected);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -4,8 +4,10 @@ using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using DamageSystem;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
+using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
@@ -38,8 +40,19 @@ namespace Survival.Windows.Panels
         private readonly HookDrawer _hook;
         private readonly PickablesManager _pickables;
         private readonly AddItem _addItem;
+        private readonly FishingDrawer _fishing;
+        private readonly AddSpecialItem _addSpecialItem;
+        private readonly DoPickup _doPickup;
+        private readonly SpawningResOnIslandManager.PickaxeHit _pickaxeHit;
         private bool _pressed;
         private Hooking _hooking;
+        private bool _casting;
+
+        /// <summary>How far a tool reaches an island resource (the walk to a big one stops 3.5 away).</summary>
+        private const float Reach = 4f;
+
+        /// <summary>The pickable whose loot the rod catches.</summary>
+        private const string Fish = "Fish";
 
         private enum Hooking
         {
@@ -54,8 +67,13 @@ namespace Survival.Windows.Panels
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
-            HookDrawer hook, PickablesManager pickables, AddItem addItem)
+            HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem, AddSpecialItem addSpecialItem,
+            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit)
         {
+            _pickaxeHit = pickaxeHit;
+            _addSpecialItem = addSpecialItem;
+            _doPickup = doPickup;
+            _fishing = fishing;
             _hook = hook;
             _pickables = pickables;
             _addItem = addItem;
@@ -82,6 +100,8 @@ namespace Survival.Windows.Panels
             _belt.Listen(Refresh);
             ArmsDrawer.Reload = _controls.StartReload;
             _hook.Listen(OnHookLanded, OnHookMissed);
+            _fishing.Listen(OnFishCaught, OnFishMissed);
+            _doPickup.Listen(OnPickup);
             Refresh();
         }
 
@@ -89,6 +109,8 @@ namespace Survival.Windows.Panels
         {
             _belt.Unlisten(Refresh);
             _hook.Unlisten();
+            _fishing.Unlisten();
+            _doPickup.Unlisten(OnPickup);
             ArmsDrawer.Reload = null;
         }
 
@@ -194,9 +216,32 @@ namespace Survival.Windows.Panels
                     }
 
                     break;
-                default:
-                    _arms.Use(cell.Thing.Use, () => Wear(cell));
+                case ThingUse.FishingRod:
+                    // The line is cast at the middle of the swing.
+                    if (!_casting)
+                    {
+                        _casting = true;
+                        _arms.Use(cell.Thing.Use, _fishing.Drop);
+                    }
+
                     break;
+                default:
+                    _arms.Use(cell.Thing.Use, () =>
+                    {
+                        Chop();
+                        Wear(cell);
+                    });
+                    break;
+            }
+        }
+
+        /// <summary>The blow lands on the island resource nearest within reach, if any.</summary>
+        private void Chop()
+        {
+            var near = Physics.OverlapSphere(_camera.transform.position, Reach, LayerMask.GetMask("ResOnIsland", "ResOnIslandExisting"));
+            if (near.Length > 0)
+            {
+                _pickaxeHit.Fire(near[0].gameObject);
             }
         }
 
@@ -258,6 +303,40 @@ namespace Survival.Windows.Panels
             {
                 Wear(cell);
             }
+        }
+
+        /// <summary>The line fell on the water: a fish is caught, and the rod wears by one.</summary>
+        private void OnFishCaught()
+        {
+            OnFishMissed();
+            Give(Fish);
+            var cell = Held();
+            if (cell != null)
+            {
+                Wear(cell);
+            }
+        }
+
+        private void OnFishMissed()
+        {
+            _casting = false;
+            _fishing.Disable();
+            Redraw();
+        }
+
+        /// <summary>A pickable tapped by its marker is taken: its loot, or a special item by uid.</summary>
+        private void OnPickup(PickableComponent pickable)
+        {
+            if (pickable.Special)
+            {
+                _addSpecialItem.Fire(pickable.Uid);
+            }
+            else
+            {
+                Give(pickable.Uid);
+            }
+
+            pickable.Destroy();
         }
 
         /// <summary>The loot of a pickable uid, through AddItem; special and "Nothing" entries give nothing.</summary>
