@@ -113,6 +113,13 @@ namespace Example
             var loot = enemy.GetComponent<DropContainerComponent>();
             loot.TypeDropContainers = TypeDropContainers.Enemy;
             loot.enabled = false;
+            if (move == typeof(SwimmerMove))
+            {
+                // A swimmer makes for the nearest foundation.
+                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_layerForAttack", (LayerMask) LayerMask.GetMask("Foundation"));
+                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_speed", 1.5f);
+                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_distanceForDetectRaft", 1f);
+            }
             if (body == typeof(SoldierDamagable))
             {
                 enemy.AddComponent<CharacterController>();

@@ -316,5 +316,20 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void ASwimmerSwimsToTheRaftAndAttacksIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var fabric = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>();
+                var swimmer = fabric.Create("ZombieSwimmer", new Vector3(0f, -0.5f, 20f), Quaternion.identity);
+                StandIn.Run(120, 1f / 30f);
+                Assert.Equal(3, Field<int>(swimmer, "_markerForSequence"));
+                Assert.True(swimmer.GetObject.transform.position.z < 3f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }
