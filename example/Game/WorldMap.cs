@@ -11,12 +11,14 @@ using Survival.GlobalMap.MapView.PopWindows;
 using Survival.Islands;
 using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
+using Survival.Islands.ResOnIsland;
 using Survival.Islands.ResOnIsland.Model;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.View;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
+using DropContainers;
 using Object = UnityEngine.Object;
 
 namespace Example
@@ -63,6 +65,19 @@ namespace Example
                 StandIn.RegisterResource("ResOnIsland/" + res, StandIn.CreatePrefab(res, typeof(BoxCollider)));
             }
 
+            foreach (var trash in new[] {"Plastic", "Scrap"})
+            {
+                StandIn.RegisterResource("Islands/Trash/" + trash, StandIn.CreatePrefab(trash, typeof(BoxCollider)));
+            }
+
+            foreach (var (chest, type) in new[] {("ChestOpen", TypeDropContainers.Open), ("ChestClosed", TypeDropContainers.Close), ("ChestClosed2", TypeDropContainers.Close2), ("ChestMain", TypeDropContainers.Main)})
+            {
+                var container = StandIn.CreatePrefab(chest, typeof(BoxCollider)).AddComponent<DropContainerComponent>();
+                container.Uid = type.ToString();
+                container.TypeDropContainers = type;
+                StandIn.RegisterResource("DropContainers/" + chest, container.gameObject);
+            }
+
             var prefabs = Assets.Survival<IslandPrefabs>("IslandPrefabs");
             Assets.Set(prefabs, "_items", Assets.Survival<Items>("Items"));
             Assets.Set(installer, "_islandsSystem", Assets.Survival<IslandsSystem>("IslandsSystem"));
@@ -76,6 +91,8 @@ namespace Example
             Assets.Set(installer, "_resOnIslandPrefabs", Assets.Survival<ResOnIslandPrefabs>("ResOnIslandPrefabs"));
             Assets.Set(installer, "_islandDrop", Assets.Survival<IslandDropData>("IslandDropData"));
             Assets.Set(installer, "_worldTime", Assets.Survival<Other.ScriptableObject.WorldTime>("WorldTime"));
+            Assets.Set(installer, "_trashPrefabs", Assets.Survival<TrashPrefabs>("TrashPrefabs"));
+            Assets.Set(installer, "_dropPrefabs", Assets.Survival<Survival.Islands.Data.Drop.DropPrefabs>("DropPrefabs"));
             Assets.Set(installer, "_mapComplexView", Assets.Prefab<MapComplexView>());
             Assets.Set(installer, "_mapPanelView", Assets.Prefab<MapPanelView>());
             Assets.Set(installer, "_anchorSwimWindow", Assets.Prefab<AnchorSwimWindow>());
@@ -143,7 +160,8 @@ namespace Example
         }
 
         /// <summary>
-        /// A blank island (Resources "Islands/&lt;Type&gt;Island") with three places for resources.
+        /// A blank island (Resources "Islands/&lt;Type&gt;Island") with three places for resources and
+        /// three each for drop containers, enemies and trash, and a tree of the scene's own.
         /// </summary>
         private static GameObject IslandPrefab(string name)
         {
@@ -157,13 +175,34 @@ namespace Example
             }
 
             Assets.Set(island, "_resOnIslandPlaces", places);
-            foreach (var field in new[] {"_placesForDropContainers", "_placesForEnemy", "_placesForTrash", "_placesForResources"})
+            foreach (var field in new[] {"_placesForDropContainers", "_placesForEnemy", "_placesForTrash"})
             {
-                Assets.Set(island, field, new Transform[0]);
+                Assets.Set(island, field, IslandPlaces(island.transform, field, 3));
             }
+
+            Assets.Set(island, "_placesForResources", new Transform[0]);
+            var tree = StandIn.CreatePrefab("EnvironmentTree", typeof(BoxCollider)).AddComponent<ResOnIslandComponentMarker>();
+            tree.Type = ResType.Tree;
+            tree.gameObject.layer = LayerMask.NameToLayer("ResOnIslandExisting");
+            tree.transform.SetParent(island.transform, false);
+            tree.transform.localPosition = new Vector3(20, 0, -20);
 
             Assets.Set(island, "_myDropContainers", new DropContainers.DropContainerComponent[0]);
             return island.gameObject;
+        }
+
+        /// <summary>Spots of one kind on an island prefab, apart from the others.</summary>
+        private static Transform[] IslandPlaces(Transform island, string kind, int count)
+        {
+            var places = new Transform[count];
+            for (var i = 0; i < count; i++)
+            {
+                places[i] = StandIn.CreatePrefab(kind + i).transform;
+                places[i].SetParent(island, false);
+                places[i].localPosition = new Vector3(-10 - 5 * i, 0, kind.Length);
+            }
+
+            return places;
         }
 
         /// <summary>

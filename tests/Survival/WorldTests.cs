@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Reflection;
+using DropContainers;
 using Survival.Components;
+using Survival.Islands;
 using Survival.GlobalMap;
 using Containers.Controllers;
 using Survival.Controllers;
@@ -104,6 +106,28 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
                 Assert.Equal(1, Scene<PlayerPositionManager>().Anchor);
+            }
+        }
+
+        [Fact]
+        public void LandingPutsTheIslandsTrashDropContainersAndSceneResourcesOnItAndLeavingTakesThemOff()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                LandOnIsland(1);
+                var island = Scene<IslandsGenerator>().GetEnvironment(new Index(1, 1)).transform;
+                Assert.Equal(2, island.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Plastic") || t.name.StartsWith("Scrap")));
+                var chest = Assert.Single(island.GetComponentsInChildren<DropContainerComponent>());
+                Assert.Equal(TypeDropContainers.Close, chest.TypeDropContainers);
+                Assert.Equal(LayerMask.NameToLayer("ResOnIsland"), island.Find("EnvironmentTree").gameObject.layer);
+
+                Field<UISimpleButton>(Object.FindObjectOfType<UIRewardView>(), "_take").OnPointerClick(null);
+                OpenMap();
+                Field<UISimpleButton>(Object.FindObjectOfType<UIBackToRaftPopup>(), "_ok").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.Empty(island.GetComponentsInChildren<DropContainerComponent>());
+                Assert.Empty(StandIn.Errors);
             }
         }
 

@@ -9,6 +9,7 @@ using Survival.GlobalMap.MapView.MapWindowView;
 using Survival.GlobalMap.MapView.PopWindows;
 using Survival.Islands;
 using Survival.Islands.Data;
+using Survival.Islands.Data.Drop;
 using Survival.Islands.IslandDrop;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.ResOnIsland.Model;
@@ -52,6 +53,8 @@ namespace Installers
         [SerializeField] private UIRewardView _rewardView;
         [SerializeField] private UIBackToRaftPopup _backToRaftPopup;
         [SerializeField] private UIExitFromGameView _exitFromGameView;
+        [SerializeField] private TrashPrefabs _trashPrefabs;
+        [SerializeField] private DropPrefabs _dropPrefabs;
 
         private void WorldMapManagers()
         {
@@ -78,6 +81,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<IslandRewardManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BackToRaftManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<IslandContentManager>().AsSingle();
         }
 
         private void WorldMapWindows()
@@ -108,6 +112,8 @@ namespace Installers
             Container.BindInstance(_resOnIslandPrefabs);
             Container.BindInstance(_islandDrop);
             Container.BindInstance(_worldTime);
+            Container.BindInstance(_trashPrefabs);
+            Container.BindInstance(_dropPrefabs);
             Container.Bind<IslandsGenerator>().FromComponentInHierarchy().AsSingle();
             Container.Bind<MapWindowView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<MapIslandGenerator>().FromComponentInHierarchy().AsSingle();

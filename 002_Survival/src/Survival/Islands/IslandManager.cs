@@ -13,7 +13,7 @@ namespace Survival.Islands
 {
     /// <summary>
     /// A trip to an island: checks the island's requirements, offers the pre-trip popup, then runs
-    /// the fade, the travel timer and the landing with the island's resources.
+    /// the fade, the travel timer and the landing with the island's resources and content.
     /// </summary>
     public class IslandManager
     {
@@ -28,13 +28,15 @@ namespace Survival.Islands
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandRewardManager _reward;
+        private readonly IslandContentManager _content;
 
         private IslandModel _model;
 
         public IslandManager(IslandCheckConditions conditions, IslandsGenerator islandsGenerator,
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
-            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward)
+            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward,
+            IslandContentManager content)
         {
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
@@ -47,6 +49,7 @@ namespace Survival.Islands
             _playerOnIsland = playerOnIsland;
             _resources = resources;
             _reward = reward;
+            _content = content;
         }
 
         /// <summary>The island of the trip being offered or made.</summary>
@@ -102,7 +105,14 @@ namespace Survival.Islands
             _model.InMoving = false;
             _places.VisitIsland(index);
             _position.SetIsland(index);
-            _resources.Create(_model, _islandsGenerator.GetEnvironment(index));
+            var environment = _islandsGenerator.GetEnvironment(index);
+            _resources.Create(_model, environment);
+            if (environment != null)
+            {
+                _resources.CreateResFromObjectsOnScene(index.GetUid(), environment.transform.position);
+            }
+
+            _content.Create(_model, environment);
             _playerOnIsland.Fire(true, index);
             _reward.Offer(index);
         }

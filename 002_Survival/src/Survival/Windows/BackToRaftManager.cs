@@ -2,6 +2,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
+using Survival.Islands;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.UIView;
@@ -10,7 +11,7 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources.
+    /// island for its anchor and clears the island's resources and content.
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
     {
@@ -19,9 +20,10 @@ namespace Survival.Windows
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly PlayerPositionManager _position;
         private readonly SpawningResOnIslandManager _resources;
+        private readonly IslandContentManager _content;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources)
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content)
             : base(view)
         {
             _view = view;
@@ -29,6 +31,7 @@ namespace Survival.Windows
             _playerOnIsland = playerOnIsland;
             _position = position;
             _resources = resources;
+            _content = content;
         }
 
         public override void Listen()
@@ -41,6 +44,7 @@ namespace Survival.Windows
             var island = _position.Island;
             _position.SetAnchor(_position.Anchor);
             _resources.Destroy();
+            _content.Destroy();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
         }
