@@ -14,7 +14,9 @@ using LocalPushNotification.StationPush;
 using Push.Local;
 using Quests;
 using Quests.UI;
+using Survival.Views;
 using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -37,12 +39,18 @@ namespace Example
             frame.Finger.transform.SetParent(frame.transform, false);
             frame.gameObject.SetActive(false);
 
+            // The elements the tutorial quests' steps name.
+            var crafting = CoreField<UISimpleButton>(CoreField<UIHudControlsPanel>(installer, "_controlsPanel"), "_craftingButton");
+            Assets.Set(crafting.gameObject.AddComponent<InteractableComponent>(), "_uid", "Crafting");
+            Assets.Set(CoreField<UICraftingView>(installer, "_craftingView").gameObject.AddComponent<InteractableWindow>(), "_uid", "Crafting");
+
             Assets.Set(installer, "_ensPanel", Assets.Prefab<UIStaticENSPanel>());
             Assets.Set(installer, "_descriptionBase", Assets.Survival<DescriptionBase>("DescriptionBase"));
             Assets.Set(installer, "_quests", Assets.Survival<QuestsDatabase>("QuestsDatabase"));
             Assets.Set(installer, "_questsPanel", Assets.Prefab<UINewQuestsPanel>());
             Assets.Set(installer, "_hudQuestPanel", Assets.Prefab<UINewHudQuestPanel>());
             Assets.Set(installer, "_tutorialStartQuest", "Tutorial01");
+            Assets.Set(installer, "_questConditions", new Quests.Conditions.AbstractCondition[] {Assets.Survival<Quests.Conditions.Consume>("Consume")});
             Assets.Set(installer, "_pushSettings", new LocalPushManager.Settings {MinHour = 10, MaxHour = 21, PushCount = 3, JourneyPushIndex = 0});
 
             var context = installer.GetComponent<SceneContext>();
