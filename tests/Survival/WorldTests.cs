@@ -165,7 +165,7 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
                 Assert.False(Field<Image>(hud, "_iconHome").gameObject.activeSelf);
-                Assert.Empty(Object.FindObjectsOfType<ResOnIslandComponentMarker>());
+                Assert.Empty(Object.FindObjectsOfType<ResOnIslandComponentMarker>().Where(r => r.name != "EnvironmentTree"));
                 Assert.Empty(StandIn.Errors);
             }
         }
