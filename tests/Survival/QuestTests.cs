@@ -290,9 +290,9 @@ namespace Survival.Tests.Survival
         }
     
         [Fact]
-        public void ThePointerSelectsAStepsElementMovesOnAtItsPressAndLetsGoAtTheQuestsEnd()
+        public void ThePointerSelectsAStepsElementMovesOnAtItsPressAgainAfterARestartAndLetsGoAtTheQuestsEnd()
         {
-            using (NewPlayer())
+            using (var run = NewPlayer())
             {
                 Assert.True(WaitStarted("Tutorial01"));
                 GameRun.Frames(5);
@@ -305,6 +305,13 @@ namespace Survival.Tests.Survival
                 Assert.False(crafting.GetComponent<InteractableComponent>().IsSelected);
                 Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Plank").IsSelected);
 
+                run.Start("Game");
+                GameRun.Frames(5);
+                crafting = Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+                Assert.True(crafting.GetComponent<InteractableComponent>().IsSelected);
+                foreach (var handler in crafting.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+                    handler.OnPointerClick(null);
+                GameRun.Frames(5);
                 Scene<StatisticsAdd>().Fire("craft.item.Plank", 2);
                 GameRun.Frames(5);
                 Assert.True(Object.FindObjectsOfType<InteractableComponent>().Single(c => c.ComponentUid == "Rope").IsSelected);

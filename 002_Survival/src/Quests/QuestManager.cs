@@ -52,6 +52,8 @@ namespace Quests
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
         /// <summary>Last known total of each statistics key a condition counts.</summary>
         private readonly Dictionary<string, int> _totals = new Dictionary<string, int>();
+        /// <summary>Loaded quests in progress whose step starts again once the scene runs.</summary>
+        private readonly List<QuestEntry> _resumed = new List<QuestEntry>();
 
         public QuestManager(QuestsDatabase db, QuestSignals signals, StatisticsHappened happened,
             QuestStarter starter, IDataService service, AddItem addItem, Items items,
@@ -86,6 +88,8 @@ namespace Quests
             {
                 Remember(entry);
                 _starter.RefreshQuest(entry, Main);
+                if (entry.State == QuestState.Active)
+                    _resumed.Add(entry);
             }
 
             _signals.Awake.Listen(StartQuest);
@@ -100,6 +104,10 @@ namespace Quests
 
         public void Tick()
         {
+            foreach (var entry in _resumed)
+                _signals.QuestStepStart.Fire(entry.Uid, CurrentStep(_db.Get(entry.Uid), entry));
+            _resumed.Clear();
+
             foreach (var condition in _conditions)
             {
                 if (!condition.IsComplete())
