@@ -190,6 +190,7 @@ namespace Installers
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ItemsPurchaseManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemsPurchaseManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<SpecialOfferStarter>().AsSingle().NonLazy();
             Container.BindInterfacesAndSelfTo<SpecialOfferStarter.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<SpecialOfferIconManager>().AsSingle();

@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using Acme.Analytics;
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Containers.Controllers;
+using Dublons.Signals;
 using ItemsPurchase.Signals;
 using Survival.Scales.Interfaces;
 using Survival.Signals;
@@ -14,7 +17,9 @@ namespace ItemsPurchase
     /// <summary>
     /// Checks a payment in items (against the inventory) or in hunger and thirst (against the
     /// player's characteristics). When it can be paid, OnEnough runs and takes the payment itself;
-    /// otherwise the player is told what is missing.
+    /// otherwise the player is told what is missing. Missing ingredients with a dublon price
+    /// (IngredientData.Dublons) are offered for it instead: paid, the missing amounts go into the
+    /// inventory and OnEnough runs.
     /// </summary>
     public class ItemsPurchaseManager : IInitializable, IDisposable
     {
@@ -23,6 +28,8 @@ namespace ItemsPurchase
             public Ingredient[] Ingredients;
             public Action OnEnough;
             public string Placement;
+            /// <summary>Dublons that buy the missing ingredients; 0 when they are not for sale.</summary>
+            public int Dublons;
         }
 
         public class StatusData
@@ -39,10 +46,17 @@ namespace ItemsPurchase
         private readonly ICharacteristicManager _characteristics;
         private readonly EventMessage _eventMessage;
         private readonly AnalyticsManager _analytics;
+        private readonly DublonSubtract _dublonSubtract;
+        private readonly AddItem _addItem;
+        private readonly Transitions _transitions;
 
         public ItemsPurchaseManager(TryRemoveItems tryRemoveItems, TryRemoveStatus tryRemoveStatus, StackContainer inventory,
-            ICharacteristicManager characteristics, EventMessage eventMessage, AnalyticsManager analytics)
+            ICharacteristicManager characteristics, EventMessage eventMessage, AnalyticsManager analytics, DublonSubtract dublonSubtract,
+            AddItem addItem, Transitions transitions)
         {
+            _dublonSubtract = dublonSubtract;
+            _addItem = addItem;
+            _transitions = transitions;
             _tryRemoveItems = tryRemoveItems;
             _tryRemoveStatus = tryRemoveStatus;
             _inventory = inventory;
@@ -66,6 +80,12 @@ namespace ItemsPurchase
         private void OnTryRemoveItems(IngredientData data)
         {
             var missing = data.Ingredients.FirstOrDefault(i => _inventory.Count(i.Thing) < i.Amount);
+            if (missing != null && data.Dublons > 0)
+            {
+                _transitions.Purchase.Fire(new ItemsPurchasePopupManager.Data {Value = data.Dublons, OnYes = () => Buy(data)});
+                return;
+            }
+
             if (missing != null)
             {
                 _eventMessage.Fire("NotEnoughResources", EventMessageType.Alert);
@@ -74,6 +94,23 @@ namespace ItemsPurchase
             }
 
             data.OnEnough?.Invoke();
+        }
+
+        private void Buy(IngredientData data)
+        {
+            _dublonSubtract.Fire(data.Dublons, () =>
+            {
+                foreach (var ingredient in data.Ingredients)
+                {
+                    var lack = ingredient.Amount - _inventory.Count(ingredient.Thing);
+                    if (lack > 0)
+                    {
+                        _addItem.Fire(ingredient.Thing.Uid, lack);
+                    }
+                }
+
+                data.OnEnough?.Invoke();
+            }, null, data.Placement);
         }
 
         private void OnTryRemoveStatus(StatusData data)
@@ -87,6 +124,16 @@ namespace ItemsPurchase
             }
 
             data.OnEnough?.Invoke();
+        }
+    
+        public class Transitions
+        {
+            public readonly OpenSignal<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data> Purchase;
+
+            public Transitions(WindowsController window)
+            {
+                Purchase = window.Window<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data>();
+            }
         }
     }
 }

@@ -216,7 +216,8 @@ namespace Survival.Windows.Panels
             {
                 Ingredients = _instance.Upgrades[_currentLevel].Ingredients,
                 OnEnough = OnEnough,
-                Placement = "buy.ingridients.upgrade." + _instance.Name
+                Placement = "buy.ingridients.upgrade." + _instance.Name,
+                Dublons = _instance.Upgrades[_currentLevel].Dublons
             };
             // The purchase flow calls OnEnough back once the ingredients have been handled.
             _removeItems.Fire(ingredientData);
