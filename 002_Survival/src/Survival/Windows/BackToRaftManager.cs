@@ -2,6 +2,7 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
+using Survival.Islands;
 using Survival.Helpers;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
@@ -11,8 +12,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources. An interstitial is readied when it
-    /// opens and may show on the way back (InterstitialController paces them).
+    /// island for its anchor and clears the island's resources and content. An interstitial is
+    /// readied when it opens and may show on the way back (InterstitialController paces them).
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
     {
@@ -21,10 +22,11 @@ namespace Survival.Windows
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly PlayerPositionManager _position;
         private readonly SpawningResOnIslandManager _resources;
+        private readonly IslandContentManager _content;
         private readonly InterstitialController _interstitial;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources,
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content,
             InterstitialController interstitial)
             : base(view)
         {
@@ -33,6 +35,7 @@ namespace Survival.Windows
             _playerOnIsland = playerOnIsland;
             _position = position;
             _resources = resources;
+            _content = content;
             _interstitial = interstitial;
         }
 
@@ -47,6 +50,7 @@ namespace Survival.Windows
             var island = _position.Island;
             _position.SetAnchor(_position.Anchor);
             _resources.Destroy();
+            _content.Destroy();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
             _interstitial.ShowOnReturnIsland();
