@@ -13,9 +13,9 @@ namespace Save
 {
     /// <summary>
     /// Loads the player's inventories and then the raft when the level starts (a game with no raft
-    /// saved starts on one foundation under the player, the ground piece that is never removed),
-    /// and writes the inventories back into the player's save when it ends (the raft saves itself
-    /// on each change). Belt items the move to the five-slot belt took out are given back. After a
+    /// saved starts on one foundation at the raft's origin, the ground piece that is never removed),
+    /// and writes the inventories back into the player's save when it ends, but for a sandbox game
+    /// (the raft saves itself on each change). Belt items the move to the five-slot belt took out are given back. After a
     /// death the respawn kind clears what it says.
     /// </summary>
     public class PlayerSaver : IInitializable, IDisposable
@@ -77,6 +77,9 @@ namespace Save
 
         public void Dispose()
         {
+            // A sandbox game leaves the main save's inventories as they were.
+            if (SaveGameManager.SandboxEnabled)
+                return;
             _containers.Save(_player.GetPlayerJson());
             _player.Save();
         }

@@ -151,6 +151,8 @@ namespace Containers.Controllers {
                     // current uid.
                     storage.U = RenameOldContainer(storage);
                     var container = Container(storage.U, storage.C.Length);
+                    // A saved storage longer than the cached one (an old belt) keeps its cells.
+                    if (container.Cells.Length < storage.C.Length) ResizeStorage(storage.U, storage.C.Length);
 
                     // A cached storage may differ in length from the saved cell list.
                     for (var j = 0; j < container.Cells.Length && j < storage.C.Length; ++j) {
@@ -193,10 +195,10 @@ namespace Containers.Controllers {
         /// index. Slot 0 ends up selected.
         /// </summary>
         private void ChangeBelt() {
-            ResizeStorage("Belt", 5);
             foreach (var container in _storages) {
                 if (container.Value.Uid.Equals("Belt")) {
-                    for (var i = 0; i < 5; i++) {
+                    // An old belt's slots past the fifth are recorded too, before the resize drops them.
+                    for (var i = 0; i < container.Value.Cells.Length; i++) {
                         var cell = container.Value.Cells[i];
                         if (cell.Thing != null) { 
                             // && binds tighter than ||, so this reads: (first two slots and not a
@@ -213,7 +215,12 @@ namespace Containers.Controllers {
                             }
                         }
                     }
+                }
+            }
 
+            ResizeStorage("Belt", 5);
+            foreach (var container in _storages) {
+                if (container.Value.Uid.Equals("Belt")) {
                     container.Value.Cells[0].Selected = true;
                 }
             }
