@@ -27,6 +27,15 @@ namespace Survival.Windows.Panels
     {
         private const int MainAction = 0;
 
+        /// <summary>How far a tool reaches an island resource (the walk to a big one stops 3.5 away).</summary>
+        private const float Reach = 4f;
+
+        /// <summary>The pickable whose loot the rod catches.</summary>
+        private const string Fish = "Fish";
+
+        /// <summary>The share of the reeling distance left when the hook counts as back.</summary>
+        private const float ReeledIn = 0.05f;
+
         private readonly UIHudBeltPanel _view;
         private readonly UIHudControlsPanel _controls;
         private readonly HudPanelView _hud;
@@ -48,12 +57,6 @@ namespace Survival.Windows.Panels
         private Hooking _hooking;
         private bool _casting;
 
-        /// <summary>How far a tool reaches an island resource (the walk to a big one stops 3.5 away).</summary>
-        private const float Reach = 4f;
-
-        /// <summary>The pickable whose loot the rod catches.</summary>
-        private const string Fish = "Fish";
-
         private enum Hooking
         {
             None,
@@ -61,9 +64,6 @@ namespace Survival.Windows.Panels
             Flying,
             Landed
         }
-
-        /// <summary>The share of the reeling distance left when the hook counts as back.</summary>
-        private const float ReeledIn = 0.05f;
 
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
@@ -125,6 +125,17 @@ namespace Survival.Windows.Panels
                 if (i != index && _belt.Cells[i].Selected)
                 {
                     _cells.Deselect(i);
+                }
+            }
+
+            if (_hooking != Hooking.None)
+            {
+                // Another item in hand brings the hook back with what it holds.
+                _hooking = Hooking.None;
+                _controls.SetPower(0);
+                foreach (var uid in _hook.Take())
+                {
+                    Give(uid);
                 }
             }
 
@@ -252,7 +263,7 @@ namespace Survival.Windows.Panels
             {
                 _hooking = Hooking.Flying;
                 _controls.SetPower(0);
-                _arms.Use(Held().Thing.Use, _hook.Drop);
+                _arms.Use(ThingUse.Hook, _hook.Drop);
             }
             else if (_hooking == Hooking.Landed)
             {
@@ -357,6 +368,11 @@ namespace Survival.Windows.Panels
         /// </summary>
         private void Attack(Cell cell, WeaponModel weapon)
         {
+            if (weapon == null)
+            {
+                return;
+            }
+
             var ranged = !string.IsNullOrEmpty(weapon.Ammo);
             if (ranged && (_arms.GetShooter() == null || _inventory.Count(weapon.Ammo) < 1))
             {
