@@ -14,6 +14,8 @@ using Survival.Islands.ResOnIsland.Model;
 using Survival.Islands.View.Windows.View;
 using Index = Survival.Islands.Data.Index;
 using Quests.Signals;
+using Construct.Controllers;
+using Construct.Model;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
@@ -307,6 +309,28 @@ namespace Survival.Tests.Survival
                 }
 
                 Assert.True(belt.Cells[0].Durability < 100 && belt.Cells[1].Durability < 100);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ItemsDriftByTheRaftAndAFishNetInTheirWayCatchesThemIntoItsOutput()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var construction = Scene<Constructions>().List.First(c => c.Uid == "FishNet");
+                var net = Scene<Builder>().Create(construction, Air.Center, new Vector3(0, 0, 4), Quaternion.identity).GetComponent<UIStationComponent>();
+                var output = Scene<StationManager>().FindInstance(net.Uid).StorageOutput;
+                Scene<TestSpawnPickable>().Fire("Plank");
+                GameRun.Frames(30);
+                Scene<TestSpawnPickable>().Fire("Plastic");
+                var items = Object.FindObjectsOfType<FloatingItemComponent>();
+
+                Assert.True(StandIn.RunUntil(() => output.Cells.Any(c => c.Contains("Plastic")), 400, 0.1f));
+                Assert.Contains(output.Cells, c => c.Contains("Plank"));
+                Assert.All(items, item => Assert.True(item == null));
+                Assert.NotEmpty(Object.FindObjectsOfType<FloatingItemComponent>());
                 Assert.Empty(StandIn.Errors);
             }
         }
