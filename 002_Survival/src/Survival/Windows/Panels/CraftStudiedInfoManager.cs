@@ -13,6 +13,7 @@ using Dublons.Signals;
 using ItemsPurchase;
 using ItemsPurchase.Signals;
 using Plugins.Extensions.Acme.Utils;
+using Quests;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 using Survival.Controllers;
@@ -99,6 +100,8 @@ namespace Survival.Windows.Panels
         {
             _recipe = null;
             _view.ResetRecipe();
+            // The in-craft shop takes the old panel's place once the tutorial is done.
+            _view.GetShopInCraft(EventQuestStarter.TutorialDone);
             _view.Listen(OnCraft, OnUnlock, OnStudy, OnSpeedUpForGold, OnSpeedUpForVideo, Show, null);
             _recipeSelect.Listen(OnRecipeSelect);
         }
