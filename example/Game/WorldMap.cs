@@ -160,7 +160,16 @@ namespace Example
             }
 
             Assets.Set(island, "_resOnIslandPlaces", places);
-            foreach (var field in new[] {"_placesForDropContainers", "_placesForEnemy", "_placesForTrash", "_placesForResources"})
+            var enemies = new Transform[2];
+            for (var i = 0; i < enemies.Length; i++)
+            {
+                enemies[i] = StandIn.CreatePrefab("EnemyPlace" + i).transform;
+                enemies[i].SetParent(island.transform, false);
+                enemies[i].localPosition = new Vector3(5 * i, 0, -5);
+            }
+
+            Assets.Set(island, "_placesForEnemy", enemies);
+            foreach (var field in new[] {"_placesForDropContainers", "_placesForTrash", "_placesForResources"})
             {
                 Assets.Set(island, field, new Transform[0]);
             }

@@ -331,5 +331,27 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void LandingOnAnIslandBringsItsEnemiesToItsEnemyPlaces()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var fabric = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>();
+                Assert.Single(fabric.GetManagers());
+                var index = new global::Survival.Islands.Data.Index(1, 1);
+                Scene.Resolve<global::Survival.Islands.IslandManager>().TryVisit(index);
+                GameRun.Frames(2);
+                Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok").OnPointerClick(null);
+                StandIn.RunUntil(() => Scene.Resolve<global::Survival.GlobalMap.PlayerPositionManager>().State == global::Survival.GlobalMap.Data.Position.Island, 2000, 0.1f);
+                GameRun.Frames(5);
+
+                var soldier = fabric.GetManagers().Values.Single(e => e.GetTruncateUid == "ZombieSoldierWalking");
+                var place = Scene.Resolve<global::Survival.Islands.IslandsGenerator>().GetEnvironment(index).GetPlaceForEnemy(0);
+                Assert.True(Vector3.Distance(place.position, soldier.GetObject.transform.position) < 3f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }

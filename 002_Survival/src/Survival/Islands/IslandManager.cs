@@ -1,7 +1,9 @@
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
+using Survival.Ai.Enemy;
 using Survival.GlobalMap;
 using Survival.Islands.Data;
+using Survival.Islands.Data.Enemies;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.Managers;
@@ -13,7 +15,7 @@ namespace Survival.Islands
 {
     /// <summary>
     /// A trip to an island: checks the island's requirements, offers the pre-trip popup, then runs
-    /// the fade, the travel timer and the landing with the island's resources.
+    /// the fade, the travel timer and the landing with the island's resources and enemies.
     /// </summary>
     public class IslandManager
     {
@@ -28,14 +30,19 @@ namespace Survival.Islands
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandRewardManager _reward;
+        private readonly EnemiesOnIslands _enemies;
+        private readonly EnemyFabric _enemyFabric;
 
         private IslandModel _model;
 
         public IslandManager(IslandCheckConditions conditions, IslandsGenerator islandsGenerator,
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
-            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward)
+            PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward,
+            EnemiesOnIslands enemies, EnemyFabric enemyFabric)
         {
+            _enemies = enemies;
+            _enemyFabric = enemyFabric;
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
             _swimToIsland = swimToIsland;
@@ -103,8 +110,25 @@ namespace Survival.Islands
             _places.VisitIsland(index);
             _position.SetIsland(index);
             _resources.Create(_model, _islandsGenerator.GetEnvironment(index));
+            SpawnEnemies(index, _islandsGenerator.GetEnvironment(index));
             _playerOnIsland.Fire(true, index);
             _reward.Offer(index);
+        }
+
+        /// <summary>
+        /// The island's enemies (drawn from EnemiesOnIslands) stand at its enemy places, one each;
+        /// those beyond the places stand at the island itself.
+        /// </summary>
+        private void SpawnEnemies(Index index, EnvironmentModel environment)
+        {
+            if (environment == null)
+                return;
+            var enemies = _enemies.GetEnemies(index);
+            for (var i = 0; i < enemies.Count; i++)
+            {
+                var place = environment.GetPlaceForEnemy(i);
+                _enemyFabric.Create(enemies[i].ToString(), place.position, place.rotation);
+            }
         }
     }
 }
