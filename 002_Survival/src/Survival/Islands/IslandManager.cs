@@ -1,9 +1,7 @@
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
-using Survival.Ai.Enemy;
 using Survival.GlobalMap;
 using Survival.Islands.Data;
-using Survival.Islands.Data.Enemies;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.Managers;
@@ -15,7 +13,7 @@ namespace Survival.Islands
 {
     /// <summary>
     /// A trip to an island: checks the island's requirements, offers the pre-trip popup, then runs
-    /// the fade, the travel timer and the landing with the island's resources and enemies.
+    /// the fade, the travel timer and the landing with the island's resources and content.
     /// </summary>
     public class IslandManager
     {
@@ -30,8 +28,7 @@ namespace Survival.Islands
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandRewardManager _reward;
-        private readonly EnemiesOnIslands _enemies;
-        private readonly EnemyFabric _enemyFabric;
+        private readonly IslandContentManager _content;
 
         private IslandModel _model;
 
@@ -39,10 +36,8 @@ namespace Survival.Islands
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
             PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward,
-            EnemiesOnIslands enemies, EnemyFabric enemyFabric)
+            IslandContentManager content)
         {
-            _enemies = enemies;
-            _enemyFabric = enemyFabric;
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
             _swimToIsland = swimToIsland;
@@ -54,6 +49,7 @@ namespace Survival.Islands
             _playerOnIsland = playerOnIsland;
             _resources = resources;
             _reward = reward;
+            _content = content;
         }
 
         /// <summary>The island of the trip being offered or made.</summary>
@@ -109,26 +105,16 @@ namespace Survival.Islands
             _model.InMoving = false;
             _places.VisitIsland(index);
             _position.SetIsland(index);
-            _resources.Create(_model, _islandsGenerator.GetEnvironment(index));
-            SpawnEnemies(index, _islandsGenerator.GetEnvironment(index));
+            var environment = _islandsGenerator.GetEnvironment(index);
+            _resources.Create(_model, environment);
+            if (environment != null)
+            {
+                _resources.CreateResFromObjectsOnScene(index.GetUid(), environment.transform.position);
+            }
+
+            _content.Create(_model, environment);
             _playerOnIsland.Fire(true, index);
             _reward.Offer(index);
-        }
-
-        /// <summary>
-        /// The island's enemies (drawn from EnemiesOnIslands) stand at its enemy places, one each;
-        /// those beyond the places stand at the island itself.
-        /// </summary>
-        private void SpawnEnemies(Index index, EnvironmentModel environment)
-        {
-            if (environment == null)
-                return;
-            var enemies = _enemies.GetEnemies(index);
-            for (var i = 0; i < enemies.Count; i++)
-            {
-                var place = environment.GetPlaceForEnemy(i);
-                _enemyFabric.Create(enemies[i].ToString(), place.position, place.rotation);
-            }
         }
     }
 }

@@ -2,6 +2,8 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
+using Survival.Islands;
+using Survival.Helpers;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.UIView;
@@ -10,7 +12,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources.
+    /// island for its anchor and clears the island's resources and content. An interstitial is
+    /// readied when it opens and may show on the way back (InterstitialController paces them).
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
     {
@@ -19,9 +22,12 @@ namespace Survival.Windows
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly PlayerPositionManager _position;
         private readonly SpawningResOnIslandManager _resources;
+        private readonly IslandContentManager _content;
+        private readonly InterstitialController _interstitial;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources)
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content,
+            InterstitialController interstitial)
             : base(view)
         {
             _view = view;
@@ -29,11 +35,14 @@ namespace Survival.Windows
             _playerOnIsland = playerOnIsland;
             _position = position;
             _resources = resources;
+            _content = content;
+            _interstitial = interstitial;
         }
 
         public override void Listen()
         {
             _view.Listen(_onBack.Fire, _onBack.Fire, OnOk);
+            _interstitial.PreloadForIsland();
         }
 
         private void OnOk()
@@ -41,8 +50,10 @@ namespace Survival.Windows
             var island = _position.Island;
             _position.SetAnchor(_position.Anchor);
             _resources.Destroy();
+            _content.Destroy();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
+            _interstitial.ShowOnReturnIsland();
         }
     }
 }
