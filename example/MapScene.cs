@@ -61,6 +61,7 @@ namespace Example
             Assets.Set(installer, "_mapView", Assets.Prefab<MapView>());
             Assets.Set(installer, "_announceView", AnnounceView());
             Assets.Set(installer, "_exitFromGameView", Assets.Prefab<UIExitFromGameView>());
+            Assets.Set(installer, "_mapEventView", Assets.Prefab<UIMapEventView>());
             Assets.Set(installer, "_sandboxWindow", Assets.Prefab<SandboxWindow>());
         }
 

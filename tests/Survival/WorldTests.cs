@@ -21,6 +21,7 @@ using Survival.Views.UIPanels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Islands.ResOnIsland;
+using Survival.Map;
 using Survival.PhotoMode;
 using Survival.PhotoMode.View;
 using Survival.Windows;
@@ -165,9 +166,40 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
                 Assert.False(Field<Image>(hud, "_iconHome").gameObject.activeSelf);
-                Assert.Empty(Object.FindObjectsOfType<ResOnIslandComponentMarker>().Where(r => r.name != "EnvironmentTree"));
+                Assert.DoesNotContain(Object.FindObjectsOfType<ResOnIslandComponentMarker>(), r => r.name != "EnvironmentTree");
                 Assert.Empty(StandIn.Errors);
             }
+        }
+
+        [Fact]
+        public void TheBoatIslandsButtonShowsItsEventWhoseStartAndRequirementsOutlastARestart()
+        {
+            using (var run = new GameRun("Map"))
+            {
+                GameRun.Frames(5);
+                ZoomInAndPress("BoatIsland");
+                var view = Object.FindObjectOfType<UIMapEventView>();
+                Assert.Equal("10", Field<Text>(view, "_hunger").text);
+                Field<UISimpleButton>(view, "_start").OnPointerClick(null);
+                Assert.True(Field<Text>(view, "_time").gameObject.activeSelf);
+
+                run.Start("Map");
+                GameRun.Frames(5);
+                ZoomInAndPress("BoatIsland");
+                view = Object.FindObjectOfType<UIMapEventView>();
+                Assert.Equal("10", Field<Text>(view, "_thirst").text);
+                Assert.False(Field<UISimpleButton>(view, "_start").gameObject.activeSelf);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>The location's marker flies the camera in; then its own button is pressed.</summary>
+        private static void ZoomInAndPress(string location)
+        {
+            Object.FindObjectsOfType<MarkerView>().First(m => m.Uid == location).GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
+            GameRun.Frames(5);
+            Field<UISimpleButton>(Object.FindObjectsOfType<LocationView>().First(l => l.name == location), "_button").OnPointerClick(null);
+            GameRun.Frames(3);
         }
 
         [Fact]

@@ -66,7 +66,6 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<IslandManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<IslandCheckConditions>().AsSingle();
             Container.BindInterfacesAndSelfTo<SpawningResOnIslandManager>().AsSingle();
-            Container.BindInterfacesAndSelfTo<MapEventsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapComplexManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapPanelManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapPanelManager>().AsSingle();

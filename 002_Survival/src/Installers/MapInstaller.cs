@@ -3,6 +3,7 @@ using Acme.Gui.Controllers;
 using Other;
 using Spreadsheets.Stepables;
 using Survival.Map;
+using Survival.MapEvents;
 using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Windows;
@@ -22,6 +23,7 @@ namespace Installers
         [SerializeField] private MapView _mapView;
         [SerializeField] private UIUpdatesAnnounceView _announceView;
         [SerializeField] private UIExitFromGameView _exitFromGameView;
+        [SerializeField] private UIMapEventView _mapEventView;
         [SerializeField] private SandboxWindow _sandboxWindow;
 
         protected override void InstallManagers()
@@ -44,6 +46,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AnnounceManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SandboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapEventsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapEventWindowManager>().AsSingle();
         }
 
         protected override void InstallWindows()
@@ -51,6 +55,7 @@ namespace Installers
             BindInterfaceWindow(_mapView);
             BindInterfaceWindow(_announceView);
             BindInterfaceWindow(_exitFromGameView);
+            BindInterfaceWindow(_mapEventView);
             BindInterfaceWindow(_sandboxWindow);
         }
 

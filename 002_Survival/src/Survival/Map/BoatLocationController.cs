@@ -1,4 +1,6 @@
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using UnityEngine;
 using Zenject;
 
@@ -7,13 +9,15 @@ namespace Survival.Map
     public class BoatLocationController : ILocation, IPanel
     {
         private readonly LocationView _view;
+        private readonly OpenSignal<MapEventWindowManager, string> _event;
 
         /// <summary>
         /// The view is injected by the "BoatIsland" id, which matches Uid.
         /// </summary>
-        public BoatLocationController([Inject(Id = "BoatIsland")] LocationView view) 
+        public BoatLocationController([Inject(Id = "BoatIsland")] LocationView view, WindowsController windows)
         {
             _view = view;
+            _event = windows.Window<MapEventWindowManager, string>();
         }
 
         /// <summary>
@@ -51,10 +55,11 @@ namespace Survival.Map
         }
 
         /// <summary>
-        /// Pressing the boat button does nothing.
+        /// The button shows the location's event.
         /// </summary>
         public void OnButton()
         {
+            _event.Fire(Uid);
         }
     }
 }

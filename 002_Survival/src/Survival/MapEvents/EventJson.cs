@@ -1,7 +1,8 @@
 namespace Survival.MapEvents
 {
     /// <summary>
-    /// Saved form of one EventData: U uid, T end time, S started, R rewards, D price in dublons.
+    /// Saved form of one EventData: U uid, T end time, S started, R rewards, D price in dublons,
+    /// N hunger and thirst required.
     /// </summary>
     [System.Serializable]
     public class EventJson
@@ -11,5 +12,6 @@ namespace Survival.MapEvents
         public bool S;
         public string[] R;
         public int D;
+        public int[] N;
     }
 }

@@ -15,9 +15,6 @@ namespace Survival.MapEvents
 	    [UnityEngine.SerializeField]
 	    private List<EventJson> _jsons = new List<EventJson>();
 
-	    /// <summary>
-	    /// Required is not copied into EventJson, so it is lost after a save and load.
-	    /// </summary>
 	    public void OnBeforeSerialize()
 	    {
 	        _jsons.Clear();
@@ -29,7 +26,8 @@ namespace Survival.MapEvents
                     T = item.EndTime,
                     S = item.IsStart,
                     R = item.Rewards,
-                    D = item.DublonPrice
+                    D = item.DublonPrice,
+                    N = item.Required
 	            });
 	        }
 	    }
@@ -48,7 +46,8 @@ namespace Survival.MapEvents
                     EndTime = item.T,
                     IsStart=item.S,
                     Rewards = item.R,
-                    DublonPrice = item.D
+                    DublonPrice = item.D,
+                    Required = item.N
 		        });
 		    }
 	    }

@@ -1,0 +1,62 @@
+using System;
+using System.Linq;
+using Acme.Gui.Abstractions;
+using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
+using Acme.Localization.Controllers;
+using Survival.MapEvents;
+using Things.Models;
+
+namespace Survival.Map
+{
+    /// <summary>
+    /// Shows the event of the lobby location opened with (its uid keys LocationEventsSetting);
+    /// start sets the event going.
+    /// </summary>
+    public class MapEventWindowManager : AbstractWindowManager, IOpen<string>, IPopUp
+    {
+        private readonly UIMapEventView _view;
+        private readonly OnBack _onBack;
+        private readonly MapEventsManager _events;
+        private readonly Items _items;
+        private readonly LocalizationManager _localization;
+        private string _uid;
+
+        public MapEventWindowManager(UIMapEventView view, OnBack onBack, MapEventsManager events, Items items,
+            LocalizationManager localization) : base(view)
+        {
+            _view = view;
+            _onBack = onBack;
+            _events = events;
+            _items = items;
+            _localization = localization;
+        }
+
+        public void Open(string uid)
+        {
+            _uid = uid;
+            var data = _events.GetEvent(uid);
+            _view.Set(_localization.Get(uid, "Name"), data.Rewards.Select(r => _items.Get(r).Icon).ToArray(),
+                data.Required[0], data.Required[1], data.DublonPrice);
+            ShowTime(data);
+        }
+
+        public override void Listen()
+        {
+            _view.Listen(_onBack.Fire, OnStart);
+        }
+
+        private void OnStart()
+        {
+            _events.StartEvent(_uid);
+            ShowTime(_events.GetEvent(_uid));
+        }
+
+        /// <summary>EndTime counts local seconds from DateTime's zero value, as StartEvent sets it.</summary>
+        private void ShowTime(EventData data)
+        {
+            var left = data.EndTime - (long) (DateTime.Now - new DateTime()).TotalSeconds;
+            _view.SetTime(data.IsStart, TimeSpan.FromSeconds(Math.Max(0, left)).ToString(@"hh\:mm\:ss"));
+        }
+    }
+}
