@@ -3,6 +3,7 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
 using Survival.Islands;
+using Survival.Helpers;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.UIView;
@@ -11,7 +12,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources and content.
+    /// island for its anchor and clears the island's resources and content. An interstitial is
+    /// readied when it opens and may show on the way back (InterstitialController paces them).
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
     {
@@ -21,9 +23,11 @@ namespace Survival.Windows
         private readonly PlayerPositionManager _position;
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandContentManager _content;
+        private readonly InterstitialController _interstitial;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content)
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content,
+            InterstitialController interstitial)
             : base(view)
         {
             _view = view;
@@ -32,11 +36,13 @@ namespace Survival.Windows
             _position = position;
             _resources = resources;
             _content = content;
+            _interstitial = interstitial;
         }
 
         public override void Listen()
         {
             _view.Listen(_onBack.Fire, _onBack.Fire, OnOk);
+            _interstitial.PreloadForIsland();
         }
 
         private void OnOk()
@@ -47,6 +53,7 @@ namespace Survival.Windows
             _content.Destroy();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
+            _interstitial.ShowOnReturnIsland();
         }
     }
 }
