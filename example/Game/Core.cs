@@ -139,18 +139,20 @@ namespace Example
             Assets.Set(installer, "_effectsData", Assets.Survival<EffectsData>("EffectsData"));
             Assets.Set(installer, "_itemGenerator", Assets.Survival<ItemGenerator>("ItemGenerator"));
             var items = Assets.Survival<ItemPrefabs>("ItemPrefabs");
-            // Floating items: a pickable on the water, tagged and layered Item.
+            var pickables = Assets.Survival<Pickables>("Pickables");
+            // Floating items: a pickable on the water, tagged and layered Item, special as its entry says.
             foreach (var prefab in CoreField<ItemPrefabs.Prefab[]>(items, "_icons"))
             {
                 var item = StandIn.CreatePrefab(prefab.Uid, typeof(BoxCollider), typeof(PickableComponent), typeof(FloatingItemComponent));
                 item.tag = "Item";
                 item.layer = LayerMask.NameToLayer("Item");
                 Assets.Set(item.GetComponent<PickableComponent>(), "_uid", prefab.Uid);
+                Assets.Set(item.GetComponent<PickableComponent>(), "_special", pickables.Get(prefab.Uid)?.Special ?? false);
                 prefab.Object = item;
             }
 
             Assets.Set(installer, "_itemPrefabs", items);
-            Assets.Set(installer, "_pickables", Assets.Survival<Pickables>("Pickables"));
+            Assets.Set(installer, "_pickables", pickables);
             Assets.Set(installer, "_startIngridients", Assets.Survival<StartIngridients>("StartIngridients"));
             Assets.Set(installer, "_weaponModels", Assets.Survival<WeaponModels>("WeaponModels"));
 

@@ -173,6 +173,38 @@ namespace Survival.Tests.Survival
             }
         }
 
+        /// <summary>
+        /// A dublon chest drifting by is hooked: it is not put in the inventory but opens the
+        /// dublon chest window.
+        /// </summary>
+        [Fact]
+        public void AHookedDublonChestOpensTheDublonChestWindow()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var scene = Object.FindObjectOfType<Zenject.SceneContext>().Container;
+                var factory = scene.Resolve<Containers.Controllers.ContainersFactory>();
+                factory.Cell(factory.Storages["Belt"]).Put(0, new Things.Models.ThingType("Hook"));
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
+                scene.Resolve<global::Survival.Signals.TestSpawnPickable>().Fire("DublonStatic");
+                var chest = Object.FindObjectOfType<FloatingItemComponent>();
+                var action = GameObject.Find("_actionButtons0").GetComponent<global::Survival.Widgets.UI.Button.UIControlButton>();
+
+                action.OnPointerDown(null);
+                GameRun.Frames(10);
+                action.OnPointerUp(null);
+                Assert.True(StandIn.RunUntil(() => chest.transform.parent == scene.Resolve<global::Survival.Drawers.HookDrawer>().transform, 1200));
+                action.OnPointerDown(null);
+                Assert.True(StandIn.RunUntil(() => chest == null, 1200));
+                action.OnPointerUp(null);
+                GameRun.Frames(3);
+                Assert.True(Object.FindObjectOfType<UIDublonChestOpenView>().isActiveAndEnabled);
+                Assert.Equal(0, scene.Resolve<Containers.Controllers.StackContainer>().Count("DublonStatic"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         private static T Field<T>(object target, string name)
         {
             return (T) target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
