@@ -208,6 +208,7 @@ namespace Example
             Assets.Set(installer, "_alertAttentionPopup", Assets.Prefab<UIAlertAttentionPopup>());
             Assets.Set(installer, "_yesNoPopup", Assets.Prefab<YesNoPopup>());
             Assets.Set(installer, "_itemsPurchasePopup", Assets.Prefab<UIItemsPurchasePopup>());
+            Assets.Set(installer, "_itemPurchaseWithVideoPopup", Assets.Prefab<UIItemPurchseWithVideoPopup>());
             Assets.Set(installer, "_videoOrDublonsPopup", Assets.Prefab<VideoOrDublonsPopup>());
             Assets.Set(installer, "_noAdvWindow", Assets.Prefab<UIInfoWindowNoAdv>());
             Assets.Set(installer, "_updatesAnnounceView", Assets.Prefab<UIUpdatesAnnounceView>());

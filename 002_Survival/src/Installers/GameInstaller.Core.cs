@@ -72,6 +72,7 @@ namespace Installers
         [SerializeField] private UIAlertAttentionPopup _alertAttentionPopup;
         [SerializeField] private YesNoPopup _yesNoPopup;
         [SerializeField] private UIItemsPurchasePopup _itemsPurchasePopup;
+        [SerializeField] private UIItemPurchseWithVideoPopup _itemPurchaseWithVideoPopup;
         [SerializeField] private VideoOrDublonsPopup _videoOrDublonsPopup;
         [SerializeField] private UIInfoWindowNoAdv _noAdvWindow;
         [SerializeField] private UIUpdatesAnnounceView _updatesAnnounceView;
@@ -170,6 +171,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<NotEnoughSpacePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ItemsPurchasePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemPurchaseWithVideoPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemPurchaseWithVideoPopupManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<VideoForDublonsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<VideoUnavailablePopup>().AsSingle();
             Container.BindInterfacesAndSelfTo<NoAdvManager>().AsSingle();
@@ -221,6 +224,7 @@ namespace Installers
             BindInterfaceWindow(_alertAttentionPopup);
             BindInterfaceWindow(_yesNoPopup);
             BindInterfaceWindow(_itemsPurchasePopup);
+            BindInterfaceWindow(_itemPurchaseWithVideoPopup);
             BindInterfaceWindow(_videoOrDublonsPopup);
             BindInterfaceWindow(_noAdvWindow);
             BindInterfaceWindow(_updatesAnnounceView);

@@ -19,7 +19,8 @@ namespace ItemsPurchase
     /// player's characteristics). When it can be paid, OnEnough runs and takes the payment itself;
     /// otherwise the player is told what is missing. Missing ingredients with a dublon price
     /// (IngredientData.Dublons) are offered for it instead: paid, the missing amounts go into the
-    /// inventory and OnEnough runs.
+    /// inventory and OnEnough runs; with too few dublons, the missing items and price are shown
+    /// with the way to the shop.
     /// </summary>
     public class ItemsPurchaseManager : IInitializable, IDisposable
     {
@@ -96,21 +97,23 @@ namespace ItemsPurchase
             data.OnEnough?.Invoke();
         }
 
+        /// <summary>
+        /// Too few dublons show what is missing and its price, with the way to the shop.
+        /// </summary>
         private void Buy(IngredientData data)
         {
+            var missing = data.Ingredients.Where(i => _inventory.Count(i.Thing) < i.Amount)
+                .Select(i => new Ingredient {Thing = i.Thing, Amount = i.Amount - _inventory.Count(i.Thing), Item = i.Item}).ToList();
             _dublonSubtract.Fire(data.Dublons, () =>
             {
-                foreach (var ingredient in data.Ingredients)
-                {
-                    var lack = ingredient.Amount - _inventory.Count(ingredient.Thing);
-                    if (lack > 0)
-                    {
-                        _addItem.Fire(ingredient.Thing.Uid, lack);
-                    }
-                }
-
+                missing.ForEach(i => _addItem.Fire(i.Thing.Uid, i.Amount));
                 data.OnEnough?.Invoke();
-            }, null, data.Placement);
+            }, () => _transitions.NotEnoughDublons.Fire(new ItemPurchaseWithVideoPopupManager.Data
+            {
+                Missing = missing,
+                Cost = data.Dublons,
+                OnCoins = () => Buy(data)
+            }), data.Placement);
         }
 
         private void OnTryRemoveStatus(StatusData data)
@@ -129,10 +132,12 @@ namespace ItemsPurchase
         public class Transitions
         {
             public readonly OpenSignal<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data> Purchase;
+            public readonly OpenSignal<ItemPurchaseWithVideoPopupManager, ItemPurchaseWithVideoPopupManager.Data> NotEnoughDublons;
 
             public Transitions(WindowsController window)
             {
                 Purchase = window.Window<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data>();
+                NotEnoughDublons = window.Window<ItemPurchaseWithVideoPopupManager, ItemPurchaseWithVideoPopupManager.Data>();
             }
         }
     }
