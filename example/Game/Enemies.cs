@@ -124,6 +124,10 @@ namespace Example
             {
                 enemy.AddComponent<CharacterController>();
                 var eyes = new[] {Child<ZombieVision>(enemy.transform, "Vision")};
+                // The eye is a trigger that sees the player within its sphere.
+                var sight = eyes[0].gameObject.AddComponent<SphereCollider>();
+                sight.isTrigger = true;
+                sight.radius = 10f;
                 Assets.Set(enemy.GetComponent<SoldierMove>(), "_visions", eyes);
                 Assets.Set(enemy.GetComponent<SoldierAttack>(), "_visions", eyes);
             }

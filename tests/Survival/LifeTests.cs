@@ -331,5 +331,21 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void ASoldierSeesThePlayerAndWalksToHim()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Object.FindObjectOfType<global::Survival.Views.Movement>().transform.position;
+                var soldier = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 6f), Quaternion.identity);
+                StandIn.Run(300, 1f / 30f);
+                var at = soldier.GetObject.transform.position;
+                Assert.Equal(1, Field<int>(soldier, "_markerForSequence"));
+                Assert.True(new Vector2(at.x - player.x, at.z - player.z).magnitude < 0.5f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }
