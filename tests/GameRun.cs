@@ -28,6 +28,8 @@ namespace Survival.Tests
         public void Start(string scene = "Splash")
         {
             StandIn.Reset();
+            // The same random rolls on every run, so a run that fails fails again.
+            UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
             Scenes.Register();
             SceneManager.LoadScene(scene);
