@@ -53,6 +53,16 @@ namespace Example
             Assets.Set(collector, "_noVideo", videos.Select(v => Assets.Part("NoVideo", collector.transform, typeof(RectTransform))).ToArray());
 
             Assets.Set(installer, "_collectorPanel", collector);
+            // The tree's second gift opens for a video or for dublons.
+            var christmas = Assets.Prefab<UIChristmasPanel>();
+            var gifts = CoreField<Survival.Widgets.UI.Button.UISimpleButton[]>(christmas, "_videoButtons").Take(2).ToArray();
+            foreach (var gift in gifts)
+            {
+                gift.gameObject.AddComponent<CanvasGroup>();
+            }
+
+            Assets.Set(christmas, "_videoButtons", gifts);
+            Assets.Set(installer, "_christmasPanel", christmas);
         }
 
         /// <summary>

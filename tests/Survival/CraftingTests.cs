@@ -279,6 +279,59 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void TheNewYearTreeWithItsToysHungBringsAFreeGiftAndOneForAVideo()
+        {
+            StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var toys = new[] {"ChristmasToyRed", "ChristmasToyBlue", "ChristmasToyYellow", "ChristmasToyStar"};
+                foreach (var toy in toys)
+                {
+                    Scene<AddItem>().Fire(toy, 1);
+                }
+
+                var inventory = Scene<StackContainer>();
+                var fried = inventory.Count("FishFried");
+                var metal = inventory.Count("Metal");
+                var tree = Build("ChristmasTreeStation");
+                var station = Scene<StationManager>().FindInstance(tree.Uid);
+                Scene<OpenStation>().Fire(tree);
+                GameRun.Frames(2);
+
+                var panel = Object.FindObjectOfType<UIChristmasPanel>();
+                var cells = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory").Cells;
+                var hooks = Field<UIDragContainerDisplay>(panel, "_gridInput").GetComponentsInChildren<UIDragItemCell>().Skip(1).ToArray();
+                for (var i = 0; i < toys.Length; i++)
+                {
+                    cells[Array.FindIndex(inventory.Storage.Cells, c => c.Contains(toys[i]))].OnPointerClick(null);
+                    hooks[i].OnPointerClick(null);
+                }
+
+                Assert.All(station.StorageInput.Cells, c => Assert.NotNull(c.Thing));
+                // An hour passes.
+                station.AddTime(-3600);
+                for (var i = 0; i < 30 && station.StorageOutput.Cells[0].Thing == null; i++)
+                {
+                    Thread.Sleep(100);
+                    GameRun.Frames(1);
+                }
+
+                Field<UISimpleButton>(Object.FindObjectOfType<UIBackpackView>(), "_close").OnPointerClick(null);
+                Scene<OpenStation>().Fire(tree);
+                GameRun.Frames(2);
+                Field<UISimpleButton[]>(panel, "_videoButtons")[0].OnPointerClick(null);
+                GameRun.Frames(10);
+                Field<UISimpleButton>(panel, "_takeGiftsAndClose").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Equal(fried + 3, inventory.Count("FishFried"));
+                Assert.Equal(metal + 2, inventory.Count("Metal"));
+                Assert.All(station.StorageInput.Cells, c => Assert.Null(c.Thing));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void TheLotteryBoxOpensForDublonsBeforeItsTimeAndGivesOneOfItsPrizes()
         {
             using (new GameRun("Game"))

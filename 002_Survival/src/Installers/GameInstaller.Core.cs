@@ -100,6 +100,7 @@ namespace Installers
         [SerializeField] private UIFabricPanel _fabricPanel;
         [SerializeField] private UILotteryBoxWindow _lotteryBoxWindow;
         [SerializeField] private UICollectorPanel _collectorPanel;
+        [SerializeField] private UIChristmasPanel _christmasPanel;
 
         private void CoreManagers()
         {
@@ -165,6 +166,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<FabricManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<LotteryBoxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<CollectorManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ChristmasManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AlertAttentionPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<YesNoPopupManager>().AsSingle();
@@ -248,6 +250,7 @@ namespace Installers
             BindInterfaceWindow(_fabricPanel);
             BindInterfaceWindow(_lotteryBoxWindow);
             BindInterfaceWindow(_collectorPanel);
+            BindInterfaceWindow(_christmasPanel);
         }
 
         private void CoreOthers()
