@@ -113,12 +113,12 @@ namespace Example
             var loot = enemy.GetComponent<DropContainerComponent>();
             loot.TypeDropContainers = TypeDropContainers.Enemy;
             loot.enabled = false;
-            if (move == typeof(SwimmerMove))
+            if (move == typeof(SwimmerMove) || move == typeof(CommandoMove))
             {
-                // A swimmer makes for the nearest foundation.
-                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_layerForAttack", (LayerMask) LayerMask.GetMask("Foundation"));
-                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_speed", 1.5f);
-                Assets.Set(enemy.GetComponent<SwimmerMove>(), "_distanceForDetectRaft", 1f);
+                // A swimmer (a commando too) makes for the nearest foundation.
+                Assets.Set(enemy.GetComponent(move), "_layerForAttack", (LayerMask) LayerMask.GetMask("Foundation"));
+                Assets.Set(enemy.GetComponent(move), "_speed", 1.5f);
+                Assets.Set(enemy.GetComponent(move), "_distanceForDetectRaft", 1f);
             }
             if (body == typeof(SoldierDamagable))
             {

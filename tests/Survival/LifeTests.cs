@@ -318,16 +318,19 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void ASwimmerSwimsToTheRaftAndAttacksIt()
+        public void ASwimmerSwimsToTheRaftAndAttacksItAndACommandoSwimsToItAndClimbs()
         {
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
                 var fabric = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>();
                 var swimmer = fabric.Create("ZombieSwimmer", new Vector3(0f, -0.5f, 20f), Quaternion.identity);
+                var commando = fabric.Create("ZombieCommando", new Vector3(0f, -0.5f, -20f), Quaternion.identity);
                 StandIn.Run(120, 1f / 30f);
                 Assert.Equal(3, Field<int>(swimmer, "_markerForSequence"));
                 Assert.True(swimmer.GetObject.transform.position.z < 3f);
+                Assert.Equal(6, Field<int>(commando, "_markerForSequence"));
+                Assert.True(commando.GetObject.transform.position.magnitude < 3f);
                 Assert.Empty(StandIn.Errors);
             }
         }
