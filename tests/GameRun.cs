@@ -29,7 +29,7 @@ namespace Survival.Tests
         {
             StandIn.Reset();
             // The same random rolls on every run, so a run that fails fails again.
-            UnityEngine.Random.InitState(2);
+            UnityEngine.Random.InitState(1);
             Application.persistentDataPath = DataPath;
             Scenes.Register();
             SceneManager.LoadScene(scene);
