@@ -315,6 +315,8 @@ namespace DefaultNamespace
         public void Dispose()
         {
             _inventory.RemoveTrigger(_noAds, OnNoAds);
+            _advSwitch.Unlisten(AdvSwitch);
+            _pause.Unlisten(OnPause);
         }
 
         /// <summary>

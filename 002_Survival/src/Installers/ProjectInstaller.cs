@@ -121,7 +121,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<AnalyticsRaft>().AsSingle();
             Container.BindInterfacesAndSelfTo<LevelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<AdvertiseManager>().AsSingle();
-            // The ad SDK loads the next video and interstitial by itself: nothing preloads them.
+            // The ad SDK loads the next video and interstitial by itself once one has been shown.
             Container.BindInstance(AutoPreload.Interstitial | AutoPreload.Video).WhenInjectedInto<AdvertiseManager>();
             // From the start, so the device finds the "PushListener" of a tapped push in every scene.
             Container.BindInterfacesAndSelfTo<PushManager>().AsSingle().NonLazy();

@@ -6,7 +6,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Advertising.Enums;
-using Advertising.Enums;
 using DefaultNamespace;
 using Spreadsheets.Stepables;
 using Survival.Models;

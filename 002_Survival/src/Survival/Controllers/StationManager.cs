@@ -93,11 +93,17 @@ namespace Survival.Controllers
                 return;
             }
 
-            var station = _caster.Cast<UIStationComponent>(Reach, 1 << StationLayer);
+            var station = Aimed();
             if (station != null)
             {
                 _openStation.Fire(station);
             }
+        }
+
+        /// <summary>The built station the player looks at within reach, if any.</summary>
+        public UIStationComponent Aimed()
+        {
+            return _caster.Cast<UIStationComponent>(Reach, 1 << StationLayer);
         }
 
         public void InitializeStation(UIStationComponent component)

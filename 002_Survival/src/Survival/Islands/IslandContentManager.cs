@@ -33,6 +33,7 @@ namespace Survival.Islands
         private readonly List<IEnemyManager> _spawnedEnemies = new List<IEnemyManager>();
         private readonly List<GameObject> _spawnedTrash = new List<GameObject>();
         private readonly List<DropContainerComponent> _spawnedContainers = new List<DropContainerComponent>();
+        private readonly HashSet<DropContainerComponent> _ownContainers = new HashSet<DropContainerComponent>();
 
         public IslandContentManager(EnemiesOnIslands enemies, IslandsEnvironmentObjects environment, TrashPrefabs trash,
             DropPrefabs drops, IslandDropData islandDrop, EnemyFabric enemyFabric, DropContainerManager dropContainers,
@@ -83,9 +84,13 @@ namespace Survival.Islands
                 _spawnedContainers.Add(component);
             }
 
+            // The island's own crates stay on it between landings: each is registered once.
             foreach (var own in places.GetMyDropContainers())
             {
-                _dropContainers.CreateContainer(own, true);
+                if (_ownContainers.Add(own))
+                {
+                    _dropContainers.CreateContainer(own, true);
+                }
             }
         }
 

@@ -103,6 +103,8 @@ namespace Survival.Islands
         {
             var index = _model.Index;
             _model.InMoving = false;
+            var island = _places.Places.GetIsland(index);
+            var firstVisit = island == null || island.VisitCount == 0;
             _places.VisitIsland(index);
             _position.SetIsland(index);
             var environment = _islandsGenerator.GetEnvironment(index);
@@ -114,7 +116,11 @@ namespace Survival.Islands
 
             _content.Create(_model, environment);
             _playerOnIsland.Fire(true, index);
-            _reward.Offer(index);
+            // The island's prize is offered on the first landing only.
+            if (firstVisit)
+            {
+                _reward.Offer(index);
+            }
         }
     }
 }

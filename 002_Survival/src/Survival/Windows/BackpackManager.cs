@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Abstractions;
@@ -14,7 +15,8 @@ namespace Survival.Windows
     /// the main slot and the character ("InventoryInfo") in the secondary one; opened with a
     /// value: the inventory to drag from ("DragInventory") in the main slot and the IBackpack panel
     /// named by the value (a station, a container) in the secondary slot.
-    /// An interstitial is readied when it opens and may show when it closes.
+    /// An interstitial is readied when it opens and may show when it closes (not when a popup
+    /// covers it).
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
@@ -68,7 +70,18 @@ namespace Survival.Windows
             }
 
             _attached.ForEach(p => p.Listen());
+        }
+
+        public override void Show()
+        {
             _interstitial.PreloadInBackpack();
+            base.Show();
+        }
+
+        public override void Hide(Action onComplete)
+        {
+            base.Hide(onComplete);
+            _interstitial.ShowInBackpack();
         }
 
         public override void Unlisten()
@@ -83,7 +96,6 @@ namespace Survival.Windows
             _view.DettachTop(_health);
             _health.Detach();
             base.Unlisten();
-            _interstitial.ShowInBackpack();
         }
     }
 }

@@ -54,6 +54,7 @@ namespace Survival.Windows.Panels
         private readonly DoPickup _doPickup;
         private readonly SpawningResOnIslandManager.PickaxeHit _pickaxeHit;
         private bool _pressed;
+        private readonly StationManager _stations;
         private Hooking _hooking;
         private bool _casting;
 
@@ -68,8 +69,9 @@ namespace Survival.Windows.Panels
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
             HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem, AddSpecialItem addSpecialItem,
-            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit)
+            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit, StationManager stations)
         {
+            _stations = stations;
             _pickaxeHit = pickaxeHit;
             _addSpecialItem = addSpecialItem;
             _doPickup = doPickup;
@@ -204,7 +206,8 @@ namespace Survival.Windows.Panels
         private void Use()
         {
             var cell = Held();
-            if (cell == null || _arms.Current == null)
+            // A press on a station the player looks at opens it (StationManager) and swings nothing.
+            if (cell == null || _arms.Current == null || _stations.Aimed() != null)
             {
                 return;
             }
