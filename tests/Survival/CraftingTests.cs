@@ -404,6 +404,32 @@ namespace Survival.Tests.Survival
             }
         }
 
+        [Fact]
+        public void TheCraftingInfoShowsTheOldPanelDuringTheTutorialAndTheInCraftShopOnceItIsDone()
+        {
+            using (var run = new GameRun("Map"))
+            {
+                var data = run.Resolve<global::Acme.Cloud.DataService.Interfaces.IDataService>();
+                data.SetInt("acme.AbTest.Group", (int) global::Acme.AbTest.AbTestGroups.Test);
+                data.Save();
+                foreach (var done in new[] {false, true})
+                {
+                    run.Start("Game");
+                    GameRun.Frames(5);
+                    Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton").OnPointerClick(null);
+                    GameRun.Frames(2);
+                    var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+                    Assert.Equal(!done, Field<GameObject>(info, "_oldPanel").activeSelf);
+                    Assert.Equal(done, Field<DefaultNamespace.ModernShop.ShopInCraft.ShopInCraftView>(info, "_shopInCraft").gameObject.activeSelf);
+                    run.Start("Map");
+                    data.SetObject("save.tutorial", new global::Save.Models.TutorialJson {Done = true});
+                    data.Save();
+                }
+
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         /// <summary>
         /// A station placed on the raft, as build mode places it.
         /// </summary>
