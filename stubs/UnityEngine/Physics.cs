@@ -314,7 +314,8 @@ namespace UnityEngine
         }
     }
 
-    // Move applies the motion to the transform (there are no collisions to stop it) and records the velocity.
+    // Move applies the motion to the transform and records the velocity; the one collision kept is the
+    // ground: a motion downwards stops on the top of a solid collider that was under the feet (Below, grounded).
     public class CharacterController : Collider
     {
         public float height { get; set; } = 2f;
@@ -329,9 +330,34 @@ namespace UnityEngine
 
         public CollisionFlags Move(Vector3 motion)
         {
+            Vector3 start = transform.position;
+            float feet = bounds.min.y;
             transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            return CollisionFlags.None;
+            isGrounded = motion.y < 0f && Land(feet);
+            velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
+            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
+        }
+
+        // Lifts the controller onto the highest solid top between the feet before and after the move.
+        private bool Land(float feet)
+        {
+            Bounds now = bounds;
+            float ground = float.NegativeInfinity;
+            foreach (Collider c in Active())
+            {
+                Bounds b = c.bounds;
+                if (c != this && !c.isTrigger && !c.transform.IsChildOf(transform) && b.max.y <= feet + 1e-4f && b.max.y > now.min.y
+                    && b.min.x <= now.max.x && b.max.x >= now.min.x && b.min.z <= now.max.z && b.max.z >= now.min.z)
+                {
+                    ground = Mathf.Max(ground, b.max.y);
+                }
+            }
+            if (float.IsNegativeInfinity(ground))
+            {
+                return false;
+            }
+            transform.position += Vector3.up * (ground - now.min.y);
+            return true;
         }
 
         public bool SimpleMove(Vector3 speed)

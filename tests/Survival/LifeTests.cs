@@ -346,8 +346,24 @@ namespace Survival.Tests.Survival
                 var soldier = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 6f), Quaternion.identity);
                 StandIn.Run(300, 1f / 30f);
                 var at = soldier.GetObject.transform.position;
-                Assert.Equal(1, Field<int>(soldier, "_markerForSequence"));
-                Assert.True(new Vector2(at.x - player.x, at.z - player.z).magnitude < 0.5f);
+                Assert.True(new Vector2(at.x - player.x, at.z - player.z).magnitude < 2f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ASoldierStandsOnTheGroundAndHitsThePlayerOnceNear()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Object.FindObjectOfType<global::Survival.Views.Movement>().transform.position;
+                var soldier = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 3f), Quaternion.identity);
+                var health = Scene.Resolve<PlayerStatus>().Health;
+                StandIn.Run(150, 1f / 30f);
+                Assert.Equal(2, Field<int>(soldier, "_markerForSequence"));
+                Assert.Equal(player.y, soldier.GetObject.transform.position.y, 2);
+                Assert.True(health.Value < 100);
                 Assert.Empty(StandIn.Errors);
             }
         }
