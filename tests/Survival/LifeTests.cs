@@ -367,5 +367,27 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void TheTutorialZombieLeavesItsIdleOnlyWhenThePlayerLooksAtItOnceItsRaftArrived()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var raft = Scene.Resolve<global::Survival.Ai.Vehicles.VehiclesSpawingManager>().Spawn("Raft", StandIn.CreatePrefab("Raft"),
+                    new[] {new Vector3(0f, 0f, 12f), new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, -12f)}, 2f);
+                var zombie = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("Zombie", raft.transform.position, Quaternion.identity, raft.transform);
+                var lookAt = Scene.Resolve<PlayerLookAt>();
+                lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
+                StandIn.Run(150, 1f / 30f);
+                Assert.Equal(0, Field<int>(zombie, "_markerForSequence"));
+                Assert.Equal(4f, raft.transform.position.z, 2);
+
+                lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
+                StandIn.Run(90, 1f / 30f);
+                Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }
