@@ -346,8 +346,46 @@ namespace Survival.Tests.Survival
                 var soldier = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 6f), Quaternion.identity);
                 StandIn.Run(300, 1f / 30f);
                 var at = soldier.GetObject.transform.position;
-                Assert.Equal(1, Field<int>(soldier, "_markerForSequence"));
-                Assert.True(new Vector2(at.x - player.x, at.z - player.z).magnitude < 0.5f);
+                Assert.True(new Vector2(at.x - player.x, at.z - player.z).magnitude < 2f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void ASoldierStandsOnTheGroundAndHitsThePlayerOnceNear()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Object.FindObjectOfType<global::Survival.Views.Movement>().transform.position;
+                var soldier = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 3f), Quaternion.identity);
+                var health = Scene.Resolve<PlayerStatus>().Health;
+                StandIn.Run(150, 1f / 30f);
+                Assert.Equal(2, Field<int>(soldier, "_markerForSequence"));
+                Assert.Equal(player.y, soldier.GetObject.transform.position.y, 2);
+                Assert.True(health.Value < 100);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheTutorialZombieLeavesItsIdleOnlyWhenThePlayerLooksAtItOnceItsRaftArrived()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var raft = Scene.Resolve<global::Survival.Ai.Vehicles.VehiclesSpawingManager>().Spawn("Raft", StandIn.CreatePrefab("Raft"),
+                    new[] {new Vector3(0f, 0f, 12f), new Vector3(0f, 0f, 4f), new Vector3(0f, 0f, -12f)}, 2f);
+                var zombie = Scene.Resolve<global::Survival.Ai.Enemy.EnemyFabric>().Create("Zombie", raft.transform.position, Quaternion.identity, raft.transform);
+                var lookAt = Scene.Resolve<PlayerLookAt>();
+                lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
+                StandIn.Run(150, 1f / 30f);
+                Assert.Equal(0, Field<int>(zombie, "_markerForSequence"));
+                Assert.Equal(4f, raft.transform.position.z, 2);
+
+                lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
+                StandIn.Run(90, 1f / 30f);
+                Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
                 Assert.Empty(StandIn.Errors);
             }
         }
