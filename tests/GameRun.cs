@@ -62,6 +62,33 @@ namespace Survival.Tests
             StandIn.Run(count);
         }
 
+        /// <summary>
+        /// The story's call that a landing on an island rings, when it rings: taken, then hung up.
+        /// </summary>
+        public static void HangUpCall()
+        {
+            var call = UnityEngine.Object.FindObjectOfType<Dialogs.Views.DialogWindowView>();
+            if (call == null)
+            {
+                return;
+            }
+
+            Button(Field(call, "_telephone"), "_takeCall").OnPointerClick(null);
+            Frames(2);
+            Button(Field(call, "_leftPanel"), "_close").OnPointerClick(null);
+            Frames(2);
+        }
+
+        private static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+        }
+
+        private static global::Survival.Widgets.UI.Button.UISimpleButton Button(object target, string name)
+        {
+            return (global::Survival.Widgets.UI.Button.UISimpleButton) Field(target, name);
+        }
+
         public void Dispose()
         {
             StandIn.Reset();

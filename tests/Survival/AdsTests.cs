@@ -129,6 +129,8 @@ namespace Survival.Tests.Survival
                         GameRun.Frames(2);
                     }
 
+                    GameRun.HangUpCall();
+
                     device.Calls.Clear();
                     Field<UISimpleButton>(Shown<UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
                     GameRun.Frames(5);

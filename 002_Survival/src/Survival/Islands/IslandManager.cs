@@ -6,6 +6,7 @@ using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
 using Survival.Islands.View.Windows.Managers;
 using Survival.Islands.View.Windows.View;
+using Statistics.Signals;
 using Survival.Signals;
 using Index = Survival.Islands.Data.Index;
 
@@ -29,6 +30,7 @@ namespace Survival.Islands
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandRewardManager _reward;
         private readonly IslandContentManager _content;
+        private readonly StatisticsAdd _statisticsAdd;
 
         private IslandModel _model;
 
@@ -36,8 +38,9 @@ namespace Survival.Islands
             SwimToIslandWindowManager swimToIsland, WindowsController windows, SwimIslandWindow swimWindow,
             Shading shading, AvailablePlacesManager places, PlayerPositionManager position,
             PlayerOnIsland playerOnIsland, SpawningResOnIslandManager resources, IslandRewardManager reward,
-            IslandContentManager content)
+            IslandContentManager content, StatisticsAdd statisticsAdd)
         {
+            _statisticsAdd = statisticsAdd;
             _conditions = conditions;
             _islandsGenerator = islandsGenerator;
             _swimToIsland = swimToIsland;
@@ -116,6 +119,8 @@ namespace Survival.Islands
 
             _content.Create(_model, environment);
             _playerOnIsland.Fire(true, index);
+            // The quests' "island.arrived" conditions (and the story's call) count each landing.
+            _statisticsAdd.Fire("island.arrived", 1);
             // The island's prize is offered on the first landing only.
             if (firstVisit)
             {
