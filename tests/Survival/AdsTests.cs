@@ -33,16 +33,12 @@ using Xunit;
 using Zenject;
 using Index = Survival.Islands.Data.Index;
 using Object = UnityEngine.Object;
+using static Survival.Tests.GameRun;
 
 namespace Survival.Tests.Survival
 {
     public class AdsTests
     {
-        private static T Scene<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         [Fact]
         public void TheHudOffersFreeCoinsWhileAVideoIsReadyAndAWatchedOneGivesThem()
         {
@@ -279,16 +275,6 @@ namespace Survival.Tests.Survival
         private static LongEntry Cell(StationInstance station, int slot)
         {
             return station.Data.Single(d => d.Key == "Cell" + slot);
-        }
-
-        private static T Shown<T>() where T : Component
-        {
-            return Object.FindObjectsOfType<T>().First(v => v.gameObject.activeInHierarchy);
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            return (T) target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
         }
     }
 }

@@ -25,16 +25,12 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static Survival.Tests.GameRun;
 
 namespace Survival.Tests.Survival
 {
     public class BuildTests
     {
-        private static T Scene<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         /// <summary>The inventory cell holding a construction, given to build mode as a craft or a choice would.</summary>
         private static Cell Give(string uid, int amount)
         {

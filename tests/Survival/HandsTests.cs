@@ -33,16 +33,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static Survival.Tests.GameRun;
 
 namespace Survival.Tests.Survival
 {
     public class HandsTests
     {
-        private static T Scene<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         /// <summary>Puts items into the belt cells from the first, as the player's saved belt would hold them.</summary>
         private static IStorage Belt(params string[] items)
         {

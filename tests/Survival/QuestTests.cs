@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Acme.AbTest;
 using Acme.Cloud.DataService.Interfaces;
 using Quests;
@@ -27,6 +26,7 @@ using Survival.Widgets.UI.Button;
 using UnityEngine;
 using Xunit;
 using Zenject;
+using static Survival.Tests.GameRun;
 
 namespace Survival.Tests.Survival
 {
@@ -52,22 +52,9 @@ namespace Survival.Tests.Survival
             return run;
         }
 
-        private static T Scene<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
         private static bool WaitStarted(string uid)
         {
             return StandIn.RunUntil(() => Field<List<QuestEntry>>(Scene<QuestManager>(), "_entries").Any(x => x.Uid == uid), 600);
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            var type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-                type = type.BaseType;
-            return (T) type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         /// <summary>

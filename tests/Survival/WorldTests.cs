@@ -29,6 +29,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
+using static Survival.Tests.GameRun;
 
 namespace Survival.Tests.Survival
 {
@@ -361,22 +362,6 @@ namespace Survival.Tests.Survival
             GameRun.Frames(2);
             Field<UISimpleButton>(Object.FindObjectOfType<UIBackpackView>(), "_close").OnPointerClick(null);
             GameRun.Frames(5);
-        }
-
-        private static T Scene<T>()
-        {
-            return Object.FindObjectOfType<SceneContext>().Container.Resolve<T>();
-        }
-
-        private static T Field<T>(object target, string name)
-        {
-            var type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            return (T) type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         private static void OpenMap()
