@@ -1,4 +1,6 @@
 using System.Linq;
+using Construct.Model;
+using Construct.Controllers;
 using System.Reflection;
 using DropContainers;
 using Survival.Components;
@@ -43,7 +45,7 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 Scene<AddItem>().Fire("Plank", 4);
                 Scene<AddItem>().Fire("Rope", 2);
-                run.Spawn(typeof(UIStationComponent)).GetComponent<UIStationComponent>().Station = "Radar";
+                Scene<Builder>().Create(Scene<Constructions>().Find("Radar"), Air.Center, new Vector3(2f, 0f, 0f), Quaternion.identity);
 
                 OpenMap();
                 Tap(Anchor(2));
@@ -364,7 +366,7 @@ namespace Survival.Tests.Survival
         {
             Scene<AddItem>().Fire("Plank", 4);
             Scene<AddItem>().Fire("Rope", 2);
-            run.Spawn(typeof(UIStationComponent)).GetComponent<UIStationComponent>().Station = "Radar";
+            Scene<Builder>().Create(Scene<Constructions>().Find("Radar"), Air.Center, new Vector3(2f, 0f, 0f), Quaternion.identity);
             OpenMap();
             Tap(Anchor(2));
             GameRun.Frames(5);
