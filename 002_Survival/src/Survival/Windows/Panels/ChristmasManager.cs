@@ -77,7 +77,6 @@ namespace Survival.Windows.Panels
 
         public void Listen()
         {
-            _paidWon = false;
             _view.Listen(_localization.Get("Station.Manufacture", _instance.Name), OnCollect, OnTakeGiftsAndClose, OnOpenCell, _dragItem,
                 _instance.StorageOutput);
             _selection.Register(_instance.StorageInput);
