@@ -132,6 +132,11 @@ namespace Survival.GlobalMap {
             Save();
         }
 
+        public bool IsIslandVisited(Index island) {
+            var place = Places.GetIsland(island);
+            return place != null && place.VisitCount > 0;
+        }
+
         public void VisitAnchor(int anchor) {
             // The next anchors unlock only on the first visit, and anchors that already exist keep
             // their state; GetAnchor must not be null here.

@@ -121,8 +121,7 @@ namespace Survival.GlobalMap
 
         public bool IsIslandVisited(Index index)
         {
-            var island = _places.Places.GetIsland(index);
-            return island != null && island.VisitCount > 0;
+            return _places.IsIslandVisited(index);
         }
 
         public bool IsIslandAvailable(Index index)

@@ -106,8 +106,7 @@ namespace Survival.Islands
         {
             var index = _model.Index;
             _model.InMoving = false;
-            var island = _places.Places.GetIsland(index);
-            var firstVisit = island == null || island.VisitCount == 0;
+            var firstVisit = !_places.IsIslandVisited(index);
             _places.VisitIsland(index);
             _position.SetIsland(index);
             var environment = _islandsGenerator.GetEnvironment(index);
