@@ -152,7 +152,7 @@ namespace Containers.Controllers {
                     storage.U = RenameOldContainer(storage);
                     var container = Container(storage.U, storage.C.Length);
                     // A saved storage longer than the cached one (an old belt) keeps its cells.
-                    if (container.Cells.Length < storage.C.Length) ResizeStorage(storage.U, storage.C.Length);
+                    if (container.Cells.Length < storage.C.Length) container.Resize(storage.C.Length);
 
                     // A cached storage may differ in length from the saved cell list.
                     for (var j = 0; j < container.Cells.Length && j < storage.C.Length; ++j) {
