@@ -115,6 +115,7 @@ namespace Example
             context.ScriptableObjectInstallers = context.ScriptableObjectInstallers.Append(coins);
 
             Assets.Set(installer, "_stations", Assets.Survival<Stations>("Stations"));
+            Assets.Set(installer, "_boxSettings", Assets.Survival<Boxes.BoxSettings>("BoxSettings"));
             var arms = Assets.Survival<ArmsData>("ArmsData");
             foreach (var tool in arms.List)
             {

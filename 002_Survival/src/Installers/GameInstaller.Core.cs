@@ -54,6 +54,8 @@ namespace Installers
         [SerializeField] private FloatingItemsSpawner.Settings _floatingItems = new FloatingItemsSpawner.Settings();
         [SerializeField] private Things.Models.Recipes _recipes;
         [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
+        [SerializeField] private MainBoxOpenManager.Settings _mainBox = new MainBoxOpenManager.Settings();
+        [SerializeField] private Boxes.BoxSettings _boxSettings;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
         [SerializeField] private UIStatusStoragePanel _statusStoragePanel;
@@ -284,6 +286,8 @@ namespace Installers
                 return _recipes;
             }).AsSingle();
             Container.BindInstance(_hud);
+            Container.BindInstance(_mainBox);
+            Container.BindInstance(_boxSettings);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
             Container.Bind<ArmsDrawer>().FromComponentInHierarchy().AsSingle();
