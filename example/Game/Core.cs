@@ -218,6 +218,14 @@ namespace Example
             Assets.Set(installer, "_armyBoxOpenView", Assets.Prefab<UIArmyBoxOpenView>());
             Assets.Set(installer, "_dublonChestOpenView", Assets.Prefab<UIDublonChestOpenView>());
             Assets.Set(installer, "_mainBoxPrizeOpen", Assets.Prefab<UIMainBoxPrizeOpen>());
+            var doubleReward = Assets.Prefab<UIDoubleRewardView>();
+            foreach (var display in CoreField<UIDragContainerDisplay[]>(doubleReward, "_containers"))
+            {
+                CoreField<Survival.Widgets.UI.Cells_Controllers.UIDragItemCell>(display, "_cellPrefab").gameObject
+                    .AddComponent<InteractableDescription.Views.ItemObjectDescription>();
+            }
+
+            Assets.Set(installer, "_doubleRewardView", doubleReward);
             Assets.Set(installer, "_bankView", CoreTop(Assets.Prefab<UIBankView>()));
             Assets.Set(installer, "_hpAlertView", Assets.Prefab<UIHpAlertView>());
             Assets.Set(installer, "_purchaseDonePopup", Assets.Prefab<PurchaseDonePopup>());

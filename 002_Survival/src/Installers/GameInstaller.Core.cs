@@ -83,6 +83,7 @@ namespace Installers
         [SerializeField] private UIArmyBoxOpenView _armyBoxOpenView;
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
+        [SerializeField] private UIDoubleRewardView _doubleRewardView;
         [SerializeField] private UIBankView _bankView;
         [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
@@ -187,6 +188,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ArmyBoxOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DublonChestOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DoubleRewardManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
@@ -237,6 +239,7 @@ namespace Installers
             BindInterfaceWindow(_armyBoxOpenView);
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
+            BindInterfaceWindow(_doubleRewardView);
             BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_purchaseDonePopup);

@@ -1,7 +1,9 @@
 using Acme.Gui.Abstractions;
+using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using DropContainers;
+using DropContainers.Models;
 using Survival.Signals;
 using Survival.Views.UIView;
 
@@ -9,7 +11,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Shows what the closed army crate being opened (DropContainerManager.Current) holds; opening
-    /// it puts every item into the inventory and destroys the crate.
+    /// it puts every item into the inventory, destroys the crate and offers what it gave doubled for
+    /// a video (DoubleRewardManager).
     /// </summary>
     public class ArmyBoxOpenManager : AbstractWindowManager, IPopUp
     {
@@ -17,9 +20,12 @@ namespace Survival.Windows
         private readonly OnBack _onBack;
         private readonly AddItem _addItem;
         private readonly DropContainerManager _containers;
+        private readonly OpenSignal<DoubleRewardManager, Container> _doubleReward;
 
-        public ArmyBoxOpenManager(UIArmyBoxOpenView view, OnBack onBack, AddItem addItem, DropContainerManager containers) : base(view)
+        public ArmyBoxOpenManager(UIArmyBoxOpenView view, OnBack onBack, AddItem addItem, DropContainerManager containers,
+            WindowsController windows) : base(view)
         {
+            _doubleReward = windows.Window<DoubleRewardManager, Container>();
             _view = view;
             _onBack = onBack;
             _addItem = addItem;
@@ -75,6 +81,8 @@ namespace Survival.Windows
             }
 
             _containers.DestroyCurrent();
+            // No first-commit line opens the double reward: the army box's prizes are the reward it doubles.
+            _doubleReward.Fire(container);
         }
     }
 }
