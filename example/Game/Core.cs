@@ -226,6 +226,13 @@ namespace Example
             }
 
             Assets.Set(installer, "_doubleRewardView", doubleReward);
+            Assets.Set(installer, "_superboxWindow", Assets.Prefab<SuperboxWindow>());
+            // The roulette's speeds, as set in the inspector: units a second, and how fast it slows.
+            var roulette = Assets.Prefab<SuperboxWindowReceivePrize>();
+            Assets.Set(roulette, "_startSpeed", 3000f);
+            Assets.Set(roulette, "_speedDown1", 1.5f);
+            Assets.Set(roulette, "_speedDown2", 1.5f);
+            Assets.Set(installer, "_superboxReceivePrize", roulette);
             Assets.Set(installer, "_bankView", CoreTop(Assets.Prefab<UIBankView>()));
             Assets.Set(installer, "_hpAlertView", Assets.Prefab<UIHpAlertView>());
             Assets.Set(installer, "_purchaseDonePopup", Assets.Prefab<PurchaseDonePopup>());

@@ -2,7 +2,12 @@ using System.Linq;
 using Containers.Controllers;
 using DefaultNamespace;
 using DropContainers;
+using Survival.Components;
 using Survival.Controllers;
+using Survival.Drawers;
+using Survival.Signals;
+using Survival.Views;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
@@ -91,6 +96,50 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton[]>(view, "_closeButtons")[0].OnPointerClick(null);
                 GameRun.Frames(3);
                 Assert.False(view.gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>
+        /// A hooked super box chest offers its prizes; opened, the roulette stops on the prize won
+        /// and Take puts it into the inventory.
+        /// </summary>
+        [Fact]
+        public void AHookedSuperboxRollsAPrizeOnTheRouletteAndTakeGivesIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var factory = Scene<ContainersFactory>();
+                factory.Cell(factory.Storages["Belt"]).Put(0, new Things.Models.ThingType("Hook"));
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
+                Scene<TestSpawnPickable>().Fire("Superbox");
+                var chest = Object.FindObjectOfType<FloatingItemComponent>();
+                var action = GameObject.Find("_actionButtons0").GetComponent<UIControlButton>();
+                action.OnPointerDown(null);
+                GameRun.Frames(10);
+                action.OnPointerUp(null);
+                StandIn.RunUntil(() => chest.transform.parent == Scene<HookDrawer>().transform, 1200);
+                action.OnPointerDown(null);
+                StandIn.RunUntil(() => chest == null, 1200);
+                action.OnPointerUp(null);
+                GameRun.Frames(3);
+
+                var offer = Shown<SuperboxWindow>();
+                Assert.Equal("SUPERBOX", Field<Text>(offer, "_headerText").text);
+                Field<UISimpleButton>(offer, "_openButton").OnPointerClick(null);
+                GameRun.Frames(3);
+                var roulette = Shown<SuperboxWindowReceivePrize>();
+                var take = Field<UISimpleButton>(roulette, "_onTakeButton");
+                Assert.False(take.gameObject.activeSelf);
+                Assert.True(StandIn.RunUntil(() => take.gameObject.activeSelf, 3000));
+                var prize = Field<SuperboxReceivePrizeCell>(roulette, "_takeCell");
+                var before = Scene<StackContainer>().Count(prize.GetIcon());
+                take.OnPointerClick(null);
+                GameRun.Frames(3);
+
+                Assert.Equal(before + prize.GetAmount(), Scene<StackContainer>().Count(prize.GetIcon()));
+                Assert.False(roulette.gameObject.activeInHierarchy);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -16,5 +16,6 @@ namespace DropContainers
         ChristmasGiftbox3,
         ChristmasGiftbox4,
         Support_Item,
+        Superbox,
     }
 }

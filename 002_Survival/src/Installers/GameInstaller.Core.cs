@@ -55,6 +55,8 @@ namespace Installers
         [SerializeField] private Things.Models.Recipes _recipes;
         [SerializeField] private HudManager.Settings _hud = new HudManager.Settings();
         [SerializeField] private MainBoxOpenManager.Settings _mainBox = new MainBoxOpenManager.Settings();
+        [SerializeField] private SuperboxManager.Settings _superbox = new SuperboxManager.Settings();
+        [SerializeField] private SuperboxReceivePrizeManager.Settings _superboxPrize = new SuperboxReceivePrizeManager.Settings();
         [SerializeField] private Boxes.BoxSettings _boxSettings;
         [Header("Core windows")]
         [SerializeField] private UIStationBonfirePanel _bonfirePanel;
@@ -84,6 +86,8 @@ namespace Installers
         [SerializeField] private UIDublonChestOpenView _dublonChestOpenView;
         [SerializeField] private UIMainBoxPrizeOpen _mainBoxPrizeOpen;
         [SerializeField] private UIDoubleRewardView _doubleRewardView;
+        [SerializeField] private SuperboxWindow _superboxWindow;
+        [SerializeField] private SuperboxWindowReceivePrize _superboxReceivePrize;
         [SerializeField] private UIBankView _bankView;
         [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
@@ -190,6 +194,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MainBoxPrizeOpenManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<DoubleRewardManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SuperboxManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SuperboxReceivePrizeManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<RegularIAPsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<BankManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<HpAlertManager>().AsSingle();
@@ -240,6 +245,8 @@ namespace Installers
             BindInterfaceWindow(_dublonChestOpenView);
             BindInterfaceWindow(_mainBoxPrizeOpen);
             BindInterfaceWindow(_doubleRewardView);
+            BindInterfaceWindow(_superboxWindow);
+            BindInterfaceWindow(_superboxReceivePrize);
             BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_purchaseDonePopup);
@@ -290,6 +297,8 @@ namespace Installers
             }).AsSingle();
             Container.BindInstance(_hud);
             Container.BindInstance(_mainBox);
+            Container.BindInstance(_superbox);
+            Container.BindInstance(_superboxPrize);
             Container.BindInstance(_boxSettings);
             Container.Bind<HudPanelView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<Movement>().FromComponentInHierarchy().AsSingle();
