@@ -60,6 +60,37 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void EveryPieceTheQuestsAskToBuildIsCraftedByHandAndPlacedOnTheRaft()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var builder = Scene<Builder>();
+                var inventory = Scene<StackContainer>();
+                var asked = Scene<global::Quests.QuestsDatabase>().GetAll().SelectMany(quest => quest.Conditions)
+                    .Select(condition => condition.Key).Where(key => key.StartsWith("build.item.")).Select(key => key.Substring(11)).Distinct();
+                foreach (var uid in asked)
+                {
+                    foreach (var thing in new[] {"Plank", "Rope", "Stone", "Metal", "Leaf"})
+                    {
+                        inventory.Put(new ThingType(thing), 6 - Mathf.Min(6, inventory.Count(thing)));
+                    }
+
+                    Scene<CraftBuilding>().Fire(Give("WoodenFoundation", 1), null, null, null);
+                    GameRun.Frames(60);
+                    Press();
+
+                    Craft(uid);
+                    GameRun.Frames(60);
+                    Press();
+                    Assert.True(builder.GetConstructions().Any(piece => piece.Element == uid), uid);
+                }
+
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void ACraftedFoundationTurnsThePlayerToAFreeCellIsBuiltAndPaidThereRefusedOnATakenCellThenAWallGoesBetweenTwo()
         {
             using (new GameRun("Game"))

@@ -7,6 +7,7 @@ using Acme.Gui.Signals;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
+using Construct.Replace.Signals;
 using Statistics.Signals;
 using Survival.Components;
 using Survival.Helpers;
@@ -47,6 +48,10 @@ namespace Survival.Controllers
         private readonly Transitions _transitions;
         private readonly PressButton _pressButton;
         private readonly Caster _caster;
+        private readonly ReplaceSignals _replaceSignals;
+        /// <summary>Build or replace mode is on, or ended on this frame: its tap places a piece and opens nothing.</summary>
+        private bool _placing;
+        private int _placingEndFrame = -1;
 
         private readonly Dictionary<string, StationInstance> _instances = new Dictionary<string, StationInstance>();
         private readonly Dictionary<string, UIStationComponent> _components = new Dictionary<string, UIStationComponent>();
@@ -54,8 +59,9 @@ namespace Survival.Controllers
 
         public StationManager(Stations stations, Items items, ContainersFactory containers, AnalyticsManager analytics,
             CollectItems collectItems, StatisticsAdd statisticsAdd, ProcessesManager processesManager, AddItem addItem,
-            OpenStation openStation, Transitions transitions, PressButton pressButton, Caster caster)
+            OpenStation openStation, Transitions transitions, PressButton pressButton, Caster caster, ReplaceSignals replaceSignals)
         {
+            _replaceSignals = replaceSignals;
             _pressButton = pressButton;
             _caster = caster;
             _stations = stations;
@@ -78,17 +84,34 @@ namespace Survival.Controllers
         {
             _openStation.Listen(OnOpenStation);
             _pressButton.Listen(OnPress);
+            _replaceSignals.CraftBuilding.Listen(OnPlacingStart);
+            _replaceSignals.InitReplace.Listen(OnPlacingStart);
+            _replaceSignals.ResetReplace.Listen(OnPlacingEnd);
         }
 
         public void Dispose()
         {
             _openStation.Unlisten(OnOpenStation);
             _pressButton.Unlisten(OnPress);
+            _replaceSignals.CraftBuilding.Unlisten(OnPlacingStart);
+            _replaceSignals.InitReplace.Unlisten(OnPlacingStart);
+            _replaceSignals.ResetReplace.Unlisten(OnPlacingEnd);
+        }
+
+        private void OnPlacingStart()
+        {
+            _placing = true;
+        }
+
+        private void OnPlacingEnd()
+        {
+            _placing = false;
+            _placingEndFrame = Time.frameCount;
         }
 
         private void OnPress(HudControlsManager.TypeButtons button)
         {
-            if (button != HudControlsManager.TypeButtons.Action)
+            if (button != HudControlsManager.TypeButtons.Action || _placing || _placingEndFrame == Time.frameCount)
             {
                 return;
             }
