@@ -8,8 +8,10 @@ using Survival.Map;
 using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Controll;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Zenject;
@@ -18,8 +20,8 @@ namespace Example
 {
     /// <summary>
     /// The Map scene as its scene file would make it: the main camera and the event system, the three locations on
-    /// layer "Marker", the panels of the map (markers, side panel with its native ad, the click catcher), the video
-    /// played before the game loads, the timelines of the camera flights and the map's assets.
+    /// layer "Marker", the panels of the map (markers, side panel with its native ad, the camera panel with its touchpad, the click catcher), the video
+    /// played before the game loads, the timelines of the camera flights and their director on the camera and the map's assets.
     /// </summary>
     public static class MapScene
     {
@@ -28,6 +30,8 @@ namespace Example
             var installer = Scenes.NewScene<MapInstaller>();
             var camera = new GameObject("Main Camera", typeof(Camera)) {tag = "MainCamera"};
             camera.transform.position = new Vector3(0, 60, -60);
+            camera.transform.rotation = Quaternion.Euler(45, 0, 0);
+            camera.AddComponent<PlayableDirector>();
             new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 
             var raft = Location<RaftLocationView, UIWorldButton>("Raft", new Vector3(0, 0, 0));
@@ -42,6 +46,10 @@ namespace Example
             Assets.Set(side, "_prefab", Assets.Prefab<SocialButton>());
             Assets.Set(side, "_container", MapChild<RectTransform>(side.transform, "Socials"));
             Assets.Part("NativeBanner", side.transform, typeof(RectTransform), typeof(UINativeBannerInject));
+            var cameraPanel = MapChild<CameraPanel>(hud, "CameraPanel");
+            cameraPanel.gameObject.AddComponent<UITouchpad>();
+            Assets.Set(cameraPanel, "_zoomOutButton", MapChild<UISimpleButton>(cameraPanel.transform, "ZoomOut"));
+            Assets.Set(cameraPanel, "_homeButton", MapChild<UISimpleButton>(cameraPanel.transform, "Home"));
 
             var video = new GameObject("MyVideoPlayer").AddComponent<MyVideoPlayer>();
             Assets.Set(video, "_screen", MapChild<RawImage>(video.transform, "Screen").gameObject);

@@ -28,6 +28,8 @@ using Survival.PhotoMode;
 using Survival.PhotoMode.View;
 using Survival.Windows;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Survival.Widgets.UI.Controll;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -179,6 +181,40 @@ namespace Survival.Tests.Survival
                 view = Object.FindObjectOfType<UIMapEventView>();
                 Assert.Equal("10", Field<Text>(view, "_thirst").text);
                 Assert.False(Field<UISimpleButton>(view, "_start").gameObject.activeSelf);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheLobbyCameraFliesToALocationOnceBackToTheOverviewAndHomeToTheRaft()
+        {
+            using (new GameRun("Map"))
+            {
+                GameRun.Frames(5);
+                var camera = Camera.main.transform;
+                var start = camera.position;
+                var boat = Object.FindObjectsOfType<MarkerView>().First(m => m.Uid == "BoatIsland").GetComponentInChildren<UISimpleButton>();
+                boat.OnPointerClick(null);
+                GameRun.Frames(120);
+                var view = camera.position;
+                Assert.NotEqual(start, view);
+                boat.OnPointerClick(null);
+                GameRun.Frames(120);
+                Assert.Equal(view, camera.position);
+
+                var panel = Object.FindObjectOfType<CameraPanel>();
+                Field<UISimpleButton>(panel, "_zoomOutButton").OnPointerClick(null);
+                GameRun.Frames(120);
+                Assert.Equal(start, camera.position);
+                var turn = camera.eulerAngles.y;
+                panel.GetComponent<UITouchpad>().OnDrag(new PointerEventData(null) {delta = new Vector2(100, 0)});
+                GameRun.Frames(1);
+                Assert.NotEqual(turn, camera.eulerAngles.y);
+
+                Field<UISimpleButton>(panel, "_homeButton").OnPointerClick(null);
+                GameRun.Frames(120);
+                var raft = Object.FindObjectsOfType<LocationView>().First(l => l.name == "Raft").transform.position;
+                Assert.True(Vector3.Angle(camera.forward, raft - camera.position) < 1f);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -8,6 +8,7 @@ using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Windows;
 using UnityEngine;
+using UnityEngine.Playables;
 
 namespace Installers
 {
@@ -25,6 +26,7 @@ namespace Installers
         [SerializeField] private UIExitFromGameView _exitFromGameView;
         [SerializeField] private UIMapEventView _mapEventView;
         [SerializeField] private SandboxWindow _sandboxWindow;
+        [SerializeField] private MapCameraManager.Settings _camera = new MapCameraManager.Settings();
 
         protected override void InstallManagers()
         {
@@ -73,9 +75,12 @@ namespace Installers
             Container.Bind<LocationView>().WithId("Temple").To<TempleLocationView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<LocationsView>().FromComponentInHierarchy().AsSingle();
             Container.Bind<SidePanel>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<CameraPanel>().FromComponentInHierarchy().AsSingle();
+            Container.Bind<PlayableDirector>().FromComponentInHierarchy().AsSingle();
             Container.Bind<MyVideoPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInstance(_locations);
             Container.BindInstance(_socialButtons);
+            Container.BindInstance(_camera);
         }
     }
 }
