@@ -20,6 +20,7 @@ using Survival.Scales.Interfaces;
 using Survival.Views;
 using Survival.Signals;
 using Survival.Views.UIPanels;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Islands.ResOnIsland;
@@ -215,6 +216,26 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(120);
                 var raft = Object.FindObjectsOfType<LocationView>().First(l => l.name == "Raft").transform.position;
                 Assert.True(Vector3.Angle(camera.forward, raft - camera.position) < 1f);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheStatusBarsRatingIsThePlayersRowInTheLeaderboardAsExperienceGrows()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(10);
+                var rating = Field<Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
+                var leaderboard = Scene<Leaderboard>();
+                Assert.Equal(leaderboard.Entries.Single(e => e.User).Position.ToString(), rating.text);
+
+                Scene<AddExpirience>().Fire(250);
+                GameRun.Frames(10);
+                var row = leaderboard.Entries.Single(e => e.User);
+                Assert.Equal(250, row.Score);
+                Assert.Equal(row.Position.ToString(), rating.text);
+                Assert.Equal(Enumerable.Range(leaderboard.Entries[0].Position, leaderboard.Entries.Length), leaderboard.Entries.Select(e => e.Position));
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -30,7 +30,8 @@ namespace Survival.Controllers
     /// button shows a video that adds the status's regenerate amount. A status falling to one of
     /// its alert steps (percent of its maximum) shows its bar; one that never drains by itself
     /// (health) hides again when it climbs back over its first step. The status bar's processes
-    /// and bank buttons open the bank. The ad banner shows below the HUD while it is up.
+    /// and bank buttons open the bank. The rating is the player's place in the leaderboard, drawn
+    /// again each time experience is gained. The ad banner shows below the HUD while it is up.
     /// </summary>
     public class HudManager : IInitializable, IDisposable, IStepable
     {
@@ -50,14 +51,18 @@ namespace Survival.Controllers
         private readonly StatusSignals _statusSignals;
         private readonly StatusesSettings _statusesSettings;
         private readonly Transitions _transitions;
+        private readonly Leaderboard _leaderboard;
+        private int _rating;
         private bool _isPause;
         private bool _isPlayerScreen = true;
 
         public HudManager(List<IHud> panels, HudPanelView view, StatusManager status, UIHudStatusBar statusBar,
             PlayerStatus playerStatus, PlayerManager player, ProcessesManager processes, AddExpirience addExpirience,
             Pause pause, ScreenStateChange screenState, AdvertiseShow advertise, CharacteristicsManager characteristics,
-            Settings settings, StatusSignals statusSignals, StatusesSettings statusesSettings, Transitions transitions)
+            Settings settings, StatusSignals statusSignals, StatusesSettings statusesSettings, Transitions transitions,
+            Leaderboard leaderboard)
         {
+            _leaderboard = leaderboard;
             _transitions = transitions;
             _statusSignals = statusSignals;
             _statusesSettings = statusesSettings;
@@ -89,6 +94,7 @@ namespace Survival.Controllers
             _pause.Listen(OnPause);
             _screenState.Listen(OnScreenState);
             ShowLevel();
+            LoadRating();
             _advertise.ShowBanner(BannerPlace.Hud);
         }
 
@@ -106,7 +112,7 @@ namespace Survival.Controllers
 
         public void Step()
         {
-            _statusBar.Refresh(_playerStatus, 0, _isPause, _isPlayerScreen);
+            _statusBar.Refresh(_playerStatus, _rating, _isPause, _isPlayerScreen);
             _statusBar.SetDublons(_player.GetPlayerJson().Dublon);
             _statusBar.SetProcesses(_processes.Count, ProcessesManager.Limit);
             foreach (var status in _playerStatus.Statuses.OfType<Status>())
@@ -155,6 +161,18 @@ namespace Survival.Controllers
             _player.Save();
             _statusBar.ShowExpirience("+" + amount);
             ShowLevel();
+            LoadRating();
+        }
+
+        /// <summary>
+        /// The status bar's rating is the player's row in a leaderboard drawn around their score:
+        /// all the experience they gathered (the levels passed and the experience towards the next).
+        /// </summary>
+        private void LoadRating()
+        {
+            var player = _player.GetPlayerJson();
+            _leaderboard.Load(_settings.LeaderboardCount, _settings.ExpiriencePerLevel * player.Level * (player.Level + 1) / 2 + player.Expirience);
+            _rating = _leaderboard.Entries.First(e => e.User).Position;
         }
 
         private int NextLevel(int level)
@@ -194,6 +212,8 @@ namespace Survival.Controllers
         {
             /// <summary>Experience to reach level 1; each next level asks this much more.</summary>
             public int ExpiriencePerLevel = 100;
+            /// <summary>Rows of other players in the leaderboard the rating is drawn from.</summary>
+            public int LeaderboardCount = 20;
         }
 
         public class Transitions

@@ -1,4 +1,5 @@
 using Acme.Cloud.DataService.Interfaces;
+using Survival.Controllers;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,11 +11,13 @@ namespace Survival.Models
 
 		private readonly Nicknames _nicknames;
 		private readonly IDataService _db;
+		private readonly PlayerManager _player;
 
-		public Leaderboard(Nicknames nicknames, IDataService db)
+		public Leaderboard(Nicknames nicknames, IDataService db, PlayerManager player)
 		{
 			_nicknames = nicknames;
 			_db = db;
+			_player = player;
 		}
 
 		/// <summary>
@@ -56,6 +59,7 @@ namespace Survival.Models
 				};
 				entries.Add(e);
 			}
+			entries.Add(new LeaderboardEntry() {User = true, Nickname = _player.GetPlayerJson().Name, Score = (int)score});
 
 			entries.Sort((x, y) => -x.Score.CompareTo(y.Score));
 
