@@ -149,6 +149,12 @@ namespace Survival.Windows
 
         private void Give()
         {
+            // A video may end after the window was closed.
+            if (_container == null)
+            {
+                return;
+            }
+
             var cells = _container.ItemsToDrop.Cells;
             var prize = _container.ProbalityMainPrize > 0 ? cells[cells.Length - 1] : null;
             foreach (var cell in cells)
