@@ -240,6 +240,40 @@ namespace Survival.Tests.Survival
             }
         }
 
+        /// <summary>
+        /// A recipe's study is sped up for gold through the speed-up popup: it shows the video's
+        /// time and the dublon price, and its dublons button pays and ends the study.
+        /// </summary>
+        [Fact]
+        public void TheSpeedUpPopupPaysTheStudySpeedUpForDublons()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Scene<PlayerManager>().GetPlayerJson();
+                player.Dublon = 10;
+                Button(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Object.FindObjectsOfType<InteractableInterface.StandartView.InteractableComponent>().First(c => c.ComponentUid == "Hammer")
+                    .GetComponent<global::Survival.Widgets.UICraftRecipeStudiedSlot>().OnPointerClick(null);
+                Button(Object.FindObjectOfType<CraftStudiedStudySubPanel>(), "_study").OnPointerClick(null);
+                GameRun.Frames(2);
+                Button(Object.FindObjectOfType<CraftStudiedStudyInProgressSubPanel>(), "_speedUpForGold").OnPointerClick(null);
+                GameRun.Frames(3);
+
+                var popup = Shown<SpeedUpPopup>();
+                Assert.Equal("1", Field<UnityEngine.UI.Text>(popup, "_dudlonsCost").text);
+                Assert.Equal("30:00", Field<UnityEngine.UI.Text>(popup, "_videoSpeedUp").text);
+                Assert.Equal("Speed up the crafting for dublons or by watching a video.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+                Button(popup, "_dublons").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(9, player.Dublon);
+                Assert.True(Object.FindObjectOfType<CraftStudiedCraftSubPanel>().gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         private static YesNoPopup OfferPopup(string header)
         {
             return Object.FindObjectsOfType<YesNoPopup>().FirstOrDefault(popup => popup.isActiveAndEnabled

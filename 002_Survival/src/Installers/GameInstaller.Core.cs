@@ -84,6 +84,7 @@ namespace Installers
         [SerializeField] private UIBankView _bankView;
         [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
+        [SerializeField] private SpeedUpPopup _speedUpPopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -193,6 +194,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SpeedUpPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -238,6 +240,7 @@ namespace Installers
             BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_purchaseDonePopup);
+            BindInterfaceWindow(_speedUpPopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);

@@ -77,6 +77,8 @@ namespace Survival.Windows
             }
 
             _attached.ForEach(p => p.Listen());
+            // The recipe chosen is kept, so a popup over the window (speed-up, purchase) returns to it.
+            _recipeSelect.Listen(OnRecipeSelect);
             var recipe = string.IsNullOrEmpty(_value.Recipe) ? null : _recipes.Get(_value.Recipe);
             if (recipe != null)
             {
@@ -86,6 +88,11 @@ namespace Survival.Windows
 
         public override void Unlisten()
         {
+            if (_attached.Count > 0)
+            {
+                _recipeSelect.Unlisten(OnRecipeSelect);
+            }
+
             foreach (var panel in _attached)
             {
                 panel.Unlisten();
@@ -95,6 +102,11 @@ namespace Survival.Windows
             _attached.Clear();
             _health.Detach();
             base.Unlisten();
+        }
+
+        private void OnRecipeSelect(Recipe recipe)
+        {
+            _value = new CraftOpenValue(_value.Station, recipe.Uid);
         }
     }
 }

@@ -206,8 +206,14 @@ namespace Survival.Windows.Panels
         private void OnSpeedUpForGold()
         {
             var recipe = _recipe;
-            _dublonSignals.DublonSubtract.Fire(Cost.GetInt(SecondsLeft()), () => SetTimer(recipe, DateTime.Now.Ticks), null,
-                "recipe.speedup." + recipe.Uid);
+            // The speed-up popup fronts the gold speed-up: it is the crafting speed-up that also names the video's time.
+            _transitions.SpeedUp.Fire(new SpeedUpPopupManager.Data
+            {
+                VideoSpeedUp = TimeUtil.GetHMSFromSecons(VideoSpeedUp),
+                Cost = Cost.GetInt(SecondsLeft()),
+                OnSpeedUp = () => SetTimer(recipe, DateTime.Now.Ticks),
+                Placement = "recipe.speedup." + recipe.Uid
+            });
         }
 
         private void OnSpeedUpForVideo()
@@ -282,10 +288,12 @@ namespace Survival.Windows.Panels
         public class Transitions
         {
             public readonly OpenSignal<CraftingStudiedManager, CraftOpenValue> Crafting;
+            public readonly OpenSignal<SpeedUpPopupManager, SpeedUpPopupManager.Data> SpeedUp;
 
             public Transitions(WindowsController window)
             {
                 Crafting = window.Window<CraftingStudiedManager, CraftOpenValue>();
+                SpeedUp = window.Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>();
             }
         }
     }
