@@ -274,6 +274,32 @@ namespace Survival.Tests.Survival
             }
         }
 
+        /// <summary>
+        /// Hunger falling to its alert step with a food storage on the raft points the player to
+        /// it; the popup's OK button opens the storage.
+        /// </summary>
+        [Fact]
+        public void LowHungerPointsToTheFoodStorageAndOkOpensIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var storage = Scene<Builder>().Create(Scene<Constructions>().List.First(c => c.Uid == "FoodStorage"), Air.Center,
+                    new Vector3(2, 0, 0), Quaternion.identity).GetComponent<UIStationComponent>();
+                Scene<CharacteristicsManager>().Change("Hunger", new ChangesData(EffectType.down, 0, 65, "Test"));
+                GameRun.Frames(3);
+                var popup = Shown<UIGoToStatusStoragePopup>();
+                Assert.Equal("Food is running low. Food storage: upgrade it to keep more.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+
+                Button(popup, "_okButton").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(storage.Uid, Scene<StationManager>().Current.Uid);
+                Assert.True(Object.FindObjectOfType<UIStatusStoragePanel>().isActiveAndEnabled);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         private static YesNoPopup OfferPopup(string header)
         {
             return Object.FindObjectsOfType<YesNoPopup>().FirstOrDefault(popup => popup.isActiveAndEnabled

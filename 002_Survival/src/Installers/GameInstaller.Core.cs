@@ -85,6 +85,7 @@ namespace Installers
         [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private SpeedUpPopup _speedUpPopup;
+        [SerializeField] private UIGoToStatusStoragePopup _goToStatusStoragePopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -195,6 +196,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SpeedUpPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -241,6 +244,7 @@ namespace Installers
             BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_speedUpPopup);
+            BindInterfaceWindow(_goToStatusStoragePopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
