@@ -222,6 +222,7 @@ namespace Example
             Assets.Set(installer, "_purchaseDonePopup", Assets.Prefab<PurchaseDonePopup>());
             Assets.Set(installer, "_speedUpPopup", Assets.Prefab<SpeedUpPopup>());
             Assets.Set(installer, "_goToStatusStoragePopup", Assets.Prefab<UIGoToStatusStoragePopup>());
+            Assets.Set(installer, "_itemFindOnMapPopup", Assets.Prefab<UIItemFindOnMapPopup>());
             Assets.Set(installer, "_modernShopCell", Assets.Prefab<DefaultNamespace.ModernShop.ModernShopBigCellView>());
             Assets.Set(installer, "_inventoryPanel", Assets.Prefab<UIInventoryPanel>());
             Assets.Set(installer, "_inventoryInfoPanel", Assets.Prefab<UIInventoryInfoPanelNEW>());

@@ -75,6 +75,8 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(Object.FindObjectOfType<CraftStudiedCraftSubPanel>(), "_buttonCraftEnabled").OnPointerClick(null);
                 GameRun.Frames(2);
                 Assert.Equal(ropes, inventory.Count("Rope"));
+                Field<UISimpleButton>(Shown<UIItemFindOnMapPopup>(), "_okButton").OnPointerClick(null);
+                GameRun.Frames(2);
 
                 Recipe("Hammer").OnPointerClick(null);
                 Field<UISimpleButton>(Object.FindObjectOfType<CraftStudiedStudySubPanel>(), "_study").OnPointerClick(null);

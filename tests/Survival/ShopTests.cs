@@ -300,6 +300,36 @@ namespace Survival.Tests.Survival
             }
         }
 
+        /// <summary>
+        /// Crafting a bonfire without its stones points to where stones are found on the map;
+        /// the popup's OK button closes it.
+        /// </summary>
+        [Fact]
+        public void AMissingIslandItemIsPointedToOnTheMap()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var inventory = Scene<Containers.Controllers.StackContainer>();
+                inventory.Remove(new Things.Models.ThingType("Stone"), inventory.Count("Stone"));
+                Button(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Object.FindObjectsOfType<InteractableInterface.StandartView.InteractableComponent>().First(c => c.ComponentUid == "Bonfire")
+                    .GetComponent<global::Survival.Widgets.UICraftRecipeStudiedSlot>().OnPointerClick(null);
+                Button(Object.FindObjectOfType<CraftStudiedCraftSubPanel>(), "_buttonCraftEnabled").OnPointerClick(null);
+                GameRun.Frames(3);
+
+                var popup = Shown<UIItemFindOnMapPopup>();
+                Assert.Equal("STONE", Field<UnityEngine.UI.Text>(popup, "_header").text);
+                Assert.Equal("Found on islands: break rocks with a pickaxe.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+                Button(popup, "_okButton").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(0, inventory.Count("Stone"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         private static YesNoPopup OfferPopup(string header)
         {
             return Object.FindObjectsOfType<YesNoPopup>().FirstOrDefault(popup => popup.isActiveAndEnabled

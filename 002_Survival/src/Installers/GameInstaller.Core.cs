@@ -86,6 +86,7 @@ namespace Installers
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
         [SerializeField] private SpeedUpPopup _speedUpPopup;
         [SerializeField] private UIGoToStatusStoragePopup _goToStatusStoragePopup;
+        [SerializeField] private UIItemFindOnMapPopup _itemFindOnMapPopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -198,6 +199,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<SpeedUpPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -245,6 +247,7 @@ namespace Installers
             BindInterfaceWindow(_purchaseDonePopup);
             BindInterfaceWindow(_speedUpPopup);
             BindInterfaceWindow(_goToStatusStoragePopup);
+            BindInterfaceWindow(_itemFindOnMapPopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);

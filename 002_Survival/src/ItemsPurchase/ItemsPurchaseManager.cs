@@ -6,6 +6,7 @@ using Acme.Gui.Signals;
 using Containers.Controllers;
 using Dublons.Signals;
 using ItemsPurchase.Signals;
+using Survival.Islands.ResOnIsland.Model;
 using Survival.Scales.Interfaces;
 using Survival.Signals;
 using Survival.Windows;
@@ -20,7 +21,8 @@ namespace ItemsPurchase
     /// otherwise the player is told what is missing. Missing ingredients with a dublon price
     /// (IngredientData.Dublons) are offered for it instead: paid, the missing amounts go into the
     /// inventory and OnEnough runs; with too few dublons, the missing items and price are shown
-    /// with the way to the shop.
+    /// with the way to the shop. Without a price, a missing item that the islands on the map show
+    /// is pointed to there.
     /// </summary>
     public class ItemsPurchaseManager : IInitializable, IDisposable
     {
@@ -50,11 +52,13 @@ namespace ItemsPurchase
         private readonly DublonSubtract _dublonSubtract;
         private readonly AddItem _addItem;
         private readonly Transitions _transitions;
+        private readonly ResOnIslandData _resOnIsland;
 
         public ItemsPurchaseManager(TryRemoveItems tryRemoveItems, TryRemoveStatus tryRemoveStatus, StackContainer inventory,
             ICharacteristicManager characteristics, EventMessage eventMessage, AnalyticsManager analytics, DublonSubtract dublonSubtract,
-            AddItem addItem, Transitions transitions)
+            AddItem addItem, Transitions transitions, ResOnIslandData resOnIsland)
         {
+            _resOnIsland = resOnIsland;
             _dublonSubtract = dublonSubtract;
             _addItem = addItem;
             _transitions = transitions;
@@ -89,7 +93,17 @@ namespace ItemsPurchase
 
             if (missing != null)
             {
-                _eventMessage.Fire("NotEnoughResources", EventMessageType.Alert);
+                // The item-on-map popup opens for the first missing item an island shows on the map; other items keep the message.
+                var onMap = data.Ingredients.FirstOrDefault(i => _inventory.Count(i.Thing) < i.Amount && _resOnIsland.IsShownInWindow(i.Thing.Uid));
+                if (onMap != null)
+                {
+                    _transitions.FindOnMap.Fire(onMap.Thing.Uid);
+                }
+                else
+                {
+                    _eventMessage.Fire("NotEnoughResources", EventMessageType.Alert);
+                }
+
                 _analytics.Event("purchase.items.notenough", data.Placement);
                 return;
             }
@@ -133,11 +147,13 @@ namespace ItemsPurchase
         {
             public readonly OpenSignal<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data> Purchase;
             public readonly OpenSignal<ItemPurchaseWithVideoPopupManager, ItemPurchaseWithVideoPopupManager.Data> NotEnoughDublons;
+            public readonly OpenSignal<ItemFindOnMapPopupManager, string> FindOnMap;
 
             public Transitions(WindowsController window)
             {
                 Purchase = window.Window<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data>();
                 NotEnoughDublons = window.Window<ItemPurchaseWithVideoPopupManager, ItemPurchaseWithVideoPopupManager.Data>();
+                FindOnMap = window.Window<ItemFindOnMapPopupManager, string>();
             }
         }
     }

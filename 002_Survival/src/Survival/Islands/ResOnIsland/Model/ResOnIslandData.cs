@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Survival.Models;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -22,6 +23,14 @@ namespace Survival.Islands.ResOnIsland.Model
             return rest.Resources;
         }
         
+        /// <summary>
+        /// Whether some island's window on the map shows the item among its resources.
+        /// </summary>
+        public bool IsShownInWindow(string item)
+        {
+            return _res.Any(island => island.ShowItems != null && island.ShowItems.Contains(item));
+        }
+
         public List<string> GetShowInWindowResForIsland(string islandIndex)
         {
             var rest = _res.Find(x => x.IslandIndex == islandIndex);
