@@ -240,6 +240,96 @@ namespace Survival.Tests.Survival
             }
         }
 
+        /// <summary>
+        /// A recipe's study is sped up for gold through the speed-up popup: it shows the video's
+        /// time and the dublon price, and its dublons button pays and ends the study.
+        /// </summary>
+        [Fact]
+        public void TheSpeedUpPopupPaysTheStudySpeedUpForDublons()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var player = Scene<PlayerManager>().GetPlayerJson();
+                player.Dublon = 10;
+                Button(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Object.FindObjectsOfType<InteractableInterface.StandartView.InteractableComponent>().First(c => c.ComponentUid == "Hammer")
+                    .GetComponent<global::Survival.Widgets.UICraftRecipeStudiedSlot>().OnPointerClick(null);
+                Button(Object.FindObjectOfType<CraftStudiedStudySubPanel>(), "_study").OnPointerClick(null);
+                GameRun.Frames(2);
+                Button(Object.FindObjectOfType<CraftStudiedStudyInProgressSubPanel>(), "_speedUpForGold").OnPointerClick(null);
+                GameRun.Frames(3);
+
+                var popup = Shown<SpeedUpPopup>();
+                Assert.Equal("1", Field<UnityEngine.UI.Text>(popup, "_dudlonsCost").text);
+                Assert.Equal("30:00", Field<UnityEngine.UI.Text>(popup, "_videoSpeedUp").text);
+                Assert.Equal("Speed up the crafting for dublons or by watching a video.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+                Button(popup, "_dublons").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(9, player.Dublon);
+                Assert.True(Object.FindObjectOfType<CraftStudiedCraftSubPanel>().gameObject.activeInHierarchy);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>
+        /// Hunger falling to its alert step with a food storage on the raft points the player to
+        /// it; the popup's OK button opens the storage.
+        /// </summary>
+        [Fact]
+        public void LowHungerPointsToTheFoodStorageAndOkOpensIt()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var storage = Scene<Builder>().Create(Scene<Constructions>().List.First(c => c.Uid == "FoodStorage"), Air.Center,
+                    new Vector3(2, 0, 0), Quaternion.identity).GetComponent<UIStationComponent>();
+                Scene<CharacteristicsManager>().Change("Hunger", new ChangesData(EffectType.down, 0, 65, "Test"));
+                GameRun.Frames(3);
+                var popup = Shown<UIGoToStatusStoragePopup>();
+                Assert.Equal("Food is running low. Food storage: upgrade it to keep more.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+
+                Button(popup, "_okButton").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(storage.Uid, Scene<StationManager>().Current.Uid);
+                Assert.True(Object.FindObjectOfType<UIStatusStoragePanel>().isActiveAndEnabled);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        /// <summary>
+        /// Crafting a bonfire without its stones points to where stones are found on the map;
+        /// the popup's OK button closes it.
+        /// </summary>
+        [Fact]
+        public void AMissingIslandItemIsPointedToOnTheMap()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var inventory = Scene<Containers.Controllers.StackContainer>();
+                inventory.Remove(new Things.Models.ThingType("Stone"), inventory.Count("Stone"));
+                Button(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton").OnPointerClick(null);
+                GameRun.Frames(2);
+                Object.FindObjectsOfType<InteractableInterface.StandartView.InteractableComponent>().First(c => c.ComponentUid == "Bonfire")
+                    .GetComponent<global::Survival.Widgets.UICraftRecipeStudiedSlot>().OnPointerClick(null);
+                Button(Object.FindObjectOfType<CraftStudiedCraftSubPanel>(), "_buttonCraftEnabled").OnPointerClick(null);
+                GameRun.Frames(3);
+
+                var popup = Shown<UIItemFindOnMapPopup>();
+                Assert.Equal("STONE", Field<UnityEngine.UI.Text>(popup, "_header").text);
+                Assert.Equal("Found on islands: break rocks with a pickaxe.", Field<UnityEngine.UI.Text>(popup, "_description").text);
+                Button(popup, "_okButton").OnPointerClick(null);
+                GameRun.Frames(3);
+                Assert.False(popup.isActiveAndEnabled);
+                Assert.Equal(0, inventory.Count("Stone"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         private static YesNoPopup OfferPopup(string header)
         {
             return Object.FindObjectsOfType<YesNoPopup>().FirstOrDefault(popup => popup.isActiveAndEnabled

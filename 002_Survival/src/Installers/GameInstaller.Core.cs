@@ -91,6 +91,9 @@ namespace Installers
         [SerializeField] private UIBankView _bankView;
         [SerializeField] private UIHpAlertView _hpAlertView;
         [SerializeField] private PurchaseDonePopup _purchaseDonePopup;
+        [SerializeField] private SpeedUpPopup _speedUpPopup;
+        [SerializeField] private UIGoToStatusStoragePopup _goToStatusStoragePopup;
+        [SerializeField] private UIItemFindOnMapPopup _itemFindOnMapPopup;
         [SerializeField] private ModernShopBigCellView _modernShopCell;
         [SerializeField] private UIInventoryPanel _inventoryPanel;
         [SerializeField] private UIInventoryInfoPanelNEW _inventoryInfoPanel;
@@ -202,6 +205,10 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ModernShopPanelManager.Transitions>().AsSingle();
             Container.BindInterfacesAndSelfTo<PurchaseDonePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<SpeedUpPopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<GoToStatusStoragePopupManager.Transitions>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ItemFindOnMapPopupManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<SubscriptionManager>().AsSingle();
 
             Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
@@ -250,6 +257,9 @@ namespace Installers
             BindInterfaceWindow(_bankView);
             BindInterfaceWindow(_hpAlertView);
             BindInterfaceWindow(_purchaseDonePopup);
+            BindInterfaceWindow(_speedUpPopup);
+            BindInterfaceWindow(_goToStatusStoragePopup);
+            BindInterfaceWindow(_itemFindOnMapPopup);
             BindInterfaceWindow(_inventoryPanel);
             BindInterfaceWindow(_inventoryInfoPanel);
             BindInterfaceWindow(_dragInventoryPanel);
