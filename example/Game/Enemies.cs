@@ -17,6 +17,7 @@ using DefaultNamespace.Tutorial;
 using DropContainers;
 using Installers;
 using Other;
+using Survival.Ai;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Models;
 using Survival.Components;
@@ -48,6 +49,11 @@ namespace Example
             Enemy(fabric, "ZombieSoldier", 60, 5, 8, 1.5f, 1f, 2f, 20, typeof(SoldierMove), typeof(SoldierAttack), typeof(SoldierDamagable));
             Enemy(fabric, "ZombieSoldierWalking", 60, 5, 8, 1.5f, 1f, 2f, 20, typeof(ZombieSoldierWalkingMove), typeof(SoldierAttack), typeof(SoldierDamagable));
             Assets.Set(installer, "_enemyFabric", fabric);
+            // The vehicles the zombies come on; the schedule and routes are the settings' own.
+            Assets.Set(installer, "_enemySpawing", new EnemySpawingManager.Settings
+            {
+                BigRaft = StandIn.CreatePrefab("BigRaft"), Raft = StandIn.CreatePrefab("Raft")
+            });
 
             var days = Assets.Prefab<DaysView>();
             Assets.Set(days, "_states", new List<Image> {Child<Image>(days, "Day"), Child<Image>(days, "Evening"), Child<Image>(days, "Night")});

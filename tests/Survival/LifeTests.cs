@@ -377,5 +377,76 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+    
+        [Fact]
+        public void ZombiesAttackTheRaftFromTheWaterOnceTheFirstAttackDelayHasPassed()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var fabric = Scene<global::Survival.Ai.Enemy.EnemyFabric>();
+                var settings = Scene<global::Survival.Ai.EnemySpawingManager.Settings>();
+                StandIn.Run((int) settings.FirstAttackDelay - 5, 1f);
+                Assert.Equal(new[] {"Shark"}, fabric.GetManagers().Values.Select(m => m.GetTruncateUid));
+
+                StandIn.Run(10, 1f);
+                var zombies = fabric.GetManagers().Values.Select(m => m.GetTruncateUid).ToList();
+                Assert.Equal(settings.Swimmers, zombies.Count(u => u == "ZombieSwimmer"));
+                Assert.Equal(settings.Commandos, zombies.Count(u => u == "ZombieCommando"));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheNextAttackComesOnTheBigRaftWhoseCommandoJumpsOffAndClimbsOntoTheRaft()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var fabric = Scene<global::Survival.Ai.Enemy.EnemyFabric>();
+                var settings = Scene<global::Survival.Ai.EnemySpawingManager.Settings>();
+                StandIn.Run((int) settings.FirstAttackDelay + 5, 1f);
+                // The attack from the water is killed: each body becomes loot.
+                var bodies = fabric.GetManagers().Values.Where(m => m.GetTruncateUid != "Shark").Select(m => m.GetObject).ToList();
+                foreach (var body in bodies)
+                    fabric.GetManager(body).DoDamage(1000);
+                GameRun.Frames(10);
+                Assert.All(bodies, b => Assert.True(b.GetComponent<DropContainers.DropContainerComponent>().enabled));
+
+                StandIn.Run((int) settings.AttackInterval, 1f);
+                var commando = fabric.GetManagers().Values.Single(m => m.GetTruncateUid == "ZombieCommandoOnRaft");
+                Assert.Equal("BigRaft", commando.GetObject.transform.parent.name.Replace("(Clone)", ""));
+                Assert.True(StandIn.RunUntil(() => new[] {6, 7, 8}.Contains(Field<int>(commando, "_markerForSequence")), 2000, 0.1f));
+                Assert.Null(commando.GetObject.transform.parent);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheIslandZombieQuestBringsTheTutorialZombieOnItsRaftAndItsKillCompletesTheQuest()
+        {
+            using (var run = new GameRun("Map"))
+            {
+                var data = run.Resolve<global::Acme.Cloud.DataService.Interfaces.IDataService>();
+                data.SetInt("acme.AbTest.Group", (int) global::Acme.AbTest.AbTestGroups.Test);
+                data.SetObject("save.tutorial", new global::Save.Models.TutorialJson {Index = 5});
+                data.SetInt("save.tutorial.await.index", 5);
+                data.Save();
+                run.Start("Game");
+                var quests = Scene<Quests.QuestManager>();
+                Assert.True(StandIn.RunUntil(() => Field<System.Collections.Generic.List<Quests.QuestEntry>>(quests, "_entries").Any(q => q.Uid == "Tutorial36_IslandZombie"), 600));
+                var zombie = Scene<global::Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values.Single(m => m.GetTruncateUid == "Zombie");
+                var player = Object.FindObjectOfType<global::Survival.Views.Movement>().transform.position;
+                StandIn.Run(600, 1f / 30f);
+                Assert.Equal(0, Field<int>(zombie, "_markerForSequence"));
+                Assert.True((zombie.GetObject.transform.position - player).magnitude < 2f);
+
+                zombie.DoDamage(1000);
+                GameRun.Frames(10);
+                var entry = Field<System.Collections.Generic.List<Quests.QuestEntry>>(quests, "_entries").Single(q => q.Uid == "Tutorial36_IslandZombie");
+                Assert.Equal(Quests.Enums.QuestState.Completed, entry.State);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }
