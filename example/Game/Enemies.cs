@@ -44,8 +44,8 @@ namespace Example
             Enemy(fabric, "Zombie", 40, 3, 5, 1f, 1f, 1.5f, 10, typeof(UniversalMove), typeof(SwimmerAttack), typeof(ZombieAdamagable));
             Enemy(fabric, "ZombieSwimmer", 50, 4, 6, 1f, 1f, 1.5f, 15, typeof(SwimmerMove), typeof(SwimmerAttack), typeof(BaseDamageableView));
             Enemy(fabric, "ZombieSwimmerOnRaft", 50, 4, 6, 1f, 1f, 1.5f, 15, typeof(SwimmerMove), typeof(SwimmerAttack), typeof(BaseDamageableView));
-            Enemy(fabric, "ZombieCommando", 80, 6, 9, 1f, 1f, 2f, 25, typeof(CommandoMove), typeof(CommandoAttack), typeof(BaseDamageableView));
-            Enemy(fabric, "ZombieCommandoOnRaft", 80, 6, 9, 1f, 1f, 2f, 25, typeof(CommandoMove), typeof(CommandoAttack), typeof(BaseDamageableView));
+            Enemy(fabric, "ZombieCommando", 80, 6, 9, 1.5f, 1f, 2f, 25, typeof(CommandoMove), typeof(CommandoAttack), typeof(BaseDamageableView));
+            Enemy(fabric, "ZombieCommandoOnRaft", 80, 6, 9, 1.5f, 1f, 2f, 25, typeof(CommandoMove), typeof(CommandoAttack), typeof(BaseDamageableView));
             Enemy(fabric, "ZombieSoldier", 60, 5, 8, 1.5f, 1f, 2f, 20, typeof(SoldierMove), typeof(SoldierAttack), typeof(SoldierDamagable));
             Enemy(fabric, "ZombieSoldierWalking", 60, 5, 8, 1.5f, 1f, 2f, 20, typeof(ZombieSoldierWalkingMove), typeof(SoldierAttack), typeof(SoldierDamagable));
             Assets.Set(installer, "_enemyFabric", fabric);

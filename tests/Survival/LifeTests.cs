@@ -306,7 +306,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void ASwimmerSwimsToTheRaftAndAttacksItAndACommandoSwimsToIt()
+        public void ASwimmerSwimsToTheRaftAndAttacksItAndACommandoSwimsToItClimbsOnAndHitsThePlayer()
         {
             using (new GameRun("Game"))
             {
@@ -320,6 +320,8 @@ namespace Survival.Tests.Survival
                 var at = commando.GetObject.transform.position;
                 Assert.False(float.IsNaN(at.x));
                 Assert.True(at.magnitude < 10f);
+                StandIn.Run(180, 1f / 30f);
+                Assert.True(Scene<PlayerStatus>().Health.Value < 100f);
                 Assert.Empty(StandIn.Errors);
             }
         }
