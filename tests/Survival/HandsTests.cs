@@ -330,5 +330,18 @@ namespace Survival.Tests.Survival
                 Assert.Empty(StandIn.Errors);
             }
         }
+
+        [Fact]
+        public void NowAndThenTheDublonChestOrTheSuperboxDriftsByInsteadOfACommonItem()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                Scene<FloatingItemsSpawner.Settings>().RareChance = 1f;
+                Assert.True(StandIn.RunUntil(() => Object.FindObjectsOfType<FloatingItemComponent>().Length > 0, 200, 0.1f));
+                Assert.All(Object.FindObjectsOfType<PickableComponent>(), pickable => Assert.Contains(pickable.name, new[] {"DublonStatic(Clone)", "Superbox(Clone)"}));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
     }
 }

@@ -10,8 +10,8 @@ using Random = UnityEngine.Random;
 namespace Survival.Controllers
 {
     /// <summary>
-    /// Items drifting by the raft: every Interval seconds one of Items (its prefab from
-    /// ItemPrefabs) appears Distance ahead of the player on the water and drifts back with the
+    /// Items drifting by the raft: every Interval seconds one of Items (one of Rare, RareChance
+    /// likely; its prefab from ItemPrefabs) appears Distance ahead of the player on the water and drifts back with the
     /// current; past Distance behind, it sinks. A caught item (IsFloating cleared) no longer
     /// drifts. RenewSpawnFloatingItems sinks the ones afloat and starts again; TestSpawnPickable
     /// puts one of a uid straight ahead.
@@ -21,7 +21,10 @@ namespace Survival.Controllers
         [Serializable]
         public class Settings
         {
-            public string[] Items = {"Plank", "Leaf", "Plastic"};
+            public string[] Items = {"Plank", "Wood", "Leaf", "Plastic", "Coconut"};
+            /// <summary>The dublon chest and the superbox float by now and then.</summary>
+            public string[] Rare = {"DublonStatic", "Superbox"};
+            public float RareChance = 0.02f;
             public float Interval = 4f;
             /// <summary>How far ahead items appear, and how far behind they sink.</summary>
             public float Distance = 30f;
@@ -69,7 +72,8 @@ namespace Survival.Controllers
             if (Time.time >= _next && _settings.Items.Length > 0)
             {
                 _next = Time.time + _settings.Interval;
-                Spawn(_settings.Items[Random.Range(0, _settings.Items.Length)], Random.Range(-_settings.Spread, _settings.Spread));
+                var items = _settings.Rare.Length > 0 && Random.value < _settings.RareChance ? _settings.Rare : _settings.Items;
+                Spawn(items[Random.Range(0, items.Length)], Random.Range(-_settings.Spread, _settings.Spread));
             }
 
             var drift = Vector3.back * (_settings.Speed * Time.deltaTime);
