@@ -1,3 +1,4 @@
+using Survival.Components;
 using System;
 using System.Reflection;
 using Installers;
@@ -70,7 +71,9 @@ namespace Example
 
             foreach (var trash in new[] {"Plastic", "Scrap"})
             {
-                StandIn.RegisterResource("Islands/Trash/" + trash, StandIn.CreatePrefab(trash, typeof(BoxCollider)));
+                var pickable = StandIn.CreatePrefab(trash, typeof(BoxCollider)).AddComponent<PickableComponent>();
+                Assets.Set(pickable, "_uid", trash);
+                StandIn.RegisterResource("Islands/Trash/" + trash, pickable.gameObject);
             }
 
             foreach (var (chest, type) in new[] {("ChestOpen", TypeDropContainers.Open), ("ChestClosed", TypeDropContainers.Close), ("ChestClosed2", TypeDropContainers.Close2), ("ChestMain", TypeDropContainers.Main)})

@@ -107,6 +107,9 @@ namespace Survival.Tests.Survival
                 try
                 {
                     GameRun.Frames(2);
+                    // A day long, the zombies' attacks would end the game: they bring nobody here.
+                    Scene<global::Survival.Ai.EnemySpawingManager.Settings>().Swimmers = 0;
+                    Scene<global::Survival.Ai.EnemySpawingManager.Settings>().Commandos = 0;
                     var characteristics = Scene<CharacteristicsManager>();
                     Assert.Equal(20, characteristics.GetCharacteristic("Temperature").Value);
 

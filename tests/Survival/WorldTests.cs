@@ -109,7 +109,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void LandingPutsTheIslandsTrashDropContainersAndSceneResourcesOnItAndLeavingTakesThemOff()
+        public void LandingPutsTheIslandsTrashDropContainersAndSceneResourcesOnItTrashIsPickedByItsMarkerAndLeavingTakesThemOff()
         {
             using (new GameRun("Game"))
             {
@@ -120,10 +120,16 @@ namespace Survival.Tests.Survival
                 var chest = Assert.Single(island.GetComponentsInChildren<DropContainerComponent>());
                 Assert.Equal(TypeDropContainers.Close, chest.TypeDropContainers);
                 Assert.Equal(LayerMask.NameToLayer("ResOnIsland"), island.Find("EnvironmentTree").gameObject.layer);
+                var markers = Object.FindObjectOfType<global::Markers.UIHudMarkerView>();
+                var trash = island.GetComponentsInChildren<PickableComponent>();
+                Assert.True(markers.Click("pickable" + trash[0].GetInstanceID()));
+                GameRun.Frames(2);
+                Assert.True(Scene<StackContainer>().Count(trash[0].Uid) >= 1);
 
                 TakeReward();
                 BackToRaft();
                 Assert.Empty(island.GetComponentsInChildren<DropContainerComponent>());
+                Assert.Null(markers.Find("pickable" + trash[1].GetInstanceID()));
                 Assert.Empty(StandIn.Errors);
             }
         }

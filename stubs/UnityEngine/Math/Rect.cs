@@ -128,8 +128,11 @@ namespace UnityEngine
         [SerializeField]
         private int m_Mask;
 
+        // The project's layers that its code names by number hold their places, as its tag manager lists them:
+        // enemies 10 and the raft's floor 18 (a commando walking over it ignores both), stations 19 and
+        // high structures 25 (Builder).
         private static readonly string[] _names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
-            null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
+            null, null, "Enemy", null, null, null, null, null, null, null, "Foundation", "Station", null, null, null, null, null, "HighStructure", null, null, null, null, null, null };
 
         public int value { get => m_Mask; set => m_Mask = value; }
 

@@ -8,7 +8,7 @@ namespace Survival.Controllers
 {
     /// <summary>
     /// Puts a pickup marker over a pickable laid out in the scene; a tap picks it up (DoPickup) and
-    /// removes the marker.
+    /// removes the marker, as RemoveMarker does when the pickable leaves with its island.
     /// </summary>
     public class PickableSpawner
     {
@@ -25,7 +25,7 @@ namespace Survival.Controllers
             _doPickup = doPickup;
         }
 
-        public void CreateMarker(PickableComponent pickable)
+        public Marker CreateMarker(PickableComponent pickable)
         {
             Marker marker = null;
             marker = new Marker("pickable" + pickable.GetInstanceID(), "icon_box", pickable.transform.position, 7f,
@@ -36,6 +36,12 @@ namespace Survival.Controllers
                         _doPickup.Fire(pickable);
                 });
             _listenMarker.Fire(marker);
+            return marker;
+        }
+
+        public void RemoveMarker(Marker marker)
+        {
+            _unlistenMarker.Fire(marker);
         }
     }
 }

@@ -4,6 +4,8 @@ using DefaultNamespace.Survival.Islands;
 using DropContainers;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
+using Survival.Components;
+using Survival.Controllers;
 using Survival.Islands.Data;
 using Survival.Islands.Data.Drop;
 using Survival.Islands.Data.Enemies;
@@ -32,13 +34,16 @@ namespace Survival.Islands
 
         private readonly List<IEnemyManager> _spawnedEnemies = new List<IEnemyManager>();
         private readonly List<GameObject> _spawnedTrash = new List<GameObject>();
+        private readonly List<Markers.Models.Marker> _trashMarkers = new List<Markers.Models.Marker>();
+        private readonly PickableSpawner _pickables;
         private readonly List<DropContainerComponent> _spawnedContainers = new List<DropContainerComponent>();
         private readonly HashSet<DropContainerComponent> _ownContainers = new HashSet<DropContainerComponent>();
 
         public IslandContentManager(EnemiesOnIslands enemies, IslandsEnvironmentObjects environment, TrashPrefabs trash,
             DropPrefabs drops, IslandDropData islandDrop, EnemyFabric enemyFabric, DropContainerManager dropContainers,
-            DiContainer container)
+            DiContainer container, PickableSpawner pickables)
         {
+            _pickables = pickables;
             _enemies = enemies;
             _environment = environment;
             _trash = trash;
@@ -73,7 +78,14 @@ namespace Survival.Islands
 
             foreach (var trash in model.Trash)
             {
-                _spawnedTrash.Add(Object.Instantiate(_trash.Get(trash.Uid), places.GetPlaceForTrash(trash.Place), false));
+                var obj = Object.Instantiate(_trash.Get(trash.Uid), places.GetPlaceForTrash(trash.Place), false);
+                _spawnedTrash.Add(obj);
+                // Trash lying on the island is picked up by its marker.
+                var pickable = obj.GetComponent<PickableComponent>();
+                if (pickable != null)
+                {
+                    _trashMarkers.Add(_pickables.CreateMarker(pickable));
+                }
             }
 
             foreach (var drop in model.Containers)
@@ -99,6 +111,8 @@ namespace Survival.Islands
         {
             _spawnedEnemies.ForEach(e => e.Destroy());
             _spawnedTrash.ForEach(Object.Destroy);
+            _trashMarkers.ForEach(_pickables.RemoveMarker);
+            _trashMarkers.Clear();
             _spawnedContainers.ForEach(_dropContainers.FullDestroy);
             _spawnedEnemies.Clear();
             _spawnedTrash.Clear();
