@@ -112,6 +112,14 @@ namespace Survival.Tests
         }
 
         /// <summary>
+        /// Takes out the start items a new game's belt and backpack hold, for a test that counts its items from none.
+        /// </summary>
+        public static void EmptyInventory()
+        {
+            Scene<Containers.Controllers.StackContainer>().ClearAll();
+        }
+
+        /// <summary>
         /// The first object of a kind that is shown.
         /// </summary>
         public static T Shown<T>() where T : Component

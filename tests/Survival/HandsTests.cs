@@ -39,11 +39,12 @@ namespace Survival.Tests.Survival
 {
     public class HandsTests
     {
-        /// <summary>Puts items into the belt cells from the first, as the player's saved belt would hold them.</summary>
+        /// <summary>Puts items into the belt cells from the first, as the player's saved belt would hold them (and nothing else).</summary>
         private static IStorage Belt(params string[] items)
         {
             var factory = Scene<ContainersFactory>();
             var belt = factory.Storages["Belt"];
+            belt.Clear(true);
             var cells = factory.Cell(belt);
             for (var i = 0; i < items.Length; i++)
             {
@@ -174,6 +175,7 @@ namespace Survival.Tests.Survival
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
+                EmptyInventory();
                 var belt = Belt("Hook");
                 Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
                 Scene<TestSpawnPickable>().Fire("Plank");

@@ -1,11 +1,14 @@
 using System;
+using System.Linq;
 using Construct.Controllers;
 using Construct.Model;
 using Containers.Controllers;
 using DefaultNamespace.Survival.GameOver;
 using Other;
 using Survival.Controllers;
+using Survival.Models;
 using Survival.Signals;
+using Things.Models;
 using UnityEngine;
 using Zenject;
 
@@ -16,7 +19,8 @@ namespace Save
     /// saved starts on one foundation at the raft's origin, the ground piece that is never removed),
     /// and writes the inventories back into the player's save when it ends, but for a sandbox game
     /// (the raft saves itself on each change). Belt items the move to the five-slot belt took out are given back. After a
-    /// death the respawn kind clears what it says.
+    /// death the respawn kind clears what it says. A new save (one holding no storages yet) starts with the start
+    /// ingredients in the belt and the backpack and the start dublons; a new game after a death gets the items again.
     /// </summary>
     public class PlayerSaver : IInitializable, IDisposable
     {
@@ -26,10 +30,14 @@ namespace Save
         private readonly Constructions _constructions;
         private readonly AddItem _addItem;
         private readonly ScoreItemsForGameOver _gameOverItems;
+        private readonly StartIngridients _start;
+        private readonly Items _items;
 
         public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions, AddItem addItem,
-            ScoreItemsForGameOver gameOverItems)
+            ScoreItemsForGameOver gameOverItems, StartIngridients start, Items items)
         {
+            _start = start;
+            _items = items;
             _gameOverItems = gameOverItems;
             _addItem = addItem;
             _containers = containers;
@@ -40,7 +48,14 @@ namespace Save
 
         public void Initialize()
         {
+            var newSave = _player.GetPlayerJson().Containers.Count == 0;
             _containers.Load(_player.GetPlayerJson());
+            if (newSave)
+            {
+                GiveStartItems();
+                _player.GetPlayerJson().Dublon += _start.StartDublons;
+            }
+
             for (var i = 0; i < AddItemAfterSetNewInterface.Item.Length; i++)
             {
                 if (AddItemAfterSetNewInterface.Item[i] != null)
@@ -64,7 +79,8 @@ namespace Save
 
         /// <summary>
         /// The first start after a death loses what its respawn kind says: a new game the
-        /// inventory and the chests, a respawn the inventory, a paid respawn nothing.
+        /// inventory and the chests (and starts again with the start items, keeping the dublons),
+        /// a respawn the inventory, a paid respawn nothing.
         /// </summary>
         private void ClearAfterDeath(RespawnType respawn)
         {
@@ -72,7 +88,28 @@ namespace Save
                 return;
             _gameOverItems.ClearThingsInventory();
             if (respawn == RespawnType.NewGame)
+            {
                 _gameOverItems.ClearAllThingsChest();
+                GiveStartItems();
+            }
+        }
+
+        /// <summary>Each start ingredient in the first empty cell of its storage, its durability 0 meaning full.</summary>
+        private void GiveStartItems()
+        {
+            Give("Belt", _start.Belt);
+            Give("Backpack", _start.Backpack);
+        }
+
+        private void Give(string uid, Ingredient[] ingredients)
+        {
+            var storage = _containers.Storages[uid];
+            foreach (var ingredient in ingredients)
+            {
+                storage.Cells.First(cell => cell.IsEmpty()).Set(_items.Get(ingredient.Thing), ingredient.Amount, ingredient.Durability);
+            }
+
+            storage.Fire();
         }
 
         public void Dispose()
