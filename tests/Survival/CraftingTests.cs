@@ -392,6 +392,7 @@ namespace Survival.Tests.Survival
                 }
 
                 Assert.Equal(metal + 3, inventory.Count("Metal"));
+                Assert.Equal(3, Scene<global::Statistics.StatisticsManager>().GetLocalEntry("craft.item.Metal").Total);
                 Assert.Equal(0, inventory.Count("Scrap"));
                 Scene<AddItem>().Fire("Stone", 6);
                 Scene<AddItem>().Fire("Plank", 4);

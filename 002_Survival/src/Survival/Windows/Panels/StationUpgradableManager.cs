@@ -12,6 +12,7 @@ using ItemsPurchase;
 using ItemsPurchase.Signals;
 using Plugins.Extensions.Acme.Utils;
 using Spreadsheets.Stepables;
+using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
@@ -44,6 +45,7 @@ namespace Survival.Windows.Panels
         private readonly AddItem _addItem;
         private readonly StationRecipeSelect _recipeSelect;
         private readonly Transitions _transitions;
+        private readonly StatisticsAdd _statisticsAdd;
         private StationInstance _instance;
         private StationRecipe _recipe;
         private LongEntry[] _cells;
@@ -52,8 +54,9 @@ namespace Survival.Windows.Panels
 
         public StationUpgradableManager(UIStationUpgradablePanel view, StationManager stationManager, StackContainer container,
             LocalizationManager localization, DublonSignals dublonSignals, AdvertiseShow advertise, TryRemoveItems removeItems,
-            AddItem addItem, StationRecipeSelect recipeSelect, Transitions transitions)
+            AddItem addItem, StationRecipeSelect recipeSelect, Transitions transitions, StatisticsAdd statisticsAdd)
         {
+            _statisticsAdd = statisticsAdd;
             _view = view;
             _stationManager = stationManager;
             _container = container;
@@ -186,6 +189,7 @@ namespace Survival.Windows.Panels
             }
 
             _instance.StorageOutput.Cells[index].Set(recipe.Result[0].Item, recipe.Result[0].Amount);
+            _statisticsAdd.Fire("craft.item." + recipe.Result[0].Thing.Uid, recipe.Result[0].Amount);
             _cells[index].Value = 2;
             _durations[index].Value = Duration(recipe) * TimeSpan.TicksPerSecond;
             _timestamps[index].Value = DateTime.Now.Ticks;
