@@ -81,6 +81,9 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<BackToRaftManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<IslandContentManager>().AsSingle();
+            // After PlayerSaver, so the lobby events' rewards go into the loaded inventory.
+            Container.BindInterfacesAndSelfTo<MapEventsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<MapEventRewardManager>().AsSingle();
         }
 
         private void WorldMapWindows()

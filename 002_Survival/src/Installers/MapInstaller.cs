@@ -1,5 +1,6 @@
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Dublons;
 using Other;
 using Spreadsheets.Stepables;
 using Survival.Map;
@@ -50,6 +51,7 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<ExitFromGameManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapEventsManager>().AsSingle();
             Container.BindInterfacesAndSelfTo<MapEventWindowManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<DublonsManager>().AsSingle();
         }
 
         protected override void InstallWindows()

@@ -20,19 +20,22 @@ namespace Survival.Map
         [SerializeField] private Text _price;
         [SerializeField] private Text _time;
         [SerializeField] private UISimpleButton _start;
+        [SerializeField] private UISimpleButton _quick;
         [SerializeField] private UISimpleButton _close;
 
-        public void Listen(Action onClose, Action onStart)
+        public void Listen(Action onClose, Action onStart, Action onQuick)
         {
             _close.Listen(onClose);
             ListenClose(onClose);
             _start.Listen(onStart);
+            _quick.Listen(onQuick);
         }
 
         public override void Unlisten()
         {
             _close.Unlisten();
             _start.Unlisten();
+            _quick.Unlisten();
         }
 
         public void Set(string header, string[] icons, int hunger, int thirst, int price)
@@ -52,10 +55,14 @@ namespace Survival.Map
             _price.text = price.ToString();
         }
 
-        /// <summary>A started event shows its time left instead of the start button.</summary>
-        public void SetTime(bool started, string time)
+        /// <summary>
+        /// A started event shows its time left instead of the start button, and while it runs the
+        /// dublon button that finishes it at once.
+        /// </summary>
+        public void SetTime(bool started, bool running, string time)
         {
             _start.gameObject.SetActive(!started);
+            _quick.gameObject.SetActive(running);
             _time.gameObject.SetActive(started);
             _time.text = time;
         }

@@ -136,6 +136,13 @@ namespace Survival.MapEvents
             return items[randomIndex].Uid;
         }
 
+        /// <summary>Started events whose EndTime (local seconds, as StartEvent sets it) has come.</summary>
+        public List<EventData> GetFinishedEvents()
+        {
+            long now = (long)(System.DateTime.Now - new System.DateTime()).TotalSeconds;
+            return _events.List.Where(f => f.IsStart && f.EndTime <= now).ToList();
+        }
+
         public void StartEvent(string uid)
         {
             EventSetting setting = _eventsSetting.Get(uid);
