@@ -164,6 +164,14 @@ namespace Example
             Assets.Set(installer, "_statusStoragePanel", Assets.Prefab<UIStatusStoragePanel>());
             Assets.Set(installer, "_upgradeStationPanel", Assets.Prefab<UIUpgradeStationPanel>());
             var statusBar = Assets.Prefab<UIHudStatusBar>();
+            // Two bank buttons, as the status bar listens them.
+            var banks = CoreField<UISimpleButton[]>(statusBar, "_banks");
+            foreach (var extra in banks.Skip(2))
+            {
+                Object.DestroyImmediate(extra.gameObject);
+            }
+
+            Assets.Set(statusBar, "_banks", banks.Take(2).ToArray());
             var statuses = CoreField<UIStatus[]>(statusBar, "_uiStatus");
             var statusUids = new[] {"Health", "Thirst", "Hunger", "Temperature"};
             for (var i = 0; i < statuses.Length; i++)
@@ -189,13 +197,22 @@ namespace Example
             Assets.Set(installer, "_controlsPanel", controls);
             var belt = Assets.Prefab<UIHudBeltPanel>();
             var cells = CoreField<UIContainerDisplay>(belt, "_belt");
+            foreach (var extra in cells._cells)
+            {
+                Object.DestroyImmediate(extra.gameObject);
+            }
+
             cells._cells = Enumerable.Range(0, 5).Select(i => Assets.Fill(Assets.Part("Cell" + i, cells.transform, typeof(RectTransform), typeof(UIDragItemCell)).GetComponent<UIDragItemCell>(), cells.transform, 2)).ToArray();
             Assets.Set(installer, "_beltPanel", belt);
             var effects = Assets.Prefab<UiEffectPanel>();
             var effect = CoreField<UiEffect>(effects, "_effectPrefab");
             Assets.Set(effect.gameObject.AddComponent<HintStatusComponent>(), "_point", effect.transform);
             Assets.Set(installer, "_effectPanel", effects);
-            Assets.Set(installer, "_specialOfferIcon", Assets.Prefab<SpecialOfferIconPanel>());
+            // The offer's buttons wait hidden until an offer shows them.
+            var offerIcon = Assets.Prefab<SpecialOfferIconPanel>();
+            CoreField<UISimpleButton>(offerIcon, "_button").gameObject.SetActive(false);
+            CoreField<UISimpleButton>(offerIcon, "_newYearButton").gameObject.SetActive(false);
+            Assets.Set(installer, "_specialOfferIcon", offerIcon);
             var hints = Assets.Prefab<HintStatusView>();
             foreach (var direction in CoreField<HintStatusObject[]>(hints, "_hints"))
             {

@@ -303,7 +303,7 @@ namespace Survival.Tests.Survival
 
                 var panel = Object.FindObjectOfType<UIChristmasPanel>();
                 var cells = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory").Cells;
-                var hooks = Field<UIDragContainerDisplay>(panel, "_gridInput").GetComponentsInChildren<UIDragItemCell>().Skip(1).ToArray();
+                var hooks = Field<UIDragContainerDisplay>(panel, "_gridInput").GetComponentsInChildren<UIDragItemCell>();
                 for (var i = 0; i < toys.Length; i++)
                 {
                     cells[Array.FindIndex(inventory.Storage.Cells, c => c.Contains(toys[i]))].OnPointerClick(null);
