@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using DamageSystem;
 using DefaultNamespace;
@@ -125,6 +126,15 @@ namespace Example
                 Assets.Set(enemy.GetComponent(move), "_layerForAttack", (LayerMask) LayerMask.GetMask("Foundation"));
                 Assets.Set(enemy.GetComponent(move), "_speed", 1.5f);
                 Assets.Set(enemy.GetComponent(move), "_distanceForDetectRaft", 1f);
+                // Its Jump and Die clips end with their EndJump event.
+                var controller = new RuntimeAnimatorController();
+                controller.animationClips = new[] {"Jump", "Die"}.Select(name =>
+                {
+                    var clip = new AnimationClip(name, 1f);
+                    clip.AddEvent(new AnimationEvent {time = 1f, functionName = "EndJump"});
+                    return clip;
+                }).ToArray();
+                enemy.GetComponent<Animator>().runtimeAnimatorController = controller;
             }
             if (body == typeof(SoldierDamagable))
             {

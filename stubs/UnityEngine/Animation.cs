@@ -30,7 +30,17 @@ namespace UnityEngine
 
         public float length { get => m_Length; set => m_Length = Mathf.Max(0f, value); }
         public WrapMode wrapMode { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+
+        public void AddEvent(AnimationEvent evt) => events = events.Append(evt).ToArray();
         public bool isLooping => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
+    }
+
+    // An event of a clip: the method sent to the animated object's scripts at that time of the clip.
+    public sealed class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -66,9 +76,12 @@ namespace UnityEngine
     }
 
     // Parameters are plain values (a trigger stays set until reset); Play records the state and when it began,
-    // and the state's length comes from the controller's clip of the same name.
+    // and the state's length comes from the controller's clip of the same name. A trigger named after a clip
+    // of the controller plays that clip, whose events are sent to the object's scripts at their times.
     public class Animator : Behaviour
     {
+        private static readonly List<Animator> _withEvents = new List<Animator>();
+        private readonly List<(float Due, string Function)> _events = new List<(float, string)>();
         private static readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         private readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
         private readonly HashSet<int> _triggers = new HashSet<int>();
@@ -132,7 +145,48 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => _parameters[id] = value;
         public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public void SetTrigger(string name) => _triggers.Add(StringToHash(name));
+        public void SetTrigger(string name)
+        {
+            _triggers.Add(StringToHash(name));
+            AnimationClip clip = Clip(name);
+            if (clip == null || clip.events.Length == 0)
+            {
+                return;
+            }
+            Play(name);
+            _events.Clear();
+            _events.AddRange(clip.events.Select(e => (Time.time + e.time / Mathf.Max(m_Speed, 0.0001f), e.functionName)));
+            if (!_withEvents.Contains(this))
+            {
+                _withEvents.Add(this);
+            }
+        }
+
+        // The frame driver sends the clips' events that are due.
+        internal static void SendEvents()
+        {
+            foreach (Animator animator in _withEvents.ToArray())
+            {
+                if (animator == null || animator._events.Count == 0)
+                {
+                    _withEvents.Remove(animator);
+                    continue;
+                }
+                if (!animator.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                foreach ((float Due, string Function) evt in animator._events.Where(e => e.Due <= Time.time).ToArray())
+                {
+                    animator._events.Remove(evt);
+                    foreach (MonoBehaviour mb in animator.GetComponents<MonoBehaviour>())
+                    {
+                        Internal.Messages.SendByName(mb, evt.Function, null);
+                    }
+                }
+            }
+        }
+
         public void SetTrigger(int id) => _triggers.Add(id);
         public void ResetTrigger(string name) => _triggers.Remove(StringToHash(name));
         public void ResetTrigger(int id) => _triggers.Remove(id);

@@ -45,6 +45,7 @@ namespace UnityEngine
                 Triggers.Step();
                 Send(Message.Update, true);
                 RunInvokes();
+                Animator.SendEvents();
                 Coroutines.RunPhase(false);
                 AsyncOperation.PollAll();
                 Send(Message.LateUpdate, true);

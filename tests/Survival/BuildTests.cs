@@ -60,7 +60,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void EveryPieceTheQuestsAskToBuildIsCraftedByHandAndPlacedOnTheRaft()
+        public void EveryPieceTheQuestsAskToBuildIsCraftedByHandAndPlacedWithoutOpeningItAndAfterReplaceModeATapOpensAStation()
         {
             using (new GameRun("Game"))
             {
@@ -85,6 +85,13 @@ namespace Survival.Tests.Survival
                     Press();
                     Assert.True(builder.GetConstructions().Any(piece => piece.Element == uid), uid);
                 }
+
+                // Replace mode turned on and off again: the action tap opens the station looked at.
+                Tap("_replaceButton");
+                Tap("_replaceButton");
+                GameRun.Frames(1);
+                Press();
+                Assert.Null(Object.FindObjectOfType<UIHudControlsPanel>());
 
                 Assert.Empty(StandIn.Errors);
             }

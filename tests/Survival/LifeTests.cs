@@ -419,7 +419,7 @@ namespace Survival.Tests.Survival
                 var bodies = fabric.GetManagers().Values.Where(m => m.GetTruncateUid != "Shark").Select(m => m.GetObject).ToList();
                 foreach (var body in bodies)
                     fabric.GetManager(body).DoDamage(1000);
-                GameRun.Frames(10);
+                StandIn.Run(60, 1f / 30f);
                 Assert.All(bodies, b => Assert.True(b.GetComponent<DropContainers.DropContainerComponent>().enabled));
 
                 StandIn.Run((int) settings.AttackInterval, 1f);

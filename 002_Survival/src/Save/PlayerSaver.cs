@@ -48,12 +48,15 @@ namespace Save
 
         public void Initialize()
         {
-            var newSave = _player.GetPlayerJson().Containers.Count == 0;
+            var newSave = _player.GetPlayerJson().Containers.Count == 0 && !SaveGameManager.SandboxEnabled;
             _containers.Load(_player.GetPlayerJson());
             if (newSave)
             {
                 GiveStartItems();
                 _player.GetPlayerJson().Dublon += _start.StartDublons;
+                // Saved at once, so the save is no longer new even if the game never ends cleanly.
+                _containers.Save(_player.GetPlayerJson());
+                _player.Save();
             }
 
             for (var i = 0; i < AddItemAfterSetNewInterface.Item.Length; i++)

@@ -4,7 +4,8 @@ using Quests.Signals;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Models;
 using Survival.Ai.Vehicles;
-using Survival.Signals;
+using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
 using Survival.Views;
 using UnityEngine;
 using Zenject;
@@ -27,21 +28,20 @@ namespace Survival.Ai
         private readonly EnemyFabric _fabric;
         private readonly VehiclesSpawingManager _vehicles;
         private readonly Movement _player;
-        private readonly PlayerOnIsland _playerOnIsland;
+        private readonly PlayerPositionManager _position;
         private readonly QuestStepStart _questStepStart;
         private readonly Settings _settings;
         private Tween _sharkDelay;
         private Tween _attackDelay;
-        private bool _isPlayerOnIsland;
         private bool _isBigRaftNext;
 
         public EnemySpawingManager(EnemyFabric fabric, VehiclesSpawingManager vehicles, Movement player,
-            PlayerOnIsland playerOnIsland, QuestStepStart questStepStart, Settings settings)
+            PlayerPositionManager position, QuestStepStart questStepStart, Settings settings)
         {
             _fabric = fabric;
             _vehicles = vehicles;
             _player = player;
-            _playerOnIsland = playerOnIsland;
+            _position = position;
             _questStepStart = questStepStart;
             _settings = settings;
         }
@@ -49,16 +49,15 @@ namespace Survival.Ai
         public void Initialize()
         {
             SpawnShark();
-            _playerOnIsland.Listen(OnPlayerOnIsland);
             _questStepStart.Listen(OnQuestStepStart);
             _attackDelay = DOVirtual.DelayedCall(_settings.FirstAttackDelay, Attack);
         }
 
         public void Dispose()
         {
-            _playerOnIsland.Unlisten(OnPlayerOnIsland);
             _questStepStart.Unlisten(OnQuestStepStart);
             _attackDelay?.Kill();
+            _sharkDelay?.Kill();
         }
 
         /// <summary>
@@ -84,7 +83,7 @@ namespace Survival.Ai
         private void Attack()
         {
             _attackDelay = DOVirtual.DelayedCall(_settings.AttackInterval, Attack);
-            if (!Quests.EventQuestStarter.TutorialDone || Save.SaveGameManager.SandboxEnabled || _isPlayerOnIsland)
+            if (!Quests.EventQuestStarter.TutorialDone || Save.SaveGameManager.SandboxEnabled || _position.State == Position.Island)
                 return;
 
             if (_isBigRaftNext)
@@ -138,11 +137,6 @@ namespace Survival.Ai
                 route[i] = player.position + turn * _settings.ZombieRoute[i];
             var raft = _vehicles.Spawn(RAFT, _settings.Raft, route, _settings.ZombieRaftSpeed);
             _fabric.Create(EnemyIndex.Zombie.ToString(), raft.transform.position, turn * Quaternion.Euler(0f, 180f, 0f), raft.transform);
-        }
-
-        private void OnPlayerOnIsland(bool onIsland, Islands.Data.Index index)
-        {
-            _isPlayerOnIsland = onIsland;
         }
 
         [Serializable]

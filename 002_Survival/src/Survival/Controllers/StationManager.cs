@@ -100,7 +100,11 @@ namespace Survival.Controllers
 
         private void OnPlacingStart()
         {
-            _placing = true;
+            // The replace button's second tap ends replace mode (ResetReplace) with the same signal.
+            if (_placingEndFrame != Time.frameCount)
+            {
+                _placing = true;
+            }
         }
 
         private void OnPlacingEnd()

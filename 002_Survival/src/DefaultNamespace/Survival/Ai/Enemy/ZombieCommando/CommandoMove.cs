@@ -125,16 +125,6 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
                 // drift apart. The shift accumulates over repeated swims.
                 _speed += Random.Range(-0.08f, 0.08f);
             }
-
-            // The Jump and Die clips end with their EndJump event, once the clip's time has passed.
-            if (endAnimation != null && (uid == "Jump" || uid == "Die"))
-            {
-                DOVirtual.DelayedCall(GetAnimator().GetCurrentAnimatorStateInfo(0).length, () =>
-                {
-                    if (this != null)
-                        EndJump();
-                });
-            }
         }
 
         public void StartAnimation(int index, Action endAnimation)

@@ -74,15 +74,6 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         {
             _endAnimation = endAnimation;
             GetAnimator().SetTrigger(uid);
-            // The Jump and Die clips end with their EndJump event, once the clip's time has passed.
-            if (endAnimation != null && (uid == "Jump" || uid == "Die"))
-            {
-                DOVirtual.DelayedCall(GetAnimator().GetCurrentAnimatorStateInfo(0).length, () =>
-                {
-                    if (this != null)
-                        EndJump();
-                });
-            }
         }
 
         public GameObject MoveToNearObject(float acceleration, Action endMove)
