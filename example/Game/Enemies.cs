@@ -88,7 +88,13 @@ namespace Example
             new GameObject("Sun", typeof(Sun));
             new GameObject("Boat", typeof(Boat));
             var tutorial = new GameObject("TutorialScene").AddComponent<TutorialScene>();
-            Assets.Set(tutorial, "_tutorialBox", Pickable("TutorialBox", "Plank"));
+            // The tutorial's box floats on the water ahead of the raft, for the hook.
+            var box = Pickable("TutorialBox", "TutorialBox");
+            box.AddComponent<BoxCollider>();
+            box.tag = "Item";
+            box.layer = LayerMask.NameToLayer("Item");
+            box.transform.position = new Vector3(0f, -0.5f, 6f);
+            Assets.Set(tutorial, "_tutorialBox", box);
             var thatch = StandIn.CreatePrefab("TutorialThatchGroup");
             for (var i = 0; i < 3; i++)
             {

@@ -50,7 +50,9 @@ namespace Survival.Tests.Survival
             Tap("_craftingButton");
             GameRun.Frames(2);
             Object.FindObjectsOfType<InteractableComponent>().First(component => component.ComponentUid == recipe).GetComponent<UICraftRecipeStudiedSlot>().OnPointerClick(null);
-            Object.FindObjectOfType<CraftStudiedCraftSubPanel>().transform.Find("_buttonCraftEnabled").GetComponent<UISimpleButton>().OnPointerClick(null);
+            var craft = Object.FindObjectOfType<CraftStudiedCraftSubPanel>().transform.Find("_buttonCraftEnabled");
+            Assert.True(craft.gameObject.activeInHierarchy, recipe);
+            craft.GetComponent<UISimpleButton>().OnPointerClick(null);
             GameRun.Frames(2);
         }
 

@@ -37,6 +37,7 @@ namespace Survival.Controllers
         private readonly Swimming _swimming;
         private readonly CharacterController _body;
         private bool _onIsland;
+        private Vector3 _raftPosition;
         private bool _isSwimming;
         private float _fall;
         private float _lockedUntil;
@@ -168,6 +169,23 @@ namespace Survival.Controllers
 
         private void OnLockInput(float time) => _lockedUntil = Time.time + time;
 
-        private void OnPlayerOnIsland(bool onIsland, Index index) => _onIsland = onIsland;
+        /// <summary>
+        /// Back from an island the player stands where he left the raft.
+        /// </summary>
+        private void OnPlayerOnIsland(bool onIsland, Index index)
+        {
+            if (onIsland && !_onIsland)
+            {
+                _raftPosition = _movement.transform.position;
+            }
+            else if (!onIsland && _onIsland)
+            {
+                _target = null;
+                _onArrive = null;
+                _movement.transform.position = _raftPosition;
+            }
+
+            _onIsland = onIsland;
+        }
     }
 }

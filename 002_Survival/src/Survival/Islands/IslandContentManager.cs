@@ -109,7 +109,14 @@ namespace Survival.Islands
         /// <summary>Takes off the island what Create put there.</summary>
         public void Destroy()
         {
-            _spawnedEnemies.ForEach(e => e.Destroy());
+            // The island's enemies, alive or dead, leave with it.
+            foreach (var enemy in _spawnedEnemies)
+            {
+                enemy.Destroy();
+                _enemyFabric.Destroy(enemy.GetObject, false);
+                _dropContainers.FullDestroy(enemy.GetObject.GetComponent<DropContainerComponent>());
+            }
+
             _spawnedTrash.ForEach(Object.Destroy);
             _trashMarkers.ForEach(_pickables.RemoveMarker);
             _trashMarkers.Clear();

@@ -5,8 +5,8 @@ namespace Survival.UIController
 {
     /// <summary>
     /// Marks of the craft list. A recipe is single when its result is a station (a construction
-    /// with upgrade levels), which is built once and then upgraded; built when that construction
-    /// stands on the raft.
+    /// with upgrade levels standing in a section's centre; floors and walls are built again and
+    /// again), which is built once and then upgraded; built when that construction stands on the raft.
     /// </summary>
     public class RedMarkManager
     {
@@ -20,7 +20,8 @@ namespace Survival.UIController
         public bool IsSingle(Recipe recipe)
         {
             var construction = _builder.GetElement(recipe.Result.Thing.Uid);
-            return construction != null && construction.Upgrades != null && construction.MaxLevel > 0;
+            return construction != null && construction.Upgrades != null && construction.MaxLevel > 0
+                   && construction.SectionType == Construct.Model.SectionType.Center;
         }
 
         public bool IsBuilded(Recipe recipe)
