@@ -192,6 +192,8 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(open, "_onTakeAll").OnPointerClick(null);
                 GameRun.Frames(2);
                 Assert.Equal(2 * count, Storage(scene, "Backpack").Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid != "Axe").Sum(c => c.Quantity));
+                var taken = Storage(scene, "Backpack").Cells.First(c => c.Thing != null && c.Thing.Uid.Uid != "Axe");
+                Assert.True(scene.Resolve<global::Statistics.StatisticsManager>().GetLocalEntry("Take." + taken.Thing.Uid.Uid).Total >= taken.Quantity);
                 Assert.False(open.gameObject.activeInHierarchy);
                 Assert.True(crate == null);
                 Assert.Empty(StandIn.Errors);

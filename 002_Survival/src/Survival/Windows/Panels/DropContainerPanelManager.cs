@@ -1,4 +1,5 @@
 using System.Linq;
+using Statistics.Signals;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
@@ -39,9 +40,13 @@ namespace Survival.Windows.Panels
         private readonly OnBack _onBack;
         private Container _container;
 
+        private readonly StatisticsAdd _statisticsAdd;
+
         public DropContainerPanelManager(UIDropContainerPanel view, DropContainerManager drops, StackContainer inventory, SelectionManager selection,
-            UIDragItem dragItem, LocalizationManager localization, AdvertiseShow advertise, DublonSignals dublons, DestroyDropContainer destroy, OnBack onBack)
+            UIDragItem dragItem, LocalizationManager localization, AdvertiseShow advertise, DublonSignals dublons, DestroyDropContainer destroy, OnBack onBack,
+            StatisticsAdd statisticsAdd)
         {
+            _statisticsAdd = statisticsAdd;
             _view = view;
             _drops = drops;
             _inventory = inventory;
@@ -96,7 +101,8 @@ namespace Survival.Windows.Panels
         }
 
         /// <summary>
-        /// Puts into the inventory what fits; an empty crate is gone.
+        /// Puts into the inventory what fits, counted as taken ("Take.&lt;item&gt;") as the inventory
+        /// counts what it receives; an empty crate is gone.
         /// </summary>
         private void OnTakeAll()
         {
@@ -106,6 +112,7 @@ namespace Survival.Windows.Panels
                 var fit = _inventory.GetFitAmount(cell.Thing.Uid, cell.Quantity);
                 if (fit > 0 && _inventory.Put(cell.Thing.Uid, fit))
                 {
+                    _statisticsAdd.Fire("Take." + cell.Thing.Uid.Uid, fit);
                     cell.Remove(fit);
                 }
             }
