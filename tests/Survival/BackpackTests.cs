@@ -82,6 +82,35 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
+        public void WhatFindsNoRoomComesInWhenTheBackpackWhereRoomIsMadeCloses()
+        {
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                EmptyInventory();
+                var scene = Scene();
+                var vest = scene.Resolve<Items>().Get("Vest");
+                foreach (var cell in Storage(scene, "Backpack").Cells.Concat(Storage(scene, "Belt").Cells))
+                {
+                    cell.Set(vest, 1);
+                }
+
+                scene.Resolve<AddItem>().Fire("Rope", 2);
+                var backpack = Storage(scene, "Backpack");
+                Assert.DoesNotContain(backpack.Cells, c => c.Contains("Rope"));
+
+                OpenBackpack();
+                var panel = Object.FindObjectOfType<UIInventoryPanel>();
+                Field<UIDragContainerDisplay>(panel, "_inventory").Cells[0].OnPointerClick(null);
+                Field<UISimpleButton>(panel, "_remove").OnPointerClick(null);
+                scene.Resolve<global::Acme.Gui.Signals.OnBack>().Fire();
+                GameRun.Frames(5);
+                Assert.Equal(2, backpack.Cells.Where(c => c.Contains("Rope")).Sum(c => c.Quantity));
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
+        [Fact]
         public void TheInventoryBesideAStationExtendsTheBackpackForItsDublonsOrAVideo()
         {
             StandInDevice.Plug();

@@ -16,7 +16,7 @@ namespace Survival.Windows
     /// value: the inventory to drag from ("DragInventory") in the main slot and the IBackpack panel
     /// named by the value (a station, a container) in the secondary slot.
     /// An interstitial is readied when it opens and may show when it closes (not when a popup
-    /// covers it).
+    /// covers it). What found no room in the inventory comes in when it closes, room made there.
     /// </summary>
     public class BackpackManager : AbstractWindowManager, IOpen<string>
     {
@@ -29,12 +29,14 @@ namespace Survival.Windows
         private readonly HealthManager _health;
         private readonly OnBack _onBack;
         private readonly InterstitialController _interstitial;
+        private readonly Survival.Signals.AddBufferedItem _addBufferedItem;
         private readonly List<IBackpack> _attached = new List<IBackpack>();
         private string _secondary;
 
         public BackpackManager(UIBackpackView view, List<IBackpack> panels, HealthManager health, OnBack onBack,
-            InterstitialController interstitial) : base(view)
+            InterstitialController interstitial, Survival.Signals.AddBufferedItem addBufferedItem) : base(view)
         {
+            _addBufferedItem = addBufferedItem;
             _interstitial = interstitial;
             _view = view;
             _panels = panels;
@@ -82,6 +84,7 @@ namespace Survival.Windows
         {
             base.Hide(onComplete);
             _interstitial.ShowInBackpack();
+            _addBufferedItem.Fire();
         }
 
         public override void Unlisten()
