@@ -113,6 +113,7 @@ namespace Survival.Islands
             foreach (var enemy in _spawnedEnemies)
             {
                 enemy.Destroy();
+                enemy.GetObject.GetComponent<BaseDamageableView>()?.DestroyEnemyMarker();
                 _enemyFabric.Destroy(enemy.GetObject, false);
                 _dropContainers.FullDestroy(enemy.GetObject.GetComponent<DropContainerComponent>());
             }
