@@ -307,6 +307,8 @@ namespace Survival.Tests.Survival
                 }
 
                 Assert.True(belt.Cells[0].Durability < 100 && belt.Cells[1].Durability < 100);
+                // The game-over statistics count what was gathered.
+                Assert.True(Scene<global::Statistics.StatisticsManager>().GetLocalEntry("resource.collected.all").Total >= 2);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -129,14 +129,17 @@ namespace Survival.Islands.ResOnIsland
         private int[] _remainingResForExisting;
         private List<IslandDropModel.EnvieronmentRes> _countCreatedRes;
 
+        private readonly Statistics.Signals.StatisticsAdd _statisticsAdd;
+
         public SpawningResOnIslandManager(ResOnIslandData data, ResOnIslandPrefabs prefabs,
                                           ListenMarker listenMarker, UnlistenMarker unlistenMarker,
                                           EventMessage eventMessage, AddItem addItem, IDataService dataService,
                                           UnloadLevel unloadLevel, PickaxeHit pickaxeHit, Movement movement,
                                           StackContainer stackContainer,
             AutoMove autoMove, ActivityController activityController, IslandDropData islandDropData, ObserverManager observerManager,
-            AddItemGroup addItemGroup, Items items, WorldTime worldTime)
+            AddItemGroup addItemGroup, Items items, WorldTime worldTime, Statistics.Signals.StatisticsAdd statisticsAdd)
         {
+            _statisticsAdd = statisticsAdd;
             _data = data;
             _prefabs = prefabs;
             _listenMarker = listenMarker;
@@ -575,6 +578,7 @@ namespace Survival.Islands.ResOnIsland
 
                 var drop = res.GetRandomRes();
                 _addItem.Fire(drop.Item, drop.Quantity);
+                _statisticsAdd.Fire("resource.collected.all", drop.Quantity);
                 _remainingResForExisting[index]--;
 
                 if (_remainingResForExisting[index] <= 0)
@@ -816,6 +820,7 @@ namespace Survival.Islands.ResOnIsland
                 Placement = "PickupResOnIsland"
             };
             _addItemGroup.Fire(eventData);
+            _statisticsAdd.Fire("resource.collected.all", drop.Quantity);
         }
 
         private void OnSpaceEnough(int index)
