@@ -133,6 +133,12 @@ namespace Survival.Controllers
             return _caster.Cast<UIStationComponent>(Reach, 1 << StationLayer);
         }
 
+        /// <summary>A built station of the kind given (e.g. "Canopy") standing on the raft, if any.</summary>
+        public UIStationComponent FindBuilt(string station)
+        {
+            return _components.Values.FirstOrDefault(component => component != null && component.Station == station);
+        }
+
         public void InitializeStation(UIStationComponent component)
         {
             _components[component.Uid] = component;

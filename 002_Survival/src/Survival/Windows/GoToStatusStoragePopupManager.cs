@@ -7,6 +7,7 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Survival.Components;
+using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views.UIView;
 using Zenject;
@@ -33,11 +34,13 @@ namespace Survival.Windows
         private readonly StatusSignals _statusSignals;
         private readonly OpenStation _openStation;
         private readonly Transitions _transitions;
+        private readonly StationManager _stations;
         private UIStationComponent _storage;
 
         public GoToStatusStoragePopupManager(UIGoToStatusStoragePopup view, OnBack onBack, LocalizationManager localization,
-            StatusSignals statusSignals, OpenStation openStation, Transitions transitions) : base(view)
+            StatusSignals statusSignals, OpenStation openStation, Transitions transitions, StationManager stations) : base(view)
         {
+            _stations = stations;
             _view = view;
             _onBack = onBack;
             _localization = localization;
@@ -80,7 +83,7 @@ namespace Survival.Windows
                 return;
             }
 
-            var storage = UnityEngine.Object.FindObjectsOfType<UIStationComponent>().FirstOrDefault(component => component.Station == station);
+            var storage = _stations.FindBuilt(station);
             if (storage != null)
             {
                 _transitions.GoToStatusStorage.Fire(storage);

@@ -1,10 +1,10 @@
 using System;
-using System.Linq;
 using Acme.Gui.Abstractions;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Survival.Components;
+using Survival.Controllers;
 using Survival.Models;
 using Survival.Signals;
 using Survival.Views.UIView;
@@ -28,10 +28,12 @@ namespace Survival.Windows
         private readonly StatusSignals _statusSignals;
         private readonly OpenStation _openStation;
         private readonly Transitions _transitions;
+        private readonly StationManager _stations;
 
         public HpAlertManager(UIHpAlertView view, OnBack onBack, PlayerStatus status, StatusSignals statusSignals, OpenStation openStation,
-            Transitions transitions) : base(view)
+            Transitions transitions, StationManager stations) : base(view)
         {
+            _stations = stations;
             _view = view;
             _onBack = onBack;
             _status = status;
@@ -80,9 +82,9 @@ namespace Survival.Windows
             }
         }
 
-        private static UIStationComponent FindCanopy()
+        private UIStationComponent FindCanopy()
         {
-            return UnityEngine.Object.FindObjectsOfType<UIStationComponent>().FirstOrDefault(station => station.Station == Canopy);
+            return _stations.FindBuilt(Canopy);
         }
 
         public class Transitions
