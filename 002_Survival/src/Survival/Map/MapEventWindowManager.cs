@@ -74,10 +74,9 @@ namespace Survival.Map
             }, null, "map.event." + _uid);
         }
 
-        /// <summary>EndTime counts local seconds from DateTime's zero value, as StartEvent sets it.</summary>
         private void ShowTime(EventData data)
         {
-            var left = data.EndTime - (long) (DateTime.Now - new DateTime()).TotalSeconds;
+            var left = data.EndTime - MapEventsManager.Now();
             _view.SetTime(data.IsStart, data.IsStart && left > 0, TimeSpan.FromSeconds(Math.Max(0, left)).ToString(@"hh\:mm\:ss"));
         }
     }

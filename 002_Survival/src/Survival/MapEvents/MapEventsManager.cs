@@ -136,10 +136,16 @@ namespace Survival.MapEvents
             return items[randomIndex].Uid;
         }
 
-        /// <summary>Started events whose EndTime (local seconds, as StartEvent sets it) has come.</summary>
+        /// <summary>Now on the clock of EndTime: local seconds since DateTime's zero value, as StartEvent sets it.</summary>
+        public static long Now()
+        {
+            return (long)(System.DateTime.Now - new System.DateTime()).TotalSeconds;
+        }
+
+        /// <summary>Started events whose EndTime has come.</summary>
         public List<EventData> GetFinishedEvents()
         {
-            long now = (long)(System.DateTime.Now - new System.DateTime()).TotalSeconds;
+            long now = Now();
             return _events.List.Where(f => f.IsStart && f.EndTime <= now).ToList();
         }
 
