@@ -52,18 +52,21 @@ namespace Survival.Tests.Acme
         [Fact]
         public void SnapshotIsCommittedAndLoadedBack()
         {
-            using (var game = new GameRun())
+            // In the Map, where DublonsManager moves the merchant's coins into the player's dublons.
+            using (var game = new GameRun("Map"))
             {
+                GameRun.Frames(5);
+                var dublons = game.Resolve<global::Survival.Controllers.PlayerManager>().GetPlayerJson().Dublon;
                 var inventory = game.Resolve<MerchantInventory>();
                 inventory.Give(inventory.Find("Coins"), 120);
                 var manager = game.Resolve<DataManager>();
-                Assert.Equal(120, manager.Load().Coins);
+                Assert.Equal(dublons + 120, manager.Load().Coins);
 
                 manager.Commit();
                 inventory.Give(inventory.Find("Coins"), 1);
                 game.Start();
                 var loaded = game.Resolve<DataManager>().Load();
-                Assert.Equal(120, loaded.Coins);
+                Assert.Equal(dublons + 120, loaded.Coins);
                 Assert.Equal(SaveGameService.Version, loaded.Version);
                 Assert.Equal("English", loaded.Language);
             }

@@ -10,7 +10,6 @@ using Advertising;
 using Advertising.Enums;
 using Other;
 using Spreadsheets.Stepables;
-using Survival.ShowFreeCoins;
 using Survival.Windows;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -23,8 +22,7 @@ namespace DefaultNamespace
     /// <summary>
     /// Ad front end: disabled flag, premium check, video wait with a timeout, impression analytics
     /// and a daily cap on the video-unavailable popup. Bought no-ads ("NoAds" in the merchant
-    /// inventory) turns the ads off for good. Where the scene has the HUD's free coins, they are
-    /// offered while a video is ready.
+    /// inventory) turns the ads off for good.
     /// </summary>
     public class AdvertiseShow : IInitializable, IStepable, IDisposable
     {
@@ -41,9 +39,6 @@ namespace DefaultNamespace
         private readonly Loading _loading;
         private readonly MerchantInventory _inventory;
         private Product _noAds;
-        private readonly ShowFreeCoinsManager.Set _freeCoinsSet;
-        private readonly ShowFreeCoinsManager.Hide _freeCoinsHide;
-        private bool _freeCoinsShown;
         private Action<Result> _videoShowResult;
         private Action _videoShow;
         private string _placeShowVideo;
@@ -65,7 +60,7 @@ namespace DefaultNamespace
         public AdvertiseShow(AdvertiseSplash splash, AdvertiseManager advertise,
             AnalyticsManager analyticsManager, AnalyticsRaft analyticsRaft, Transitions transition,
      global::Survival.Signals.TestAdvSwitch advSwitch, IDataService dataService, Pause pause, AudioMixer audioMixer, Loading loading,
-            MerchantInventory inventory, ShowFreeCoinsManager.Set freeCoinsSet = null, ShowFreeCoinsManager.Hide freeCoinsHide = null)
+            MerchantInventory inventory)
         {
             // The static field points at the most recently constructed instance.
             instance = this;
@@ -80,8 +75,6 @@ namespace DefaultNamespace
             _audioMixer = audioMixer;
             _loading = loading;
             _inventory = inventory;
-            _freeCoinsSet = freeCoinsSet;
-            _freeCoinsHide = freeCoinsHide;
                  
             _advSwitch.Listen(AdvSwitch);
             _pause.Listen(OnPause);
@@ -398,8 +391,6 @@ namespace DefaultNamespace
         
         public void Step()
         {
-            OfferFreeCoins();
-
             if (!_isWaitingVideo)
             {
                 return;
@@ -418,28 +409,6 @@ namespace DefaultNamespace
             {
                 _isWaitingVideo = false;
                 OnComplete(Result.NoAdvertise);
-            }
-        }
-
-        /// <summary>
-        /// One video ready gives one free-coins offer; none hides it.
-        /// </summary>
-        private void OfferFreeCoins()
-        {
-            var ready = IsVideoReady();
-            if (_freeCoinsSet == null || ready == _freeCoinsShown)
-            {
-                return;
-            }
-
-            _freeCoinsShown = ready;
-            if (ready)
-            {
-                _freeCoinsSet.Fire(1, 1);
-            }
-            else
-            {
-                _freeCoinsHide.Fire();
             }
         }
 

@@ -110,7 +110,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MerchantInventory>().AsSingle();
             Container.BindInterfacesAndSelfTo<MerchantController>().AsSingle();
 
-            Container.BindInterfacesAndSelfTo<InventoryPocket>().AsSingle();
+            Container.Bind<InventoryPocket>().AsSingle();
+            Container.BindInterfacesAndSelfTo<PlayerPocket>().AsSingle();
             Container.BindInterfacesAndSelfTo<GameSettings>().AsSingle();
             Container.BindInterfacesAndSelfTo<SaveGameTypeChecker>().AsSingle();
             Container.BindInterfacesAndSelfTo<SaveGameService>().AsSingle();

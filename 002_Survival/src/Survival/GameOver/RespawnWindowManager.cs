@@ -50,13 +50,18 @@ namespace Survival.GameOver
                     _localization.Get("Respawn", type + ".Inventory"), _localization.Get("Respawn", type + ".Chest"));
             }
 
-            _view.SetPlayerDublon((int) _player.GetPlayerJson().Dublon);
+            ShowDublons();
             base.Show();
         }
 
         public override void Listen()
         {
-            _view.Listen(OnButton, _regularIAPs.OnVideo);
+            _view.Listen(OnButton, () => _regularIAPs.OnVideo(ShowDublons));
+        }
+
+        private void ShowDublons()
+        {
+            _view.SetPlayerDublon((int) _player.GetPlayerJson().Dublon);
         }
 
         private void OnButton(int index)

@@ -108,7 +108,7 @@ namespace Survival.ShowFreeCoins
                 _panel.Set(_coinGoods.Reward[0].Amount);
             }
             
-            _panel.Show(cond: true);
+            _panel.Show(cond: false);
         }
 
         private void OnHide()

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Acme.Analytics;
 using Acme.Market;
@@ -35,7 +36,7 @@ namespace Survival.Windows.Panels
         /// Shows a rewarded video; once watched to the end, the merchant gives the coins of the
         /// "coins_video" goods entry, which DublonsManager moves into the player's dublons.
         /// </summary>
-        public void OnVideo()
+        public void OnVideo(Action onGiven = null)
         {
             var name = EState.coins_video.ToString();
             _advertise.ShowVideo(name, result =>
@@ -53,6 +54,7 @@ namespace Survival.Windows.Panels
 
                 _inventory.Give(goods.Reward);
                 _analytics.Event("coins.video", goods.Uid);
+                onGiven?.Invoke();
             });
         }
     }
