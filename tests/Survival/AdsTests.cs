@@ -17,6 +17,8 @@ using Survival.GlobalMap.MapView.Other;
 using Survival.GlobalMap.MapView.PopWindows;
 using Survival.Islands.View.Windows.View;
 using Survival.Models;
+using Survival.Scales;
+using Survival.Scales.DataBase;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
@@ -38,6 +40,27 @@ namespace Survival.Tests.Survival
 {
     public class AdsTests
     {
+        [Fact]
+        public void TheStatusStripsThirstButtonShowsItsAmountAndAWatchedVideoRestoresIt()
+        {
+            StandInDevice.Plug();
+            using (new GameRun("Game"))
+            {
+                GameRun.Frames(5);
+                var thirst = Scene<PlayerStatus>().Thirst;
+                Scene<CharacteristicsManager>().Change("Thirst", new ChangesData(EffectType.down, 0, 50, "Test"));
+                GameRun.Frames(2);
+                var before = thirst.Value;
+                var button = Field<UISimpleButton>(Object.FindObjectOfType<UIHudStatusBar>(), "_restoreThirst");
+                Assert.Equal("+30", button.GetComponentInChildren<Text>().text);
+
+                button.OnPointerClick(null);
+                GameRun.Frames(10);
+                Assert.Equal(before + 30, thirst.Value);
+                Assert.Empty(StandIn.Errors);
+            }
+        }
+
         [Fact]
         public void AWatchedVideoOpensTheBonfiresFirstSlotAndWithNoVideoOrNoConnectionThePlayerIsTold()
         {

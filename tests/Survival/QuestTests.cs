@@ -286,6 +286,14 @@ namespace Survival.Tests.Survival
                 var crafting = Field<UISimpleButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
                 Assert.True(crafting.GetComponent<InteractableComponent>().IsSelected);
 
+                // A window over the HUD takes the pointer; closed, it gives it back.
+                Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton").OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.False(crafting.GetComponent<InteractableComponent>().IsSelected);
+                Field<UISimpleButton>(Object.FindObjectOfType<UIBackpackView>(), "_close").OnPointerClick(null);
+                GameRun.Frames(5);
+                Assert.True(crafting.GetComponent<InteractableComponent>().IsSelected);
+
                 foreach (var handler in crafting.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
                     handler.OnPointerClick(null);
                 GameRun.Frames(5);
