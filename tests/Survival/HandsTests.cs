@@ -175,13 +175,15 @@ namespace Survival.Tests.Survival
             using (new GameRun("Game"))
             {
                 GameRun.Frames(5);
-                EmptyInventory();
-                var belt = Belt("Hook");
-                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Hook");
+                // The start selection, the belt's first cell with the start hook, is in the hands.
+                var belt = Scene<ContainersFactory>().Storages["Belt"];
+                Assert.True(belt.Cells[0].Selected && belt.Cells[0].Contains("Hook"));
                 Scene<TestSpawnPickable>().Fire("Plank");
                 Scene<TestSpawnPickable>().Fire("Plastic");
                 var items = Object.FindObjectsOfType<FloatingItemComponent>();
                 var inventory = Scene<StackContainer>();
+                var planks = inventory.Count("Plank");
+                var held = Scene<IStorage>().Cells.Sum(cell => cell.Quantity);
 
                 Action().OnPointerDown(null);
                 GameRun.Frames(10);
@@ -191,12 +193,16 @@ namespace Survival.Tests.Survival
                 Assert.True(StandIn.RunUntil(() => items.All(item => item.transform.parent == hook.transform), 1200));
 
                 Action().OnPointerDown(null);
-                Assert.True(StandIn.RunUntil(() => inventory.Count("Plank") > 0, 1200));
+                Assert.True(StandIn.RunUntil(() => inventory.Count("Plank") > planks, 1200));
                 Action().OnPointerUp(null);
                 GameRun.Frames(1);
                 Assert.True(inventory.Count("Plastic") > 0);
                 Assert.Equal(99, belt.Cells[0].Durability);
                 Assert.All(items, item => Assert.True(item == null));
+                // The catch shows the item received splash and counts as resources collected.
+                Assert.Contains(Object.FindObjectOfType<SplashView>().transform.Find("_itemTitle").GetComponent<Text>().text, new[] {"Plank", "Plastic"});
+                var caught = Scene<IStorage>().Cells.Sum(cell => cell.Quantity) - held;
+                Assert.Equal(caught, Scene<global::Statistics.StatisticsManager>().GetLocalEntry("resource.collected.all").Total);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -1,15 +1,20 @@
 using System.Linq;
 using Acme.Gui;
+using Acme.Localization.Controllers;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using DamageSystem;
+using DG.Tweening;
+using Other.UISupport;
+using Statistics.Signals;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Drawers;
 using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.Panels;
+using Survival.Views.PrimitiveView.Models;
 using Survival.Views.UIView;
 using Survival.Weapon.Models;
 using Things.Enums;
@@ -55,6 +60,10 @@ namespace Survival.Windows.Panels
         private readonly SpawningResOnIslandManager.PickaxeHit _pickaxeHit;
         private bool _pressed;
         private readonly StationManager _stations;
+        private readonly StatisticsAdd _statisticsAdd;
+        private readonly ScreenMessage _screenMessage;
+        private readonly LocalizationManager _localization;
+        private readonly Items _items;
         private Hooking _hooking;
         private bool _casting;
 
@@ -69,8 +78,13 @@ namespace Survival.Windows.Panels
         public HudBeltManager(UIHudBeltPanel view, UIHudControlsPanel controls, HudPanelView hud, ArmsDrawer arms, IStorage inventory,
             ContainersFactory containers, StackContainer stack, WeaponModels weapons, DamageManager damage, Camera camera,
             HookDrawer hook, FishingDrawer fishing, PickablesManager pickables, AddItem addItem, AddSpecialItem addSpecialItem,
-            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit, StationManager stations)
+            DoPickup doPickup, SpawningResOnIslandManager.PickaxeHit pickaxeHit, StationManager stations, StatisticsAdd statisticsAdd,
+            ScreenMessage screenMessage, LocalizationManager localization, Items items)
         {
+            _statisticsAdd = statisticsAdd;
+            _screenMessage = screenMessage;
+            _localization = localization;
+            _items = items;
             _stations = stations;
             _pickaxeHit = pickaxeHit;
             _addSpecialItem = addSpecialItem;
@@ -105,6 +119,8 @@ namespace Survival.Windows.Panels
             _fishing.Listen(OnFishCaught, OnFishMissed);
             _doPickup.Listen(OnPickup);
             Refresh();
+            // The arms build their tools when they start, after this: the item selected at load is drawn then.
+            DOVirtual.DelayedCall(0, Redraw);
         }
 
         public void Dispose()
@@ -353,7 +369,10 @@ namespace Survival.Windows.Panels
             pickable.Destroy();
         }
 
-        /// <summary>The loot of a pickable uid, through AddItem; special and "Nothing" entries give nothing.</summary>
+        /// <summary>
+        /// The loot of a pickable uid, through AddItem, counted as collected and shown by the item
+        /// received splash; special and "Nothing" entries give nothing.
+        /// </summary>
         private void Give(string uid)
         {
             foreach (var entry in _pickables.Get(uid).GetEntries())
@@ -361,6 +380,8 @@ namespace Survival.Windows.Panels
                 if (!entry.Special && entry.Uid != "Nothing")
                 {
                     _addItem.Fire(entry.Uid, entry.Count);
+                    _statisticsAdd.Fire("resource.collected.all", entry.Count);
+                    _screenMessage.Fire(new ItemAdd(UISupport.GetSprite(_items.Get(entry.Uid).Icon), _localization.Get(entry.Uid, "Name")));
                 }
             }
         }
