@@ -96,8 +96,14 @@ namespace Example
             var prefab = StandIn.CreatePrefab(uid, typeof(BoxCollider));
             if (uid.EndsWith("Foundation"))
             {
-                // The floor the player stands on.
+                // The floor the player stands on, with a ladder at its back edge reaching from the
+                // water to just below the feet of one standing on it: a swimmer climbs back by it.
                 prefab.layer = LayerMask.NameToLayer("Foundation");
+                var ladder = StandIn.CreatePrefab("Ladder", typeof(BoxCollider), typeof(LadderController));
+                ladder.transform.SetParent(prefab.transform, false);
+                ladder.transform.localPosition = new Vector3(0, -0.35f, -0.55f);
+                ladder.GetComponent<BoxCollider>().size = new Vector3(1, 1.4f, 0.1f);
+                ladder.GetComponent<BoxCollider>().isTrigger = true;
             }
             var station = Assets.Survival<Survival.Models.Stations>("Stations").Find(uid);
             if (station != null)
