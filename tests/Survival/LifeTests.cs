@@ -212,6 +212,15 @@ namespace Survival.Tests.Survival
                 var loot = Field<System.Collections.IDictionary>(Scene<DropContainers.DropContainerManager>(), "_containers");
                 Assert.True(loot.Contains(body));
 
+                // Looted by its marker, the corpse takes the marker with it.
+                var markers = Object.FindObjectOfType<global::Markers.UIHudMarkerView>();
+                var marker = Field<global::Markers.Models.Marker>(body.GetComponent<DamageSystem.DamageView>(), "_markerForPickUp");
+                Assert.True(markers.Click(marker.Id));
+                Assert.True(StandIn.RunUntil(() => Object.FindObjectsOfType<UIDropContainerPanel>().Any(panel => panel.gameObject.activeInHierarchy), 600));
+                Field<UISimpleButton>(Shown<UIDropContainerPanel>(), "_onTakeAll").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Null(markers.Find(marker.Id));
+
                 StandIn.Run(130, 1f);
                 Assert.Single(fabric.GetManagers());
                 Assert.Empty(StandIn.Errors);

@@ -8,6 +8,7 @@ namespace DropContainers
     using Construct.Model;
     using Construct.Replace.Signals;
     using Containers;
+    using DamageSystem;
     using DropContainers.Models;
     using DropContainers.Resource;
     using Installers;
@@ -232,6 +233,10 @@ namespace DropContainers
             }
 
             _containers.Remove(key);
+            // A looted corpse takes its pickup marker with it.
+            var corpse = key.GetComponent<DamageView>();
+            if (corpse != null)
+                corpse.OnPickup();
             // The component is always removed, so the object stops acting as a crate. Only objects
             // tagged DropContainer or Enemy are destroyed as a whole.
             Object.Destroy(key.GetComponent<DropContainerComponent>());
