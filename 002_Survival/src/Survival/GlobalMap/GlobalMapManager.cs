@@ -51,6 +51,11 @@ namespace Survival.GlobalMap
             {
                 GenerateIslands();
             }
+            else
+            {
+                // A restart mid-trip shows the trip's speed-up controls again.
+                _controls.ShowSwimAnchor(true);
+            }
         }
 
         /// <summary>
