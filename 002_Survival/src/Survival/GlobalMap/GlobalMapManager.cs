@@ -56,6 +56,12 @@ namespace Survival.GlobalMap
                 // A restart mid-trip shows the trip's speed-up controls again.
                 _controls.ShowSwimAnchor(true);
             }
+
+            if (_position.State == Position.Island)
+            {
+                // A restart on an island puts its resources and content back.
+                _islandManager.Create(_position.Island);
+            }
         }
 
         /// <summary>

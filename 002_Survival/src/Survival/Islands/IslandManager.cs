@@ -14,7 +14,8 @@ namespace Survival.Islands
 {
     /// <summary>
     /// A trip to an island: checks the island's requirements, offers the pre-trip popup, then runs
-    /// the fade, the travel timer and the landing with the island's resources and content.
+    /// the fade, the travel timer and the landing with the island's resources and content, which a
+    /// restart on the island puts back.
     /// </summary>
     public class IslandManager
     {
@@ -109,14 +110,7 @@ namespace Survival.Islands
             var firstVisit = !_places.IsIslandVisited(index);
             _places.VisitIsland(index);
             _position.SetIsland(index);
-            var environment = _islandsGenerator.GetEnvironment(index);
-            _resources.Create(_model, environment);
-            if (environment != null)
-            {
-                _resources.CreateResFromObjectsOnScene(index.GetUid(), environment.transform.position);
-            }
-
-            _content.Create(_model, environment);
+            Create(index);
             _playerOnIsland.Fire(true, index);
             // The quests' "island.arrived" conditions (and the story's call) count each landing.
             _statisticsAdd.Fire("island.arrived", 1);
@@ -125,6 +119,23 @@ namespace Survival.Islands
             {
                 _reward.Offer(index);
             }
+        }
+
+        /// <summary>
+        /// Puts the island's resources (as saved) and content on it: at the landing, and again
+        /// after a restart on the island.
+        /// </summary>
+        public void Create(Index index)
+        {
+            _model = _islandsGenerator.GetModel(index);
+            var environment = _islandsGenerator.GetEnvironment(index);
+            _resources.Create(_model, environment);
+            if (environment != null)
+            {
+                _resources.CreateResFromObjectsOnScene(index.GetUid(), environment.transform.position);
+            }
+
+            _content.Create(_model, environment);
         }
     }
 }
