@@ -252,7 +252,7 @@ namespace Survival.Tests.Survival
         /// <summary>
         /// The player takes planks, dies to the shark and respawns with the button of this index.
         /// </summary>
-        private static global::Survival.GameOver.RespawnWindowView DieWithPlanks(GameRun run, int button)
+        internal static global::Survival.GameOver.RespawnWindowView DieWithPlanks(GameRun run, int button)
         {
             Scene<AddItem>().Fire("Plank", 3);
             GameRun.Frames(2);

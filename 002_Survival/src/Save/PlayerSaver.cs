@@ -6,6 +6,8 @@ using Containers.Controllers;
 using DefaultNamespace.Survival.GameOver;
 using Other;
 using Survival.Controllers;
+using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
 using Survival.Models;
 using Survival.Signals;
 using Things.Models;
@@ -32,10 +34,12 @@ namespace Save
         private readonly ScoreItemsForGameOver _gameOverItems;
         private readonly StartIngridients _start;
         private readonly Items _items;
+        private readonly PlayerPositionManager _position;
 
         public PlayerSaver(ContainersFactory containers, PlayerManager player, Builder builder, Constructions constructions, AddItem addItem,
-            ScoreItemsForGameOver gameOverItems, StartIngridients start, Items items)
+            ScoreItemsForGameOver gameOverItems, StartIngridients start, Items items, PlayerPositionManager position)
         {
+            _position = position;
             _start = start;
             _items = items;
             _gameOverItems = gameOverItems;
@@ -82,8 +86,8 @@ namespace Save
 
         /// <summary>
         /// The first start after a death loses what its respawn kind says: a new game the
-        /// inventory and the chests (and starts again with the start items, keeping the dublons),
-        /// a respawn the inventory, a paid respawn nothing.
+        /// inventory and the chests (and starts again with the start items, keeping the dublons,
+        /// on the raft at its anchor), a respawn the inventory, a paid respawn nothing.
         /// </summary>
         private void ClearAfterDeath(RespawnType respawn)
         {
@@ -94,6 +98,10 @@ namespace Save
             {
                 _gameOverItems.ClearAllThingsChest();
                 GiveStartItems();
+                if (_position.State == Position.Island)
+                {
+                    _position.SetAnchor(_position.Anchor);
+                }
             }
         }
 
