@@ -77,7 +77,8 @@ namespace UnityEngine
 
     // Parameters are plain values (a trigger stays set until reset); Play records the state and when it began,
     // and the state's length comes from the controller's clip of the same name. A trigger named after a clip
-    // of the controller plays that clip, whose events are sent to the object's scripts at their times.
+    // of the controller plays that clip, whose events are sent to the object's scripts at their times; an int
+    // set to n plays the clip named after the int and n ("Action3") in the same way.
     public class Animator : Behaviour
     {
         private static readonly List<Animator> _withEvents = new List<Animator>();
@@ -142,8 +143,16 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => _parameters[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => _parameters[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => _parameters[id] = value;
+        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+        public void SetInteger(int id, int value)
+        {
+            _parameters[id] = value;
+            AnimationClip clip = _names.TryGetValue(id, out string n) ? Clip(n + value) : null;
+            if (clip != null)
+            {
+                PlayClip(clip);
+            }
+        }
         public int GetInteger(string name) => Get<int>(StringToHash(name));
         public void SetTrigger(string name)
         {
@@ -153,7 +162,13 @@ namespace UnityEngine
             {
                 return;
             }
-            Play(name);
+            PlayClip(clip);
+        }
+
+        // Plays a clip of the controller; its events are sent at their times.
+        private void PlayClip(AnimationClip clip)
+        {
+            Play(clip.name);
             _events.Clear();
             _events.AddRange(clip.events.Select(e => (Time.time + e.time / Mathf.Max(m_Speed, 0.0001f), e.functionName)));
             if (!_withEvents.Contains(this))

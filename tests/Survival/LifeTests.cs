@@ -432,7 +432,7 @@ namespace Survival.Tests.Survival
         }
 
         [Fact]
-        public void TheIslandZombieQuestBringsTheTutorialZombieOnItsRaftAndItsKillCompletesTheQuest()
+        public void TheIslandZombieQuestBringsTheTutorialZombieOnItsRaftLookedAtItStepsOffHitsAtItsPaceAndItsKillCompletesTheQuest()
         {
             using (var run = new GameRun("Map"))
             {
@@ -450,8 +450,26 @@ namespace Survival.Tests.Survival
                 Assert.Equal(0, Field<int>(zombie, "_markerForSequence"));
                 Assert.True((zombie.GetObject.transform.position - player).magnitude < 2f);
 
+                // Looked at, it steps off its raft, which sails on without it, and hits the standing
+                // player once per its attack time.
+                var raft = zombie.GetObject.transform.parent;
+                var hits = 0;
+                System.Action<string, int> count = (source, damage) => hits += source == "Zombie" ? 1 : 0;
+                Scene<Damage>().Listen(count);
+                Scene<PlayerLookAt>().Fire(zombie.GetObject.transform.position, 0.1f);
+                StandIn.Run(105, 1f / 30f);
+                Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
+                hits = 0;
+                StandIn.Run(180, 1f / 30f);
+                Assert.InRange(hits, 5, 7);
+                Assert.Null(zombie.GetObject.transform.parent);
+                Assert.True((zombie.GetObject.transform.position - player).magnitude < 2f);
+                Assert.True((raft.position - zombie.GetObject.transform.position).magnitude > 2f);
+                Scene<Damage>().Unlisten(count);
+
+                // The kill counts once its Die clip has played.
                 zombie.DoDamage(1000);
-                GameRun.Frames(10);
+                GameRun.Frames(90);
                 var entry = Field<System.Collections.Generic.List<Quests.QuestEntry>>(quests, "_entries").Single(q => q.Uid == "Tutorial36_IslandZombie");
                 Assert.Equal(Quests.Enums.QuestState.Completed, entry.State);
                 Assert.Empty(StandIn.Errors);
