@@ -157,7 +157,15 @@ namespace Survival.Tests.Survival
                 AssertIslandRebuilt();
                 LifeTests.DieWithPlanks(run, 1);
                 AssertIslandRebuilt();
+                // Home from the island he came back to takes the player to where he stood on the raft.
+                var player = Object.FindObjectOfType<Movement>().transform;
+                var onRaft = player.position;
+                player.position += new Vector3(20, 0, 20);
+                BackToRaft();
+                Assert.Equal(onRaft.x, player.position.x, 1);
+                Assert.Equal(onRaft.z, player.position.z, 1);
 
+                LandOnIsland(1);
                 LifeTests.DieWithPlanks(run, 0);
                 Assert.Equal(Position.Anchor, Scene<PlayerPositionManager>().State);
                 Assert.Null(Object.FindObjectOfType<UIRewardView>());

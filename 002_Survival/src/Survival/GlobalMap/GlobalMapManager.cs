@@ -59,8 +59,9 @@ namespace Survival.GlobalMap
 
             if (_position.State == Position.Island)
             {
-                // A restart on an island puts its resources and content back.
+                // A restart on an island puts its resources and content back, and the player on it.
                 _islandManager.Create(_position.Island);
+                _playerOnIsland.Fire(true, _position.Island);
             }
         }
 
