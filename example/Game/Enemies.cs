@@ -42,7 +42,7 @@ namespace Example
             Assets.Set(installer, "_enemiesOnIslands", Assets.Survival<EnemiesOnIslands>("EnemiesOnIslands"));
             var fabric = new EnemyFabric.Settings();
             Enemy(fabric, "Shark", 100, 8, 12, 1.2f, 0.5f, 2f, 30, typeof(SharkMove), typeof(SharkAttack), typeof(BaseDamageableView));
-            Enemy(fabric, "Zombie", 40, 3, 5, 2f, 1f, 1.5f, 10, typeof(UniversalMove), typeof(SwimmerAttack), typeof(ZombieAdamagable));
+            Enemy(fabric, "Zombie", 40, 3, 5, 1f, 1f, 1.5f, 10, typeof(UniversalMove), typeof(SwimmerAttack), typeof(ZombieAdamagable));
             Enemy(fabric, "ZombieSwimmer", 50, 4, 6, 1f, 1f, 1.5f, 15, typeof(SwimmerMove), typeof(SwimmerAttack), typeof(BaseDamageableView));
             Enemy(fabric, "ZombieSwimmerOnRaft", 50, 4, 6, 1f, 1f, 1.5f, 15, typeof(SwimmerMove), typeof(SwimmerAttack), typeof(BaseDamageableView));
             Enemy(fabric, "ZombieCommando", 80, 6, 9, 1.5f, 1f, 2f, 25, typeof(CommandoMove), typeof(CommandoAttack), typeof(BaseDamageableView));
@@ -141,6 +141,11 @@ namespace Example
                     return clip;
                 }).ToArray();
                 enemy.GetComponent<Animator>().runtimeAnimatorController = controller;
+            }
+            if (move == typeof(SwimmerMove))
+            {
+                // A swimmer at the raft tears a piece off it every few seconds.
+                Assets.Set(enemy.GetComponent<SwimmerAttack>(), "_timeToDestroyRaft", 3f);
             }
             if (uid == "Zombie")
             {

@@ -336,6 +336,16 @@ namespace Survival.Tests.Survival
             {
                 GameRun.Frames(5);
                 var fabric = Scene<global::Survival.Ai.Enemy.EnemyFabric>();
+                // Beside a raft of three foundations, a swimmer tears one off at its pace, not one every frame.
+                var builder = Scene<Construct.Controllers.Builder>();
+                foreach (var side in new[] {Vector3.left, Vector3.right})
+                    builder.Create(Scene<Construct.Model.Constructions>().Find("WoodenFoundation"), Construct.Model.Air.Ground, side, Quaternion.identity);
+                fabric.Create("ZombieSwimmer", new Vector3(-1f, -0.5f, 1.3f), Quaternion.identity);
+                StandIn.Run(30, 1f / 30f);
+                Assert.Equal(3, builder.GetConstructions().Count);
+                StandIn.Run(75, 1f / 30f);
+                Assert.Equal(2, builder.GetConstructions().Count);
+
                 var swimmer = fabric.Create("ZombieSwimmer", new Vector3(0f, -0.5f, 20f), Quaternion.identity);
                 var commando = fabric.Create("ZombieCommando", new Vector3(0f, -0.5f, -20f), Quaternion.identity);
                 StandIn.Run(120, 1f / 30f);
@@ -480,14 +490,19 @@ namespace Survival.Tests.Survival
                 StandIn.Run(180, 1f / 30f);
                 Assert.InRange(hits, 5, 7);
                 Assert.Null(zombie.GetObject.transform.parent);
-                Assert.True((zombie.GetObject.transform.position - player).magnitude < 2f);
+                Assert.True((zombie.GetObject.transform.position - player).magnitude <= 1f);
                 Assert.True((raft.position - zombie.GetObject.transform.position).magnitude > 2f);
                 Scene<Damage>().Unlisten(count);
 
-                // The kill counts once its Die clip has played.
+                // Killed during an attack clip, it turns into loot and counts once its Die clip has played.
                 zombie.DoDamage(1000);
-                GameRun.Frames(90);
+                StandIn.Run(20, 1f / 30f);
+                var loot = zombie.GetObject.GetComponent<DropContainers.DropContainerComponent>();
                 var entry = Field<System.Collections.Generic.List<Quests.QuestEntry>>(quests, "_entries").Single(q => q.Uid == "Tutorial36_IslandZombie");
+                Assert.False(loot.enabled);
+                Assert.NotEqual(Quests.Enums.QuestState.Completed, entry.State);
+                StandIn.Run(12, 1f / 30f);
+                Assert.True(loot.enabled);
                 Assert.Equal(Quests.Enums.QuestState.Completed, entry.State);
                 Assert.Empty(StandIn.Errors);
             }

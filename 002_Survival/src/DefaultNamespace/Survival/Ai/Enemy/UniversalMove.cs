@@ -12,6 +12,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         private Animator _animator;
         private string _uid;
         protected bool _isPause, _isStop;
+        private Tween _clipEnd;
 
         /// <summary>
         /// One-way, as in UniversalAttack; suppresses later animations and end callbacks.
@@ -104,7 +105,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy
             if (this == null || this.gameObject == null || animator == null)
                 return;
             animator.SetInteger("Action", index);
-            DOVirtual.DelayedCall(animator.GetCurrentAnimatorStateInfo(0).length, () =>
+            // The clip before it ends here, so its end no longer comes.
+            _clipEnd?.Kill();
+            _clipEnd = DOVirtual.DelayedCall(animator.GetCurrentAnimatorStateInfo(0).length, () =>
             {
                 if (this == null)
                     return;

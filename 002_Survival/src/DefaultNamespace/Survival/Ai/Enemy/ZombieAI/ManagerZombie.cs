@@ -50,8 +50,6 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
                     _move.StartAnimation(1, OnEndAnimation);
                     break;
                 case AllZombieMoveData.MoveOnRaft:
-                    // It steps off its raft, as a rider leaves the BigRaft, so the raft leaves without it.
-                    _vehicleManagement.Fire("Raft", new VehiclesSpawingManager.VehicleChanges(_obj));
                     _move.StartAnimation(2, OnEndAnimation);
                     _move.MoveTo(4);
                     break;
