@@ -5,6 +5,8 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Joys;
 using Construct.Replace.Signals;
+using Observer;
+using Observer.Interfaces;
 using Survival.Controllers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
@@ -50,14 +52,16 @@ namespace Survival.Windows.Panels
         private readonly ReplaceSignals _replace;
         private readonly ScreenMessage _screenMessage;
         private readonly PlayerPositionManager _position;
+        private readonly IObserverLite<Position> _positionState;
         private bool _tutorial;
 
         public HudControlsManager(UIHudControlsPanel view, UIHudStatusBar statusBar, HudPanelView hud, JoysPlayerSettings joys, ScreenStateChange screenState,
             PlayerManager player, Transitions transitions, PressButton pressButton, ReplaceSignals replace,
-            ScreenMessage screenMessage, PlayerPositionManager position)
+            ScreenMessage screenMessage, PlayerPositionManager position, ObserverManager observerManager)
         {
             _screenMessage = screenMessage;
             _position = position;
+            _positionState = observerManager.GetObserver<Position>("PlayerPosition");
             _pressButton = pressButton;
             _replace = replace;
             _view = view;
@@ -87,8 +91,14 @@ namespace Survival.Windows.Panels
             _tutorial = false;
             _screenState.Listen(_view.OnScreenStateChange);
             _screenMessage.Listen(_view.ShowItemGet);
-            // On an island the map button shows home and nothing of the raft can be moved.
-            var onIsland = _position.State == Position.Island;
+            _positionState.Update += ShowButtons;
+            ShowButtons(_position.State);
+        }
+
+        /// <summary>On an island the map button shows home and nothing of the raft can be moved.</summary>
+        private void ShowButtons(Position state)
+        {
+            var onIsland = state == Position.Island;
             _view.ShowButtons(true, onIsland, !onIsland);
         }
 
@@ -103,6 +113,7 @@ namespace Survival.Windows.Panels
         {
             _screenState.Unlisten(_view.OnScreenStateChange);
             _screenMessage.Unlisten(_view.ShowItemGet);
+            _positionState.Update -= ShowButtons;
             _view.Unlisten();
         }
 
