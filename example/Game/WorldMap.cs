@@ -40,7 +40,12 @@ namespace Example
         static partial void WorldMap(GameInstaller installer)
         {
             var islands = new GameObject("IslandsGenerator").AddComponent<IslandsGenerator>();
-            Assets.Set(islands, "_places", new[] {MapChild<Transform>(islands.transform, "Place1"), MapChild<Transform>(islands.transform, "Place2")});
+            var place1 = MapChild<Transform>(islands.transform, "Place1");
+            var place2 = MapChild<Transform>(islands.transform, "Place2");
+            // Each island beside the raft, farther from the other than an island's search for its scene resources (70).
+            place1.position = new Vector3(-50, 0, 0);
+            place2.position = new Vector3(50, 0, 0);
+            Assets.Set(islands, "_places", new[] {place1, place2});
 
             var view = Object.Instantiate(Assets.Prefab<MapWindowView>());
             view.name = "MapWindowView";

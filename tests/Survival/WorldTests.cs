@@ -131,10 +131,27 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(2);
                 Assert.True(Scene<StackContainer>().Count(trash[0].Uid) >= 1);
 
+                // The island beside it keeps its own scene tree.
+                var neighbour = Scene<IslandsGenerator>().GetEnvironment(new Index(1, 2)).transform;
+                Assert.Equal(LayerMask.NameToLayer("ResOnIslandExisting"), neighbour.Find("EnvironmentTree").gameObject.layer);
+
                 TakeReward();
                 BackToRaft();
                 Assert.Empty(island.GetComponentsInChildren<DropContainerComponent>());
                 Assert.Null(markers.Find("pickable" + trash[1].GetInstanceID()));
+
+                // A second landing has the island's scene tree again, and the axe gathers it.
+                LandOnIsland(1);
+                var tree = Scene<IslandsGenerator>().GetEnvironment(new Index(1, 1)).transform.Find("EnvironmentTree");
+                Object.FindObjectOfType<UIHudBeltPanel>().PressCellButton("Axe");
+                var wood = Scene<StackContainer>().Count("Wood") + Scene<StackContainer>().Count("Leaf");
+                for (var tap = 0; tap < 20 && Scene<StackContainer>().Count("Wood") + Scene<StackContainer>().Count("Leaf") == wood; tap++)
+                {
+                    Assert.True(markers.Click(tree.gameObject.GetInstanceID().ToString()));
+                    GameRun.Frames(120);
+                }
+
+                Assert.True(Scene<StackContainer>().Count("Wood") + Scene<StackContainer>().Count("Leaf") > wood);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -193,7 +193,11 @@ namespace Survival.GlobalMap
             return _islandsSystem.Islands.Select(i => i.Region).Distinct().OrderBy(r => r);
         }
 
-        private void GenerateIslands()
+        /// <summary>
+        /// Puts the islands of the player's anchor around the raft anew: on arrival at an anchor
+        /// and when the player leaves an island.
+        /// </summary>
+        public void GenerateIslands()
         {
             _islandsGenerator.Generate(_position.Anchor, IsIslandAvailable, TryVisitIsland);
         }

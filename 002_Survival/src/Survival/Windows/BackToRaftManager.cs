@@ -12,7 +12,8 @@ namespace Survival.Windows
 {
     /// <summary>
     /// Going back to the raft from an island (the HUD's map button, home there): OK leaves the
-    /// island for its anchor and clears the island's resources and content. An interstitial is
+    /// island for its anchor, clears the island's resources and content and makes the islands
+    /// around the raft anew, so the next landing finds their scene resources. An interstitial is
     /// readied when it opens and may show on the way back (InterstitialController paces them).
     /// </summary>
     public class BackToRaftManager : AbstractWindowManager, IPopUp
@@ -24,10 +25,11 @@ namespace Survival.Windows
         private readonly SpawningResOnIslandManager _resources;
         private readonly IslandContentManager _content;
         private readonly InterstitialController _interstitial;
+        private readonly GlobalMapManager _globalMap;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
             PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content,
-            InterstitialController interstitial)
+            InterstitialController interstitial, GlobalMapManager globalMap)
             : base(view)
         {
             _view = view;
@@ -37,6 +39,7 @@ namespace Survival.Windows
             _resources = resources;
             _content = content;
             _interstitial = interstitial;
+            _globalMap = globalMap;
         }
 
         public override void Listen()
@@ -51,6 +54,7 @@ namespace Survival.Windows
             _position.SetAnchor(_position.Anchor);
             _resources.Destroy();
             _content.Destroy();
+            _globalMap.GenerateIslands();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
             _interstitial.ShowOnReturnIsland();
