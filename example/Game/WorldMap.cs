@@ -177,6 +177,11 @@ namespace Example
         private static GameObject IslandPrefab(string name)
         {
             var island = StandIn.CreatePrefab(name).AddComponent<EnvironmentModel>();
+            // The ground its movers (the player, the guards' character controllers) stand on, under all
+            // its places, its top above the sea at the height of the feet of the player on the raft.
+            var ground = island.gameObject.AddComponent<BoxCollider>();
+            ground.center = new Vector3(0, -0.1f, 0);
+            ground.size = new Vector3(50, 1, 50);
             var places = new Transform[3];
             for (var i = 0; i < places.Length; i++)
             {
@@ -202,7 +207,10 @@ namespace Example
             return island.gameObject;
         }
 
-        /// <summary>Spots of one kind on an island prefab, apart from the others.</summary>
+        /// <summary>
+        /// Spots of one kind on an island prefab, apart from the others; an enemy's spot is where its
+        /// middle stands, its half height (1) above the ground (0.4).
+        /// </summary>
         private static Transform[] IslandPlaces(Transform island, string kind, int count)
         {
             var places = new Transform[count];
@@ -210,7 +218,7 @@ namespace Example
             {
                 places[i] = StandIn.CreatePrefab(kind + i).transform;
                 places[i].SetParent(island, false);
-                places[i].localPosition = new Vector3(-10 - 5 * i, 0, kind.Length);
+                places[i].localPosition = new Vector3(-10 - 5 * i, kind == "_placesForEnemy" ? 1.4f : 0, kind.Length);
             }
 
             return places;
