@@ -98,12 +98,13 @@ namespace Example
             {
                 // The floor the player stands on, with a ladder at its back edge reaching from the
                 // water to just below the feet of one standing on it: a swimmer climbs back by it.
+                // The ladder's trigger and controller are on the root, where a preview turns it off.
                 prefab.layer = LayerMask.NameToLayer("Foundation");
-                var ladder = StandIn.CreatePrefab("Ladder", typeof(BoxCollider), typeof(LadderController));
-                ladder.transform.SetParent(prefab.transform, false);
-                ladder.transform.localPosition = new Vector3(0, -0.35f, -0.55f);
-                ladder.GetComponent<BoxCollider>().size = new Vector3(1, 1.4f, 0.1f);
-                ladder.GetComponent<BoxCollider>().isTrigger = true;
+                var ladder = prefab.AddComponent<BoxCollider>();
+                ladder.center = new Vector3(0, -0.35f, -0.55f);
+                ladder.size = new Vector3(1, 1.4f, 0.1f);
+                ladder.isTrigger = true;
+                prefab.AddComponent<LadderController>();
             }
             var station = Assets.Survival<Survival.Models.Stations>("Stations").Find(uid);
             if (station != null)

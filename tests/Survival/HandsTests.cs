@@ -278,6 +278,13 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(60);
                 Assert.Equal(2, swims.Count);
                 Assert.Equal(1f, player.Position.y, 1);
+
+                // A foundation's build preview ahead is no ladder: walked through, it lets the player fall in.
+                Scene<StackContainer>().Put(new ThingType("WoodenFoundation"), 1);
+                Scene<CraftBuilding>().Fire(Scene<IStorage>().Cells.First(cell => cell.Contains("WoodenFoundation")), null, null, null);
+                Scene<JoysPlayerSettings>().Joys.Straight.Set(1);
+                Assert.True(StandIn.RunUntil(() => player.UseLadder || swims.Count == 3, 300));
+                Assert.False(player.UseLadder);
                 Assert.Empty(StandIn.Errors);
             }
         }
