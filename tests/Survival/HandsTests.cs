@@ -180,6 +180,9 @@ namespace Survival.Tests.Survival
                 Assert.True(belt.Cells[0].Selected && belt.Cells[0].Contains("Hook"));
                 Scene<TestSpawnPickable>().Fire("Plank");
                 Scene<TestSpawnPickable>().Fire("Plastic");
+                // Wood and leaves give one or two each.
+                Scene<TestSpawnPickable>().Fire("Wood");
+                Scene<TestSpawnPickable>().Fire("Leaf");
                 var items = Object.FindObjectsOfType<FloatingItemComponent>();
                 var inventory = Scene<StackContainer>();
                 var planks = inventory.Count("Plank");
@@ -200,7 +203,7 @@ namespace Survival.Tests.Survival
                 Assert.Equal(99, belt.Cells[0].Durability);
                 Assert.All(items, item => Assert.True(item == null));
                 // The catch shows the item received splash and counts as resources collected.
-                Assert.Contains(Object.FindObjectOfType<SplashView>().transform.Find("_itemTitle").GetComponent<Text>().text, new[] {"Plank", "Plastic"});
+                Assert.Contains(Object.FindObjectOfType<SplashView>().transform.Find("_itemTitle").GetComponent<Text>().text, new[] {"Plank", "Plastic", "Wood", "Leaf"});
                 var caught = Scene<IStorage>().Cells.Sum(cell => cell.Quantity) - held;
                 Assert.Equal(caught, Scene<global::Statistics.StatisticsManager>().GetLocalEntry("resource.collected.all").Total);
                 Assert.Empty(StandIn.Errors);
@@ -338,13 +341,19 @@ namespace Survival.Tests.Survival
                 var construction = Scene<Constructions>().List.First(c => c.Uid == "FishNet");
                 var net = Scene<Builder>().Create(construction, Air.Center, new Vector3(0, 0, 4), Quaternion.identity).GetComponent<UIStationComponent>();
                 var output = Scene<StationManager>().FindInstance(net.Uid).StorageOutput;
+                var given = 0;
+                Scene<CollectItems>().Listen((uid, item, count) => given += count);
                 Scene<TestSpawnPickable>().Fire("Plank");
                 GameRun.Frames(30);
                 Scene<TestSpawnPickable>().Fire("Plastic");
+                // Wood gives one or two.
+                Scene<TestSpawnPickable>().Fire("Wood");
                 var items = Object.FindObjectsOfType<FloatingItemComponent>();
 
                 Assert.True(StandIn.RunUntil(() => output.Cells.Any(c => c.Contains("Plastic")), 400, 0.1f));
                 Assert.Contains(output.Cells, c => c.Contains("Plank"));
+                // What the net was given counts as collected.
+                Assert.Equal(given, Scene<global::Statistics.StatisticsManager>().GetLocalEntry("resource.collected.all").Total);
                 Assert.All(items, item => Assert.True(item == null));
                 Assert.NotEmpty(Object.FindObjectsOfType<FloatingItemComponent>());
                 Assert.Empty(StandIn.Errors);

@@ -49,8 +49,9 @@ namespace Survival.Controllers
                     }
 
                     var item = _db.Get(entry.Uid);
-                    _collect.Fire(Uid, item, entry.Count);
-                    _statisticsAdd.Fire("resource.collected.all", entry.Count);
+                    var count = entry.Count;
+                    _collect.Fire(Uid, item, count);
+                    _statisticsAdd.Fire("resource.collected.all", count);
                 }
 
                 return true;
