@@ -223,6 +223,33 @@ namespace Survival.Tests.Survival
 
                 StandIn.Run(130, 1f);
                 Assert.Single(fabric.GetManagers());
+
+                // The next one's corpse emptied cell by cell into the inventory loses its marker as the panel closes.
+                shark = (DefaultNamespace.Survival.Ai.Enemy.BaseEnemyManager) fabric.GetManagers().Values.Single();
+                body = shark.GetObject;
+                shark.DoDamage(1000);
+                GameRun.Frames(5);
+                marker = Field<global::Markers.Models.Marker>(body.GetComponent<DamageSystem.DamageView>(), "_markerForPickUp");
+                Assert.True(markers.Click(marker.Id));
+                Assert.True(StandIn.RunUntil(() => Object.FindObjectsOfType<UIDropContainerPanel>().Any(panel => panel.gameObject.activeInHierarchy), 600));
+                var items = Scene<DropContainers.DropContainerManager>().Current.ItemsToDrop;
+                var inventory = Scene<Containers.Controllers.StackContainer>().Storage;
+                var itemCells = Field<global::Survival.Widgets.UIDragContainerDisplay>(Shown<UIDropContainerPanel>(), "_inventory").Cells;
+                var inventoryCells = Field<global::Survival.Widgets.UIDragContainerDisplay>(Shown<global::Survival.Widgets.UIInventoryPanelExtendable>(), "_inventory").Cells;
+                for (var i = 0; i < items.Cells.Length; i++)
+                {
+                    if (items.Cells[i].Thing != null)
+                    {
+                        itemCells[i].OnPointerClick(null);
+                        inventoryCells[System.Array.FindIndex(inventory.Cells, c => c.Thing == null)].OnPointerClick(null);
+                    }
+                }
+
+                Assert.All(items.Cells, c => Assert.Null(c.Thing));
+                Assert.NotNull(markers.Find(marker.Id));
+                Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIBackpackView>(), "_close").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.Null(markers.Find(marker.Id));
                 Assert.Empty(StandIn.Errors);
             }
         }
