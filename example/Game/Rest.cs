@@ -46,7 +46,6 @@ namespace Example
             // The other full windows over the HUD: closing one checks the pointer again.
             Assets.Set(CoreField<UIBackpackView>(installer, "_backpackView").gameObject.AddComponent<InteractableWindow>(), "_uid", "Backpack");
             Assets.Set(CoreField<UICraftUpgradableView>(installer, "_craftUpgradableView").gameObject.AddComponent<InteractableWindow>(), "_uid", "CraftUpgradable");
-            Assets.Set(CoreField<UIBankView>(installer, "_bankView").gameObject.AddComponent<InteractableWindow>(), "_uid", "Bank");
 
             Assets.Set(installer, "_ensPanel", Assets.Prefab<UIStaticENSPanel>());
             Assets.Set(installer, "_descriptionBase", Assets.Survival<DescriptionBase>("DescriptionBase"));
