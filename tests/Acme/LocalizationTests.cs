@@ -43,6 +43,7 @@ namespace Survival.Tests.Acme
         [InlineData(SystemLanguage.Russian, Language.Russian)]
         [InlineData(SystemLanguage.Ukrainian, Language.Russian)]
         [InlineData(SystemLanguage.English, Language.English)]
+        [InlineData(SystemLanguage.German, Language.English)]
         public void LanguageStartsFromTheDeviceAndStepsThroughTheAvailableOnes(SystemLanguage device, Language expected)
         {
             Application.systemLanguage = device;

@@ -1,3 +1,4 @@
+using Acme.Localization.Controllers;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -13,6 +14,7 @@ namespace DefaultNamespace.ModernShop.Other
         [SerializeField] private Text _text;
 
         [Inject] private ModernShopData _data;
+        [Inject] private LocalizationManager _localization;
 
         public void Set(TypeRibbon type)
         {
@@ -22,7 +24,7 @@ namespace DefaultNamespace.ModernShop.Other
             if (_image != null && _data != null)
                 _image.color = _data.GetRibbonColor(type);
             if (_text != null)
-                _text.text = type.ToString();
+                _text.text = _localization.Get("ModernShop.Ribbon", type.ToString());
         }
     }
 }
