@@ -131,7 +131,8 @@ namespace Example
                 // A swimmer (a commando too) makes for the nearest foundation.
                 Assets.Set(enemy.GetComponent(move), "_layerForAttack", (LayerMask) LayerMask.GetMask("Foundation"));
                 Assets.Set(enemy.GetComponent(move), "_speed", 1.5f);
-                Assets.Set(enemy.GetComponent(move), "_distanceForDetectRaft", 1f);
+                // A swimmer stops within the reach it tears at (SwimmerAttack's 0.8).
+                Assets.Set(enemy.GetComponent(move), "_distanceForDetectRaft", move == typeof(SwimmerMove) ? 0.5f : 1f);
                 // Its Jump and Die clips end with their EndJump event.
                 var controller = new RuntimeAnimatorController();
                 controller.animationClips = new[] {"Jump", "Die"}.Select(name =>

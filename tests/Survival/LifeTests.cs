@@ -367,12 +367,14 @@ namespace Survival.Tests.Survival
                 var builder = Scene<Construct.Controllers.Builder>();
                 foreach (var side in new[] {Vector3.left, Vector3.right})
                     builder.Create(Scene<Construct.Model.Constructions>().Find("WoodenFoundation"), Construct.Model.Air.Ground, side, Quaternion.identity);
-                fabric.Create("ZombieSwimmer", new Vector3(-1f, -0.5f, 1.3f), Quaternion.identity);
+                var first = fabric.Create("ZombieSwimmer", new Vector3(-1f, -0.5f, 1.3f), Quaternion.identity);
                 StandIn.Run(30, 1f / 30f);
                 Assert.Equal(3, builder.GetConstructions().Count);
                 StandIn.Run(75, 1f / 30f);
                 Assert.Equal(2, builder.GetConstructions().Count);
 
+                // One from the sea stops within its reach and tears a piece too (the last one stays).
+                first.DoDamage(1000);
                 var swimmer = fabric.Create("ZombieSwimmer", new Vector3(0f, -0.5f, 20f), Quaternion.identity);
                 var commando = fabric.Create("ZombieCommando", new Vector3(0f, -0.5f, -20f), Quaternion.identity);
                 StandIn.Run(120, 1f / 30f);
@@ -383,6 +385,7 @@ namespace Survival.Tests.Survival
                 Assert.True(at.magnitude < 10f);
                 StandIn.Run(180, 1f / 30f);
                 Assert.True(Scene<PlayerStatus>().Health.Value < 100f);
+                Assert.Single(builder.GetConstructions());
                 Assert.Empty(StandIn.Errors);
             }
         }
