@@ -514,7 +514,13 @@ namespace Survival.Tests.Survival
                 System.Action<string, int> count = (source, damage) => hits += source == "Zombie" ? 1 : 0;
                 Scene<Damage>().Listen(count);
                 Scene<PlayerLookAt>().Fire(zombie.GetObject.transform.position, 0.1f);
-                StandIn.Run(105, 1f / 30f);
+                // The map opened at its Move clip pauses it: the clip ends after the map is closed.
+                Assert.True(StandIn.RunUntil(() => Field<int>(zombie, "_markerForSequence") == 1, 60, 1f / 30f));
+                Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIView.UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
+                StandIn.Run(60, 1f / 30f);
+                Assert.Equal(1, Field<int>(zombie, "_markerForSequence"));
+                Field<UISimpleButton>(Shown<global::Survival.GlobalMap.MapView.MapComplex.MapPanelView>(), "_homeButton").OnPointerClick(null);
+                StandIn.Run(75, 1f / 30f);
                 Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
                 hits = 0;
                 StandIn.Run(180, 1f / 30f);

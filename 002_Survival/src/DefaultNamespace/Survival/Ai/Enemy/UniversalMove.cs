@@ -12,7 +12,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         private Animator _animator;
         private string _uid;
         protected bool _isPause, _isStop;
-        private Tween _clipEnd;
+        private Tween _clipEnd, _walk;
 
         /// <summary>
         /// One-way, as in UniversalAttack; suppresses later animations and end callbacks.
@@ -36,6 +36,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy
                 animator.speed = 0.0f;
             }
 
+            // The clip's end and the walk wait with the Animator.
+            _clipEnd?.Pause();
+            _walk?.Pause();
             _isPause = true;
         }
 
@@ -50,6 +53,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
                 animator.speed = 1.0f;
             }
 
+            _clipEnd?.Play();
+            _walk?.Play();
             _isPause = false;
         }
 
@@ -116,6 +121,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
                 else
                     _actionDone.Fire(_uid, TypeEndAction.Done);
             });
+            if (_isPause)
+                _clipEnd.Pause();
         }
 
         protected Animator GetAnimator()
