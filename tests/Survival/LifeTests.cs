@@ -438,8 +438,13 @@ namespace Survival.Tests.Survival
                 Assert.Equal(4f, raft.transform.position.z, 2);
 
                 lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
-                StandIn.Run(90, 1f / 30f);
-                Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
+                Assert.True(StandIn.RunUntil(() => Field<int>(zombie, "_markerForSequence") == 2, 90, 1f / 30f));
+                // Killed on its walk to the player, it stops where it fell.
+                StandIn.Run(10, 1f / 30f);
+                zombie.DoDamage(1000);
+                var fell = zombie.GetObject.transform.position.z;
+                StandIn.Run(60, 1f / 30f);
+                Assert.Equal(fell, zombie.GetObject.transform.position.z, 3);
                 Assert.Empty(StandIn.Errors);
             }
         }

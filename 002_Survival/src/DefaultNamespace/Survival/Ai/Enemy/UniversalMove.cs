@@ -110,8 +110,10 @@ namespace DefaultNamespace.Survival.Ai.Enemy
             if (this == null || this.gameObject == null || animator == null)
                 return;
             animator.SetInteger("Action", index);
-            // The clip before it ends here, so its end no longer comes.
+            // The clip before it ends here, so its end no longer comes; a death stops the walk.
             _clipEnd?.Kill();
+            if (index == 4)
+                _walk?.Kill();
             _clipEnd = DOVirtual.DelayedCall(animator.GetCurrentAnimatorStateInfo(0).length, () =>
             {
                 if (this == null)
