@@ -367,12 +367,14 @@ namespace Survival.Tests.Survival
                 var builder = Scene<Construct.Controllers.Builder>();
                 foreach (var side in new[] {Vector3.left, Vector3.right})
                     builder.Create(Scene<Construct.Model.Constructions>().Find("WoodenFoundation"), Construct.Model.Air.Ground, side, Quaternion.identity);
-                fabric.Create("ZombieSwimmer", new Vector3(-1f, -0.5f, 1.3f), Quaternion.identity);
+                var first = fabric.Create("ZombieSwimmer", new Vector3(-1f, -0.5f, 1.3f), Quaternion.identity);
                 StandIn.Run(30, 1f / 30f);
                 Assert.Equal(3, builder.GetConstructions().Count);
                 StandIn.Run(75, 1f / 30f);
                 Assert.Equal(2, builder.GetConstructions().Count);
 
+                // One from the sea stops within its reach and tears a piece too (the last one stays).
+                first.DoDamage(1000);
                 var swimmer = fabric.Create("ZombieSwimmer", new Vector3(0f, -0.5f, 20f), Quaternion.identity);
                 var commando = fabric.Create("ZombieCommando", new Vector3(0f, -0.5f, -20f), Quaternion.identity);
                 StandIn.Run(120, 1f / 30f);
@@ -383,6 +385,7 @@ namespace Survival.Tests.Survival
                 Assert.True(at.magnitude < 10f);
                 StandIn.Run(180, 1f / 30f);
                 Assert.True(Scene<PlayerStatus>().Health.Value < 100f);
+                Assert.Single(builder.GetConstructions());
                 Assert.Empty(StandIn.Errors);
             }
         }
@@ -435,8 +438,13 @@ namespace Survival.Tests.Survival
                 Assert.Equal(4f, raft.transform.position.z, 2);
 
                 lookAt.Fire(zombie.GetObject.transform.position, 0.1f);
-                StandIn.Run(90, 1f / 30f);
-                Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
+                Assert.True(StandIn.RunUntil(() => Field<int>(zombie, "_markerForSequence") == 2, 90, 1f / 30f));
+                // Killed on its walk to the player, it stops where it fell.
+                StandIn.Run(10, 1f / 30f);
+                zombie.DoDamage(1000);
+                var fell = zombie.GetObject.transform.position.z;
+                StandIn.Run(60, 1f / 30f);
+                Assert.Equal(fell, zombie.GetObject.transform.position.z, 3);
                 Assert.Empty(StandIn.Errors);
             }
         }
@@ -511,7 +519,13 @@ namespace Survival.Tests.Survival
                 System.Action<string, int> count = (source, damage) => hits += source == "Zombie" ? 1 : 0;
                 Scene<Damage>().Listen(count);
                 Scene<PlayerLookAt>().Fire(zombie.GetObject.transform.position, 0.1f);
-                StandIn.Run(105, 1f / 30f);
+                // The map opened at its Move clip pauses it: the clip ends after the map is closed.
+                Assert.True(StandIn.RunUntil(() => Field<int>(zombie, "_markerForSequence") == 1, 60, 1f / 30f));
+                Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIView.UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
+                StandIn.Run(60, 1f / 30f);
+                Assert.Equal(1, Field<int>(zombie, "_markerForSequence"));
+                Field<UISimpleButton>(Shown<global::Survival.GlobalMap.MapView.MapComplex.MapPanelView>(), "_homeButton").OnPointerClick(null);
+                StandIn.Run(75, 1f / 30f);
                 Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
                 hits = 0;
                 StandIn.Run(180, 1f / 30f);
