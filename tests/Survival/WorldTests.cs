@@ -126,6 +126,8 @@ namespace Survival.Tests.Survival
                 Assert.Equal(TypeDropContainers.Close, chest.TypeDropContainers);
                 Assert.Equal(LayerMask.NameToLayer("ResOnIsland"), island.Find("EnvironmentTree").gameObject.layer);
                 var markers = Object.FindObjectOfType<global::Markers.UIHudMarkerView>();
+                var drops = "drops" + chest.gameObject.GetInstanceID();
+                Assert.NotNull(markers.Find(drops));
                 var trash = island.GetComponentsInChildren<PickableComponent>();
                 Assert.True(markers.Click("pickable" + trash[0].GetInstanceID()));
                 GameRun.Frames(2);
@@ -139,6 +141,7 @@ namespace Survival.Tests.Survival
                 BackToRaft();
                 Assert.Empty(island.GetComponentsInChildren<DropContainerComponent>());
                 Assert.Null(markers.Find("pickable" + trash[1].GetInstanceID()));
+                Assert.Null(markers.Find(drops));
 
                 // A second landing has the island's scene tree again, and the axe gathers it.
                 LandOnIsland(1);

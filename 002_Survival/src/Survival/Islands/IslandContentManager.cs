@@ -37,7 +37,6 @@ namespace Survival.Islands
         private readonly List<Markers.Models.Marker> _trashMarkers = new List<Markers.Models.Marker>();
         private readonly PickableSpawner _pickables;
         private readonly List<DropContainerComponent> _spawnedContainers = new List<DropContainerComponent>();
-        private readonly HashSet<DropContainerComponent> _ownContainers = new HashSet<DropContainerComponent>();
 
         public IslandContentManager(EnemiesOnIslands enemies, IslandsEnvironmentObjects environment, TrashPrefabs trash,
             DropPrefabs drops, IslandDropData islandDrop, EnemyFabric enemyFabric, DropContainerManager dropContainers,
@@ -96,13 +95,11 @@ namespace Survival.Islands
                 _spawnedContainers.Add(component);
             }
 
-            // The island's own crates stay on it between landings: each is registered once.
+            // The island's own crates are new with each landing's island and leave with it.
             foreach (var own in places.GetMyDropContainers())
             {
-                if (_ownContainers.Add(own))
-                {
-                    _dropContainers.CreateContainer(own, true);
-                }
+                _dropContainers.CreateContainer(own, true);
+                _spawnedContainers.Add(own);
             }
         }
 
