@@ -168,9 +168,13 @@ namespace Survival.Tests.Survival
                 Take("Tutorial01");
                 Assert.Equal(wood + 5, Scene<StackContainer>().Count("Wood"));
                 Assert.True(WaitStarted("Tutorial39"));
+                Field<UISimpleButton>(Object.FindObjectOfType<YesNoPopup>(), "_yesButton").OnPointerClick(null);
+                GameRun.Frames(5);
                 Field<UISimpleButton>(OpenList("Tutorial39"), "_show").OnPointerClick(null);
                 GameRun.Frames(5);
                 Assert.True(Object.FindObjectOfType<MapComplexView>(true).gameObject.activeInHierarchy);
+                WorldTests.Tap(WorldTests.Island(1));
+                Assert.NotNull(Object.FindObjectOfType<global::Survival.Islands.View.Windows.View.SwimToIslandWindow>());
                 Assert.Empty(StandIn.Errors);
             }
         }

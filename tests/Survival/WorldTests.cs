@@ -538,7 +538,7 @@ namespace Survival.Tests.Survival
             }
         }
 
-        private static UIMapButton Island(int island)
+        internal static UIMapButton Island(int island)
         {
             return Object.FindObjectsOfType<UIMapButton>().First(b => b.name == "Island" + new Index(1, island));
         }
@@ -613,7 +613,7 @@ namespace Survival.Tests.Survival
         }
 
         /// <summary>The engine's mouse-up on a map button's collider.</summary>
-        private static void Tap(UIMapButton button)
+        internal static void Tap(UIMapButton button)
         {
             typeof(UIMapButton).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
             GameRun.Frames(2);

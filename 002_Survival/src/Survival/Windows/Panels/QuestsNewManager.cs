@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Gui.Interfaces;
+using Acme.Gui.Signals;
 using Quests;
 using Quests.Enums;
 using Statistics.Signals;
@@ -47,13 +48,15 @@ namespace Survival.Windows.Panels
         private readonly QuestsDatabase _db;
         private readonly StatisticsInc _statisticsInc;
         private readonly HudControlsManager.Transitions _transitions;
+        private readonly OnBack _onBack;
         private readonly List<QuestEntry> _entries = new List<QuestEntry>();
         private Action<Quest> _onDone;
         private bool _isListen;
 
         public QuestsNewManager(UINewQuestsPanel panel, QuestsDatabase db, StatisticsInc statisticsInc,
-            HudControlsManager.Transitions transitions)
+            HudControlsManager.Transitions transitions, OnBack onBack)
         {
+            _onBack = onBack;
             _transitions = transitions;
             _panel = panel;
             _db = db;
@@ -127,13 +130,15 @@ namespace Survival.Windows.Panels
         }
 
         /// <summary>
-        /// The "show" button of an active quest is counted as "interface.quest.show.{uid}".
+        /// The "show" button of an active quest is counted as "interface.quest.show.{uid}"; the
+        /// backpack closes as the map opens, so the map takes taps and its close returns to the HUD.
         /// </summary>
         private void OnShow(int index)
         {
             if (index < 0 || index >= _entries.Count)
                 return;
             _statisticsInc.Fire("interface.quest.show." + _entries[index].Uid);
+            _onBack.Fire();
             _transitions.Map.Fire();
         }
 
