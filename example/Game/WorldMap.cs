@@ -42,9 +42,11 @@ namespace Example
             var islands = new GameObject("IslandsGenerator").AddComponent<IslandsGenerator>();
             var place1 = MapChild<Transform>(islands.transform, "Place1");
             var place2 = MapChild<Transform>(islands.transform, "Place2");
-            // Each island beside the raft, farther from the other than an island's search for its scene resources (70).
-            place1.position = new Vector3(-50, 0, 0);
-            place2.position = new Vector3(50, 0, 0);
+            // Each island's ground (50 wide) reaches the raft's side, the second turned to face it, so
+            // their scene trees, on their far sides, are farther from the other than an island's search (70).
+            place1.position = new Vector3(-25.5f, 0, 0);
+            place2.position = new Vector3(25.5f, 0, 0);
+            place2.rotation = Quaternion.Euler(0, 180, 0);
             Assets.Set(islands, "_places", new[] {place1, place2});
 
             var view = Object.Instantiate(Assets.Prefab<MapWindowView>());
@@ -201,7 +203,7 @@ namespace Example
             tree.Type = ResType.Tree;
             tree.gameObject.layer = LayerMask.NameToLayer("ResOnIslandExisting");
             tree.transform.SetParent(island.transform, false);
-            tree.transform.localPosition = new Vector3(20, 0, -20);
+            tree.transform.localPosition = new Vector3(-20, 0, -20);
 
             Assets.Set(island, "_myDropContainers", new DropContainers.DropContainerComponent[0]);
             return island.gameObject;

@@ -323,6 +323,8 @@ namespace Survival.Tests.Survival
                     }
 
                     Assert.True(inventory.Cells.Sum(cell => cell.Quantity) > items);
+                    // He walked there on the island's ground, his feet on its top.
+                    Assert.Equal(0.4f, Object.FindObjectOfType<Movement>().GetComponent<CharacterController>().bounds.min.y, 2);
                 }
 
                 Assert.True(belt.Cells[0].Durability < 100 && belt.Cells[1].Durability < 100);

@@ -100,7 +100,8 @@ namespace Survival.Controllers
 
         /// <summary>
         /// Tells when the player goes into or out of the water (Swimming); in the water the player
-        /// floats at its level, on a ladder or an island stays, else falls until standing on the raft below
+        /// floats at its level, on a ladder stays, on an island his body's moves let him fall onto the
+        /// ground below, as the guards do, else falls until standing on the raft below
         /// (GroundDistance, 0 when there is none within reach).
         /// </summary>
         private void Fall()
@@ -112,9 +113,8 @@ namespace Survival.Controllers
                 _swimming.Fire(swimming);
             }
 
-            // The ground of an island holds the player where the landing put them.
             var position = _movement.Position;
-            if (swimming || _movement.UseLadder || _onIsland)
+            if (swimming || _movement.UseLadder)
             {
                 _fall = 0;
                 if (position.y < _movement.WaterLevel())
@@ -127,6 +127,14 @@ namespace Survival.Controllers
 
             _fall += _settings.Gravity * Time.deltaTime;
             var drop = _fall * Time.deltaTime;
+            if (_onIsland)
+            {
+                // From a step up, so feet grown into the ground by the taller body there land on its top.
+                _movement.SetPosition(position + Vector3.up * _body.stepOffset);
+                _fall = _body.Move(Vector3.down * (_body.stepOffset + drop)) == CollisionFlags.Below ? 0 : _fall;
+                return;
+            }
+
             // The ground cast is a sphere of 0.25 from the body's centre.
             var aboveGround = _movement.GroundDistance - (_body.height * 0.5f - 0.25f);
             if (_movement.GroundDistance > 0 && aboveGround <= drop)
