@@ -247,6 +247,10 @@ namespace Survival.Tests.Survival
 
                 Assert.All(items.Cells, c => Assert.Null(c.Thing));
                 Assert.NotNull(markers.Find(marker.Id));
+                // Double on the emptied loot charges nothing.
+                run.Resolve<PlayerManager>().GetPlayerJson().Dublon = 5;
+                Field<UISimpleButton>(Shown<UIDropContainerPanel>(), "_onDouble").OnPointerClick(null);
+                Assert.Equal(5, run.Resolve<PlayerManager>().GetPlayerJson().Dublon);
                 Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIBackpackView>(), "_close").OnPointerClick(null);
                 GameRun.Frames(2);
                 Assert.Null(markers.Find(marker.Id));

@@ -21,7 +21,7 @@ namespace Survival.Windows.Panels
     /// <summary>
     /// An opened crate or corpse beside the inventory (Uid "DropContainer"): its items picked one
     /// by one or all at once (the window then closes), an emptied crate destroyed as the panel
-    /// closes, doubled once for a video, or for dublons while no video is ready.
+    /// closes, doubled once for a video, or for dublons while no video is ready (never when empty).
     /// </summary>
     public class DropContainerPanelManager : IBackpack
     {
@@ -131,7 +131,7 @@ namespace Survival.Windows.Panels
 
         private void OnDouble()
         {
-            if (_container.IsDoubled)
+            if (_container.IsDoubled || _container.ItemsToDrop.Cells.All(c => c.Thing == null))
             {
                 return;
             }
