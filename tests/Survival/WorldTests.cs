@@ -126,6 +126,8 @@ namespace Survival.Tests.Survival
                 Assert.Equal(TypeDropContainers.Close, chest.TypeDropContainers);
                 Assert.Equal(LayerMask.NameToLayer("ResOnIsland"), island.Find("EnvironmentTree").gameObject.layer);
                 var markers = Object.FindObjectOfType<global::Markers.UIHudMarkerView>();
+                var drops = "drops" + chest.gameObject.GetInstanceID();
+                Assert.NotNull(markers.Find(drops));
                 var trash = island.GetComponentsInChildren<PickableComponent>();
                 Assert.True(markers.Click("pickable" + trash[0].GetInstanceID()));
                 GameRun.Frames(2);
@@ -139,6 +141,7 @@ namespace Survival.Tests.Survival
                 BackToRaft();
                 Assert.Empty(island.GetComponentsInChildren<DropContainerComponent>());
                 Assert.Null(markers.Find("pickable" + trash[1].GetInstanceID()));
+                Assert.Null(markers.Find(drops));
 
                 // A second landing has the island's scene tree again, and the axe gathers it.
                 LandOnIsland(1);
@@ -535,7 +538,7 @@ namespace Survival.Tests.Survival
             }
         }
 
-        private static UIMapButton Island(int island)
+        internal static UIMapButton Island(int island)
         {
             return Object.FindObjectsOfType<UIMapButton>().First(b => b.name == "Island" + new Index(1, island));
         }
@@ -610,7 +613,7 @@ namespace Survival.Tests.Survival
         }
 
         /// <summary>The engine's mouse-up on a map button's collider.</summary>
-        private static void Tap(UIMapButton button)
+        internal static void Tap(UIMapButton button)
         {
             typeof(UIMapButton).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
             GameRun.Frames(2);
