@@ -491,6 +491,8 @@ namespace Survival.Tests.Survival
                 StandIn.Run((int) settings.AttackInterval, 1f);
                 var commando = fabric.GetManagers().Values.Single(m => m.GetTruncateUid == "ZombieCommandoOnRaft");
                 Assert.Equal("BigRaft", commando.GetObject.transform.parent.name.Replace("(Clone)", ""));
+                // The shark's dialog, pausing the game with its raft, is closed.
+                Field<UISimpleButton>(Shown<Dialogs.Views.DialogPanel>(), "_close").OnPointerClick(null);
                 Assert.True(StandIn.RunUntil(() => new[] {6, 7, 8}.Contains(Field<int>(commando, "_markerForSequence")), 2000, 0.1f));
                 Assert.Null(commando.GetObject.transform.parent);
                 Assert.Empty(StandIn.Errors);
@@ -523,11 +525,14 @@ namespace Survival.Tests.Survival
                 System.Action<string, int> count = (source, damage) => hits += source == "Zombie" ? 1 : 0;
                 Scene<Damage>().Listen(count);
                 Scene<PlayerLookAt>().Fire(zombie.GetObject.transform.position, 0.1f);
-                // The map opened at its Move clip pauses it: the clip ends after the map is closed.
+                // The map opened at its Move clip pauses it and its raft, past the raft's 6 s wait after
+                // the look: the clip ends after the map is closed.
                 Assert.True(StandIn.RunUntil(() => Field<int>(zombie, "_markerForSequence") == 1, 60, 1f / 30f));
                 Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIView.UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
-                StandIn.Run(60, 1f / 30f);
+                var paused = raft.position;
+                StandIn.Run(210, 1f / 30f);
                 Assert.Equal(1, Field<int>(zombie, "_markerForSequence"));
+                Assert.Equal(paused, raft.position);
                 Field<UISimpleButton>(Shown<global::Survival.GlobalMap.MapView.MapComplex.MapPanelView>(), "_homeButton").OnPointerClick(null);
                 StandIn.Run(75, 1f / 30f);
                 Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));

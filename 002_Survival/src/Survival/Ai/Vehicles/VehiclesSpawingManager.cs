@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Acme.Gui.Signals;
 using Survival.Signals;
 using UnityEngine;
 using Zenject;
@@ -11,7 +12,7 @@ namespace Survival.Ai.Vehicles
     /// <summary>
     /// Named vehicles (rafts carrying enemies) that follow their points. Reaching point i fires
     /// VehicleArrivedToPoint(name, i); the riders steer them with VehicleManagement, VehiclePause
-    /// and VehicleDestroy.
+    /// and VehicleDestroy. They stand while the game is paused, as their riders do.
     /// </summary>
     public class VehiclesSpawingManager : ITickable, IDisposable
     {
@@ -25,19 +26,23 @@ namespace Survival.Ai.Vehicles
         private readonly VehicleManagement _management;
         private readonly VehiclePause _pause;
         private readonly VehicleDestroy _destroy;
+        private readonly Pause _gamePause;
         private readonly Dictionary<string, Vehicle> _vehicles = new Dictionary<string, Vehicle>();
+        private bool _isPaused;
 
         public VehiclesSpawingManager(DiContainer container, VehicleArrivedToPoint arrived, VehicleManagement management,
-                                      VehiclePause pause, VehicleDestroy destroy)
+                                      VehiclePause pause, VehicleDestroy destroy, Pause gamePause)
         {
             _container = container;
             _arrived = arrived;
             _management = management;
             _pause = pause;
             _destroy = destroy;
+            _gamePause = gamePause;
             _management.Listen(OnManagement);
             _pause.Listen(OnPause);
             _destroy.Listen(OnDestroy);
+            _gamePause.Listen(OnGamePause);
         }
 
         public void Dispose()
@@ -45,6 +50,7 @@ namespace Survival.Ai.Vehicles
             _management.Unlisten(OnManagement);
             _pause.Unlisten(OnPause);
             _destroy.Unlisten(OnDestroy);
+            _gamePause.Unlisten(OnGamePause);
         }
 
         /// <summary>
@@ -62,6 +68,8 @@ namespace Survival.Ai.Vehicles
 
         public void Tick()
         {
+            if (_isPaused)
+                return;
             foreach (var pair in _vehicles.ToList())
             {
                 var vehicle = pair.Value;
@@ -105,6 +113,11 @@ namespace Survival.Ai.Vehicles
         {
             if (_vehicles.TryGetValue(name, out var vehicle))
                 vehicle.PausedUntil = Time.time + time;
+        }
+
+        private void OnGamePause(bool pause)
+        {
+            _isPaused = pause;
         }
 
         private void OnDestroy(string name)
