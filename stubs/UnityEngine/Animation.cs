@@ -165,12 +165,12 @@ namespace UnityEngine
             PlayClip(clip);
         }
 
-        // Plays a clip of the controller; its events are sent at their times.
+        // Plays a clip of the controller; its events are sent at their times in the clip, which stands while the speed is 0.
         private void PlayClip(AnimationClip clip)
         {
             Play(clip.name);
             _events.Clear();
-            _events.AddRange(clip.events.Select(e => (Time.time + e.time / Mathf.Max(m_Speed, 0.0001f), e.functionName)));
+            _events.AddRange(clip.events.Select(e => (e.time, e.functionName)));
             if (!_withEvents.Contains(this))
             {
                 _withEvents.Add(this);
@@ -191,7 +191,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                foreach ((float Due, string Function) evt in animator._events.Where(e => e.Due <= Time.time).ToArray())
+                foreach ((float Due, string Function) evt in animator._events.Where(e => e.Due <= animator.Elapsed).ToArray())
                 {
                     animator._events.Remove(evt);
                     foreach (MonoBehaviour mb in animator.GetComponents<MonoBehaviour>())
