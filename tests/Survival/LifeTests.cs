@@ -461,13 +461,23 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(5);
                 var fabric = Scene<global::Survival.Ai.Enemy.EnemyFabric>();
                 var settings = Scene<global::Survival.Ai.EnemySpawingManager.Settings>();
+                var builder = Scene<Construct.Controllers.Builder>();
+                foreach (var side in new[] {Vector3.left, Vector3.right})
+                    builder.Create(Scene<Construct.Model.Constructions>().Find("WoodenFoundation"), Construct.Model.Air.Ground, side, Quaternion.identity);
                 StandIn.Run((int) settings.FirstAttackDelay - 5, 1f);
                 Assert.Equal(new[] {"Shark"}, fabric.GetManagers().Values.Select(m => m.GetTruncateUid));
 
+                // The map, open as the wave falls due, holds it until it is closed.
+                Field<UISimpleButton>(Object.FindObjectOfType<global::Survival.Views.UIView.UIHudControlsPanel>(), "_mapButton").OnPointerClick(null);
+                StandIn.Run(60, 1f);
+                Assert.Equal(new[] {"Shark"}, fabric.GetManagers().Values.Select(m => m.GetTruncateUid));
+                Field<UISimpleButton>(Shown<global::Survival.GlobalMap.MapView.MapComplex.MapPanelView>(), "_homeButton").OnPointerClick(null);
                 StandIn.Run(10, 1f);
                 var zombies = fabric.GetManagers().Values.Select(m => m.GetTruncateUid).ToList();
                 Assert.Equal(settings.Swimmers, zombies.Count(u => u == "ZombieSwimmer"));
                 Assert.Equal(settings.Commandos, zombies.Count(u => u == "ZombieCommando"));
+                StandIn.Run(300, 1f / 30f);
+                Assert.True(builder.GetConstructions().Count < 3);
                 Assert.Empty(StandIn.Errors);
             }
         }
@@ -488,11 +498,12 @@ namespace Survival.Tests.Survival
                 StandIn.Run(60, 1f / 30f);
                 Assert.All(bodies, b => Assert.True(b.GetComponent<DropContainers.DropContainerComponent>().enabled));
 
-                StandIn.Run((int) settings.AttackInterval, 1f);
+                // The shark's dialog, pausing the game with the attacks' schedule, is closed as it comes.
+                Assert.True(StandIn.RunUntil(() => Object.FindObjectsOfType<Dialogs.Views.DialogPanel>().Any(v => v.gameObject.activeInHierarchy), (int) settings.AttackInterval, 1f));
+                Field<UISimpleButton>(Shown<Dialogs.Views.DialogPanel>(), "_close").OnPointerClick(null);
+                Assert.True(StandIn.RunUntil(() => fabric.GetManagers().Values.Any(m => m.GetTruncateUid == "ZombieCommandoOnRaft"), (int) settings.AttackInterval, 1f));
                 var commando = fabric.GetManagers().Values.Single(m => m.GetTruncateUid == "ZombieCommandoOnRaft");
                 Assert.Equal("BigRaft", commando.GetObject.transform.parent.name.Replace("(Clone)", ""));
-                // The shark's dialog, pausing the game with its raft, is closed.
-                Field<UISimpleButton>(Shown<Dialogs.Views.DialogPanel>(), "_close").OnPointerClick(null);
                 Assert.True(StandIn.RunUntil(() => new[] {6, 7, 8}.Contains(Field<int>(commando, "_markerForSequence")), 2000, 0.1f));
                 Assert.Null(commando.GetObject.transform.parent);
                 Assert.Empty(StandIn.Errors);
@@ -536,6 +547,8 @@ namespace Survival.Tests.Survival
                 Field<UISimpleButton>(Shown<global::Survival.GlobalMap.MapView.MapComplex.MapPanelView>(), "_homeButton").OnPointerClick(null);
                 StandIn.Run(75, 1f / 30f);
                 Assert.Equal(3, Field<int>(zombie, "_markerForSequence"));
+                // The raft's wait moved on by the time the map stood open.
+                Assert.Equal(paused, raft.position);
                 hits = 0;
                 StandIn.Run(180, 1f / 30f);
                 Assert.InRange(hits, 5, 7);

@@ -1,4 +1,5 @@
 using System;
+using Acme.Gui.Signals;
 using DG.Tweening;
 using Quests.Signals;
 using Survival.Ai.Enemy;
@@ -17,7 +18,7 @@ namespace Survival.Ai
     /// Keeps a shark around the raft: one at the start of the scene, and a new one some time after
     /// the last was killed. Zombies attack the raft on a schedule, in turn from the water (swimmers
     /// and commandos) and on the "BigRaft" (riders that jump off as it passes). The tutorial zombie
-    /// comes on its "Raft" when its quest starts.
+    /// comes on its "Raft" when its quest starts. Their delays wait while the game is paused.
     /// </summary>
     public class EnemySpawingManager : IInitializable, IDisposable
     {
@@ -31,12 +32,13 @@ namespace Survival.Ai
         private readonly PlayerPositionManager _position;
         private readonly QuestStepStart _questStepStart;
         private readonly Settings _settings;
+        private readonly Pause _pause;
         private Tween _sharkDelay;
         private Tween _attackDelay;
         private bool _isBigRaftNext;
 
         public EnemySpawingManager(EnemyFabric fabric, VehiclesSpawingManager vehicles, Movement player,
-            PlayerPositionManager position, QuestStepStart questStepStart, Settings settings)
+            PlayerPositionManager position, QuestStepStart questStepStart, Settings settings, Pause pause)
         {
             _fabric = fabric;
             _vehicles = vehicles;
@@ -44,18 +46,21 @@ namespace Survival.Ai
             _position = position;
             _questStepStart = questStepStart;
             _settings = settings;
+            _pause = pause;
         }
 
         public void Initialize()
         {
             SpawnShark();
             _questStepStart.Listen(OnQuestStepStart);
+            _pause.Listen(OnPause);
             _attackDelay = DOVirtual.DelayedCall(_settings.FirstAttackDelay, Attack);
         }
 
         public void Dispose()
         {
             _questStepStart.Unlisten(OnQuestStepStart);
+            _pause.Unlisten(OnPause);
             _attackDelay?.Kill();
             _sharkDelay?.Kill();
         }
@@ -68,6 +73,20 @@ namespace Survival.Ai
             if (_sharkDelay != null && _sharkDelay.IsActive())
                 return;
             _sharkDelay = DOVirtual.DelayedCall(_settings.SharkRestartDelay, SpawnShark);
+        }
+
+        private void OnPause(bool pause)
+        {
+            if (pause)
+            {
+                _attackDelay?.Pause();
+                _sharkDelay?.Pause();
+            }
+            else
+            {
+                _attackDelay?.Play();
+                _sharkDelay?.Play();
+            }
         }
 
         private void SpawnShark()

@@ -12,7 +12,8 @@ namespace Survival.Ai.Vehicles
     /// <summary>
     /// Named vehicles (rafts carrying enemies) that follow their points. Reaching point i fires
     /// VehicleArrivedToPoint(name, i); the riders steer them with VehicleManagement, VehiclePause
-    /// and VehicleDestroy. They stand while the game is paused, as their riders do.
+    /// and VehicleDestroy. They stand while the game is paused, as their riders do, and a wait
+    /// moves on by the time the game stood paused.
     /// </summary>
     public class VehiclesSpawingManager : ITickable, IDisposable
     {
@@ -29,6 +30,7 @@ namespace Survival.Ai.Vehicles
         private readonly Pause _gamePause;
         private readonly Dictionary<string, Vehicle> _vehicles = new Dictionary<string, Vehicle>();
         private bool _isPaused;
+        private float _pausedAt;
 
         public VehiclesSpawingManager(DiContainer container, VehicleArrivedToPoint arrived, VehicleManagement management,
                                       VehiclePause pause, VehicleDestroy destroy, Pause gamePause)
@@ -117,7 +119,17 @@ namespace Survival.Ai.Vehicles
 
         private void OnGamePause(bool pause)
         {
+            // The map's window fires Pause beside the navigation stack: a pause is counted once.
+            if (pause == _isPaused)
+                return;
             _isPaused = pause;
+            if (pause)
+            {
+                _pausedAt = Time.time;
+                return;
+            }
+            foreach (var vehicle in _vehicles.Values)
+                vehicle.PausedUntil += Time.time - _pausedAt;
         }
 
         private void OnDestroy(string name)
