@@ -67,6 +67,7 @@ namespace Example
             var sea = water.GetComponent<BoxCollider>();
             sea.center = new Vector3(0, -5, 0);
             sea.size = new Vector3(2000, 10, 2000);
+            sea.isTrigger = true;
             foreach (var drawer in new System.Type[] {typeof(ArmsDrawer), typeof(HookDrawer), typeof(FishingDrawer), typeof(HandTag), typeof(FishingRodTag)})
             {
                 Assets.Fill(Assets.Part(drawer.Name, pivot.transform, drawer).GetComponent(drawer), pivot.transform, 1);

@@ -225,6 +225,15 @@ namespace Survival.Tests.Survival
                 Assert.True(scene.Resolve<global::Statistics.StatisticsManager>().GetLocalEntry("Take." + taken.Thing.Uid.Uid).Total >= taken.Quantity);
                 Assert.False(open.gameObject.activeInHierarchy);
                 Assert.True(crate == null);
+
+                // The next crate, not doubled, has its Double button again.
+                crate = scene.Resolve<Builder>().Create(scene.Resolve<Constructions>().Find("Crate"), Air.Center, player, Quaternion.identity);
+                scene.Resolve<OnPickupDropContainer>().Fire(crate.GetComponent<DropContainerComponent>());
+                GameRun.Frames(2);
+                Field<UISimpleButton>(closed, "_onBreakAxe").OnPointerClick(null);
+                GameRun.Frames(2);
+                Assert.True(open.gameObject.activeInHierarchy);
+                Assert.True(Field<UISimpleButton>(open, "_onDouble").gameObject.activeSelf);
                 Assert.Empty(StandIn.Errors);
             }
         }

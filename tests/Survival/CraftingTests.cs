@@ -378,6 +378,7 @@ namespace Survival.Tests.Survival
                 GameRun.Frames(10);
                 // Its premium recipe, chosen after a plain one, shows the premium panel to a player without premium and cooks nothing.
                 var panel = Object.FindObjectsOfType<UIStationUpgradablePanel>().First(p => p.gameObject.activeInHierarchy);
+                Assert.False(Field<GameObject>(panel, "_premiumPanel").activeSelf);
                 var metalRecipe = Object.FindObjectsOfType<InteractableComponent>().First(c => c.ComponentUid == "MetalRecipe").GetComponent<UIRecipeUpgradableSlot>();
                 metalRecipe.OnPointerClick(null);
                 var cook = Field<UISimpleButton>(Object.FindObjectOfType<UIUpgradableResultDisplay>(), "_cook");
@@ -388,8 +389,14 @@ namespace Survival.Tests.Survival
                 Assert.DoesNotContain(2, station.Data.Where(d => d.Key.StartsWith("Cell")).Select(d => d.Value));
                 Field<UISimpleButton>(Object.FindObjectOfType<UIAlertPopup>(), "_okButton").OnPointerClick(null);
                 GameRun.Frames(2);
-                metalRecipe.OnPointerClick(null);
+                // Reopened, it shows no premium panel left over.
+                Scene<global::Acme.Gui.Signals.OnBack>().Fire();
+                GameRun.Frames(2);
+                Scene<OpenStation>().Fire(smelter);
+                GameRun.Frames(2);
+                Assert.True(panel.gameObject.activeInHierarchy);
                 Assert.False(Field<GameObject>(panel, "_premiumPanel").activeSelf);
+                metalRecipe.OnPointerClick(null);
                 cook.OnPointerClick(null);
                 cook.OnPointerClick(null);
                 Assert.Equal(new long[] {2, 2, -1, -1}, station.Data.Where(d => d.Key.StartsWith("Cell")).Select(d => d.Value));

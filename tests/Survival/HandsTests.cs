@@ -330,6 +330,14 @@ namespace Survival.Tests.Survival
                 Assert.True(belt.Cells[0].Durability < 100 && belt.Cells[1].Durability < 100);
                 // The game-over statistics count what was gathered.
                 Assert.True(Scene<global::Statistics.StatisticsManager>().GetLocalEntry("resource.collected.all").Total >= 2);
+
+                // Off the island's far edge he falls into the sea and swims.
+                var swims = new System.Collections.Generic.List<bool>();
+                Scene<Swimming>().Listen(swims.Add);
+                var player = Object.FindObjectOfType<Movement>();
+                player.SetPosition(Scene<global::Survival.Islands.IslandsGenerator>().GetEnvironment(new Index(1, 1)).transform.TransformPoint(new Vector3(-26f, 1.5f, 0f)));
+                Assert.True(StandIn.RunUntil(() => swims.Contains(true), 300));
+                Assert.Equal(player.WaterLevel(), player.Position.y, 3);
                 Assert.Empty(StandIn.Errors);
             }
         }

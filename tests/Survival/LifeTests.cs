@@ -416,11 +416,16 @@ namespace Survival.Tests.Survival
             {
                 GameRun.Frames(5);
                 var player = Object.FindObjectOfType<global::Survival.Views.Movement>().transform.position;
-                var soldier = Scene<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0f, 3f), Quaternion.identity);
+                // On foundations ahead of the player: the sea is water, no ground.
+                Construct.Model.ConstructionInstance floor = null;
+                for (var z = 1; z <= 3; z++)
+                    floor = Scene<Construct.Controllers.Builder>().Create(Scene<Construct.Model.Constructions>().Find("WoodenFoundation"), Construct.Model.Air.Ground, new Vector3(0f, 0f, z), Quaternion.identity);
+                var soldier = Scene<global::Survival.Ai.Enemy.EnemyFabric>().Create("ZombieSoldierWalking", player + new Vector3(0f, 0.5f, 3f), Quaternion.identity);
                 var health = Scene<PlayerStatus>().Health;
                 StandIn.Run(150, 1f / 30f);
                 Assert.Equal(2, Field<int>(soldier, "_markerForSequence"));
-                Assert.Equal(player.y, soldier.GetObject.transform.position.y, 2);
+                Assert.Equal(floor.GetComponent<BoxCollider>().bounds.max.y, soldier.GetObject.GetComponent<CharacterController>().bounds.min.y, 2);
+                StandIn.Run(90, 1f / 30f);
                 Assert.True(health.Value < 100);
                 Assert.Empty(StandIn.Errors);
             }

@@ -71,7 +71,7 @@ namespace Survival.Tests.Survival
         /// <summary>
         /// The HUD quest button opens the quest list; the quest's row in it.
         /// </summary>
-        private static UIQuestSubPanel OpenList(string uid)
+        internal static UIQuestSubPanel OpenList(string uid)
         {
             Object.FindObjectOfType<UINewHudQuestPanel>().GetComponentInChildren<UISimpleButton>().OnPointerClick(null);
             GameRun.Frames(5);

@@ -169,6 +169,7 @@ namespace Survival.GlobalMap
 
             if (_position.State == Position.Island)
             {
+                _islandManager.Destroy();
                 _playerOnIsland.Fire(false, _position.Island);
             }
 

@@ -1,6 +1,7 @@
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Survival.GlobalMap;
+using Survival.GlobalMap.Data;
 using Survival.Islands.Data;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
@@ -108,6 +109,11 @@ namespace Survival.Islands
             var index = _model.Index;
             _model.InMoving = false;
             var firstVisit = !_places.IsIslandVisited(index);
+            // A trip from an island takes that island off first.
+            if (_position.State == Position.Island)
+            {
+                Destroy();
+            }
             _places.VisitIsland(index);
             _position.SetIsland(index);
             Create(index);
@@ -136,6 +142,15 @@ namespace Survival.Islands
             }
 
             _content.Create(_model, environment);
+        }
+
+        /// <summary>
+        /// Takes the island's resources and content off as the player leaves it on a trip.
+        /// </summary>
+        public void Destroy()
+        {
+            _resources.Destroy();
+            _content.Destroy();
         }
     }
 }

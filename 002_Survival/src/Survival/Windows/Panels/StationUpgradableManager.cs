@@ -95,6 +95,7 @@ namespace Survival.Windows.Panels
                 OnSpeedUp, OnUpgrade, OnUpgradeDisabled, string.Format(_localization.Get("Crafting.Level"), level + 1), OnPremium, bonuses);
             _recipe = null;
             _view.ResetRecipe();
+            _view.HidePremiumPanel();
             RefreshLevel();
             for (var i = 0; i < _cells.Length; i++)
             {
