@@ -145,7 +145,7 @@ namespace Survival.Islands
         }
 
         /// <summary>
-        /// Takes the island's resources and content off as the player leaves it on a trip.
+        /// Takes the island's resources and content off as the player leaves it: home or on a trip.
         /// </summary>
         public void Destroy()
         {

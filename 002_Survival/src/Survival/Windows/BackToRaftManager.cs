@@ -4,7 +4,6 @@ using Acme.Gui.Signals;
 using Survival.GlobalMap;
 using Survival.Islands;
 using Survival.Helpers;
-using Survival.Islands.ResOnIsland;
 using Survival.Signals;
 using Survival.Views.UIView;
 
@@ -22,13 +21,12 @@ namespace Survival.Windows
         private readonly OnBack _onBack;
         private readonly PlayerOnIsland _playerOnIsland;
         private readonly PlayerPositionManager _position;
-        private readonly SpawningResOnIslandManager _resources;
-        private readonly IslandContentManager _content;
+        private readonly IslandManager _islandManager;
         private readonly InterstitialController _interstitial;
         private readonly GlobalMapManager _globalMap;
 
         public BackToRaftManager(UIBackToRaftPopup view, OnBack onBack,
-            PlayerOnIsland playerOnIsland, PlayerPositionManager position, SpawningResOnIslandManager resources, IslandContentManager content,
+            PlayerOnIsland playerOnIsland, PlayerPositionManager position, IslandManager islandManager,
             InterstitialController interstitial, GlobalMapManager globalMap)
             : base(view)
         {
@@ -36,8 +34,7 @@ namespace Survival.Windows
             _onBack = onBack;
             _playerOnIsland = playerOnIsland;
             _position = position;
-            _resources = resources;
-            _content = content;
+            _islandManager = islandManager;
             _interstitial = interstitial;
             _globalMap = globalMap;
         }
@@ -52,8 +49,7 @@ namespace Survival.Windows
         {
             var island = _position.Island;
             _position.SetAnchor(_position.Anchor);
-            _resources.Destroy();
-            _content.Destroy();
+            _islandManager.Destroy();
             _globalMap.GenerateIslands();
             _playerOnIsland.Fire(false, island);
             _onBack.Fire();
