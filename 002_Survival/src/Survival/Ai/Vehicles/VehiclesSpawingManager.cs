@@ -13,7 +13,7 @@ namespace Survival.Ai.Vehicles
     /// Named vehicles (rafts carrying enemies) that follow their points. Reaching point i fires
     /// VehicleArrivedToPoint(name, i); the riders steer them with VehicleManagement, VehiclePause
     /// and VehicleDestroy. They stand while the game is paused, as their riders do, and a wait
-    /// moves on by the time the game stood paused.
+    /// runs down only while it is not.
     /// </summary>
     public class VehiclesSpawingManager : ITickable, IDisposable
     {
@@ -30,7 +30,6 @@ namespace Survival.Ai.Vehicles
         private readonly Pause _gamePause;
         private readonly Dictionary<string, Vehicle> _vehicles = new Dictionary<string, Vehicle>();
         private bool _isPaused;
-        private float _pausedAt;
 
         public VehiclesSpawingManager(DiContainer container, VehicleArrivedToPoint arrived, VehicleManagement management,
                                       VehiclePause pause, VehicleDestroy destroy, Pause gamePause)
@@ -80,7 +79,12 @@ namespace Survival.Ai.Vehicles
                     _vehicles.Remove(pair.Key);
                     continue;
                 }
-                if (vehicle.PausedUntil > Time.time || vehicle.Next >= vehicle.Points.Length)
+                if (vehicle.Wait > 0f)
+                {
+                    vehicle.Wait -= Time.deltaTime;
+                    continue;
+                }
+                if (vehicle.Next >= vehicle.Points.Length)
                     continue;
 
                 vehicle.Speed = Mathf.MoveTowards(vehicle.Speed, vehicle.TargetSpeed, SMOOTH_RATE * Time.deltaTime);
@@ -114,22 +118,12 @@ namespace Survival.Ai.Vehicles
         private void OnPause(string name, float time)
         {
             if (_vehicles.TryGetValue(name, out var vehicle))
-                vehicle.PausedUntil = Time.time + time;
+                vehicle.Wait = time;
         }
 
         private void OnGamePause(bool pause)
         {
-            // The map's window fires Pause beside the navigation stack: a pause is counted once.
-            if (pause == _isPaused)
-                return;
             _isPaused = pause;
-            if (pause)
-            {
-                _pausedAt = Time.time;
-                return;
-            }
-            foreach (var vehicle in _vehicles.Values)
-                vehicle.PausedUntil += Time.time - _pausedAt;
         }
 
         private void OnDestroy(string name)
@@ -148,7 +142,8 @@ namespace Survival.Ai.Vehicles
             public int Next;
             public float Speed;
             public float TargetSpeed;
-            public float PausedUntil;
+            /// <summary>Seconds of game time it still stands (VehiclePause).</summary>
+            public float Wait;
         }
 
         /// <summary>
