@@ -159,7 +159,7 @@ namespace Survival.Tests.Survival
                 Assert.True(Scene<StackContainer>().Count("Wood") + Scene<StackContainer>().Count("Leaf") > wood);
 
                 // A trip from the island, from the quest list's map, to the island again and then to
-                // anchor 2, takes the island's markers off each time.
+                // anchor 2, takes the island's markers off each time; the landing has its scene tree again.
                 GameRun.HangUpCall();
                 Scene<global::Quests.Signals.QuestAwake>().Fire("Tutorial39");
                 GameRun.Frames(5);
@@ -171,6 +171,8 @@ namespace Survival.Tests.Survival
                 Assert.True(StandIn.RunUntil(() => !Scene<IslandManager>().GetModel().InMoving, 2000, 0.1f));
                 GameRun.HangUpCall();
                 Assert.Single(markers.Markers, m => m.Id.StartsWith("drops"));
+                tree = Scene<IslandsGenerator>().GetEnvironment(new Index(1, 1)).transform.Find("EnvironmentTree");
+                Assert.NotNull(markers.Find(tree.gameObject.GetInstanceID().ToString()));
                 var onIsland = markers.Markers.Select(m => m.Id).Except(onRaft).ToList();
                 Assert.NotEmpty(onIsland);
                 ShowQuestOnMap("Tutorial39");

@@ -64,6 +64,14 @@ namespace Survival.Islands
         }
 
         /// <summary>
+        /// Puts the anchor's islands anew with the open check and tap callback given last.
+        /// </summary>
+        public void Generate(int anchor)
+        {
+            Generate(anchor, _isOpen, _onClick);
+        }
+
+        /// <summary>
         /// Redraws the marker of a generated island after its open state changed.
         /// </summary>
         public void UpdateMarker(Index index)
