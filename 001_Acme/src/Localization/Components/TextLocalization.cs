@@ -109,6 +109,14 @@ namespace Acme.Localization.Components
             OnLanguageChanged();
         }
 
+        private void OnDestroy()
+        {
+            if (_initialized)
+            {
+                Dispose();
+            }
+        }
+
         private bool IsOk
         {
             get { return !string.IsNullOrEmpty(_id) && !string.IsNullOrEmpty(_key); }
@@ -118,6 +126,7 @@ namespace Acme.Localization.Components
         {
             _localization.OnLanguageChanged.Unlisten(OnLanguageChanged);
             _onUnload.Unlisten(Dispose);
+            _initialized = false;
         }
 
         /// <summary>
