@@ -73,11 +73,13 @@ namespace Acme.Market
 
         public void Update()
         {
+#if UNITY_EDITOR
             if (Input.GetKeyDown(KeyCode.Q))
             {
                 Debug.Log("删除");
                 PlayerPrefs.DeleteAll();
             }
+#endif
         }
 
         public void RequestValidate(string url, WWWForm request, Action<ResponseJson> responseCode)
