@@ -92,6 +92,7 @@ namespace Acme.NativeAdvertising
                 return Get();
             }
             
+            if (_advertise.Count == 0) return null;
             // Round-robin over the cached ads.
             var current = _last++ % _advertise.Count;
             return _advertise[current];
