@@ -10,7 +10,7 @@ namespace Acme.Utils
 
         public static long GetSeconds()
         {
-            return DateTime.Now.Ticks / 1000000;
+            return DateTime.Now.Ticks / 10000000;
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Acme.Utils
 
         public static long GetMilliseconds()
         {
-            return DateTime.Now.Ticks / 1000;
+            return DateTime.Now.Ticks / 10000;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Acme.Utils
 
             if (!http.isDone) yield break;
 
-            if (string.IsNullOrEmpty(http.text) == false || string.IsNullOrEmpty(http.error))
+            if (string.IsNullOrEmpty(http.text) == false && string.IsNullOrEmpty(http.error))
             {
                 // If the text does not parse, time stays 0, so the callback gets 0 rather than -1.
                 var time = 0;
