@@ -146,7 +146,7 @@ namespace Construct.Model
         /// <summary>
         /// Cell parity picks the neighbourhood: both coordinates even means a joint, both odd means
         /// a cell center, and mixed means an edge. C# % keeps the sign, so a negative odd
-        /// coordinate gives -1 and falls to the mixed branch.
+        /// coordinate gives -1, which still counts as odd.
         /// </summary>
         private SectionChild[] GetChilds(Location location, SectionType section)
         {
@@ -156,7 +156,7 @@ namespace Construct.Model
             if (x == 0 && y == 0)
                 return GetJointChilds(location, section);
 
-            if (x == 1 && y == 1)
+            if (x != 0 && y != 0)
                 return GetCenterChilds(location, section);
 
             return GetJointCenterChilds(location, section);
