@@ -11,6 +11,7 @@ namespace Construct.Model
         [SerializeField] private ParticleSystem _chops;
         [SerializeField] private ParticleSystem _chops2;
         private bool _play;
+        private GameObject _construction;
 
         public void Show(Vector3 pos)
         {
@@ -24,8 +25,8 @@ namespace Construct.Model
         public void ShowConstructions(bool show)
         {
             // Does nothing when no object carries the BuildFoundation tag.
-            var construction = GameObject.FindGameObjectWithTag("BuildFoundation");
-            if (construction != null) construction.SetActive(show);
+            if (_construction == null) _construction = GameObject.FindGameObjectWithTag("BuildFoundation");
+            if (_construction != null) _construction.SetActive(show);
         }
 
         private void Update()
