@@ -117,6 +117,8 @@ namespace Containers.Controllers {
                         // Keep the displaced thing before Set replaces it, so it can be placed
                         // elsewhere afterwards.
                         var thing = sourceCell.Thing;
+                        var thingQuantity = sourceCell.Quantity;
+                        var thingDurability = sourceCell.Durability;
                         sourceCell.Set(other.Thing, sourceCell.StackSize);
                         other.Remove(sourceCell.StackSize);
                         //пробуем положить в другие ячейки туда же
@@ -126,21 +128,24 @@ namespace Containers.Controllers {
                         // amount.
                         foreach (var c in container.Storage.Cells.Where(c => c.Thing == thing).ToArray()) {
                             var maxStack = Mathf.Min(c.StackSize, c.Thing.StackSize);
-                            if (c.Quantity + sourceCell.StackSize <= maxStack) {
-                                c.Put(thing, sourceCell.StackSize);
+                            if (c.Quantity + thingQuantity <= maxStack) {
+                                c.Put(thing, thingQuantity);
                                 isAddToOtherCells = true;
                                 break;
                             }
                         }
 
                         // If no stack can take it, the displaced thing needs a free slot in
-                        // container; without one the method returns false, and the changes made
-                        // above stay in place.
+                        // container; without one the changes made above are undone and the method
+                        // returns false.
                         if (!isAddToOtherCells) {
-                            if (container.Full()) return false;
-                            var freeSlotIndex = container.FindFirstEmpty();
-                            if (freeSlotIndex == -1) return false;
-                            container.Storage.Cells[freeSlotIndex].Put(thing, sourceCell.StackSize);
+                            var freeSlotIndex = container.Full() ? -1 : container.FindFirstEmpty();
+                            if (freeSlotIndex == -1) {
+                                other.Add(sourceCell.StackSize);
+                                sourceCell.Set(thing, thingQuantity, thingDurability);
+                                return false;
+                            }
+                            container.Storage.Cells[freeSlotIndex].Put(thing, thingQuantity);
                         }
                     }
                 }
