@@ -24,8 +24,11 @@ namespace Containers.Controllers {
             var item = _database.Get(value);
             if (item == null) {
                 Debug.Log("[StackContainer] pick: " + value.Uid);
+                return false;
             }
-            // A missing database item is only logged; the next line then dereferences null.
+            if (!IsEnoughSpace(value, count))
+                return false;
+            // A missing database item is logged and rejected above.
             var stackSize = item.StackSize;
             // Stack if it stackable
             if (item.Stackable) {
@@ -37,8 +40,8 @@ namespace Containers.Controllers {
                             return true;
                         }
 
-                        // The top-up is committed before it is known whether the rest fits, so a
-                        // false result can still leave items added.
+                        // The top-up is committed here; the space check above ensures the rest
+                        // fits.
                         var available = stackSize - cell.Quantity;
                         cell.Add(available);
                         count -= available;
@@ -73,6 +76,7 @@ namespace Containers.Controllers {
             var item = _database.Get(value);
             if (item == null) {
                 Debug.Log("[StackContainer] pick: " + value.Uid);
+                return false;
             }
             var stackSize = item.StackSize;
             // Stack if it stackable

@@ -66,7 +66,9 @@ namespace Survival.Ux
                     instance.Time = Time.time + res.Refresh;
                     // Random.Range with ints excludes the upper bound, so Max + 1 makes Max a
                     // possible drop; Min 1, Max 3 yields 1 to 3.
-                    _container.Put(new ThingType(res.Item), UnityEngine.Random.Range(res.Min, res.Max + 1));
+                    // Only what fits is put, as Put takes all or nothing.
+                    var thing = new ThingType(res.Item);
+                    _container.Put(thing, _container.GetFitAmount(thing, UnityEngine.Random.Range(res.Min, res.Max + 1)));
                 }
             }
         }
