@@ -56,7 +56,7 @@ namespace DamageSystem
 			{
 				try
 				{
-					return this._marker.view;
+					return this._marker.view != null ? this._marker.view : base.transform;
 				}
 				catch (NullReferenceException ex)
 				{
