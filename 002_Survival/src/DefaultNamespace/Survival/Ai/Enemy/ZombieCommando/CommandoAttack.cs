@@ -91,6 +91,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
                     _timerForBeginAttack = 0;
                     _isAttack = false;
                     _enemyActionDone.Fire(_uid,TypeEndAction.Done);
+                    return;
                 }
                 // Each attack deals one hit: damage is set to 0 after it, and then the action ends
                 // once the cooldown passes.
