@@ -150,7 +150,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
             // offset leaves it at negative infinity.
             _target =  GetNearObject() + Vector3.down * 0.2f;
             // With nothing to swim to, AddAction is fired and the swim never starts.
-            if (_target == Vector3.negativeInfinity)
+            if (float.IsNegativeInfinity(_target.x))
             {
                 _enemyActionDone.Fire(_uid, TypeEndAction.AddAction);
                 return null;
@@ -540,13 +540,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 
                 var random = Random.Range(0, poin.Length);
                 var trueDir = poin[random] + orig;
-                // The ray direction is point plus origin, not the point alone, so its length is
-                // not 0.5.
-                var visible = !Physics.Raycast(orig, trueDir, 0.4f);
+                // The ray direction is the point alone, so its length is 0.5.
+                var visible = !Physics.Raycast(orig, poin[random], 0.4f);
                 if (visible == true)
                 {
-                    // The result is divided by 3, which also scales y.
-                    return new Vector3(trueDir.x, transform.position.y, trueDir.z) / 3;
+                    // The result keeps the enemy's own height.
+                    return new Vector3(trueDir.x, transform.position.y, trueDir.z);
                 }
             }
             
