@@ -95,7 +95,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
             base.DoDamage(damage);
             // While biting the raft (state 2), losing 20% or more of max HP without dying makes
             // the shark give up. With MaxHP 100, HP has to be in (0, 80].
-            if ((_currentHp > 0f) && (_currentHp <= _model.MaxHP * 0.8) && _markerForSequence == 2)
+            if (damage > 0f && (_currentHp > 0f) && (_currentHp <= _model.MaxHP * 0.8) && _markerForSequence == 2)
             {
                 _attack.Stop();
                 _enemyDestroy.Fire(this);
