@@ -16,7 +16,7 @@ namespace Prefabs.Ui.UI_New.Quests
             // Hides every row first so rows left over from a longer list do not stay.
             for (int i = 0; i < _conditions.Length; i++)
             {
-                if (_conditions[i].isActiveAndEnabled)
+                if (_conditions[i].gameObject.activeSelf)
                 {
                     _conditions[i].gameObject.SetActive(false);
                 }
