@@ -110,8 +110,7 @@ namespace Survival.GlobalMap.Data
         {
             var trips = new List<AnchorsTripModel>();
 
-            var first = _anchors.Find(a => a.To == anchor);
-            if (first != null)
+            foreach (var first in _anchors.FindAll(a => a.To == anchor))
                 trips.Add(new AnchorsTripModel() {Anchor = first.To, To = first.Anchor, Time = first.Time});
 
             trips.AddRange(_anchors.FindAll(a => a.Anchor == anchor));
