@@ -29,7 +29,7 @@ namespace Survival.Islands.Data
         /// <summary>
         /// A missing island logs an error and uses the first row's cost. The null check comes after
         /// Find, so a null list throws before reaching the zero-cost branch, and an empty list
-        /// throws on the index.
+        /// uses the zero cost.
         /// </summary>
         public IslandRequiredModel.CostModel GetCost(Index island)
         {   
@@ -41,7 +41,7 @@ namespace Survival.Islands.Data
 
             Debug.LogError("[IslandRequired] can't find Cost for island " + island);
 
-            if (_requirements != null)
+            if (_requirements != null && _requirements.Count > 0)
             {
                 return _requirements[0].Cost;
             }
