@@ -340,7 +340,7 @@ namespace Survival.Islands.ResOnIsland
             _clicksForExisting = new int[existingResObjs.Count];
             _remainingResForExisting = new int[existingResObjs.Count];
 
-            _resObjectsOnIslandExisting = new List<GameObject>();
+            _resObjectsOnIslandExisting = new List<GameObject>(new GameObject[existingResObjs.Count]);
 
             existingResObjs = DeleteOverlayWithRes(existingResObjs);
 
@@ -374,8 +374,10 @@ namespace Survival.Islands.ResOnIsland
 
                 // Spent objects that have not regrown yet are removed for this visit. A regrown
                 // one gets its time cleared and is kept.
-                if (_savedExistingRes.DestroyTime[i] != 0f && !RespawnExistingObject(i))
+                _resObjectsOnIslandExisting[i] = existingResObjs[i].gameObject;
+                if (i < _savedExistingRes.DestroyTime.Length && _savedExistingRes.DestroyTime[i] != 0f && !RespawnExistingObject(i))
                 {
+                    _resObjectsOnIslandExisting[i] = null;
                     Object.Destroy(existingResObjs[i].gameObject);
                     continue;
                 }
@@ -384,7 +386,7 @@ namespace Survival.Islands.ResOnIsland
                 // The layer is moved to ResOnIsland so that later overlap checks see it as a live
                 // resource.
                 existingResObjs[i].gameObject.layer = LayerMask.NameToLayer("ResOnIsland");
-                _resObjectsOnIslandExisting.Add(existingResObjs[i].gameObject);
+
 
                 // Portions reset to the full amount on every load. Partial harvests of scene
                 // resources are not saved.
@@ -585,7 +587,7 @@ namespace Survival.Islands.ResOnIsland
                 {
                     // The spend time is saved here, and regrowth is checked on the next
                     // CreateResFromObjectsOnScene.
-                    _savedExistingRes.DestroyTime[index] = _currentTime.Value;
+                    if (index < _savedExistingRes.DestroyTime.Length) _savedExistingRes.DestroyTime[index] = _currentTime.Value;
                     SaveRes();
 
                     var tmpMarker = _markersForExisting[index];
@@ -877,9 +879,11 @@ namespace Survival.Islands.ResOnIsland
         private bool RespawnExistingObject(int index)
         {
             var hoursPassed = HoursPassed(_savedExistingRes.DestroyTime[index]);
-            // Uses the scene object index into the resource type list. If the index is past that
-            // list, the object always regrows.
-            if (index < _existingResources.Count && hoursPassed < _existingResources[index].RespawnHours)
+            // Uses the regrowth hours of the scene object's own resource type. If that type is not
+            // in the list, the object always regrows.
+            var type = _resObjectsOnIslandExisting[index].GetComponent<ResOnIslandComponentMarker>().Type;
+            var res = _existingResources.Find(x => x.Type == type);
+            if (res != null && hoursPassed < res.RespawnHours)
             {
                 return false;
             }
