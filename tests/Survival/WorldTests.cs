@@ -430,6 +430,11 @@ namespace Survival.Tests.Survival
                 Assert.Equal(250, row.Score);
                 Assert.Equal(row.Position.ToString(), rating.text);
                 Assert.Equal(Enumerable.Range(leaderboard.Entries[0].Position, leaderboard.Entries.Length), leaderboard.Entries.Select(e => e.Position));
+
+                // Past a top score of 30000 the board starts at the first place.
+                Scene<AddExpirience>().Fire(30000);
+                GameRun.Frames(10);
+                Assert.Equal(1, leaderboard.Entries[0].Position);
                 Assert.Empty(StandIn.Errors);
             }
         }

@@ -65,7 +65,7 @@ namespace Survival.Models
 
 			// The starting rank falls as the top score grows. A top score of 15000 starts at 423,
 			// and 30000 starts at 1. Entries are numbered consecutively from there.
-			var position = 846 - 846 * entries[0].Score / 30000;
+			var position = Mathf.Max(1, (int)(846 - 846L * entries[0].Score / 30000));
 			for (var i = 0; i < entries.Count; ++i)
 			{
 				entries[i].Position = position++;
