@@ -316,12 +316,12 @@ namespace Survival.Models
 
 		public void Unlisten()
 		{
-			// Removes CheckFill only; the OnPutItem listener on Manufacture input stays attached.
+			// Removes the storage listeners attached in the constructor.
 			switch (_station.Kind)
 			{
 				case "Manufacture":
 					if (StorageInput == null || StorageOutput == null) return;
-					StorageInput.Unlisten(CheckFill);
+					StorageInput.Unlisten(OnPutItem);
 					StorageOutput.Unlisten(CheckFill);
 					break;
 				case "StationBonfire":
