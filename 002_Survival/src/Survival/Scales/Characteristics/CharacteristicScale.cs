@@ -164,7 +164,7 @@ namespace Survival.Scales.Characteristics
         {
             var oldState = CurrentState;
             CurrentState = null;
-            foreach (var s in _states)
+            foreach (var s in _states ?? Array.Empty<Interval>())
             {
                 // For Time, a state with Min greater than Max wraps across the end, e.g. 22..6
                 // covers both 22..Max and Min..6.
