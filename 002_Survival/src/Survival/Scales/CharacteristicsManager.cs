@@ -90,6 +90,7 @@ namespace Survival.Scales
             // An empty save falls through to New.
             if(datas.Length>0)
             {
+                Clear();
                 // When the player JSON requests a transfer, these three take their values from
                 // PlayerStatus; every other saved value resets to the table value.
                 var sharedCharacteristics = new List<string>() { "Health", "Hunger", "Thirst" };
