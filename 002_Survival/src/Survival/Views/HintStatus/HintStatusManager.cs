@@ -28,8 +28,7 @@ namespace Survival.Views.HintStatus
 
         public void Show(Vector2 point, string uid, HintDirection direction, HintStatusView.HintType type, Action onClose = null)
         {
-            // Callbacks are added on every Show and never removed, so each tap adds another entry
-            // that runs on every later close.
+            // Callbacks are added on every Show and run once on the next close, then removed.
             if(onClose != null)
                 _onClose.Add(onClose);
             
@@ -55,9 +54,11 @@ namespace Survival.Views.HintStatus
             if (_view != null && _view.gameObject != null && _view.gameObject.activeSelf)
             {
                 _view.gameObject.SetActive(false);
-                for (int i = 0; i < _onClose.Count; i++)
+                var actions = _onClose.ToArray();
+                _onClose.Clear();
+                for (int i = 0; i < actions.Length; i++)
                 {
-                    var action = _onClose[i];
+                    var action = actions[i];
                     action?.Invoke();
                 }
             }
