@@ -138,7 +138,7 @@ namespace Survival.Views
 		public void Pitch(float angle, float clamp)
 		{
 			_pitch = Clamp(_pitch + angle, clamp);
-			_child.localRotation = _rotation * Quaternion.AngleAxis(_pitch, Vector3.left);
+			_child.localRotation = Quaternion.AngleAxis(_pitch, Vector3.left);
 		}
 
 		private void ChangePlayerPosition(GlobalMap.Data.Position position)
