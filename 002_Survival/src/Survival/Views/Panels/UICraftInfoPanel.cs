@@ -210,8 +210,8 @@ namespace Survival.Views.Panels {
             {
                 if (_resources[j] == null)
                 {
-                    _resources[j].ShowEmpty();
-                    _descriptions[_resources[j]].SetItem(null);
+                    // A missing widget slot has nothing to show.
+                    continue;
                 }
                 else
                 {
