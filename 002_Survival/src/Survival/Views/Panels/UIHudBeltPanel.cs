@@ -174,12 +174,12 @@ namespace Survival.Views.Panels
         
         /// <summary>
         /// Returns true with no press when nothing is selected or the selection is already of this
-        /// kind. A selected cell with no thing would throw here. Otherwise the first cell of that
+        /// kind. A selected cell with no thing is not of any kind. Otherwise the first cell of that
         /// kind is pressed.
         /// </summary>
         public bool PressCellButton(ThingClass type)
         {
-            if (_beltStorage.Selected == null || _beltStorage.Selected.Thing.Kind == type)
+            if (_beltStorage.Selected == null || (_beltStorage.Selected.Thing != null && _beltStorage.Selected.Thing.Kind == type))
             {
                 return true;
             }
