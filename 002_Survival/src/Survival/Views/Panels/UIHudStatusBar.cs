@@ -179,6 +179,7 @@ namespace Survival.Views.Panels
         {
             _restoreHunger.Unlisten();
             _restoreThirst.Unlisten();
+            _restoreHealth.Unlisten();
 
             // The gameObject check covers a panel whose Unity object has already been destroyed.
             if (_routine != null && gameObject != null)
