@@ -71,6 +71,7 @@ namespace Survival.Tests.Survival
                 Assert.True(belt.Cells[4].Contains("Rope"));
 
                 var info = Object.FindObjectOfType<UIInventoryInfoPanelNEW>();
+                Assert.Equal(status.Health.Value + "/" + status.Health.Maximum, Field<Text>(info, "_healthAmount").text);
                 var equipment = Field<UIDragContainerDisplay>(info, "_itemsRight").Cells;
                 Drag(Field<UIDragContainerDisplay>(info, "_itemsLeft").Cells[4], equipment[0]);
                 Assert.True(belt.Cells[4].Contains("Rope"));

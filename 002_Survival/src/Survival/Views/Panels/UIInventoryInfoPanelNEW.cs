@@ -82,6 +82,9 @@ namespace Survival.Views.Panels
         public void Set(string playerName, int health, int maxHealth)
         {
             _playerName.text = playerName;
+            _health.maxValue = maxHealth;
+            _health.value = health;
+            _healthAmount.text = $"{health}/{maxHealth}";
         }
 
         public void Refresh()
