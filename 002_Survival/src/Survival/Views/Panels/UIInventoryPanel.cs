@@ -167,6 +167,7 @@ namespace Survival.Views.Panels
         {
             _belt.Refresh();
             _inventory.Refresh();
+            RefreshInteractable();
         }
           
         private void RefreshInteractable()
