@@ -76,8 +76,8 @@ namespace Survival.Views.Panels
 					var slot = _container.InstantiatePrefab(_recipePrefab).GetComponent<UIRecipeSlot>();
 					slot.transform.SetParent(_recipesContainer, false);
 					var interactable = slot.GetComponent<InteractableComponent>();
-					// The uid is set only when a slot is created, so a reused slot keeps the uid
-					// of the recipe it was first built for.
+					// The uid is set when a slot is created and refreshed below whenever the slot
+					// is reused for another recipe.
 					interactable.SetComponentUid(recipe.Uid);
 					_interactables.Add(interactable);
 					slot.Deselect();
@@ -85,6 +85,7 @@ namespace Survival.Views.Panels
 				}
 
 				_recipes[i].gameObject.SetActive(true);
+				_interactables[i].SetComponentUid(recipe.Uid);
 				_recipes[i].Set(_localization.Get(recipe.Uid, "Name"), recipe.Icon);
 				_recipes[i].Listen(i, _onSelect);
 				++index;
