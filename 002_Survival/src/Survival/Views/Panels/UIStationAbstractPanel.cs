@@ -208,8 +208,8 @@ namespace Survival.Views.Panels
 			// reused otherwise.
 			if (container.Cells == null || container.Cells.Length != count)
 				container.Cells = new UIDragItemCell[count];
-			// The interactable array is always rebuilt, since a new interactable component is
-			// added to each cell on every call.
+			// The interactable array is always rebuilt, since each cell's interactable component
+			// is looked up again on every call.
 			container.Interactable = new IInteractableComponent[count];
 			for (var i = 0; i < count; i++)
 			{
@@ -245,13 +245,17 @@ namespace Survival.Views.Panels
 				// input type.
 				if (containerId == "Output")
 				{
-					interableCell = cell.gameObject.AddComponent<InteractableComponentStationOutput>();
+					var output = cell.gameObject.GetComponent<InteractableComponentStationOutput>();
+					interableCell = output != null ? output : cell.gameObject.AddComponent<InteractableComponentStationOutput>();
 				}
 				else
 				{
-					interableCell = cell.gameObject.AddComponent<InteractableComponentStationInput>();
+					var input = cell.gameObject.GetComponent<InteractableComponentStationInput>();
+					interableCell = input != null ? input : cell.gameObject.AddComponent<InteractableComponentStationInput>();
 				}
-				var findDescription = cell.gameObject.AddComponent<ItemObjectFindDescription>();
+				var findDescription = cell.gameObject.GetComponent<ItemObjectFindDescription>();
+				if (findDescription == null)
+					findDescription = cell.gameObject.AddComponent<ItemObjectFindDescription>();
 				// Components added at runtime are not injected automatically, so both are injected
 				// by hand.
 				_di.Inject(findDescription);
