@@ -130,7 +130,7 @@ namespace Survival.Views.TextMessage
 
         private bool Hide()
         {
-            if (!_visible || _hide != null && _hide.IsActive())
+            if (!_visible && !(_show != null && _show.IsActive()) || _hide != null && _hide.IsActive())
             {
                 return false;
             }
