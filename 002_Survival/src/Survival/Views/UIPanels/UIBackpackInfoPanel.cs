@@ -39,8 +39,10 @@ namespace Survival.Views.UIPanels
         {
             _close.Unlisten();
             _dublons.Unlisten();
+            _extend.Unlisten();
             _cancel.Unlisten();
             _ok.Unlisten();
+            _video.Unlisten();
         }
 
         public void SetText(string levels, string slots, int cost)
