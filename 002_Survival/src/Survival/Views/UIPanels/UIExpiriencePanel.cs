@@ -78,9 +78,11 @@ namespace Survival.Views.UIPanels
                 try
                 {
                     StopCoroutine(_routine);
+                    _routine = null;
                 }
                 catch
                 {
+                    _routine = null;
                     return;
                 }
             }
