@@ -72,7 +72,7 @@ namespace Survival.Widgets
                 _mesh.SetActive(true);
                 _mesh.transform.SetParent(_transform, false);
                 _mesh.transform.localPosition = new Vector3();
-                _mesh.transform.rotation = new Quaternion();
+                _mesh.transform.localRotation = Quaternion.identity;
             }
 
             // Every renderer found under this object is collected again on each call, and every
