@@ -11,17 +11,21 @@ namespace Survival.Widgets
 
         private bool _isTriggerStay;
 
+        private int _overlapCount;
+
         private void OnTriggerEnter(Collider other)
         {
             Debug.Log("trigger enter = " + other.name);
+            _overlapCount++;
             IsTrigger = true;
         }
 
         private void OnTriggerExit(Collider other)
         {
             Debug.Log("trigger exit = " + other.name);
-            // One exit clears the flag even while another collider is still overlapping.
-            IsTrigger = false;
+            // The flag stays set while any other collider is still overlapping.
+            _overlapCount--;
+            IsTrigger = _overlapCount > 0;
         }
     }
 }
