@@ -205,6 +205,7 @@ namespace Survival.Windows.Panels
 
         private void OnUpgrade()
         {
+            if (_instance.Data.First(d => d.Key.Equals("Level")).Value >= _instance.Upgrades.Length) return;
             RemoveIngredients();
         }
 
