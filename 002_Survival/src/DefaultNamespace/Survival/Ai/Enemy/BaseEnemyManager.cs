@@ -36,7 +36,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
         /// <summary>
         /// Set once the enemy has died, so lethal damage after that does not run OnDie again.
         /// </summary>
-        protected bool xx;
+        protected bool _isDead;
         [Inject] 
         protected EnemyActionDone _actionDone;
 
@@ -95,7 +95,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
                 _analytics.Event("fight.start");
                 
             _markerForSequence = 0;
-            xx = false;
+            _isDead = false;
             _move.SetUid(GetUid);
             _attack.SetUid(GetUid);
             _damageable.SetModel(_model);
@@ -160,7 +160,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy
 
         protected virtual void OnDie()
         {
-            xx = true;
+            _isDead = true;
             _dropContainer.enabled = true;
             _obj.layer = LayerMask.NameToLayer("DropContainer");
             _obj.tag = "DropContainer";
@@ -191,8 +191,8 @@ namespace DefaultNamespace.Survival.Ai.Enemy
 
             if (_currentHp <= 0)
             {
-                // ZombieCommando can die again even after xx is set.
-                if ((!xx) || (GetTruncateUid.Contains("ZombieCommando")))
+                // ZombieCommando can die again even after _isDead is set.
+                if ((!_isDead) || (GetTruncateUid.Contains("ZombieCommando")))
                 {
                     D.Plain("[BaseEnemyManager] Enemy DIE!!!").Green.Log();
                     OnDie();

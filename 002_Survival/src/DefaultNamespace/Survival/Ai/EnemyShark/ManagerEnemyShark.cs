@@ -273,7 +273,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
         {
             _playerOnIsland.Listen(OnPlayerOnIsland);
             _markerForSequence = 0;
-            xx = false;
+            _isDead = false;
             _damageable.SetModel(_model);
             _attack.SetUid(GetUid);
             _move.SetUid(GetUid);
@@ -299,7 +299,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
         /// </summary>
         protected override void OnDie()
         {
-            xx = true;
+            _isDead = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();

@@ -119,7 +119,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
 
         protected override void OnDie()
         {
-            xx = true;
+            _isDead = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();

@@ -64,7 +64,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerAI
         /// </summary>
         protected override void OnDie()
         {
-            xx = true;
+            _isDead = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();

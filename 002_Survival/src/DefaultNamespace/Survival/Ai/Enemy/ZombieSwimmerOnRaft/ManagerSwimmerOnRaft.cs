@@ -77,7 +77,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSwimmerOnRaft
         }
         protected override void OnDie()
         {
-            xx = true;
+            _isDead = true;
             _healthBar.Show(false);
             _healthBar.AvailableToShow = false;
             _damageable.OnDie();
