@@ -34,7 +34,7 @@ namespace Survival.Views.Panels
 		[SerializeField] protected UISimpleInteractableButton _advertise;
 
 		[Inject] private   DiContainer          _di;
-		[Inject] protected UpdateInterfaceTree xp;
+		[Inject] protected UpdateInterfaceTree _interfaceTree;
 
 		[Header("Video Boost Button")] [SerializeField]
 		private GameObject   _noInternet;
@@ -112,7 +112,7 @@ namespace Survival.Views.Panels
 				}
 			}
 
-			xp.Fire();
+			_interfaceTree.Fire();
 		}
 
 		public override void Unlisten()
@@ -266,7 +266,7 @@ namespace Survival.Views.Panels
 				_descriptions[container.Cells[i]] = findDescription;
 				container.Interactable[i] = interableCell;
 			}
-			xp.Fire();
+			_interfaceTree.Fire();
 		}
 
 		public virtual void ContainerUnlisten(IStorage storage)

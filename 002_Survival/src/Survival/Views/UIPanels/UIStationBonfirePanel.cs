@@ -107,7 +107,7 @@ namespace Survival.Views.UIPanels
         
         public void UpdateTree()
         {
-            xp.Fire();
+            _interfaceTree.Fire();
         }
 
         public void SetTimer(int index, int time)
