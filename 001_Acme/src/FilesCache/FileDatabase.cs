@@ -79,7 +79,7 @@ namespace Acme.FilesCache {
                 }
 
                 File.WriteAllBytes(item.FullName, data);
-                item.Timestamp = DateTime.UtcNow.ToFileTime() / 10000000;
+                item.Timestamp = DateTime.UtcNow.ToFileTime() / TimeSpan.TicksPerSecond;
 
                 if (!Container.List.Contains(item)) {
                     Container.List.Add(item);
@@ -158,7 +158,7 @@ namespace Acme.FilesCache {
 
             var toDelete = new List<FileItem>(list.Where(item => !File.Exists(item.FullName)));
 
-            long now = DateTime.UtcNow.ToFileTime() / 10000000;
+            long now = DateTime.UtcNow.ToFileTime() / TimeSpan.TicksPerSecond;
             foreach (var item in list) {
                 if (item.Lifetime > 0 && now - item.Timestamp > item.Lifetime) {
                     if (!toDelete.Contains(item)) {

@@ -68,7 +68,7 @@ namespace Acme.NativeAdvertising
         {
             // ToFileTime counts from 1601, not 1970, so these seconds are comparable only with
             // other GetTimestamp values.
-            return DateTime.UtcNow.ToFileTime() / 10000000; // to get to seconds from 100-nanosecond intervals
+            return DateTime.UtcNow.ToFileTime() / TimeSpan.TicksPerSecond; // to get to seconds from 100-nanosecond intervals
         }
 
         [CanBeNull]

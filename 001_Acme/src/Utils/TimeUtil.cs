@@ -10,7 +10,7 @@ namespace Acme.Utils
 
         public static long GetSeconds()
         {
-            return DateTime.Now.Ticks / 10000000;
+            return DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Acme.Utils
 
         public static long GetMilliseconds()
         {
-            return DateTime.Now.Ticks / 10000;
+            return DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Acme.Utils
         public static string GetHMSFromSecons(long ticks)
         {
             // There are 10,000,000 ticks per second, and the division truncates partial seconds.
-            return GetHMSFromSecons((int)(ticks / 10000000));
+            return GetHMSFromSecons((int)(ticks / TimeSpan.TicksPerSecond));
         }
 
         [Obsolete("Use a InternetTimestamp and instead")]

@@ -555,7 +555,7 @@ namespace Survival.Models
 			var tuneDuration = Data.Where(le => le.Key.Contains("Timestamp")).ToArray();
 			var duration = Data.Where(le => le.Key.Contains("Duration")).ToArray();
 			if (tuneDuration != null && tuneDuration.Length > 0 && duration != null && duration.Length > 0)
-                return (duration[indexCell].Value - (DateTime.Now.Ticks - tuneDuration[indexCell].Value))/ 10000000;
+                return (duration[indexCell].Value - (DateTime.Now.Ticks - tuneDuration[indexCell].Value))/ TimeSpan.TicksPerSecond;
 			return -1;
 		}
 

@@ -82,7 +82,7 @@ namespace Survival.Views.Panels
 
             if (_disableTimerCounter <= DateTime.Now.Ticks) return;
             // Seconds left with the fraction dropped, e.g. 149,999,999 ticks shows "14".
-            SetDisableTimer(((_disableTimerCounter - DateTime.Now.Ticks) / 10000000).ToString());
+            SetDisableTimer(((_disableTimerCounter - DateTime.Now.Ticks) / TimeSpan.TicksPerSecond).ToString());
         }
     }
 }
