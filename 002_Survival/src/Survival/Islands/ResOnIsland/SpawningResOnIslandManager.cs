@@ -387,7 +387,6 @@ namespace Survival.Islands.ResOnIsland
                 // resource.
                 existingResObjs[i].gameObject.layer = LayerMask.NameToLayer("ResOnIsland");
 
-
                 // Portions reset to the full amount on every load. Partial harvests of scene
                 // resources are not saved.
                 _remainingResForExisting[i] = resOnIsland.SummaryResForTake;
