@@ -374,10 +374,8 @@ namespace Survival.Islands.ResOnIsland
 
                 // Spent objects that have not regrown yet are removed for this visit. A regrown
                 // one gets its time cleared and is kept.
-                _resObjectsOnIslandExisting[i] = existingResObjs[i].gameObject;
-                if (i < _savedExistingRes.DestroyTime.Length && _savedExistingRes.DestroyTime[i] != 0f && !RespawnExistingObject(i))
+                if (i < _savedExistingRes.DestroyTime.Length && _savedExistingRes.DestroyTime[i] != 0f && !RespawnExistingObject(i, resOnIsland))
                 {
-                    _resObjectsOnIslandExisting[i] = null;
                     Object.Destroy(existingResObjs[i].gameObject);
                     continue;
                 }
@@ -386,6 +384,7 @@ namespace Survival.Islands.ResOnIsland
                 // The layer is moved to ResOnIsland so that later overlap checks see it as a live
                 // resource.
                 existingResObjs[i].gameObject.layer = LayerMask.NameToLayer("ResOnIsland");
+                _resObjectsOnIslandExisting[i] = existingResObjs[i].gameObject;
 
                 // Portions reset to the full amount on every load. Partial harvests of scene
                 // resources are not saved.
@@ -875,14 +874,11 @@ namespace Survival.Islands.ResOnIsland
             SaveRes();
         }
 
-        private bool RespawnExistingObject(int index)
+        private bool RespawnExistingObject(int index, Res res)
         {
             var hoursPassed = HoursPassed(_savedExistingRes.DestroyTime[index]);
-            // Uses the regrowth hours of the scene object's own resource type. If that type is not
-            // in the list, the object always regrows.
-            var type = _resObjectsOnIslandExisting[index].GetComponent<ResOnIslandComponentMarker>().Type;
-            var res = _existingResources.Find(x => x.Type == type);
-            if (res != null && hoursPassed < res.RespawnHours)
+            // Uses the regrowth hours of the scene object's own resource type.
+            if (hoursPassed < res.RespawnHours)
             {
                 return false;
             }
