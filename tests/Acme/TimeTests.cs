@@ -27,11 +27,43 @@ namespace Survival.Tests.Acme
                 Assert.InRange(timers.GetTimePassed("chest"), 99, 101);
                 Assert.False(timers.IsFinish("chest"));
 
+                // Progress saved before "offer" joined the timers: it gets an entry of its own.
+                var data = game.Resolve<IDataService>();
+                var saved = data.GetObject<TimerJson>("Timers.Progress");
+                saved.Timers = Array.FindAll(saved.Timers, entry => entry.Uid == "chest");
+                data.SetObject("Timers.Progress", saved);
+                data.Save();
+
                 game.Start();
                 timers = game.Resolve<TimersManager>();
                 Assert.InRange(timers.GetTime("chest"), 290, 300);
                 StandIn.Run(301, 1f);
                 Assert.True(timers.IsFinish("chest"));
+                Assert.True(timers.IsFinish("offer"));
+            }
+        }
+
+        [Fact]
+        public void AnAnswerOfTheTimeServerThatIsNoNumberLeavesTheGameOffline()
+        {
+            using (var server = new FileServer(System.Text.Encoding.UTF8.GetBytes("no time")))
+            {
+                StandIn.Hosts["timeserver.example:80"] = new Uri(server.Url).Authority;
+                try
+                {
+                    using (var game = new GameRun())
+                    {
+                        var online = false;
+                        var offline = false;
+                        game.Resolve<TimersManager>().CheckFinish(() => online = true, () => offline = true);
+                        Assert.False(online);
+                        Assert.True(offline);
+                    }
+                }
+                finally
+                {
+                    StandIn.Hosts.Remove("timeserver.example:80");
+                }
             }
         }
 

@@ -59,12 +59,12 @@ namespace Acme.Timer
 
             if (string.IsNullOrEmpty(www.error))
             {
-                // Set before parsing, so after a FormatException it stays true while ServerTime
-                // keeps its previous value.
-                isServerTime = true;
                 try
                 {
                     ServerTime = Convert.ToInt64(www.text);
+                    // Set only once the answer parses, so a body that is no number leaves the
+                    // device clock marked as such and a later check asks the server again.
+                    isServerTime = true;
                     Debug.Log(ServerTime);
                     // Reset together with ServerTime so elapsed time counts from this response.
                     LocalTime = (long)Time.realtimeSinceStartup;
@@ -149,8 +149,8 @@ namespace Acme.Timer
 
         void Load()
         {
-            // Saved entries replace the asset list entirely, so timers added to the asset later
-            // get no entry once progress has been saved.
+            // Saved entries come first; timers of the asset that have none, e.g. added to the asset
+            // after progress was saved, get a fresh one.
             if (_service.Has(TimersProgressEntry))
             {
                 var timerEntries = _service.GetObject<TimerJson>(TimersProgressEntry).Timers;
@@ -159,17 +159,15 @@ namespace Acme.Timer
                     _entries.Add(new TimerEntry(x));
                 }
             }
-            else
-            {
-                foreach (var timer in _timers.GetAll())
-                {
-                    // A uid already present ends the whole loop, so later timers get no entry.
-                    if (Has(timer.Uid))
-                        return;
 
-                    var entry = new TimerEntry(timer);
-                    _entries.Add(entry);
-                }
+            foreach (var timer in _timers.GetAll())
+            {
+                // A uid already present keeps its entry.
+                if (Has(timer.Uid))
+                    continue;
+
+                var entry = new TimerEntry(timer);
+                _entries.Add(entry);
             }
         }
 
