@@ -54,7 +54,8 @@ namespace Survival.Tests.Acme
             using (new GameRun())
             {
                 var bytes = Enumerable.Range(0, 256).Select(i => (byte) i).ToArray();
-                FileDatabase.Save("http://cache.test/all-bytes.bin", (byte[]) bytes.Clone());
+                FileDatabase.Save("http://cache.test/all-bytes.bin", bytes);
+                Assert.Equal(Enumerable.Range(0, 256).Select(i => (byte) i), bytes);
                 Assert.Equal(bytes, FileDatabase.Load(FileDatabase.Cached("http://cache.test/all-bytes.bin")));
             }
         }

@@ -71,7 +71,7 @@ namespace Acme.FilesCache {
                 
                 if (item.Encrypted) {
                     var key = item.File.Split('.');
-                    data = Secure(data, key[0], key[1], Q);
+                    data = Secure((byte[]) data.Clone(), key[0], key[1], Q);
                 }
 
                 if (!Directory.Exists(Path.GetDirectoryName(item.FullName))) {
