@@ -556,7 +556,7 @@ namespace Construct.Controllers
 
                     if (!_building.IsEmpty(supportChild, out supportSection))
                     {
-                        var childs = GetChilds(supportSection, GetElement(supportSection.Element).SupprotType);
+                        var childs = GetChilds(supportSection, GetElement(supportSection.Element).SectionType);
 
                         if (childs != null)
                             foreach (var child in childs)
