@@ -114,7 +114,7 @@ namespace Survival
 				if (point.Element == null || point.Element.IsFree)
 				{
 					point.Element = null;
-					index++;
+					index = point.Index + 1;
 					if (index == _pointsList.Count)
 					{
 						return;
