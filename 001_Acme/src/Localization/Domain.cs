@@ -84,7 +84,9 @@ namespace Acme.Localization
 
 				foreach (var value in key.Values)
 				{
-					builder.Append(value.Text).Append(";");
+					// A text holding the separator, a quote or a line break is quoted, its quotes doubled.
+					var text = value.Text ?? string.Empty;
+					builder.Append(text.IndexOfAny(new[] {';', '"', '\n', '\r'}) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"").Append(";");
 				}
 				
 				builder.Append("\n");
