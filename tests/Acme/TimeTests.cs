@@ -48,7 +48,9 @@ namespace Survival.Tests.Acme
         {
             using (var server = new FileServer(System.Text.Encoding.UTF8.GetBytes("no time")))
             {
-                StandIn.Hosts["timeserver.example:80"] = new Uri(server.Url).Authority;
+                // The port-qualified name wins over the plain one that the start points at the time server.
+                var host = Example.Scenes.TimeHost + ":80";
+                StandIn.Hosts[host] = new Uri(server.Url).Authority;
                 try
                 {
                     using (var game = new GameRun())
@@ -62,7 +64,7 @@ namespace Survival.Tests.Acme
                 }
                 finally
                 {
-                    StandIn.Hosts.Remove("timeserver.example:80");
+                    StandIn.Hosts.Remove(host);
                 }
             }
         }
